@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class ClickedChat : MonoBehaviour
+{
+	public void OnClick()
+	{
+		PopupChatLargeBox.useSpeaker = false;
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace JDict
+{
+	public enum EEquipType
+	{
+		eITEM_WEAPON=0,
+		eITEM_ACCESSORY,
+		eMAX
+	}
+}

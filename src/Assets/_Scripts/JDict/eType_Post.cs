@@ -1,0 +1,179 @@
+using UnityEngine;
+
+namespace JDict
+{
+	public enum EPostType
+	{
+		eEvent,
+		eAttend,
+		eLevelUp,
+		eInvite,
+		
+		eInviteInstall,
+		eReview,
+		eGift,
+		eGiftSend,
+		ePVPReward,
+		eFirstBuyCubic,
+		eEventBuyCubic,
+		eGuildRaidReward,
+		eGuildMessage,
+		ePrevCode,
+		eRecommendUserLv,
+		eWorldBossReward,
+		
+		eDailyCubicPackage,		// 큐빅이 지급 되는 우편
+		
+		// 튜토리얼 클리어 보상 우편
+		eTutoComplete,
+		
+		eMax
+	};
+	
+	//	보상 지급 타입에서 유닛이랑 아이템만 여기에 매핑 하고있음.
+	public enum EReward
+	{
+		// 일반 유닛 매핑
+		eRED_UNIT_1 = 0,
+		eRED_UNIT_2,
+		eRED_UNIT_3,
+		eRED_UNIT_4,
+		eRED_UNIT_5,
+		eRED_UNIT_6,
+		eBLUE_UNIT_1,
+		eBLUE_UNIT_2,
+		eBLUE_UNIT_3,
+		eBLUE_UNIT_4,
+		eBLUE_UNIT_5,
+		eBLUE_UNIT_6,
+		eGREEN_UNIT_1,
+		eGREEN_UNIT_2,
+		eGREEN_UNIT_3,
+		eGREEN_UNIT_4,
+		eGREEN_UNIT_5,
+		eGREEN_UNIT_6,
+		eWHITE_UNIT_1,
+		eWHITE_UNIT_2,
+		eWHITE_UNIT_3,
+		eWHITE_UNIT_4,
+		eWHITE_UNIT_5,
+		eWHITE_UNIT_6,
+		eBLACK_UNIT_1,
+		eBLACK_UNIT_2,
+		eBLACK_UNIT_3,
+		eBLACK_UNIT_4,
+		eBLACK_UNIT_5,
+		eBLACK_UNIT_6,
+		
+		// 일반 아이템 매핑
+		eWEAPON_1,
+		eWEAPON_2,
+		eWEAPON_3,
+		eWEAPON_4,
+		eWEAPON_5,
+		eWEAPON_6,
+		eACCESSORY_1,
+		eACCESSORY_2,
+		eACCESSORY_3,
+		eACCESSORY_4,
+		eACCESSORY_5,
+		eACCESSORY_6,
+		
+		// 진화석 매핑
+		eRED_EVOLUTION_STONE,
+		eBLUE_EVOLUTION_STONE,
+		eGREEN_EVOLUTION_STONE,
+		eWHITE_EVOLUTION_STONE,
+		eBLACK_EVOLUTION_STONE,
+		
+		// 전용 상승석 매핑
+		eRED_ONLY_UPG_UNIT_1,
+		eRED_ONLY_UPG_UNIT_2,
+		eRED_ONLY_UPG_UNIT_3,
+		eRED_ONLY_UPG_UNIT_4,
+		eRED_ONLY_UPG_UNIT_5,
+		eRED_ONLY_UPG_UNIT_6,
+		eBLUE_ONLY_UPG_UNIT_1,
+		eBLUE_ONLY_UPG_UNIT_2,
+		eBLUE_ONLY_UPG_UNIT_3,
+		eBLUE_ONLY_UPG_UNIT_4,
+		eBLUE_ONLY_UPG_UNIT_5,
+		eBLUE_ONLY_UPG_UNIT_6,
+		eGREEN_ONLY_UPG_UNIT_1,
+		eGREEN_ONLY_UPG_UNIT_2,
+		eGREEN_ONLY_UPG_UNIT_3,
+		eGREEN_ONLY_UPG_UNIT_4,
+		eGREEN_ONLY_UPG_UNIT_5,
+		eGREEN_ONLY_UPG_UNIT_6,
+		eWHITE_ONLY_UPG_UNIT_1,
+		eWHITE_ONLY_UPG_UNIT_2,
+		eWHITE_ONLY_UPG_UNIT_3,
+		eWHITE_ONLY_UPG_UNIT_4,
+		eWHITE_ONLY_UPG_UNIT_5,
+		eWHITE_ONLY_UPG_UNIT_6,
+		eBLACK_ONLY_UPG_UNIT_1,
+		eBLACK_ONLY_UPG_UNIT_2,
+		eBLACK_ONLY_UPG_UNIT_3,
+		eBLACK_ONLY_UPG_UNIT_4,
+		eBLACK_ONLY_UPG_UNIT_5,
+		eBLACK_ONLY_UPG_UNIT_6,
+		
+		// 전용 경험치 매핑
+		eRED_ONLY_EXP_UNIT_1,
+		eRED_ONLY_EXP_UNIT_2,
+		eRED_ONLY_EXP_UNIT_3,
+		eRED_ONLY_EXP_UNIT_4,
+		eRED_ONLY_EXP_UNIT_5,
+		eRED_ONLY_EXP_UNIT_6,
+		eBLUE_ONLY_EXP_UNIT_1,
+		eBLUE_ONLY_EXP_UNIT_2,
+		eBLUE_ONLY_EXP_UNIT_3,
+		eBLUE_ONLY_EXP_UNIT_4,
+		eBLUE_ONLY_EXP_UNIT_5,
+		eBLUE_ONLY_EXP_UNIT_6,
+		eGREEN_ONLY_EXP_UNIT_1,
+		eGREEN_ONLY_EXP_UNIT_2,
+		eGREEN_ONLY_EXP_UNIT_3,
+		eGREEN_ONLY_EXP_UNIT_4,
+		eGREEN_ONLY_EXP_UNIT_5,
+		eGREEN_ONLY_EXP_UNIT_6,
+		eWHITE_ONLY_EXP_UNIT_1,
+		eWHITE_ONLY_EXP_UNIT_2,
+		eWHITE_ONLY_EXP_UNIT_3,
+		eWHITE_ONLY_EXP_UNIT_4,
+		eWHITE_ONLY_EXP_UNIT_5,
+		eWHITE_ONLY_EXP_UNIT_6,
+		eBLACK_ONLY_EXP_UNIT_1,
+		eBLACK_ONLY_EXP_UNIT_2,
+		eBLACK_ONLY_EXP_UNIT_3,
+		eBLACK_ONLY_EXP_UNIT_4,
+		eBLACK_ONLY_EXP_UNIT_5,
+		eBLACK_ONLY_EXP_UNIT_6,
+		
+		// 범용 강화 매핑
+		eITEM_ONLY_UPG_1,
+		eITEM_ONLY_UPG_2,
+		eITEM_ONLY_UPG_3,
+		eITEM_ONLY_UPG_4,
+		eITEM_ONLY_UPG_5,
+		eITEM_ONLY_UPG_6,
+		
+		// 범용 유닛 매핑
+		eALL_UNIT_1,
+		eALL_UNIT_2,
+		eALL_UNIT_3,
+		eALL_UNIT_4,
+		eALL_UNIT_5,
+		eALL_UNIT_6,
+		
+		// 범용 아이템 매핑
+		eALL_ITEM_1,
+		eALL_ITEM_2,
+		eALL_ITEM_3,
+		eALL_ITEM_4,
+		eALL_ITEM_5,
+		eALL_ITEM_6,
+		
+		eNONE,
+	};
+}

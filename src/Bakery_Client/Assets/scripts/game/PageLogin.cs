@@ -1,0 +1,9 @@
+using UnityEngine;
+
+using JDefine;
+
+public class PageLogin : GUIPage {
+	public void Awake() {
+		keyEscape = "nothing";
+	}
+}

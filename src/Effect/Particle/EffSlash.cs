@@ -1,0 +1,48 @@
+using System.Xml;
+using UnityEngine;
+
+namespace EffectSys
+{// object of slasher
+    public class EffSlash : EffObj
+    {
+        public float angleStart = -90;
+        public float angleEnd = 90;
+        public float inner = 0.5f;
+
+        public EffSlash(EffTemplate ownerTo, XmlElement elt)
+        {
+            owner = ownerTo;
+            _InheritFrom(elt);
+            _ReadFrom(elt);
+        }
+
+        protected override void _ReadFrom(XmlElement elt)
+        {
+            base._ReadFrom(elt);
+            if(elt.HasAttribute("angleStart"))
+            {
+                angleStart = float.Parse(elt.GetAttribute("angleStart"));
+                angleStart = angleStart/180f * Mathf.PI;
+            }
+            if(elt.HasAttribute("angleEnd"))
+            {
+                angleEnd = float.Parse(elt.GetAttribute("angleEnd"));
+                angleEnd = angleEnd/180 * Mathf.PI;
+            }
+            if(elt.HasAttribute("inner"))
+                inner = float.Parse(elt.GetAttribute("inner"));
+            if (inner <= 0)
+                inner = 0.1f;
+        }
+
+        public override bool CreateChild(Effect owner)
+        {
+            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[3] as GameObject);
+
+            var child = (obj as GameObject).GetComponent<ChildSlash>();
+            child.Init(owner, this);
+            return true;
+        }
+    }
+
+}
