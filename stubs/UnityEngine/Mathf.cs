@@ -1,0 +1,227 @@
+// Stand-in for the Unity engine (UnityEngine.dll): float maths helpers, computed for real.
+using System;
+
+namespace UnityEngine
+{
+    public struct Mathf
+    {
+        public const float PI = MathF.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = MathF.PI / 180f;
+        public const float Rad2Deg = 180f / MathF.PI;
+        public static readonly float Epsilon = float.Epsilon;
+
+        public static float Sin(float f) { return MathF.Sin(f); }
+        public static float Cos(float f) { return MathF.Cos(f); }
+        public static float Tan(float f) { return MathF.Tan(f); }
+        public static float Asin(float f) { return MathF.Asin(f); }
+        public static float Acos(float f) { return MathF.Acos(f); }
+        public static float Atan(float f) { return MathF.Atan(f); }
+        public static float Atan2(float y, float x) { return MathF.Atan2(y, x); }
+        public static float Sqrt(float f) { return MathF.Sqrt(f); }
+        public static float Pow(float f, float p) { return MathF.Pow(f, p); }
+        public static float Exp(float power) { return MathF.Exp(power); }
+        public static float Log(float f) { return MathF.Log(f); }
+        public static float Log(float f, float p) { return MathF.Log(f, p); }
+        public static float Log10(float f) { return MathF.Log10(f); }
+
+        public static float Abs(float f) { return MathF.Abs(f); }
+        public static int Abs(int value) { return Math.Abs(value); }
+
+        public static float Min(float a, float b) { return a < b ? a : b; }
+        public static int Min(int a, int b) { return a < b ? a : b; }
+        public static float Max(float a, float b) { return a > b ? a : b; }
+        public static int Max(int a, int b) { return a > b ? a : b; }
+
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++)
+                if (values[i] < m)
+                    m = values[i];
+            return m;
+        }
+
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++)
+                if (values[i] < m)
+                    m = values[i];
+            return m;
+        }
+
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0)
+                return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++)
+                if (values[i] > m)
+                    m = values[i];
+            return m;
+        }
+
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0)
+                return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++)
+                if (values[i] > m)
+                    m = values[i];
+            return m;
+        }
+
+        public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
+
+        public static float Ceil(float f) { return MathF.Ceiling(f); }
+        public static float Floor(float f) { return MathF.Floor(f); }
+        public static float Round(float f) { return MathF.Round(f); }
+        public static int CeilToInt(float f) { return (int)MathF.Ceiling(f); }
+        public static int FloorToInt(float f) { return (int)MathF.Floor(f); }
+        public static int RoundToInt(float f) { return (int)MathF.Round(f); }
+
+        public static float Clamp(float value, float min, float max)
+        {
+            if (value < min)
+                value = min;
+            else if (value > max)
+                value = max;
+            return value;
+        }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            if (value < min)
+                value = min;
+            else if (value > max)
+                value = max;
+            return value;
+        }
+
+        public static float Clamp01(float value)
+        {
+            if (value < 0f)
+                return 0f;
+            if (value > 1f)
+                return 1f;
+            return value;
+        }
+
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        public static float LerpUnclamped(float a, float b, float t)
+        {
+            return a + (b - a) * t;
+        }
+
+        public static float InverseLerp(float a, float b, float value)
+        {
+            if (a != b)
+                return Clamp01((value - a) / (b - a));
+            return 0f;
+        }
+
+        public static float Repeat(float t, float length)
+        {
+            return Clamp(t - MathF.Floor(t / length) * length, 0f, length);
+        }
+
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - MathF.Abs(t - length);
+        }
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = Repeat(target - current, 360f);
+            if (delta > 180f)
+                delta -= 360f;
+            return delta;
+        }
+
+        public static float LerpAngle(float a, float b, float t)
+        {
+            return a + DeltaAngle(a, b) * Clamp01(t);
+        }
+
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (MathF.Abs(target - current) <= maxDelta)
+                return target;
+            return current + Sign(target - current) * maxDelta;
+        }
+
+        public static float MoveTowardsAngle(float current, float target, float maxDelta)
+        {
+            float delta = DeltaAngle(current, target);
+            if (-maxDelta < delta && delta < maxDelta)
+                return target;
+            return MoveTowards(current, current + delta, maxDelta);
+        }
+
+        public static float SmoothStep(float from, float to, float t)
+        {
+            t = Clamp01(t);
+            t = -2f * t * t * t + 3f * t * t;
+            return to * t + from * (1f - t);
+        }
+
+        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
+        {
+            smoothTime = Max(0.0001f, smoothTime);
+            float omega = 2f / smoothTime;
+            float x = omega * deltaTime;
+            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
+            float change = current - target;
+            float originalTarget = target;
+            float maxChange = maxSpeed * smoothTime;
+            change = Clamp(change, -maxChange, maxChange);
+            target = current - change;
+            float temp = (currentVelocity + omega * change) * deltaTime;
+            currentVelocity = (currentVelocity - omega * temp) * exp;
+            float output = target + (change + temp) * exp;
+            if (originalTarget - current > 0f == output > originalTarget)
+            {
+                output = originalTarget;
+                currentVelocity = (output - originalTarget) / deltaTime;
+            }
+            return output;
+        }
+
+        public static bool Approximately(float a, float b)
+        {
+            return MathF.Abs(b - a) < MathF.Max(1E-06f * MathF.Max(MathF.Abs(a), MathF.Abs(b)), Epsilon * 8f);
+        }
+
+        public static bool IsPowerOfTwo(int value)
+        {
+            return value > 0 && (value & (value - 1)) == 0;
+        }
+
+        public static int NextPowerOfTwo(int value)
+        {
+            int p = 1;
+            while (p < value)
+                p <<= 1;
+            return p;
+        }
+
+        public static int ClosestPowerOfTwo(int value)
+        {
+            int next = NextPowerOfTwo(value);
+            int prev = next >> 1;
+            return (prev > 0 && value - prev < next - value) ? prev : next;
+        }
+    }
+}
