@@ -5,16 +5,6 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-    public enum PrimitiveType
-    {
-        Sphere,
-        Capsule,
-        Cylinder,
-        Cube,
-        Plane,
-        Quad,
-    }
-
     public enum SendMessageOptions
     {
         RequireReceiver,

@@ -79,6 +79,11 @@ namespace UnityEngine
             Player.QueueDestroy(obj);
         }
 
+        public static void Destroy(Object obj, float t)
+        {
+            Player.QueueDestroy(obj, t);
+        }
+
         public static void DestroyObject(Object obj)
         {
             Player.QueueDestroy(obj);

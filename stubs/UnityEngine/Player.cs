@@ -17,6 +17,7 @@ namespace UnityEngine
         static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
         static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
         static readonly List<Object> s_toDestroy = new List<Object>();
+        static readonly List<(Object obj, float time)> s_timedDestroys = new List<(Object, float)>();
         static readonly List<(string name, bool additive, AsyncOperation op)> s_loads = new List<(string, bool, AsyncOperation)>();
         static int s_deferDepth;
         static readonly List<GameObject> s_deferred = new List<GameObject>();
@@ -120,6 +121,14 @@ namespace UnityEngine
             CallAll("LateUpdate");
             Coroutine.ResumeAll(true);
 
+            for (int i = s_timedDestroys.Count - 1; i >= 0; i--)
+            {
+                if (s_timedDestroys[i].time <= Time.time)
+                {
+                    QueueDestroy(s_timedDestroys[i].obj);
+                    s_timedDestroys.RemoveAt(i);
+                }
+            }
             while (s_toDestroy.Count > 0)
             {
                 Object[] batch = s_toDestroy.ToArray();
@@ -151,6 +160,7 @@ namespace UnityEngine
             s_behaviours.Clear();
             s_scenes.Clear();
             s_toDestroy.Clear();
+            s_timedDestroys.Clear();
             s_loads.Clear();
             s_deferred.Clear();
             s_deferredSet.Clear();
@@ -282,6 +292,13 @@ namespace UnityEngine
         {
             if (!Object.IsNull(obj) && !s_toDestroy.Contains(obj))
                 s_toDestroy.Add(obj);
+        }
+
+        // Destroyed at the end of the frame once t seconds of game time have passed.
+        internal static void QueueDestroy(Object obj, float t)
+        {
+            if (!Object.IsNull(obj))
+                s_timedDestroys.Add((obj, Time.time + t));
         }
 
         internal static void DestroyNow(Object obj)

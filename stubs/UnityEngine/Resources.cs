@@ -54,10 +54,12 @@ namespace UnityEngine
                 prefab.isPlaceholder = true;
                 return prefab;
             }
-            if (type == typeof(Texture))
+            if (type == typeof(Texture) || type == typeof(Texture2D))
                 return new Texture2D(2, 2);
-            if (type == typeof(Texture2D) || type == typeof(AudioClip) || type == typeof(Material))
-                return (Object)Activator.CreateInstance(type, true);
+            if (type == typeof(AudioClip))
+                return new AudioClip();
+            if (type == typeof(Material))
+                return new Material(Shader.Find("Diffuse"));
             return null;
         }
 
