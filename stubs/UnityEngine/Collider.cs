@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine (UnityEngine.dll): colliders hold their shape; nothing is simulated.
+namespace UnityEngine
+{
+    public class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(transform.position, Vector3.zero); }
+        }
+
+        // Physics is not simulated: a ray never hits.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+
+        // World-space box around the collider's box as its transform places it.
+        public override Bounds bounds
+        {
+            get
+            {
+                Matrix4x4 m = transform.localToWorldMatrix;
+                Vector3 e = size * 0.5f;
+                Bounds result = new Bounds(m.MultiplyPoint3x4(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                {
+                    Vector3 corner = new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
+                    result.Encapsulate(m.MultiplyPoint3x4(center + corner));
+                }
+                return result;
+            }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+    }
+}
