@@ -1,0 +1,13 @@
+// Stand-in for the NGUI library (Tasharen): TweenPosition, tweens the local position of its object.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localPosition = from * (1f - factor) + to * factor;
+	}
+}

@@ -1,0 +1,10 @@
+// Stand-in for the NGUI library (Tasharen): UIButtonColor, the colours a button takes when pressed (no pointer here).
+using UnityEngine;
+
+public class UIButtonColor : UIWidgetContainer
+{
+	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
+	public float duration = 0.2f;
+
+	public Color defaultColor { get; set; } = Color.white;
+}

@@ -1,0 +1,24 @@
+// Stand-in for the NGUI library (Tasharen): UIInput, a text field: its value and whether it has the keyboard focus.
+using UnityEngine;
+
+public class UIInput : MonoBehaviour
+{
+	bool mSelected = false;
+
+	public string value = "";
+
+	// Game's addition to NGUI: called when the field loses the focus without a submit.
+	public EventDelegate.Callback onCanceled;
+
+	public bool isSelected
+	{
+		get { return mSelected; }
+		set
+		{
+			bool wasSelected = mSelected;
+			mSelected = value;
+			if (wasSelected && !value && onCanceled != null)
+				onCanceled();
+		}
+	}
+}
