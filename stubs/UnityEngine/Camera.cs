@@ -6,13 +6,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        static readonly List<Camera> s_cameras = new List<Camera>();
-
-        public Camera()
-        {
-            s_cameras.Add(this);
-        }
-
         public Color backgroundColor { get; set; } = new Color(0.192f, 0.302f, 0.475f, 0.02f);
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
@@ -40,11 +33,18 @@ namespace UnityEngine
         {
             get
             {
-                s_cameras.RemoveAll(c => !c);
                 List<Camera> live = new List<Camera>();
-                foreach (Camera cam in s_cameras)
-                    if (cam.enabled && cam.gameObject != null && cam.gameObject.activeInHierarchy)
-                        live.Add(cam);
+                foreach (GameObject go in Player.SceneObjects())
+                {
+                    if (!go || !go.activeInHierarchy)
+                        continue;
+                    foreach (Component c in go.m_components)
+                    {
+                        Camera cam = c as Camera;
+                        if (cam && cam.enabled)
+                            live.Add(cam);
+                    }
+                }
                 live.Sort((a, b) => a.depth.CompareTo(b.depth));
                 return live.ToArray();
             }
