@@ -27,6 +27,7 @@ namespace SceneSys
 
         void Awake()
         {
+            JPage.obj = this;
             for (int i = 0; i < m_pagePrefList.Length; i++)
             {
                 if (m_pagePrefList[i] == null)
@@ -213,7 +214,7 @@ namespace SceneSys
             newPage.GetComponent<GUIPage>().OnFocus();
 
             if (!newPage.GetComponent<GUIPage>().m_bTutorialPopup)
-                JTuto.obj.Check(SceneSys.JDict.ETutoCheck.ePopupOpen, newPage.name);
+                JTuto.obj.Check(JDict.ETutoCheck.ePopupOpen, newPage.name);
 
             return newPage.GetComponent<GUIPage>();
         }
