@@ -1,5 +1,4 @@
 using UnityEngine;
-using Facility;
 using JDefine;
 using JClass;
 using JDict;

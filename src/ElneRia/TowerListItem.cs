@@ -1,10 +1,7 @@
 using UnityEngine;
-using Facility;
-using PartySys;
 using JDict;
 using JDefine;
 using ContainerSys;
-using StageSys;
 
 public class TowerListItem : Frame
 {

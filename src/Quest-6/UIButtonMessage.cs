@@ -129,7 +129,7 @@ public class UIButtonMessage : MonoBehaviour
 		}
 	}
 
-	public void SetEventKey(string keyTo, string[] cmdsTo, float[] valsTo)
+	public void SetEventKey(string keyTo, string[] cmdsTo = null, float[] valsTo = null)
 	{
 		if (keyTo.Length == 0)
 			return;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using JWebProtocol;
 
 /// <summary>
 /// PVP결과 팝업 

@@ -146,7 +146,7 @@ namespace JDict
                 nStep.m_byMoneyType = Convert.ToByte(item["RewardType"]);
                 nStep.m_nMoneyValue = Convert.ToInt32(item["RewardValue"]);
 
-                if (nStep.m_byMoneyType >= (Byte)EMONEYType.eMaxValue)
+                if (nStep.m_byMoneyType >= (Byte)JClass.EMoneyType.eMax)
                     return false;
 
                 nValue.m_dictStep.Add(byStep, nStep);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using SceneSys;
 using ContainerSys;
-using UIWidgets;
 
 namespace EventSys
 {

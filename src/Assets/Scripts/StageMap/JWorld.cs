@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 using JDefine;
-using JMiniDumpSys;
 
 /// <summary>
 /// 게임 전체를 담당하는 최상위 서브 시스템

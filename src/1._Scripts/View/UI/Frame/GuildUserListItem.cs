@@ -1,5 +1,6 @@
 using UnityEngine;
 using JClass;
+using JDict;
 using JDefine;
 
 public class GuildUserListItem : Frame

@@ -1,6 +1,5 @@
 using EffectSys;
 using JClass;
-using JData;
 using UnityEngine;
 
 public class PopupItemOverlimit : GUIPage

@@ -1,6 +1,5 @@
 using EffectSys;
 using JClass;
-using JData;
 using System;
 using System.Linq;
 using UnityEngine;
@@ -151,7 +150,7 @@ public class PopupItemUpgrade : GUIPage
 
 		int iNeedGold = 0;
 	
-		JData.JDict.JDictItemInfo dictItemInfo = JData.Item.GetItemInfo((short)JBaseItem.m_sItemID);
+		JDict.JDictItemInfo dictItemInfo = JData.Item.GetItemInfo((short)JBaseItem.m_sItemID);
 
 		if (dictItemInfo != null)
 		{

@@ -1,4 +1,3 @@
-using JData;
 using System;
 
 using UnityEngine;

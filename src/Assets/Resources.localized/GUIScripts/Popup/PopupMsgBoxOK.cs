@@ -1,5 +1,4 @@
 using UnityEngine;
-using JData;
 using JClass;
 using ContainerSys;
 using EffectSys;

@@ -102,7 +102,7 @@ namespace EventSys
 					attr = targetAttr;
 			}
 		}
-		public void Run( Transform transUnit )
+		public void Run( Transform transUnit = null )
 		{
 			dicRunable.TryGetValue( key, out runable );
 			if( runable == null ) {

@@ -1,10 +1,7 @@
 using UnityEngine;
 using JDefine;
-using JWeb;
-using JGlobal;
 using JNetSys;
 using SceneSys;
-using JData;
 
 public class PopupChangeChatChannel : GUIPageTiny
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JGlobal;
 using JDict;
 using JClass;
 

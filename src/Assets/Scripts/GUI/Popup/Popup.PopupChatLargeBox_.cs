@@ -1,11 +1,7 @@
 using System.Collections.Generic;
 using ContainerSys;
-using JData;
 using JDict;
 using JDefine;
-using Global;
-using JUISys;
-using JWeb;
 using JNetSys;
 using SceneSys;
 using UnityEngine;

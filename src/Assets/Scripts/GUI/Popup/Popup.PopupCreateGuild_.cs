@@ -1,6 +1,5 @@
 using UnityEngine;
 using SceneSys;
-using JData;
 
 public class PopupCreateGuild : GUIPage
 {

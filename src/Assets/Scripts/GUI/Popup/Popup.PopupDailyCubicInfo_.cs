@@ -3,7 +3,6 @@ using SceneSys;
 using JDefine;
 using JClass;
 using JNetSys;
-using Global;
 
 public class PopupDailyCubicInfo : GUIPageTiny
 {

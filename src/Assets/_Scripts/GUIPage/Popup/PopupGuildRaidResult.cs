@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using ContainerSys;
 using EventSys;
-using GUIMgr;
 using JDefine;
 using SceneSys;
 using UnityEngine;
@@ -73,7 +72,7 @@ public class PopupGuildRaidResult : GUIPage
     base.Start();
 
     GameObject framePrefab = GUIContainer.single.GetGUI("frameresulttitle");
-    GameObject defframe = GUIMgr.GUIMgr.single.Create(framePrefab);
+    GameObject defframe = GUIMgr.single.Create(framePrefab);
     var tt = defframe.GetComponent<FrameResultTitle>();
     tt.title = Strings.GetSTR("UI0255");
     tt.final_height = 360f;

@@ -1,5 +1,4 @@
 using ContainerSys;
-using GUIMgr;
 using JClass;
 using UnityEngine;
 
@@ -20,7 +19,7 @@ public class PopupGuildRaidRewardInfo : GUIPage
 
     for (int i = 1; i <= nSize; ++i)
     {
-      GameObject objClone = GUIMgr.GUIMgr.single.Create(GUIContainer.single.GetGUI("FrameGuildRaidReward"));
+      GameObject objClone = GUIMgr.single.Create(GUIContainer.single.GetGUI("FrameGuildRaidReward"));
       objClone.name = "{index:" + i + "}";
       objClone.transform.parent = transform;
 

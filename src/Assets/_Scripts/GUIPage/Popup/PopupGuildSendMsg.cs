@@ -1,7 +1,6 @@
 using UnityEngine;
 using ContainerSys;
 using EventSys;
-using GUIMgr;
 using JNetSys;
 
 public class PopupGuildSendMsg : GUIPage 

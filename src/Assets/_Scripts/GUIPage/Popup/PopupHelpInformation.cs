@@ -29,7 +29,7 @@ public class PopupHelpInformation : GUIPage
         GameObject.Destroy(m_objPrefab);
       }
 
-      m_objPrefab = GUIMgr.GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetTip(value));
+      m_objPrefab = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetTip(value));
       if (m_objPrefab)
       {
         m_objPrefab.transform.parent = m_uiTipPrefab.transform;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ContainerSys;
 using EventSys;
-using GUIMgr;
 using JNetSys;
 
 /// <summary>
@@ -27,7 +26,7 @@ public class PopupItemEvolution : GUIPage
 
   public void Awake()
   {
-    m_itemInvenList = GUIMgr.GUIMgr.single.Create(GUIContainer.single.GetGUI("ItemInvenList")).GetComponent<ItemInvenList>();
+    m_itemInvenList = GUIMgr.single.Create(GUIContainer.single.GetGUI("ItemInvenList")).GetComponent<ItemInvenList>();
     m_itemInvenList.transform.parent = transform;
     m_itemInvenList.transform.localScale = new Vector3(1f, 1f, 1f);
     m_itemInvenList.transform.localPosition = new Vector3(340f, -35f, 0f);

@@ -1,7 +1,6 @@
 using UnityEngine;
 using ContainerSys;
 using EventSys;
-using GUIMgr;
 using JNetSys;
 
 public class PopupItemInfo : GUIPageTiny 
@@ -41,7 +40,7 @@ public class PopupItemInfo : GUIPageTiny
     m_uiOverlimitInfo = Any.GetChild<UILabel>( trsInfo, "overlimit" );
     
     Transform trsSlot = trsInfo.FindChild("Slot");
-    GameObject objSlot = GUIMgr.GUIMgr.single.Create(GUIContainer.single.GetGUI("FrameItemSlot"));
+    GameObject objSlot = GUIMgr.single.Create(GUIContainer.single.GetGUI("FrameItemSlot"));
     objSlot.transform.parent = trsSlot;
     objSlot.transform.localScale = Vector3.one;
     objSlot.transform.localPosition = Vector3.zero;

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using AssemblyCSharp;
-using JLib;
-using Event = JEvent.EventSystem;
 using Random = UnityEngine.Random;
 
 public class PopupOption : GUIPage

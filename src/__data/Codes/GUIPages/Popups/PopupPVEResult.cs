@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using JClass;
 using JDict;
-using Event = JEvent.EventSystem;
-using JLib;
 using WorldSys;
 
 public class PopupPVEResult : GUIPage

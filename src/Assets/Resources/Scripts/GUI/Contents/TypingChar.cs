@@ -1,5 +1,4 @@
 using UnityEngine;
-using PartySys;
 
 public class TypingChar : MonoBehaviour
 {

@@ -2,7 +2,6 @@ using System.IO;
 using UnityEngine;
 using ContainerSys;
 using JDefine;
-using SchemaSys;
 using EventSys;
 using JClass;
 using SceneSys;
@@ -227,7 +226,7 @@ public class PopupUnitInfo : GUIPage
             btnPartyAllOut.ButtonEnable(true);
         }
 
-        EChkFlag chk = Info.UnitCheckEnable(Info._selectedUnitUID, EChkFlag.Upgrade | EChkFlag.Levelup | EChkFlag.Evolution | EChkFlag.Overlimit);
+        int chk = Info.UnitCheckEnable(Info._selectedUnitUID, EChkFlag.Upgrade | EChkFlag.Levelup | EChkFlag.Evolution | EChkFlag.Overlimit);
 
         bool isLevelUpEnalbe = (chk & EChkFlag.Levelup)     != 0;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using JDefine;
-using StageSys;
 using ContainerSys;
 using EventSys;
 using JClass;

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using JCommonValue;
 using ContainerSys;
 
 

@@ -1,6 +1,7 @@
 using UnityEngine;
 using JDefine;
 using JClass;
+using JDict;
 
 public class GuildRaidRankItem : Frame
 {

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using SceneSys;
 using ContainerSys;
-using UIWidgets;
 
 namespace EventSys
 {

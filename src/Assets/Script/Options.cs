@@ -1,0 +1,8 @@
+// Keys of the user options (Any.options) used by the chat.
+public static class Options
+{
+	public enum OptionsKey
+	{
+		ChatAlarmHide = Any.OptName.ChatAlarmHide,
+	}
+}
