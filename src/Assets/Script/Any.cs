@@ -19,13 +19,13 @@ public static class Any
 
 	public enum OPT
 	{
-		VIBRATION		= OptName.Vibration,
-		BATTLE_BOOST	= OptName.BattleBoost,
+		VIBRATION		= (int)OptName.Vibration,
+		BATTLE_BOOST	= (int)OptName.BattleBoost,
 	}
 
 	public enum OPTION
 	{
-		bUNLOOK_SECRETSTR	= OptName.UnlookSecretStr,
+		bUNLOOK_SECRETSTR	= (int)OptName.UnlookSecretStr,
 	}
 
 	// Sprite names of the costs, in the order of JClass.EMoneyType.

@@ -3,6 +3,6 @@ public static class Options
 {
 	public enum OptionsKey
 	{
-		ChatAlarmHide = Any.OptName.ChatAlarmHide,
+		ChatAlarmHide = (int)Any.OptName.ChatAlarmHide,
 	}
 }
