@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using UnityEngine;
-using Stat;
+using UnitAttr = Stat.UnitAttr;
 
 namespace EffectSys
 {

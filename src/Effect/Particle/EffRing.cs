@@ -1,7 +1,6 @@
 using System.Xml;
 using UnityEngine;
 
-using Stat;
 
 namespace EffectSys
 {// object of ring
