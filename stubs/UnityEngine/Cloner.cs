@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine.dll): the copy made by Object.Instantiate.
-// Scripts keep what Unity serializes (public or [SerializeField] fields of serializable types),
+// Scripts keep what Unity serializes (public or [SerializeField] fields of serializable types,
+// and public auto-properties),
 // engine components keep all their fields; references into the copied tree point at the copies.
 using System;
 using System.Collections;
@@ -110,9 +111,18 @@ namespace UnityEngine
         {
             if (f.IsNotSerialized || f.IsInitOnly)
                 return false;
-            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
+            if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true) && !IsPublicAutoProperty(f))
                 return false;
             return IsSerializableType(f.FieldType);
+        }
+
+        // Stand-ins (NGUI...) keep their state in auto-properties where Unity has serialized fields.
+        static bool IsPublicAutoProperty(FieldInfo f)
+        {
+            if (!f.Name.StartsWith("<") || !f.Name.EndsWith(">k__BackingField"))
+                return false;
+            PropertyInfo p = f.DeclaringType.GetProperty(f.Name.Substring(1, f.Name.Length - 17), Flags);
+            return p != null && p.GetMethod != null && p.GetMethod.IsPublic;
         }
 
         static bool IsSerializableType(Type t)
