@@ -9,8 +9,8 @@ public class EventDelegate
 {
 	public delegate void Callback();
 
-	MonoBehaviour mTarget;
-	string mMethodName;
+	[SerializeField] MonoBehaviour mTarget;
+	[SerializeField] string mMethodName;
 	Callback mCachedCallback;
 
 	// Unity's serializer creates the instances of serialized EventDelegate fields with this.
@@ -31,14 +31,17 @@ public class EventDelegate
 		mMethodName = methodName;
 	}
 
+	// Changing the target or the method name drops a callback given to the constructor.
 	public MonoBehaviour target
 	{
 		get { return mTarget; }
+		set { mTarget = value; mCachedCallback = null; }
 	}
 
 	public string methodName
 	{
 		get { return mMethodName; }
+		set { mMethodName = value; mCachedCallback = null; }
 	}
 
 	public bool isValid

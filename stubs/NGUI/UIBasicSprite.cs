@@ -3,7 +3,7 @@ using UnityEngine;
 
 public abstract class UIBasicSprite : UIWidget
 {
-	protected float mFillAmount = 1f;
+	[SerializeField] protected float mFillAmount = 1f;
 
 	public float fillAmount
 	{

@@ -6,5 +6,11 @@ public class UIButtonColor : UIWidgetContainer
 	public Color pressed = new Color(0.7f, 0.7f, 0.7f, 1f);
 	public float duration = 0.2f;
 
-	public Color defaultColor { get; set; } = Color.white;
+	[SerializeField] Color mDefaultColor = Color.white;
+
+	public Color defaultColor
+	{
+		get { return mDefaultColor; }
+		set { mDefaultColor = value; }
+	}
 }

@@ -11,8 +11,8 @@ public class UILabel : UIWidget
 		ResizeFreely,
 	}
 
-	string mText = "";
-	Overflow mOverflow = Overflow.ShrinkContent;
+	[SerializeField] string mText = "";
+	[SerializeField] Overflow mOverflow = Overflow.ShrinkContent;
 
 	public int fontSize = 16;
 	public FontStyle fontStyle;
@@ -55,11 +55,11 @@ public class UILabel : UIWidget
 		height = lines.Length * fontSize;
 	}
 
-	// Breaks the text into lines no wider than the widget (at spaces where it can); true when it fits the height.
+	// Breaks the text into lines no wider than the widget (at spaces where it can); false when a word alone is wider.
 	public bool Wrap(string text, out string final)
 	{
 		StringBuilder sb = new StringBuilder();
-		int lineCount = 0;
+		bool fits = true;
 		foreach (string paragraph in (text ?? "").Split('\n'))
 		{
 			string line = "";
@@ -69,18 +69,18 @@ public class UILabel : UIWidget
 				if (line.Length > 0 && LineWidth(StripMarkup(candidate.TrimEnd())) > width)
 				{
 					sb.Append(line.TrimEnd()).Append('\n');
-					lineCount++;
 					line = word.TrimStart();
 				}
 				else
 					line = candidate;
+				if (LineWidth(StripMarkup(line.TrimEnd())) > width)
+					fits = false;
 			}
 			sb.Append(line).Append('\n');
-			lineCount++;
 		}
 		sb.Length--;
 		final = sb.ToString();
-		return lineCount * fontSize <= height;
+		return fits;
 	}
 
 	// Words keep their trailing space; a wide (CJK) character is a word by itself.

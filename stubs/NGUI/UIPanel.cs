@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class UIPanel : UIRect
 {
-	float mAlpha = 1f;
-	int mDepth = 0;
+	[SerializeField] float mAlpha = 1f;
+	[SerializeField] int mDepth = 0;
 
 	// Centre (x, y) and size (z = width, w = height) of the clipped area.
 	public Vector4 baseClipRegion = Vector4.zero;

@@ -3,5 +3,11 @@ using UnityEngine;
 
 public class UISprite : UIBasicSprite
 {
-	public string spriteName { get; set; }
+	[SerializeField] string mSpriteName;
+
+	public string spriteName
+	{
+		get { return mSpriteName; }
+		set { mSpriteName = value; }
+	}
 }

@@ -3,7 +3,25 @@ using UnityEngine;
 
 public class UITexture : UIBasicSprite
 {
-	public Texture mainTexture { get; set; }
-	public Material material { get; set; }
-	public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+	[SerializeField] Texture mTexture;
+	[SerializeField] Material mMat;
+	[SerializeField] Rect mRect = new Rect(0f, 0f, 1f, 1f);
+
+	public Texture mainTexture
+	{
+		get { return mTexture; }
+		set { mTexture = value; }
+	}
+
+	public Material material
+	{
+		get { return mMat; }
+		set { mMat = value; }
+	}
+
+	public Rect uvRect
+	{
+		get { return mRect; }
+		set { mRect = value; }
+	}
 }

@@ -1,5 +1,13 @@
 // Stand-in for the NGUI library (Tasharen): UIToggle, an on/off control (check box, tab).
+using UnityEngine;
+
 public class UIToggle : UIWidgetContainer
 {
-	public bool value { get; set; }
+	[SerializeField] bool mValue;
+
+	public bool value
+	{
+		get { return mValue; }
+		set { mValue = value; }
+	}
 }

@@ -86,7 +86,7 @@ public abstract class UITweener : MonoBehaviour
 			enabled = false;
 			EventDelegate.Execute(onFinished);
 			if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
-				eventReceiver.SendMessage(callWhenFinished);
+				eventReceiver.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
 		}
 		else
 			Sample(mFactor, false);
