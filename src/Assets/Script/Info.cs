@@ -959,7 +959,7 @@ public class Info
 	public static short		sMaxChatChannel	= 0;					// max chat channel
 	public static short		sMaxChatContent	= 100;
 	public static EChatTabType	eCurChatTabType = EChatTabType.eMax;	// current normal chat tab type
-	public enum EChatTabType { eChatNormal, eChatGuild, eMax }
+	public enum EChatTabType { eChatNormal, eChatGuild, eMax, ChatTabMax = eMax }
 
 	public static List<ChatContent> listChatContent = new List<ChatContent>();
 	public static List<ChatContent> listGuildChatContent = new List<ChatContent>();

@@ -10,6 +10,11 @@ namespace UnitSys
 {
 	public class StateSkill
 	{
+		public static class USE_CHARGE
+		{
+			public const int UC_ONE = 1;
+		}
+
 		private UnitBattle owner;
 		
 		public JDictSkillInfo info;

@@ -23,7 +23,12 @@ namespace UnitSys
 		Idle,		//idle mode
 		Sick,		//people be injured
 		Show,		//show off
-		Max
+		Max,
+
+		None		= Unknown,
+		Attack_0	= AtkNor,	// normal attack, then skills 1 and 2
+		Attack_1	= AtkSpc1,
+		Attack_2	= AtkSpc2,
 	};
 
 

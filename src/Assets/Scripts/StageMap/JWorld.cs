@@ -28,6 +28,7 @@ namespace WorldSys
 		TargetSelected,
 		WaittingResult,
 		Fail,
-		Victory
+		Victory,
+		Setup
 	};
 }

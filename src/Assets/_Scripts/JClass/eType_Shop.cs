@@ -64,6 +64,21 @@ namespace JClass
 		eItemCounpon_2_5,		// 레어 무기, 고급스러운 무기
 		eItemCounpon_4_6,		// 화려한 무기, 착용형 무기 확정권
 		
+		eCoupon_Upgrade,
+		eCoupon_Evolve,
+		ePmc,
+		eLittleBear,
+		eAncientGearMedal,
+		eGoldSmith,
+		ePoint,
+		ePack,
+		eEquipPack,
+		ePostReward,
+		
+		cardUnit5 = eUnitCounpon_1,				// first unit coupon
+		cardUnit5UnitCoupon = eUnitCounpon_4_6,	// last unit coupon
+		cardUnit5ItemCoupon = eItemCounpon_4_6,	// last item coupon
+		
 		eMax = 100,
 	}
 	

@@ -34,7 +34,10 @@ namespace JDict
 		eDunGuildRaid,
 		eDunWorldBoss,
 		eDunTower,
-		eMAX
+		eMAX,
+
+		eDunNormal = eDunAdv,
+		eNORMAL = eDunAdv,
 	}
 	public enum EDunLv
 	{

@@ -6,6 +6,9 @@ namespace JDict
 	{
 		eITEM_WEAPON=0,
 		eITEM_ACCESSORY,
-		eMAX
+		eMAX,
+
+		eWeapon = eITEM_WEAPON,
+		eITEM_MAX = eMAX,
 	}
 }

@@ -10,7 +10,10 @@ namespace JDict
 		eWHITE,
 		eBLACK,
 		eNONE,
-		eMAX
+		eMAX,
+
+		eALL = eNONE,		// number of colour attributes
+		eMaxValue = eNONE,
 	}
 
 	public enum EUnitClass
@@ -22,5 +25,12 @@ namespace JDict
 		ePR,
 		eMON,
 		eBOSS,
+
+		ePhy = eGN,		// front line class
+	}
+
+	// Ability type of an effect (JDictEffective.m_nType); the values are the tables'.
+	public enum EUnitAbility
+	{
 	}
 }

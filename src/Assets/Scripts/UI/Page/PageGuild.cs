@@ -93,7 +93,9 @@ public class PageGuild : GUIPage {
 		eGuildReqUser,
 		eGuildChangeUserGrade,
 
-		eMax
+		eMax,
+
+		eGuildSearch = eGuildRequest,	// guilds I asked to join
 	}
 
 	public enum EInfoTabType

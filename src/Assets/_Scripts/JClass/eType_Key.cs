@@ -1,0 +1,11 @@
+namespace JClass
+{
+	// Compass keys shown in the upper menu
+	public enum EKeyType
+	{
+		eKeyAdv = 0,
+		eKeyBoss,
+		eKeyPVP,
+		eKeyWeekly,
+	}
+}
