@@ -107,6 +107,26 @@ namespace UnityEngine
             return t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform);
         }
 
+        // As Unity's serializer does for a new script: serialized strings, arrays, lists and classes are never null.
+        internal static void FillSerializedDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(Flags | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsLiteral || !IsSerialized(f) || f.GetValue(c) != null)
+                        continue;
+                    Type ft = f.FieldType;
+                    if (ft == typeof(string))
+                        f.SetValue(c, string.Empty);
+                    else if (ft.IsArray)
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (!typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
         static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized || f.IsInitOnly)

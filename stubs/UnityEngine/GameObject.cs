@@ -113,6 +113,7 @@ namespace UnityEngine
                 Component.s_attachTo = null;
             }
             c.m_gameObject = this;
+            Cloner.FillSerializedDefaults(c);
             m_components.Add(c);
             Player.ComponentAdded(c);
             return c;
