@@ -1,0 +1,29 @@
+using UnityEngine;
+
+namespace EffectSys
+{
+	// Particle part: emits its amount over its duration; each particle lives 'life' seconds
+	public class ChildParticle : EffChild
+	{
+		public EffParticle particle;
+		public int emitted = 0;
+		private float timeStart;
+
+		public void Init(Effect owner, EffParticle obj)
+		{
+			base.Init(owner, obj);
+			particle = obj;
+			timeStart = Time.time;
+		}
+
+		void Update()
+		{
+			float t = Time.time - timeStart - particle.time;
+			if (t < 0f)
+				return;
+			int should = particle.duration > 0f ? Mathf.Min(particle.amount, Mathf.CeilToInt(particle.amount * t / particle.duration)) : particle.amount;
+			if (should > emitted)
+				emitted = should;
+		}
+	}
+}
