@@ -8,6 +8,11 @@ public class Frame : MonoBehaviour
 
 	public virtual void Start()
 	{
+		Refresh();
+	}
+
+	public void Refresh()
+	{
 		Refresh(objInfo);
 	}
 
