@@ -105,7 +105,7 @@ namespace UnitSys
 			List<Renderer> listRenderer = new List<Renderer>();
 			foreach (Renderer r in GetComponentsInChildren<Renderer>())
 			{
-				if (transShadow && r.transform.IsChildOf(transShadow))
+				if (_is_under(r.transform, transShadow))
 					continue;
 				listRenderer.Add(r);
 				listShaderOrigin.Add(r.material.shader);
@@ -116,6 +116,16 @@ namespace UnitSys
 
 			if (catAniInit != AniCat.Unknown)
 				PlayAnimation(catAniInit);
+		}
+
+		private static bool _is_under(Transform tr, Transform trRoot)
+		{
+			for (; tr != null && trRoot != null; tr = tr.parent)
+			{
+				if (tr == trRoot)
+					return true;
+			}
+			return false;
 		}
 
 		protected virtual void Update()
