@@ -93,6 +93,10 @@ namespace EffectSys
 
 		void Update()
 		{
+			// the object copied for each effect is not one
+			if (template == null)
+				return;
+
 			float t = now - timeStart - delay;
 			if (t < 0f)
 				return;

@@ -18,6 +18,8 @@ namespace EffectSys
 
 		void Update()
 		{
+			if (particle == null)
+				return;
 			float t = Time.time - timeStart - particle.time;
 			if (t < 0f)
 				return;

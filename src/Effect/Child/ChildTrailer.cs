@@ -18,6 +18,8 @@ namespace EffectSys
 
 		void Update()
 		{
+			if (trail == null)
+				return;
 			listPos.Add(transform.position);
 			listTime.Add(Time.time);
 			while (listTime.Count > 0 && listTime[0] < Time.time - trail.trace_sec)

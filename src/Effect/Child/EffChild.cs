@@ -41,7 +41,7 @@ namespace EffectSys
 
 		void LateUpdate()
 		{
-			if (billboard && EffManager.single.trCamera)
+			if (billboard && EffManager.exist && EffManager.single.trCamera)
 				transform.rotation = EffManager.single.trCamera.rotation;
 		}
 	}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace WorldSys
 {
-	// Battle slot of a character (GUIMgr.Create with the unit): shows its HP gauge until hidden
+	// Battle slot of a character (GUIMgr.Create with the unit); its HP gauge (child "HPGauge") is hidden when the battle ends
 	public class FrameCharSlot : Frame
 	{
 		public void HideHPGauge()
