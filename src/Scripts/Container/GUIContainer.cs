@@ -1,16 +1,12 @@
 using UnityEngine;
-using System.Collections.Generic;
 
 namespace ContainerSys
 {
-	// Prefabs of the GUI frames and of the help tips, loaded from Resources by name.
+	// Prefabs of the GUI frames (Resources/GUI) and of the help tips (Resources/Tip), by name.
 	public class GUIContainer : MonoBehaviour
 	{
 		private static bool created = false;
 		private static GUIContainer _instance = null;
-
-		Dictionary<string, GameObject> dicGUI = new Dictionary<string, GameObject>();
-		Dictionary<string, GameObject> dicTip = new Dictionary<string, GameObject>();
 
 		void Awake()
 		{
@@ -42,26 +38,12 @@ namespace ContainerSys
 
 		public GameObject GetGUI(string name)
 		{
-			return Get(dicGUI, "GUI/", name);
+			return Resources.Load<GameObject>("GUI/" + name);
 		}
 
 		public GameObject GetTip(string name)
 		{
-			return Get(dicTip, "Tip/", name);
-		}
-
-		GameObject Get(Dictionary<string, GameObject> dic, string folder, string name)
-		{
-			GameObject prefab;
-			if (!dic.TryGetValue(name.ToLower(), out prefab))
-			{
-				prefab = Resources.Load(folder + name) as GameObject;
-				if (prefab == null)
-					Debug.LogError("can't found gui '" + name + "'");
-				else
-					dic.Add(name.ToLower(), prefab);
-			}
-			return prefab;
+			return Resources.Load<GameObject>("Tip/" + name);
 		}
 	}
 }
