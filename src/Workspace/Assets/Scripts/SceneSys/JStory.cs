@@ -32,7 +32,7 @@ namespace SceneSys
 			if (listStory == null)
 				return;
 
-			long nHistory = Info.jAccountInfo.m_nStoryHistory;
+			int nHistory = Info.jAccountInfo.m_nStoryHistory;
 			foreach (int nStoryID in listStory)
 			{
 				JDictStoryInfo info = JData.Story.GetStoryInfo(nStoryID);

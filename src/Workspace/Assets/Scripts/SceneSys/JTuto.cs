@@ -184,7 +184,7 @@ namespace SceneSys
 				m_lastTask = null;
 				m_unTutoHistory |= task.m_unHistoryID;
 				if (Info.jAccountInfo != null)
-					Info.jAccountInfo.m_nTutoHistory = (long)m_unTutoHistory;
+					Info.jAccountInfo.m_nTutoHistory = (int)m_unTutoHistory;
 			}
 			else
 			{
