@@ -27,6 +27,7 @@ namespace WorldSys
 		TargetSelected,
 		WaittingResult,
 		Fail,
-		Victory
+		Victory,
+		Setup
 	};
 }
