@@ -499,7 +499,7 @@ namespace SceneSys
             if (m_getPage != null && m_getPage.GetComponent<PopupMsgBoxOK>() != null)
                 m_getPage.GetComponent<PopupMsgBoxOK>().setInfo(strDesc, keyYes, keyNo);
         }
-        public void MsgBoxYesorNo(string strDesc, string key, string[] cmds, float[] vals)
+        public void MsgBoxYesorNo(string strDesc, string key, string[] cmds, float[] vals = null)
         {
             GUIPage m_getPage = OpenPopup("PopupMsgBoxOK");
             if (m_getPage != null && m_getPage.GetComponent<PopupMsgBoxOK>() != null)

@@ -105,7 +105,7 @@ public class ItemInvenList : Frame
             = new List<KeyValuePair<JClass.JItemInfo, JDict.JDictItemInfo>>();
         var itemEnum = Info.jAccountInfo.m_dictItem.GetEnumerator();
         while (itemEnum.MoveNext()) {
-            JClass.JItemInfo jItemInfo = (JClass.JItemInfo)itemEnum.Value;
+            JClass.JItemInfo jItemInfo = (JClass.JItemInfo)itemEnum.Current.Value;
             JDict.JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo((short)jItemInfo.m_sItemID);
             if (jDictItemInfo == null) {
                 Debug.LogError("Invalid Item! DictItemInfo is not exist! " + jItemInfo.m_sItemID);

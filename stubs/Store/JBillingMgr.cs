@@ -1,57 +1,54 @@
 // Stand-in for the in-app billing plugin (Google Play store wrapper): no purchase is ever paid, except when a test sets s_bTestPaid.
 using UnityEngine;
 
-namespace JBilling
+public class JBillingMgr
 {
-    public class JBillingMgr
+    public static JBillingMgr Obj = new JBillingMgr();
+
+    // Set only by tests: the store then pays every purchase.
+    public static bool s_bTestPaid = false;
+
+    public string m_strPlatformID = BundleHelper.GetPlatformID();
+
+    bool m_bInit = false;
+    string m_strProductID = string.Empty;
+    bool m_bDailyPackage = false;
+
+    public void Init()
     {
-        public static JBillingMgr Obj = new JBillingMgr();
+        m_bInit = true;
+    }
 
-        // Set only by tests: the store then pays every purchase.
-        public static bool s_bTestPaid = false;
+    public bool IsInit()
+    {
+        return m_bInit;
+    }
 
-        public string m_strPlatformID = BundleHelper.GetPlatformID();
+    public void SetPurchaseID(string strProductID, bool bDailyPackage)
+    {
+        m_strProductID = strProductID;
+        m_bDailyPackage = bDailyPackage;
+    }
 
-        bool m_bInit = false;
-        string m_strProductID = string.Empty;
-        bool m_bDailyPackage = false;
-
-        public void Init()
+    // Returns false when the store does not take the purchase.
+    public bool StartPurchase(string strAuthNum)
+    {
+        if (!s_bTestPaid)
         {
-            m_bInit = true;
+            Debug.Log("JBillingMgr: purchase of " + m_strProductID + " not paid");
+            return false;
         }
 
-        public bool IsInit()
+        // Paid: report it to the game server as the store's purchase callback does.
+        int nAuthNum = int.Parse(strAuthNum);
+        if (m_bDailyPackage)
         {
-            return m_bInit;
+            JNetSys.JNetClient.Obj.DailyCubicPackageBuyFinish_REQ(m_strProductID, nAuthNum);
         }
-
-        public void SetPurchaseID(string strProductID, bool bDailyPackage)
+        else
         {
-            m_strProductID = strProductID;
-            m_bDailyPackage = bDailyPackage;
+            JNetSys.JNetClient.Obj.CubicChargeFinish_REQ(m_strProductID, nAuthNum);
         }
-
-        // Returns false when the store does not take the purchase.
-        public bool StartPurchase(string strAuthNum)
-        {
-            if (!s_bTestPaid)
-            {
-                Debug.Log("JBillingMgr: purchase of " + m_strProductID + " not paid");
-                return false;
-            }
-
-            // Paid: report it to the game server as the store's purchase callback does.
-            int nAuthNum = int.Parse(strAuthNum);
-            if (m_bDailyPackage)
-            {
-                JNetSys.JNetClient.Obj.DailyCubicPackageBuyFinish_REQ(m_strProductID, nAuthNum);
-            }
-            else
-            {
-                JNetSys.JNetClient.Obj.CubicChargeFinish_REQ(m_strProductID, nAuthNum);
-            }
-            return true;
-        }
+        return true;
     }
 }

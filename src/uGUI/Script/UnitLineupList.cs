@@ -150,9 +150,8 @@ public class UnitInvenList : Frame {
 
         List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>> list = new List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>>();
         var it = Info.jAccountInfo.m_dictUnit.GetEnumerator();
-        it.Reset();
         while (it.MoveNext()) {
-            JClass.JUnitInfo jUnitInfo = (JClass.JUnitInfo)it.Value;
+            JClass.JUnitInfo jUnitInfo = (JClass.JUnitInfo)it.Current.Value;
 
             JDict.JDictUnitInfo jDictUnitInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)jUnitInfo.m_sUnitID);
             if (jDictUnitInfo == null) {

@@ -3,7 +3,6 @@ using SimpleJSON;
 
 using UnityEngine;
 
-using JBilling;
 using JClass;
 using JDict;
 using JNetSys;

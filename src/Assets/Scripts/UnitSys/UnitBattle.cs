@@ -1308,11 +1308,11 @@ namespace UnitSys
 			JDict.JDictItemInfo dictinfo = JData.Item.GetItemInfo( (short)infoItem.m_sItemID );
 			if ( dictinfo == null ) return;
 
-			float ability1 = JData.Item.CalcItemAbility( (JDict.EUnitAbility)dictinfo.m_jEffect1.m_nType
+			float ability1 = JData.Item.CalcItemAbility( dictinfo.m_jEffect1.m_nType
 													, (float)infoItem.m_fValue1
 													, dictinfo.m_byGrade
 													, (byte)infoItem.m_byUpgLv );
-			float ability2 = JData.Item.CalcItemAbility( (JDict.EUnitAbility)dictinfo.m_jEffect2.m_nType
+			float ability2 = JData.Item.CalcItemAbility( dictinfo.m_jEffect2.m_nType
 													, (float)infoItem.m_fValue2
 													, dictinfo.m_byGrade
 													, (byte)infoItem.m_byUpgLv );

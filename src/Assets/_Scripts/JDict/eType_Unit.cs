@@ -28,9 +28,4 @@ namespace JDict
 
 		ePhy = eGN,		// front line class
 	}
-
-	// Ability type of an effect (JDictEffective.m_nType); the values are the tables'.
-	public enum EUnitAbility
-	{
-	}
 }

@@ -77,7 +77,7 @@ public class JData
 	public static int UnitGetLevel(byte byGrade, int nExp)
 	{
 		int nMaxLv = Unit.GetMaxUnitLv(byGrade);
-		return Settings.GetUnitLv(nMaxLv, nExp);
+		return Settings.GetUnitLv((byte)nMaxLv, nExp);
 	}
 
 	// SKILL
