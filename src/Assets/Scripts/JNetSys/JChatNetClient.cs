@@ -27,7 +27,7 @@ namespace JNetSys
 
 		protected Queue<JEvtSys.JEvent> m_queWait = new Queue<JEvtSys.JEvent>();
 		protected Queue<JEvtSys.JEvent> m_queProcess = new Queue<JEvtSys.JEvent>();
-		protected Object m_lockObject = new Object();
+		protected object m_lockObject = new object();
 		protected Queue<JEvtSys.JEvent> m_queReceiveEvt = new Queue<JEvtSys.JEvent>();
 		protected Queue<JEvtSys.JEvent> m_queSend = new Queue<JEvtSys.JEvent>();
 
