@@ -8,7 +8,6 @@ using UnityEngine;
 using JDict;
 using JEvtSys;
 using JClass;
-using JBilling;
 
 namespace JNetSys
 {
