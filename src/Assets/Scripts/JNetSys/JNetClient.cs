@@ -896,7 +896,1983 @@ namespace JNetSys
 		}
 		#endregion
 
-//ACK_SECTION
+		//////////////////////////////////////////////////////////////////////////
+		//  ACK -> run on the main thread by Dispatch
+		//////////////////////////////////////////////////////////////////////////
+		#region ACK
+		protected string m_strLoginID = string.Empty;
+		protected string m_strLoginPass = string.Empty;
+		protected int m_nKickAccountUID = -1;
+
+		// Units and items won: kept in the account and shown one by one by the popups that show them
+		protected void AddUnits(List<JUnitInfo> listUnitInfo, bool bShow)
+		{
+			foreach (JUnitInfo jInfo in listUnitInfo)
+			{
+				Info.jAccountInfo.m_dictUnit[jInfo.m_nUnitUID] = jInfo;
+				short sID = (short)jInfo.m_sUnitID;
+				if (Info.jAccountInfo.m_dictUnitBook.ContainsKey(sID) == false)
+					Info.jAccountInfo.m_dictUnitBook.Add(sID, false);
+				if (bShow)
+					Info.m_qUnitShowMsgBox.Enqueue(jInfo);
+			}
+		}
+		protected void AddItems(List<JItemInfo> listItemInfo, bool bShow)
+		{
+			foreach (JItemInfo jInfo in listItemInfo)
+			{
+				Info.jAccountInfo.m_dictItem[jInfo.m_nItemUID] = jInfo;
+				if (bShow)
+					Info.m_qItemShowMsgBox.Enqueue(jInfo);
+			}
+		}
+		protected void AddEvlStones(List<JRewardEvlStone> listRewardEvlStone)
+		{
+			foreach (JRewardEvlStone jStone in listRewardEvlStone)
+			{
+				Info.SetStone(jStone.m_eAttr, (short)jStone.m_sCurValue);
+			}
+		}
+		protected void ShowWonUnitsAndItems()
+		{
+			if (Info.m_qUnitShowMsgBox.Count > 0)
+				SceneSys.JPage.obj.OpenPopup("PopupBuyUnit");
+			else if (Info.m_qItemShowMsgBox.Count > 0)
+				SceneSys.JPage.obj.OpenPopup("PopupShopItemBuy");
+		}
+		protected void RemoveItem(long nItemUID)
+		{
+			JItemInfo jItemInfo;
+			if (Info.jAccountInfo.m_dictItem.TryGetValue(nItemUID, out jItemInfo) && jItemInfo.m_nEquipUnitUID != -1)
+			{
+				JItemEquipUID jEquip;
+				if (Info.jAccountInfo.m_dictItemEquip.TryGetValue(jItemInfo.m_nEquipUnitUID, out jEquip))
+				{
+					if (jEquip.m_nWeaponUID == nItemUID) jEquip.m_nWeaponUID = -1;
+					if (jEquip.m_nAccessoryUID == nItemUID) jEquip.m_nAccessoryUID = -1;
+				}
+			}
+			Info.jAccountInfo.m_dictItem.Remove(nItemUID);
+		}
+		protected void StartBattle()
+		{
+			SceneSys.SceneMgr.single.OpenScene("Battle");
+		}
+
+		// Account
+		protected JError OnAccountLogin_ACK(JEvent jEvt)
+		{
+			JAccountInfo jAccountInfo = new JAccountInfo();
+			bool bNewAccount = false;
+
+			jEvt.Read().Get(ref jAccountInfo).Get(ref bNewAccount);
+
+			m_nAccountUID = jAccountInfo.m_nAccountUID;
+			m_sAuthCode = (short)jAccountInfo.m_sAuthCode;
+			Info.jAccountInfo = jAccountInfo;
+
+			Info.m_nAdvRemainSec = jAccountInfo.m_nAdvRemainTime;
+			Info.m_nBossRemainSec = jAccountInfo.m_nBossRemainTime;
+			Info.m_nDimRemainSec = jAccountInfo.m_nDimRemainTime;
+			Info.m_nPVPRemainSec = jAccountInfo.m_nPVPRemainTime;
+
+			// The login panel logs in again with these next time
+			PlayerPrefs.SetString("LastLoginType", ((int)ELoginType.WELDATO).ToString());
+			PlayerPrefs.SetString("LastLoginMail", UtilSys.JUtil.EncryptString(m_strLoginID));
+			PlayerPrefs.SetString("LastLoginPass", UtilSys.JUtil.EncryptString(m_strLoginPass));
+			PlayerPrefs.Save();
+
+			if (bNewAccount || jAccountInfo.m_strNick.Length == 0)
+				SceneSys.SceneMgr.single.OpenScene("Intro");
+			else
+				SceneSys.SceneMgr.single.OpenScene("Home");
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnDeviceConfirm_ACK(JEvent jEvt)
+		{
+			PlayerPrefs.SetInt("reported_device_id", 1);
+			PlayerPrefs.Save();
+			return JError.eFRET_OK;
+		}
+		protected JError OnAccountNickCreate_ACK(JEvent jEvt)
+		{
+			string strNick = string.Empty;
+			jEvt.Read().Get(ref strNick);
+
+			Info.jAccountInfo.m_strNick = strNick;
+			SceneSys.SceneMgr.single.OpenScene("Home");
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnWeldatoAccountCreate_ACK(JEvent jEvt)
+		{
+			PopupWeldatoJoin comp = SceneSys.JPage.obj.GetPageComponent<PopupWeldatoJoin>();
+			if (comp)
+			{
+				SceneSys.JPage.obj.PopupWait(Any.timeWaitNetACK, true, true);
+				AccountLogin_REQ(comp.GetEmail(), comp.GetReInputPass(), string.Empty, 0);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnWeldatoPasswordFind_ACK(JEvent jEvt)
+		{
+			PopupWeldatoFindPassword comp = SceneSys.JPage.obj.GetPageComponent<PopupWeldatoFindPassword>();
+			if (comp)
+				comp.InitEmail();
+
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0556"), "popup_close");
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnAccountUnregister_ACK(JEvent jEvt)
+		{
+			PlayerPrefs.DeleteKey("LastLoginType");
+			PlayerPrefs.DeleteKey("LastLoginMail");
+			PlayerPrefs.DeleteKey("LastLoginPass");
+			PlayerPrefs.Save();
+
+			m_nAccountUID = -1;
+			Application.Quit();
+			return JError.eFRET_OK;
+		}
+		protected JError OnChangeUserOption_ACK(JEvent jEvt)
+		{
+			bool bPushMsg = false;
+			jEvt.Read().Get(ref bPushMsg);
+			Info.jAccountInfo.m_bPushMsg = bPushMsg;
+			return JError.eFRET_OK;
+		}
+		protected JError OnReviewReward_ACK(JEvent jEvt)
+		{
+			int nCubic = 0;
+			jEvt.Read().Get(ref nCubic);
+			Info.SetMoney(EMoneyType.eCubic, nCubic);
+			return JError.eFRET_OK;
+		}
+		protected JError OnDynamicDataUpdate_ACK(JEvent jEvt)
+		{
+			short sAdv = 0;
+			short sBoss = 0;
+			short sPVPCompass = 0;
+			short sDIMCompass = 0;
+			int nFastRemainTime = 0;
+
+			jEvt.Read().Get(ref sAdv).Get(ref sBoss).Get(ref sPVPCompass).Get(ref sDIMCompass).Get(ref nFastRemainTime);
+
+			Info.SetMoney(EMoneyType.eAdvCompass, sAdv);
+			Info.SetMoney(EMoneyType.eBossCompass, sBoss);
+			Info.SetMoney(EMoneyType.eDimCompass, sDIMCompass);
+			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
+			Info.jAccountInfo.m_nFastBattleRemainTime = nFastRemainTime;
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnHomeNewCheck_ACK(JEvent jEvt)
+		{
+			bool bNewAchieveUnit = false;
+			bool bNewAchieveItem = false;
+			bool bNewPost = false;
+			bool bNewFriendReq = false;
+
+			jEvt.Read().Get(ref bNewAchieveUnit).Get(ref bNewAchieveItem).Get(ref bNewPost).Get(ref bNewFriendReq);
+
+			Info.newNormalAchieve = bNewAchieveUnit;
+			Info.newDailyAchieve = bNewAchieveItem;
+			Info.newPost = bNewPost;
+			Info.newReqFriend = bNewFriendReq;
+
+			if (Info.pgHome != null)
+			{
+				Info.pgHome.ActiveNewIcon(PageHome.NewIconType.eAchieve, bNewAchieveUnit || bNewAchieveItem);
+				Info.pgHome.ActiveNewIcon(PageHome.NewIconType.ePost, bNewPost);
+				Info.pgHome.ActiveNewIcon(PageHome.NewIconType.eFriend, bNewFriendReq);
+			}
+			return JError.eFRET_OK;
+		}
+		protected JError OnRecommendUser_ACK(JEvent jEvt)
+		{
+			SceneSys.JPage.obj.ClosePopup();
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
+			return JError.eFRET_OK;
+		}
+		protected JError OnRecommendUserList_ACK(JEvent jEvt)
+		{
+			List<JRecommendUserInfo> listInfo = new List<JRecommendUserInfo>();
+			jEvt.Read().Get(ref listInfo);
+
+			List<JFriendInfo> listFriend = new List<JFriendInfo>();
+			foreach (JRecommendUserInfo jInfo in listInfo)
+			{
+				JFriendInfo jFriend = new JFriendInfo();
+				jFriend.m_nAccountUID = jInfo.m_nAccountUID;
+				jFriend.m_strNick = jInfo.m_strNick;
+				jFriend.m_sUnitID = jInfo.m_sUnitID;
+				jFriend.m_nAccountExp = jInfo.m_nAccountExp;
+				jFriend.m_byFriendCount = jInfo.m_byFriendCount;
+				jFriend.m_sLastConnectTime = jInfo.m_sLastConnectTime;
+				jFriend.m_strGuildName = jInfo.m_strGuildName;
+				listFriend.Add(jFriend);
+			}
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RefreshGameFriendList(listFriend);
+			return JError.eFRET_OK;
+		}
+
+		// PVE
+		protected JError OnPVEStart_ACK(JEvent jEvt)
+		{
+			short sAdvCompass = 0;
+			JCollegueUnitInfo jColleague = new JCollegueUnitInfo();
+
+			jEvt.Read().Get(ref sAdvCompass).Get(ref jColleague);
+
+			Info.SetMoney(EMoneyType.eAdvCompass, sAdvCompass);
+			Info.m_jCollegeUnit = jColleague;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunAdv;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPVEFinish_ACK(JEvent jEvt)
+		{
+			bool bClear = false;
+			short sDungeonID = -1;
+			int nWorldLevelUp = 0;
+			int nPlayerLevelUp = 0;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			byte byDropCount = 0;
+			bool bFever = false;
+			short sAdvCompass = 0;
+
+			jEvt.Read().Get(ref bClear).Get(ref sDungeonID);
+			if (bClear)
+			{
+				jEvt.Read().Get(ref nWorldLevelUp).Get(ref nPlayerLevelUp)
+					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo);
+
+				AddUnits(listUnitInfo, false);
+				AddItems(listItemInfo, false);
+				Info.SetMoney(EMoneyType.eAdvCompass, sAdvCompass);
+			}
+
+			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVEResult") as PopupPVEResult;
+			if (pop)
+				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.jAccountInfo.m_nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnColleagueList_ACK(JEvent jEvt)
+		{
+			List<JCollegueInfo> listColleagueList = new List<JCollegueInfo>();
+
+			jEvt.Read().Get(ref listColleagueList);
+
+			Info.m_listPVECollegueList = listColleagueList;
+			if (Info.puPVEStart)
+				Info.puPVEStart.RefreshFriendList();
+
+			return JError.eFRET_OK;
+		}
+
+		// Party
+		protected JError OnUnitDequeInsert_ACK(JEvent jEvt)
+		{
+			byte byPartyIdx = 0;
+			long nUnitUID = -1;
+			byte byUnitPosition = 0;
+			long nRemoveUnitUID = -1;
+			byte byRemoveUnitPosition = 0;
+			bool bLeader = false;
+
+			jEvt.Read().Get(ref byPartyIdx).Get(ref nUnitUID).Get(ref byUnitPosition)
+				.Get(ref nRemoveUnitUID).Get(ref byRemoveUnitPosition).Get(ref bLeader);
+
+			PageUnit pg = SceneSys.JPage.obj.GetPageComponent<PageUnit>();
+			if (pg)
+			{
+				pg.OnUnitDequeACK(byPartyIdx, byRemoveUnitPosition, nRemoveUnitUID, byUnitPosition, nUnitUID);
+				return JError.eFRET_OK;
+			}
+
+			Dictionary<long, JUnitDequeInfo> dictDeque;
+			if (!Info.jAccountInfo.m_dictDequeUnit.TryGetValue(byPartyIdx, out dictDeque))
+			{
+				dictDeque = new Dictionary<long, JUnitDequeInfo>();
+				Info.jAccountInfo.m_dictDequeUnit.Add(byPartyIdx, dictDeque);
+			}
+			if (dictDeque.ContainsKey(nRemoveUnitUID))
+			{
+				if (byRemoveUnitPosition == 100)
+					dictDeque.Remove(nRemoveUnitUID);
+				else
+					dictDeque[nRemoveUnitUID].m_byUnitPosition = byRemoveUnitPosition;
+			}
+			JUnitDequeInfo jUnitDeque = new JUnitDequeInfo();
+			jUnitDeque.m_nUnitUID = nUnitUID;
+			jUnitDeque.m_byPartyIdx = byPartyIdx;
+			jUnitDeque.m_byUnitPosition = byUnitPosition;
+			jUnitDeque.m_bLeader = bLeader;
+			dictDeque[nUnitUID] = jUnitDeque;
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitDequeDelete_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			byte byPartyIdx = 0;
+
+			jEvt.Read().Get(ref nUnitUID).Get(ref byPartyIdx);
+
+			PageUnit pg = SceneSys.JPage.obj.GetPageComponent<PageUnit>();
+			if (pg)
+				pg.OnLeavePartyACK(byPartyIdx, nUnitUID, false);
+			else if (Info.jAccountInfo.m_dictDequeUnit.ContainsKey(byPartyIdx))
+				Info.jAccountInfo.m_dictDequeUnit[byPartyIdx].Remove(nUnitUID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitAllDequeDelete_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			jEvt.Read().Get(ref nUnitUID);
+
+			PageUnit pg = SceneSys.JPage.obj.GetPageComponent<PageUnit>();
+			if (pg)
+				pg.OnLeavePartyACK(0, nUnitUID, true);
+			else
+			{
+				foreach (KeyValuePair<byte, Dictionary<long, JUnitDequeInfo>> kvp in Info.jAccountInfo.m_dictDequeUnit)
+					kvp.Value.Remove(nUnitUID);
+			}
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitDequeLeaderUpdate_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			byte byPartyIdx = 0;
+
+			jEvt.Read().Get(ref nUnitUID).Get(ref byPartyIdx);
+
+			Info._selectedUnit = null;
+			Info.SetLeader(byPartyIdx, nUnitUID);
+			ContainerSys.SoundContainer.single.Play("SkillBuff");
+			SceneSys.JPage.obj.PageParty_Refresh();
+			SceneSys.JPage.obj.PageParty_State(FramePartySlot.EState.eNormal);
+
+			PageUnit pg = SceneSys.JPage.obj.GetPageComponent<PageUnit>();
+			if (pg && pg.m_unitLineup)
+				pg.m_unitLineup.PlayLineupEffect(pg.m_unitLineup.GetIndex(nUnitUID), "clickout");
+
+			return JError.eFRET_OK;
+		}
+
+		// Unit
+		protected JError OnUnitRandomBuy_ACK(JEvent jEvt)
+		{
+			JUnitInfo jUnitInfo = new JUnitInfo();
+			byte byType = 0; // 0 == Gold, 1 == Cubic
+			int nLeftValue = 0;
+
+			jEvt.Read().Get(ref jUnitInfo).Get(ref byType).Get(ref nLeftValue);
+
+			AddUnits(new List<JUnitInfo>() { jUnitInfo }, true);
+			Info.SetMoney(byType == 0 ? EMoneyType.eGold : EMoneyType.eCubic, nLeftValue);
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitRandomBuyTen_ACK(JEvent jEvt)
+		{
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			int nLeftCubic = 0;
+
+			jEvt.Read().Get(ref listUnitInfo).Get(ref nLeftCubic);
+
+			AddUnits(listUnitInfo, true);
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_bFirstUnitTenBuy = true;
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitGainExp_ACK(JEvent jEvt)
+		{
+			int nRetValue = 0;
+			long nGainUnitUID = -1;
+			int nUnitExp = 0;
+			List<long> listConsumeUnitUID = new List<long>();
+			bool bMaterialAdvantage = false;
+			int nMaterialAdvantage = 0;
+
+			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage);
+
+			foreach (long nUnitUID in listConsumeUnitUID)
+				Info.UnitRemove(nUnitUID);
+
+			JUnitInfo jUnitInfo;
+			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nGainUnitUID, out jUnitInfo))
+				jUnitInfo.m_nUnitExp = nUnitExp;
+			GUIMgr.single.RefreshGold(nRetValue);
+
+			Info.m_listMatUnitUID.Clear();
+			SceneSys.JPage.obj.PageUnitLevelupRefresh();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitEvolution_ACK(JEvent jEvt)
+		{
+			JUnitInfo jNewUnitInfo = new JUnitInfo();
+			long nLeftUnitUID = -1;
+			long nRightUnitUID = -1;
+			byte byOldGrade = 0;
+			int nRet = 0;
+
+			jEvt.Read().Get(ref jNewUnitInfo).Get(ref nLeftUnitUID).Get(ref nRightUnitUID).Get(ref byOldGrade).Get(ref nRet);
+
+			Info.UnitRemove(nLeftUnitUID);
+			Info.UnitRemove(nRightUnitUID);
+			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
+			GUIMgr.single.RefreshGold(nRet);
+
+			Info.UnitEvolMat1 = -1L;
+			Info.UnitEvolMat2 = -1L;
+			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
+			SceneSys.JPage.obj.PageUnitEvolutionRefresh();
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitOverLimit_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			byte byOverLimit = 0;
+			long nConsumeUnitUID = -1;
+
+			jEvt.Read().Get(ref nUnitUID).Get(ref byOverLimit).Get(ref nConsumeUnitUID);
+
+			JUnitInfo jUnitInfo;
+			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nUnitUID, out jUnitInfo))
+				jUnitInfo.m_byOverLimit = byOverLimit;
+			Info.UnitRemove(nConsumeUnitUID);
+
+			Info.m_nMatUnitUID = -1L;
+			SceneSys.JPage.obj.PageUnitOverlimitRefresh();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitUpgrade_ACK(JEvent jEvt)
+		{
+			bool bSuccess = false;
+			long nGainUnitUID = -1;
+			long nConsumeUnitUID = -1;
+			int nGold = 0;
+			float fChance = 0f;
+
+			jEvt.Read().Get(ref bSuccess).Get(ref nGainUnitUID).Get(ref nConsumeUnitUID).Get(ref nGold).Get(ref fChance);
+
+			Info.UnitRemove(nConsumeUnitUID);
+			JUnitInfo jUnitInfo;
+			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nGainUnitUID, out jUnitInfo))
+			{
+				if (bSuccess)
+					jUnitInfo.m_byUpgLv += 1;
+				jUnitInfo.m_fUpgFailBonus = fChance;
+			}
+			GUIMgr.single.RefreshGold(nGold);
+
+			Info.m_nMatUnitUID = -1L;
+			SceneSys.JPage.obj.PageUnitUpgradeRefresh();
+			if (Info.puUnitUpg)
+				Info.puUnitUpg.ChangeResultInfo(bSuccess);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitSell_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			int nLeftGold = 0;
+			jEvt.Read().Get(ref nUnitUID).Get(ref nLeftGold);
+
+			Info.UnitRemove(nUnitUID);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			Info._selectedUnit = null;
+			SceneSys.JPage.obj.PageParty_Refresh();
+			SceneSys.JPage.obj.PageParty_State(FramePartySlot.EState.eNormal);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitSellByGrade_ACK(JEvent jEvt)
+		{
+			List<long> listUnitUID = new List<long>();
+			int nLeftGold = 0;
+			jEvt.Read().Get(ref listUnitUID).Get(ref nLeftGold);
+
+			foreach (long nUnitUID in listUnitUID)
+				Info.UnitRemove(nUnitUID);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			SceneSys.JPage.obj.ClosePopup();
+			SceneSys.JPage.obj.PageParty_Refresh();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitSlotExtend_ACK(JEvent jEvt)
+		{
+			int nLeftCubic = 0;
+			short sExtend = 0;
+			jEvt.Read().Get(ref nLeftCubic).Get(ref sExtend);
+
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_sUnitInvenExtend = sExtend;
+			SceneSys.JPage.obj.PageParty_Refresh();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnRepresentUnitUpdate_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			jEvt.Read().Get(ref nUnitUID);
+
+			Info.jAccountInfo.m_nRepresentUnitUID = nUnitUID;
+			SceneSys.JPage.obj.ClosePopup();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitReincarnation_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			JUnitInfo jNewUnitInfo = new JUnitInfo();
+			int nLeftGold = 0;
+			jEvt.Read().Get(ref nUnitUID).Get(ref jNewUnitInfo).Get(ref nLeftGold);
+
+			Info.UnitRemove(nUnitUID);
+			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			Info.m_bReincarnationUnit = false;
+			SceneSys.JPage.obj.ClosePopup();
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnUnitDecompose_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			jEvt.Read().Get(ref nUnitUID).Get(ref listUnitInfo);
+
+			Info.UnitRemove(nUnitUID);
+			AddUnits(listUnitInfo, false);
+			if (Info.puDecompose)
+				Info.puDecompose.CompleteDecompose(listUnitInfo);
+
+			return JError.eFRET_OK;
+		}
+
+		// Item
+		protected JError OnItemRandomBuy_ACK(JEvent jEvt)
+		{
+			JItemInfo jItemInfo = new JItemInfo();
+			byte byType = 0; // 0 == Gold, 1 == Cubic
+			int nLeftValue = 0;
+
+			jEvt.Read().Get(ref jItemInfo).Get(ref byType).Get(ref nLeftValue);
+
+			AddItems(new List<JItemInfo>() { jItemInfo }, true);
+			Info.SetMoney(byType == 0 ? EMoneyType.eGold : EMoneyType.eCubic, nLeftValue);
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemRandomBuyTen_ACK(JEvent jEvt)
+		{
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			int nLeftCubic = 0;
+
+			jEvt.Read().Get(ref listItemInfo).Get(ref nLeftCubic);
+
+			AddItems(listItemInfo, true);
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemUpgrade_ACK(JEvent jEvt)
+		{
+			bool bSuccess = false;
+			long nGainItemUID = -1;
+			long nConsumeItemUID = -1;
+			int nGold = 0;
+			float fChance = 0f;
+
+			jEvt.Read().Get(ref bSuccess).Get(ref nGainItemUID).Get(ref nConsumeItemUID).Get(ref nGold).Get(ref fChance);
+
+			RemoveItem(nConsumeItemUID);
+			JItemInfo jItemInfo;
+			if (Info.jAccountInfo.m_dictItem.TryGetValue(nGainItemUID, out jItemInfo))
+			{
+				if (bSuccess)
+					jItemInfo.m_byUpgLv += 1;
+				jItemInfo.m_fUpgFailBonus = fChance;
+			}
+			GUIMgr.single.RefreshGold(nGold);
+
+			Info.matItemUID = -1L;
+			SceneSys.JPage.obj.PageItemUpgradeRefresh();
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR(bSuccess ? "UI0175" : "UI0176"));
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemOverLimit_ACK(JEvent jEvt)
+		{
+			long nItemUID = -1;
+			byte byOverLimit = 0;
+			long nConsumeItemUID = -1;
+
+			jEvt.Read().Get(ref nItemUID).Get(ref byOverLimit).Get(ref nConsumeItemUID);
+
+			JItemInfo jItemInfo;
+			if (Info.jAccountInfo.m_dictItem.TryGetValue(nItemUID, out jItemInfo))
+				jItemInfo.m_byOverLimit = byOverLimit;
+			RemoveItem(nConsumeItemUID);
+
+			Info.matItemUID = -1L;
+			SceneSys.JPage.obj.PageItemOverlimitRefresh();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemEvolution_ACK(JEvent jEvt)
+		{
+			long nLeftItemUID = -1;
+			long nRightItemUID = -1;
+			JItemInfo jItemInfo = new JItemInfo();
+			byte byOldGrade = 0;
+			int nRet = 0;
+
+			jEvt.Read().Get(ref nLeftItemUID).Get(ref nRightItemUID).Get(ref jItemInfo).Get(ref byOldGrade).Get(ref nRet);
+
+			RemoveItem(nLeftItemUID);
+			RemoveItem(nRightItemUID);
+			AddItems(new List<JItemInfo>() { jItemInfo }, true);
+			Info.SetMoney(new JAttrStone(Info.m_eEvolStoneAttr).moneyType, nRet);
+
+			Info.ItemEvolMat1 = -1L;
+			Info.ItemEvolMat2 = -1L;
+			Info.ItemEvolResult = jItemInfo.m_nItemUID;
+			SceneSys.JPage.obj.PageItemEvolutionRefresh();
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemSell_ACK(JEvent jEvt)
+		{
+			long nItemUID = -1;
+			int nLeftGold = 0;
+			jEvt.Read().Get(ref nItemUID).Get(ref nLeftGold);
+
+			RemoveItem(nItemUID);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			Info._selectedItem = null;
+			if (Info.pgItemList)
+				Info.pgItemList.RefreshAll();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemSellByGrade_ACK(JEvent jEvt)
+		{
+			List<long> listItemUID = new List<long>();
+			int nLeftGold = 0;
+			jEvt.Read().Get(ref listItemUID).Get(ref nLeftGold);
+
+			foreach (long nItemUID in listItemUID)
+				RemoveItem(nItemUID);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			SceneSys.JPage.obj.ClosePopup();
+			if (Info.pgItemList)
+				Info.pgItemList.RefreshAll();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemSlotExtend_ACK(JEvent jEvt)
+		{
+			int nLeftCubic = 0;
+			short sExtend = 0;
+			jEvt.Read().Get(ref nLeftCubic).Get(ref sExtend);
+
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_sItemInvenExtend = sExtend;
+			if (Info.pgItemList)
+				Info.pgItemList.RefreshAll();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemDecompose_ACK(JEvent jEvt)
+		{
+			long nItemUID = -1;
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			jEvt.Read().Get(ref nItemUID).Get(ref listItemInfo);
+
+			RemoveItem(nItemUID);
+			AddItems(listItemInfo, false);
+			if (Info.puDecompose)
+				Info.puDecompose.CompleteDecompose(listItemInfo);
+
+			return JError.eFRET_OK;
+		}
+
+		// Equip
+		protected JError OnItemEquipInsert_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			long nItemUID = -1;
+			byte byEquipType = 0; // 0 == Weapon, else Accessory
+			long nRemoveItemUID = -1;
+
+			jEvt.Read().Get(ref nUnitUID).Get(ref nItemUID).Get(ref byEquipType).Get(ref nRemoveItemUID);
+
+			JItemInfo jItemInfo;
+			if (nRemoveItemUID != -1 && Info.jAccountInfo.m_dictItem.TryGetValue(nRemoveItemUID, out jItemInfo))
+				jItemInfo.m_nEquipUnitUID = -1;
+			if (Info.jAccountInfo.m_dictItem.TryGetValue(nItemUID, out jItemInfo))
+			{
+				// the item leaves the unit that wore it
+				JItemEquipUID jOld;
+				if (jItemInfo.m_nEquipUnitUID != -1 && Info.jAccountInfo.m_dictItemEquip.TryGetValue(jItemInfo.m_nEquipUnitUID, out jOld))
+				{
+					if (jOld.m_nWeaponUID == nItemUID) jOld.m_nWeaponUID = -1;
+					if (jOld.m_nAccessoryUID == nItemUID) jOld.m_nAccessoryUID = -1;
+				}
+				jItemInfo.m_nEquipUnitUID = nUnitUID;
+			}
+
+			JItemEquipUID jEquipUID;
+			if (!Info.jAccountInfo.m_dictItemEquip.TryGetValue(nUnitUID, out jEquipUID))
+			{
+				jEquipUID = new JItemEquipUID();
+				Info.jAccountInfo.m_dictItemEquip.Add(nUnitUID, jEquipUID);
+			}
+			if (byEquipType == 0)
+				jEquipUID.m_nWeaponUID = nItemUID;
+			else
+				jEquipUID.m_nAccessoryUID = nItemUID;
+
+			SceneSys.JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
+			if (Info.pgItemList)
+			{
+				Info.pgItemList.RefreshAll();
+				Info.pgItemList.PlayEquipEffect(nUnitUID, nItemUID, "equip");
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnItemEquipDelete_ACK(JEvent jEvt)
+		{
+			long nItemUID = -1;
+
+			jEvt.Read().Get(ref nItemUID);
+
+			foreach (KeyValuePair<long, JItemEquipUID> jEquipUID in Info.jAccountInfo.m_dictItemEquip)
+			{
+				if (jEquipUID.Value.m_nWeaponUID == nItemUID)
+					jEquipUID.Value.m_nWeaponUID = -1;
+				else if (jEquipUID.Value.m_nAccessoryUID == nItemUID)
+					jEquipUID.Value.m_nAccessoryUID = -1;
+				else
+					continue;
+				if (jEquipUID.Value.m_nWeaponUID == -1 && jEquipUID.Value.m_nAccessoryUID == -1)
+					Info.jAccountInfo.m_dictItemEquip.Remove(jEquipUID.Key);
+				break;
+			}
+			JItemInfo jItemInfo;
+			if (Info.jAccountInfo.m_dictItem.TryGetValue(nItemUID, out jItemInfo))
+				jItemInfo.m_nEquipUnitUID = -1;
+
+			SceneSys.JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
+			if (Info.pgItemList)
+				Info.pgItemList.RefreshAll();
+
+			return JError.eFRET_OK;
+		}
+
+		// Boss
+		protected JError OnBossGetList_ACK(JEvent jEvt)
+		{
+			Dictionary<long, JBossListInfo> dictBossListInfo = new Dictionary<long, JBossListInfo>();
+			List<long> listBossRewardUID = new List<long>();
+			short sBossCompass = 0;
+			int nSummonRemainTime = 0;
+			int nRemainTime = 0;
+			jEvt.Read().Get(ref dictBossListInfo).Get(ref listBossRewardUID).Get(ref sBossCompass).Get(ref nSummonRemainTime).Get(ref nRemainTime);
+
+			Info.m_dicBossList = dictBossListInfo;
+			Info.m_dicBossRemainTime.Clear();
+			foreach (KeyValuePair<long, JBossListInfo> kvp in dictBossListInfo)
+				Info.m_dicBossRemainTime[kvp.Key] = Time.realtimeSinceStartup + kvp.Value.m_nRemainTime;
+			Info.SetMoney(EMoneyType.eBossCompass, sBossCompass);
+
+			if (Info.pgPVEList)
+			{
+				Info.pgPVEList.ClearBossList();
+				Info.pgPVEList.SetRewardList(listBossRewardUID);
+				Info.pgPVEList.RefreshBossList(new List<JBossListInfo>(dictBossListInfo.Values));
+				Info.pgPVEList.SetRefreshBossListTime(nRemainTime, nSummonRemainTime);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossSummon_ACK(JEvent jEvt)
+		{
+			JBossListInfo jBossInfo = new JBossListInfo();
+			List<long> listRewardUID = new List<long>();
+
+			jEvt.Read().Get(ref jBossInfo).Get(ref listRewardUID);
+
+			Info.m_dicBossList[jBossInfo.m_nBossUID] = jBossInfo;
+			Info.m_dicBossRemainTime[jBossInfo.m_nBossUID] = Time.realtimeSinceStartup + jBossInfo.m_nRemainTime;
+			if (Info.pgPVEList)
+				Info.pgPVEList.AddBossList(jBossInfo, listRewardUID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossStart_ACK(JEvent jEvt)
+		{
+			long nBossUID = -1;
+			short sBossCompass = 0;
+			short sSubCompass = -1;
+			Dictionary<byte, JBossDamageInfo> dictRank = new Dictionary<byte, JBossDamageInfo>();
+
+			jEvt.Read().Get(ref nBossUID).Get(ref sBossCompass).Get(ref sSubCompass).Get(ref dictRank);
+
+			Info.SetMoney(EMoneyType.eBossCompass, sBossCompass);
+			Info.m_nCurSelectedBossUID = nBossUID;
+			Info.m_fCurSelectedBossMyTotalDmg = 0f;
+			JBossDamageInfo jMine = null;
+			foreach (KeyValuePair<byte, JBossDamageInfo> kvp in dictRank)
+			{
+				if (kvp.Value.m_nAccountUID == m_nAccountUID)
+					jMine = kvp.Value;
+			}
+			if (jMine != null)
+				Info.m_fCurSelectedBossMyTotalDmg = jMine.m_fDamage;
+			JBossListInfo jBoss = Info.GetBossInList(nBossUID);
+			if (jBoss != null)
+				Info.m_sCurSelectedBossDunID = (short)jBoss.m_sMonsterID;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunBoss;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossDamageUpdate_ACK(JEvent jEvt)
+		{
+			Dictionary<byte, JBossDamageInfo> dictRank = new Dictionary<byte, JBossDamageInfo>();
+			bool bDead = false;
+			bool bTop = false;
+
+			jEvt.Read().Get(ref dictRank).Get(ref bDead).Get(ref bTop);
+
+			JBossListInfo jBoss = Info.GetBossInList(Info.m_nCurSelectedBossUID);
+			if (jBoss != null && bDead)
+				jBoss.m_byState = (byte)(bTop ? 1 : 2);
+
+			if (Info.puBossResult)
+				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+			else if (SceneSys.SceneMgr.single.currentSceneName == "Battle" && Info.pgBattle != null && (bDead || Info.pgBattle.IsFinished()))
+			{
+				PopupBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupBossResult") as PopupBossResult;
+				if (pop)
+					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossRank_ACK(JEvent jEvt)
+		{
+			Dictionary<byte, JBossDamageInfo> dictRank = new Dictionary<byte, JBossDamageInfo>();
+
+			jEvt.Read().Get(ref dictRank);
+
+			PopupBossRecord pop = SceneSys.JPage.obj.GetPageComponent<PopupBossRecord>();
+			if (pop)
+				pop.SetRecordList(dictRank);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossListRenew_ACK(JEvent jEvt)
+		{
+			int nLeftGold = 0;
+
+			jEvt.Read().Get(ref nLeftGold);
+
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			BossGetList_REQ();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnBossGetReward_ACK(JEvent jEvt)
+		{
+			long nBossUID = -1;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+
+			jEvt.Read().Get(ref nBossUID).Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
+
+			AddUnits(listUnitInfo, true);
+			AddItems(listItemInfo, true);
+			AddEvlStones(listRewardEvlStone);
+			Info.m_dicBossList.Remove(nBossUID);
+			if (Info.pgPVEList)
+			{
+				Info.pgPVEList.ActiveRewardBtn(false, nBossUID);
+				Info.pgPVEList.RefreshBossList(new List<JBossListInfo>(Info.m_dicBossList.Values));
+			}
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+
+		// Achieve
+		protected JError OnAchieveList_ACK(JEvent jEvt)
+		{
+			Dictionary<short, JAchieveInfo> dictAchieve = new Dictionary<short, JAchieveInfo>();
+
+			jEvt.Read().Get(ref dictAchieve);
+
+			PageAchieve pg = SceneSys.JPage.obj.GetPageComponent<PageAchieve>();
+			if (pg)
+				pg.SetAchieveInfo(dictAchieve);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnAchieveGetReward_ACK(JEvent jEvt)
+		{
+			short sAchieveID = -1;
+			EMoneyType t = EMoneyType.eMax;
+			Int32 i = 0;
+			byte b = 0;
+			Int32 j = 0;
+
+			jEvt.Read().Get(ref sAchieveID).Get(ref b).Get(ref t).Get(ref i).Get(ref j);
+
+			if (JData.Achieve.m_dictAchieve.ContainsKey(sAchieveID))
+			{
+				if (JData.Achieve.m_dictAchieve[sAchieveID].m_byType == 0)
+					Info.newNormalAchieve = false;
+				else if (JData.Achieve.m_dictAchieve[sAchieveID].m_byType == 1)
+					Info.newDailyAchieve = false;
+			}
+
+			PageAchieve pg = SceneSys.JPage.obj.GetPageComponent<PageAchieve>();
+			if (pg)
+				pg.RefreshAchieve(sAchieveID, b);
+
+			string rewards = string.Empty;
+			if (t == EMoneyType.eRandomBox)
+			{
+				List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+				List<JItemInfo> listItemInfo = new List<JItemInfo>();
+				List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+				jEvt.Read().Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
+
+				AddUnits(listUnitInfo, false);
+				AddItems(listItemInfo, false);
+				foreach (JUnitInfo jInfo in listUnitInfo)
+				{
+					JDictUnitInfo jDictInfo = JData.GetUnitInfo((short)jInfo.m_sUnitID);
+					if (jDictInfo != null)
+						rewards += jDictInfo.m_strName + ", ";
+				}
+				foreach (JItemInfo jInfo in listItemInfo)
+				{
+					JDictItemInfo jDictInfo = JData.Item.GetItemInfo((short)jInfo.m_sItemID);
+					if (jDictInfo != null)
+						rewards += jDictInfo.m_strName + ", ";
+				}
+				foreach (JRewardEvlStone jStone in listRewardEvlStone)
+				{
+					EMoneyType type = new JAttrStone(jStone.m_eAttr).moneyType;
+					short value = (short)jStone.m_sCurValue;
+					Info.SetMoney(type, value);
+					rewards += JData.GetMoneyTypeText(type) + " x " + value.ToString() + ", ";
+				}
+			}
+			else
+			{
+				Info.SetMoney(t, j);
+				rewards = JData.GetMoneyTypeText(t) + " x " + i.ToString();
+			}
+
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0353", rewards));
+
+			return JError.eFRET_OK;
+		}
+
+		// PVP
+		protected JError OnPVPCheckLastPoint_ACK(JEvent jEvt)
+		{
+			short sSeason = 0;
+			byte byIsLastWin = 0;
+			short sDefeat = 0;
+			short sKill = 0;
+			short sPoint = 0;
+			short sPVPCompass = 0;
+
+			jEvt.Read().Get(ref sSeason).Get(ref byIsLastWin).Get(ref sDefeat).Get(ref sKill).Get(ref sPoint).Get(ref sPVPCompass);
+
+			Info.sArenaPoint = sPoint;
+			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
+			if (Info.pgPVPList)
+				Info.pgPVPList.RefreshMyInfo();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPVPReady_ACK(JEvent jEvt)
+		{
+			short sDefencePoint = 0;
+			string strRivalNick = "-";
+			int nRivalAccountUID = -1;
+			long nRivalUnitUID = -1;
+			short sRivalUnitID = -1;
+			short sPVPCompass = 0;
+
+			jEvt.Read().Get(ref sDefencePoint).Get(ref strRivalNick).Get(ref nRivalAccountUID)
+				.Get(ref nRivalUnitUID).Get(ref sRivalUnitID).Get(ref sPVPCompass);
+
+			Info.m_sArenaEnemyPoint = sDefencePoint;
+			Info.m_strArenaEnemyNick = strRivalNick;
+			Info.m_nArenaEnemyUnitUID = nRivalUnitUID;
+			Info.m_sArenaEnemyUnitID = sRivalUnitID;
+			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
+
+			PopupPVPReady pop = SceneSys.JPage.obj.OpenPopup("PopupPVPReady") as PopupPVPReady;
+			if (pop)
+				pop.SetUnitRenderID(nRivalUnitUID, sRivalUnitID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPVPStart_ACK(JEvent jEvt)
+		{
+			Dictionary<long, JPVPUnitInfo> dictPVPUnitInfo = new Dictionary<long, JPVPUnitInfo>();
+			List<JItemMinInfo> listItemMinInfo = new List<JItemMinInfo>();
+			Dictionary<long, short> mapUnitLevel = new Dictionary<long, short>();
+
+			jEvt.Read().Get(ref dictPVPUnitInfo).Get(ref listItemMinInfo).Get(ref mapUnitLevel);
+
+			Info.m_dicPVPEnemyUnitList = dictPVPUnitInfo;
+			Info.m_listPVPEnemyItemInfo = listItemMinInfo;
+			Info.is_pvp = true;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPVPFinish_ACK(JEvent jEvt)
+		{
+			int nGold = 0;
+			short sPoint = 0;
+			short sGetPoint = 0;
+			short sPVPCompass = 0;
+
+			jEvt.Read().Get(ref nGold).Get(ref sPoint).Get(ref sGetPoint).Get(ref sPVPCompass);
+
+			Info.sArenaPoint = sPoint;
+			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
+
+			PopupPVPResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVPResult") as PopupPVPResult;
+			if (pop)
+				pop.SetInfo(nGold, sPoint, sGetPoint);
+
+			return JError.eFRET_OK;
+		}
+
+		// Shop
+		protected JError OnCubicChargeStart_ACK(JEvent jEvt)
+		{
+			int nAuthNum = 0;
+			jEvt.Read().Get(ref nAuthNum);
+			StartPurchase(nAuthNum);
+			return JError.eFRET_OK;
+		}
+		protected JError OnDailyCubicPackageBuyStart_ACK(JEvent jEvt)
+		{
+			int nAuthNum = 0;
+			jEvt.Read().Get(ref nAuthNum);
+			StartPurchase(nAuthNum);
+			return JError.eFRET_OK;
+		}
+		protected void StartPurchase(int nAuthNum)
+		{
+			if (JBillingMgr.Obj.IsInit() == false)
+			{
+				Debug.LogWarning("StartPurchase Billing Not Init");
+				SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0340", "2"));
+				return;
+			}
+			if (JBillingMgr.Obj.StartPurchase(nAuthNum.ToString()) == false)
+				SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0340", "3"));
+		}
+		protected JError OnCubicChargeFinish_ACK(JEvent jEvt)
+		{
+			int nRemainCubic = 0;
+
+			jEvt.Read().Get(ref nRemainCubic);
+			GUIMgr.single.RefreshCubic(nRemainCubic);
+			Info.jAccountInfo.m_bFirstBuyCubic = true;
+			if (Info.pgHome)
+				Info.pgHome.ActiveEvent2X();
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
+			return JError.eFRET_OK;
+		}
+		protected JError OnDailyCubicPackageBuyFinish_ACK(JEvent jEvt)
+		{
+			int nRemainCubic = 0;
+			byte byRemainDay = 0;
+
+			jEvt.Read().Get(ref nRemainCubic).Get(ref byRemainDay);
+			GUIMgr.single.RefreshCubic(nRemainCubic);
+			Info.jAccountInfo.m_byRemainDay = byRemainDay;
+			Info.jAccountInfo.m_bDailyCubicReceipt = true;
+			if (Info.pgHome)
+				Info.pgHome.RefreshDailyCubicDay();
+			if (Info.puDailyCubicInfo)
+				Info.puDailyCubicInfo.RefreshRemainDay();
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
+			return JError.eFRET_OK;
+		}
+		protected JError OnDailyCubicReceipt_ACK(JEvent jEvt)
+		{
+			int nRemainCubic = 0;
+			byte byRemainDay = 0;
+
+			jEvt.Read().Get(ref nRemainCubic).Get(ref byRemainDay);
+			GUIMgr.single.RefreshCubic(nRemainCubic);
+			Info.jAccountInfo.m_byRemainDay = byRemainDay;
+			Info.jAccountInfo.m_bDailyCubicReceipt = true;
+			if (Info.pgHome)
+				Info.pgHome.RefreshDailyCubicDay();
+			if (Info.puDailyCubicInfo)
+				Info.puDailyCubicInfo.RefreshRemainDay();
+			return JError.eFRET_OK;
+		}
+		protected JError OnGoldCharge_ACK(JEvent jEvt)
+		{
+			int nLeftCubic = 0;
+			int nLeftGold = 0;
+
+			jEvt.Read().Get(ref nLeftCubic).Get(ref nLeftGold);
+
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnCompassCharge_ACK(JEvent jEvt)
+		{
+			byte byMoneyType = 0;
+			int nLeftMoney = 0;
+			byte byCompassType = 0;
+			int nNewCompassCount = 0;
+
+			jEvt.Read().Get(ref byMoneyType).Get(ref nLeftMoney).Get(ref byCompassType).Get(ref nNewCompassCount);
+
+			Info.SetMoney((EMoneyType)byMoneyType, nLeftMoney);
+			Info.SetMoney((EMoneyType)byCompassType, nNewCompassCount);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFastBattleCharge_ACK(JEvent jEvt)
+		{
+			int nLeftCubic = 0;
+			int nFastRemainTime = 0;
+
+			jEvt.Read().Get(ref nLeftCubic).Get(ref nFastRemainTime);
+
+			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_nFastBattleRemainTime = nFastRemainTime;
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnShopCostumeBuy_ACK(JEvent jEvt)
+		{
+			short sCostumeID = -1;
+			byte byType = 0;
+			int nValue = -1;
+			jEvt.Read().Get(ref sCostumeID).Get(ref byType).Get(ref nValue);
+			Info.SetMoney((EMoneyType)byType, nValue);
+
+			if (Info.jAccountInfo.m_listCostume.Contains(sCostumeID) == false)
+				Info.jAccountInfo.m_listCostume.Add(sCostumeID);
+
+			if (Info.pgCostume != null)
+				Info.pgCostume.CostumeListRefresh(sCostumeID);
+
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0443", Info.shop_buying));
+			Info.shop_buying = string.Empty;
+			return JError.eFRET_OK;
+		}
+		protected JError OnCostumeChange_ACK(JEvent jEvt)
+		{
+			long nUnitUID = -1;
+			short sCostumeID = -1;
+			jEvt.Read().Get(ref nUnitUID).Get(ref sCostumeID);
+
+			short sLastCostumeID = -1;
+			if (Info.jAccountInfo.m_dicCostumeEquip.ContainsKey(nUnitUID) == false)
+			{
+				if (sCostumeID != -1)
+					Info.jAccountInfo.m_dicCostumeEquip.Add(nUnitUID, sCostumeID);
+			}
+			else
+			{
+				sLastCostumeID = Info.jAccountInfo.m_dicCostumeEquip[nUnitUID];
+				if (sCostumeID != -1)
+					Info.jAccountInfo.m_dicCostumeEquip[nUnitUID] = sCostumeID;
+				else
+					Info.jAccountInfo.m_dicCostumeEquip.Remove(nUnitUID);
+			}
+
+			if (Info.pgCostume != null)
+			{
+				Info.PreviewCostume(sCostumeID);
+				WorldCostume.single.ReLoad();
+				Info.pgCostume.UnitListRefresh(nUnitUID);
+				Info.pgCostume.CostumeListRefresh(sCostumeID);
+				Info.pgCostume.CostumeListRefresh(sLastCostumeID);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnSpeakerItemBuy_ACK(JEvent jEvt)
+		{
+			int nCubic = 0;
+			short sNum = 0;
+
+			jEvt.Read().Get(ref nCubic).Get(ref sNum);
+
+			Info.SetMoney(EMoneyType.eCubic, nCubic);
+			Info.jAccountInfo.m_sSpeakerItemNum = sNum;
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnSpeakerItemUse_ACK(JEvent jEvt)
+		{
+			short leftNum = 0;
+
+			jEvt.Read().Get(ref leftNum);
+
+			Info.jAccountInfo.m_sSpeakerItemNum = leftNum;
+			if (Info.puChatLargeBox != null)
+				Info.puChatLargeBox.RefreshChatBox();
+
+			return JError.eFRET_OK;
+		}
+
+		// Friend
+		protected JError OnFriendList_ACK(JEvent jEvt)
+		{
+			List<JFriendInfo> listFriendInfo = new List<JFriendInfo>();
+
+			jEvt.Read().Get(ref listFriendInfo);
+
+			if (jEvt.m_eEventID == EEventID.eFriendList_ACK)
+			{
+				Info.m_listFriendUID.Clear();
+				foreach (JFriendInfo jInfo in listFriendInfo)
+					Info.m_listFriendUID.Add(jInfo.m_nAccountUID);
+			}
+			else if (jEvt.m_eEventID == EEventID.eFriendListReqByMe_ACK)
+			{
+				Info.m_listFriendRequestUID.Clear();
+				foreach (JFriendInfo jInfo in listFriendInfo)
+					Info.m_listFriendRequestUID.Add(jInfo.m_nAccountUID);
+			}
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+			{
+				pg.RefreshGameFriendList(listFriendInfo);
+				if (jEvt.m_eEventID == EEventID.eFriendListRecommend_ACK)
+					pg.ActiveEmptySearchDesc(listFriendInfo.Count == 0);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendListReqToMe_ACK(JEvent jEvt)
+		{
+			List<JFriendInfo> listFriendInfo = new List<JFriendInfo>();
+
+			jEvt.Read().Get(ref listFriendInfo);
+
+			m_listReqToMeInfo = listFriendInfo;
+			Info.newReqFriend = listFriendInfo.Count > 0;
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RefreshGameFriendList(listFriendInfo);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendNickSearch_ACK(JEvent jEvt)
+		{
+			List<JFriendInfo> listFriendInfo = new List<JFriendInfo>();
+
+			jEvt.Read().Get(ref listFriendInfo);
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+			{
+				pg.RefreshGameFriendList(listFriendInfo);
+				pg.ActiveEmptySearchDesc(listFriendInfo.Count == 0);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendReq_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+
+			jEvt.Read().Get(ref nAccountUID);
+
+			if (!Info.m_listFriendRequestUID.Contains(nAccountUID))
+				Info.m_listFriendRequestUID.Add(nAccountUID);
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RemoveItemList(nAccountUID);
+			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendReqAccept_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+
+			jEvt.Read().Get(ref nAccountUID);
+
+			m_listReqToMeInfo.RemoveAll(jInfo => jInfo.m_nAccountUID == nAccountUID);
+			if (!Info.m_listFriendUID.Contains(nAccountUID))
+				Info.m_listFriendUID.Add(nAccountUID);
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RemoveItemList(nAccountUID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendRemove_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+			jEvt.Read().Get(ref nAccountUID);
+
+			if (jEvt.m_eEventID == EEventID.eFriendDel_ACK)
+				Info.m_listFriendUID.Remove(nAccountUID);
+			else if (jEvt.m_eEventID == EEventID.eFriendReqDel_ACK)
+				Info.m_listFriendRequestUID.Remove(nAccountUID);
+			else
+				m_listReqToMeInfo.RemoveAll(jInfo => jInfo.m_nAccountUID == nAccountUID);
+
+			SceneSys.JPage.obj.ClosePopup();
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RemoveItemList(nAccountUID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendPointSend_ACK(JEvent jEvt)
+		{
+			short sLeftPoint = 0;
+			int nAccountUID = -1;
+			int nReceivePoint = 0;
+
+			jEvt.Read().Get(ref sLeftPoint).Get(ref nAccountUID).Get(ref nReceivePoint);
+
+			Info.SetMoney(EMoneyType.eFriendPoint, sLeftPoint);
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+				pg.RefreshSendPointBtn(nAccountUID, nReceivePoint);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnFriendPointSendAll_ACK(JEvent jEvt)
+		{
+			short sLeftPoint = 0;
+			Dictionary<int, int> dictResult = new Dictionary<int, int>();
+
+			jEvt.Read().Get(ref sLeftPoint).Get(ref dictResult);
+
+			Info.SetMoney(EMoneyType.eFriendPoint, sLeftPoint);
+
+			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
+			if (pg)
+			{
+				foreach (KeyValuePair<int, int> kvp in dictResult)
+					pg.RefreshSendPointBtn(kvp.Key, kvp.Value);
+				pg.RefreshSendPointAllBtn();
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnVisit_ACK(JEvent jEvt)
+		{
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JUnitDequeInfo> listUnitDeque = new List<JUnitDequeInfo>();
+			Dictionary<long, short> mapLevelUnit = new Dictionary<long, short>();
+			byte byPartyIndex = 1;
+			string strNick = string.Empty;
+			byte byLevel = 1;
+
+			jEvt.Read().Get(ref listUnitInfo).Get(ref listUnitDeque).Get(ref mapLevelUnit).Get(ref byPartyIndex).Get(ref strNick).Get(ref byLevel);
+
+			Info.m_listVisitUnitInfo = listUnitInfo;
+			Info.m_listVisitUnitDequeInfo = listUnitDeque;
+			Info.m_strVisitNick = strNick;
+			Info.m_byVisitLevel = byLevel;
+			SceneSys.SceneMgr.single.OpenScene("VisitHome");
+
+			return JError.eFRET_OK;
+		}
+
+		// Post
+		protected JError OnPostList_ACK(JEvent jEvt)
+		{
+			List<JPostList> listPostList = new List<JPostList>();
+			jEvt.Read().Get(ref listPostList);
+
+			m_listPostList = listPostList;
+			Info.newPost = listPostList.Count > 0;
+			if (Info.puPostList)
+				Info.puPostList.DivideList(listPostList);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPostListReceipt_ACK(JEvent jEvt)
+		{
+			List<JPostListReceipt> listPostResult = new List<JPostListReceipt>();
+			jEvt.Read().Get(ref listPostResult);
+
+			foreach (JPostListReceipt jResult in listPostResult)
+			{
+				Info.SetMoney((EMoneyType)jResult.m_byRewardType, jResult.m_nCurValue);
+				m_listPostList.RemoveAll(jPost => jPost.m_nPostUID == jResult.m_nPostUID);
+				if (Info.puPostList)
+					Info.puPostList.RemoveItem(jResult.m_nPostUID);
+			}
+			Info.newPost = m_listPostList.Count > 0;
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnPostCouponPay_ACK(JEvent jEvt)
+		{
+			long nPostUID = -1;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+
+			jEvt.Read().Get(ref nPostUID).Get(ref listUnitInfo).Get(ref listItemInfo);
+
+			m_listPostList.RemoveAll(jPost => jPost.m_nPostUID == nPostUID);
+			if (Info.puPostList)
+				Info.puPostList.RemoveItem(nPostUID);
+			AddUnits(listUnitInfo, true);
+			AddItems(listItemInfo, true);
+			ShowWonUnitsAndItems();
+
+			return JError.eFRET_OK;
+		}
+
+		// DIM
+		protected JError OnDIMList_ACK(JEvent jEvt)
+		{
+			List<short> listDunID = new List<short>();
+			short sRemainCount = 0;
+			short sMissionID = 0;
+
+			jEvt.Read().Get(ref listDunID).Get(ref sRemainCount).Get(ref sMissionID);
+
+			if (Info.pgPVEList)
+				Info.pgPVEList.SetCurList(listDunID, sMissionID);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnDIMStart_ACK(JEvent jEvt)
+		{
+			short sDIMCompass = 0;
+			JCollegueUnitInfo jColleague = new JCollegueUnitInfo();
+
+			jEvt.Read().Get(ref sDIMCompass).Get(ref jColleague);
+
+			Info.SetMoney(EMoneyType.eDimCompass, sDIMCompass);
+			Info.m_jCollegeUnit = jColleague;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunDim;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnDIMFinish_ACK(JEvent jEvt)
+		{
+			short sDunID = -1;
+			bool bClear = false;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+
+			jEvt.Read().Get(ref bClear).Get(ref sDunID);
+			if (bClear)
+			{
+				jEvt.Read().Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
+
+				AddUnits(listUnitInfo, false);
+				AddItems(listItemInfo, false);
+				AddEvlStones(listRewardEvlStone);
+			}
+
+			PopupWeeklyResult pop = SceneSys.JPage.obj.OpenPopup("PopupWeeklyResult") as PopupWeeklyResult;
+			if (pop)
+			{
+				pop.SetInfo(listUnitInfo, listItemInfo, listRewardEvlStone);
+				pop.ChangeResultInfo(bClear);
+			}
+
+			return JError.eFRET_OK;
+		}
+
+		// Tower
+		protected JError OnTowerStart_ACK(JEvent jEvt)
+		{
+			short sFloor = 0;
+			jEvt.Read().Get(ref sFloor);
+
+			Info.m_sCurTowerFloor = sFloor;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunTower;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnTowerFinish_ACK(JEvent jEvt)
+		{
+			bool bClear = false;
+			short sFloor = 0;
+			byte byMoneyType = 0;
+			int nRewardVal = 0;
+			int nCurValue = 0;
+			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
+			List<JItemInfo> listItemInfo = new List<JItemInfo>();
+			List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+
+			jEvt.Read().Get(ref bClear).Get(ref sFloor);
+			if (bClear)
+			{
+				jEvt.Read().Get(ref byMoneyType).Get(ref nRewardVal).Get(ref nCurValue)
+					.Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
+
+				Info.jAccountInfo.m_sTowerFloor = sFloor;
+				Info.SetMoney((EMoneyType)byMoneyType, nCurValue);
+				AddUnits(listUnitInfo, false);
+				AddItems(listItemInfo, false);
+				AddEvlStones(listRewardEvlStone);
+			}
+
+			PopupTowerResult pop = SceneSys.JPage.obj.OpenPopup("PopupTowerResult") as PopupTowerResult;
+			if (pop)
+			{
+				pop.SetDunName(sFloor);
+				pop.SetSuccess(bClear);
+				if (bClear)
+					pop.SetRewardInfo(sFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
+				pop.StartShow();
+			}
+
+			return JError.eFRET_OK;
+		}
+
+		// Guild
+		protected void SetMyGuild(JGuildInfo jGuildInfo)
+		{
+			Info.jAccountInfo.m_jGuildInfo.m_nGuildUID = jGuildInfo.m_nGuildUID;
+			Info.jAccountInfo.m_jGuildInfo.m_byGuildGrade = jGuildInfo.m_byGuildGrade;
+			Info.bJoinGuild = jGuildInfo.m_nGuildUID != -1;
+		}
+		protected JError OnGuildCreate_ACK(JEvent jEvt)
+		{
+			JGuildInfo jGuildInfo = new JGuildInfo();
+			int nLeftGold = 0;
+
+			jEvt.Read().Get(ref jGuildInfo).Get(ref nLeftGold);
+
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			SetMyGuild(jGuildInfo);
+			JChatNetClient.Obj.Guild_Chat_Join_REQ();
+
+			SceneSys.JPage.obj.ClosePopup();
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.SetInfo(new List<JGuildListInfo>(), new List<JGuildListInfo>(), new List<JGuildUserListInfo>(), jGuildInfo);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildList_ACK(JEvent jEvt)
+		{
+			List<JGuildListInfo> listMyGuildReqGuildListInfo = new List<JGuildListInfo>();
+			List<JGuildListInfo> listGuildRecommendInfo = new List<JGuildListInfo>();
+			List<JGuildUserListInfo> listMyGuildReqUserListInfo = new List<JGuildUserListInfo>();
+			JGuildInfo jMyGuildInfo = new JGuildInfo();
+
+			jEvt.Read().Get(ref listMyGuildReqGuildListInfo).Get(ref listGuildRecommendInfo).Get(ref jMyGuildInfo).Get(ref listMyGuildReqUserListInfo);
+
+			SetMyGuild(jMyGuildInfo);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.SetInfo(listMyGuildReqGuildListInfo, listGuildRecommendInfo, listMyGuildReqUserListInfo, jMyGuildInfo);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildJoinReq_ACK(JEvent jEvt)
+		{
+			JGuildListInfo jListInfo = new JGuildListInfo();
+
+			jEvt.Read().Get(ref jListInfo);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.RequestAddItem(jListInfo);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildJoinReqCancel_ACK(JEvent jEvt)
+		{
+			int nGuildUID = -1;
+
+			jEvt.Read().Get(ref nGuildUID);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.RemoveGuildListItem(nGuildUID, PageGuild.EListType.eGuildReq);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildReqAccept_ACK(JEvent jEvt)
+		{
+			JGuildUserListInfo jUserInfo = new JGuildUserListInfo();
+
+			jEvt.Read().Get(ref jUserInfo);
+
+			JChatNetClient.Obj.Guild_Chat_Accept_Join_NOT(jUserInfo.m_nAccountUID);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+			{
+				pg.RemoveGuildUserItem(jUserInfo.m_nAccountUID, PageGuild.EListType.eUserReq);
+				pg.UserAddItem(jUserInfo);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildReqReject_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+
+			jEvt.Read().Get(ref nAccountUID);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eUserReq);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildUserKick_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+
+			jEvt.Read().Get(ref nAccountUID);
+
+			JChatNetClient.Obj.Guild_Chat_Kick_Withdrawal_NOT(nAccountUID);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eUser);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildInfo_ACK(JEvent jEvt)
+		{
+			JGuildInfo jGuildInfo = new JGuildInfo();
+
+			jEvt.Read().Get(ref jGuildInfo);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.SetInfo(new List<JGuildListInfo>(), new List<JGuildListInfo>(), new List<JGuildUserListInfo>(), jGuildInfo);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildIntroChange_ACK(JEvent jEvt)
+		{
+			string strIntro = string.Empty;
+
+			jEvt.Read().Get(ref strIntro);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.SetGuildIntro(strIntro);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildSearch_ACK(JEvent jEvt)
+		{
+			List<JGuildListInfo> listGuildInfo = new List<JGuildListInfo>();
+
+			jEvt.Read().Get(ref listGuildInfo);
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+			{
+				pg.RefreshGuildList(listGuildInfo, PageGuild.EListType.eGuildSearch);
+				pg.ActiveRecommendEmptyDesc(listGuildInfo.Count == 0);
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildUserGradeChange_ACK(JEvent jEvt)
+		{
+			int nAccountUID = -1;
+			byte byGrade = 0;
+
+			jEvt.Read().Get(ref nAccountUID).Get(ref byGrade);
+
+			if (nAccountUID == m_nAccountUID)
+				Info.jAccountInfo.m_jGuildInfo.m_byGuildGrade = byGrade;
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.ChangeUserGrade(nAccountUID, byGrade);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildAllMessage_ACK(JEvent jEvt)
+		{
+			int nLeftGold = 0;
+
+			jEvt.Read().Get(ref nLeftGold);
+
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
+			SceneSys.JPage.obj.ClosePopup();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildLeave_ACK(JEvent jEvt)
+		{
+			if (jEvt.m_eEventID == EEventID.eGuildBreakup_ACK)
+				JChatNetClient.Obj.Guild_Chat_Breakup_REQ();
+			else
+				JChatNetClient.Obj.Guild_Chat_Withdrawal_REQ();
+
+			Info.jAccountInfo.m_jGuildInfo.m_nGuildUID = -1;
+			Info.jAccountInfo.m_jGuildInfo.m_byGuildGrade = 0;
+			Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = string.Empty;
+			Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = 0;
+			Info.bJoinGuild = false;
+
+			GuildList_REQ();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildDonatePointBuy_ACK(JEvent jEvt)
+		{
+			byte byMoneyType = 0;
+			int nLeftMoney = 0;
+			int nWeekPoint = 0;
+			int nTotalPoint = 0;
+			int nGuildPoint = 0;
+
+			jEvt.Read().Get(ref byMoneyType).Get(ref nLeftMoney).Get(ref nWeekPoint).Get(ref nTotalPoint).Get(ref nGuildPoint);
+
+			Info.SetMoney((EMoneyType)byMoneyType, nLeftMoney);
+			Info.jAccountInfo.m_jGuildInfo.m_bGuildDonate = true;
+			SceneSys.JPage.obj.ClosePopup();
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.ChangeDonateInfo(nWeekPoint, nTotalPoint, nGuildPoint);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildBuffBuy_ACK(JEvent jEvt)
+		{
+			string strBuffID = string.Empty;
+			short sRemainTime = 0;
+			int nGuildPoint = 0;
+
+			jEvt.Read().Get(ref strBuffID).Get(ref sRemainTime).Get(ref nGuildPoint);
+
+			Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = strBuffID;
+			Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = sRemainTime;
+			SceneSys.JPage.obj.ClosePopup();
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+			{
+				pg.SetCurGuildPoint(nGuildPoint);
+				pg.RefreshGuildBuffBenefit();
+			}
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildBuffClear_ACK(JEvent jEvt)
+		{
+			Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = string.Empty;
+			Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = 0;
+
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.RefreshGuildBuffBenefit();
+
+			return JError.eFRET_OK;
+		}
+
+		// Guild raid
+		protected JError OnGuildRaidGetList_ACK(JEvent jEvt)
+		{
+			List<JGuildRaidUserRankInfo> listRaidUserRankInfo = new List<JGuildRaidUserRankInfo>();
+			short sMonsterID = -1;
+			byte byPlayCount = 0;
+			int nMyGuildRank = 0;
+			int nTotalGuildCount = 0;
+			short sRemainTime = 0;
+			bool bGenerate = false;
+
+			jEvt.Read().Get(ref listRaidUserRankInfo).Get(ref sMonsterID).Get(ref byPlayCount)
+				.Get(ref nMyGuildRank).Get(ref nTotalGuildCount).Get(ref sRemainTime).Get(ref bGenerate);
+
+			Info.bEnableGuildRaid = bGenerate;
+			if (Info.pgGuildRaid)
+				Info.pgGuildRaid.SetGuildRaidInfo(listRaidUserRankInfo, sMonsterID, byPlayCount, nMyGuildRank, nTotalGuildCount, sRemainTime, bGenerate);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildRaidStart_ACK(JEvent jEvt)
+		{
+			List<JCollegueUnitInfo> listEnemyInfo = new List<JCollegueUnitInfo>();
+
+			jEvt.Read().Get(ref listEnemyInfo);
+
+			Info.m_listExternCollegeUnit = listEnemyInfo;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunGuildRaid;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildRaidFinish_ACK(JEvent jEvt)
+		{
+			byte byPlayCount = 0;
+			float fPoint = 0f;
+			jEvt.Read().Get(ref byPlayCount).Get(ref fPoint);
+
+			PopupGuildRaidResult pop = SceneSys.JPage.obj.OpenPopup("PopupGuildRaidResult") as PopupGuildRaidResult;
+			if (pop)
+				pop.SetInfo(byPlayCount, (int)fPoint);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildRaidRankGetAll_ACK(JEvent jEvt)
+		{
+			List<JGuildRaidRankInfo> listGuildRankInfo = new List<JGuildRaidRankInfo>();
+			int nMyRank = 0;
+
+			jEvt.Read().Get(ref listGuildRankInfo).Get(ref nMyRank);
+
+			if (Info.pgGuildRaid)
+				Info.pgGuildRaid.RefreshGuildUserList(listGuildRankInfo, PageGuildRaid.ERaidListType.eCurGuildRank, nMyRank);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildRaidLastRankGetAll_ACK(JEvent jEvt)
+		{
+			List<JGuildRaidRankInfo> listGuildRankInfo = new List<JGuildRaidRankInfo>();
+			int nMyRank = 0;
+
+			jEvt.Read().Get(ref listGuildRankInfo).Get(ref nMyRank);
+
+			if (Info.pgGuildRaid)
+				Info.pgGuildRaid.RefreshGuildUserList(listGuildRankInfo, PageGuildRaid.ERaidListType.ePrevGuildRank, nMyRank);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnGuildRaidUserRankGetAll_ACK(JEvent jEvt)
+		{
+			List<JGuildRaidUserRankInfo> listUserRankInfo = new List<JGuildRaidUserRankInfo>();
+
+			jEvt.Read().Get(ref listUserRankInfo);
+
+			if (Info.pgGuildRaid)
+				Info.pgGuildRaid.RefreshGuildUserList(listUserRankInfo, PageGuildRaid.ERaidListType.eUser);
+
+			return JError.eFRET_OK;
+		}
+
+		// World boss
+		protected JError OnWorldBossList_ACK(JEvent jEvt)
+		{
+			bool bGenerate = false;
+			short sMonID = -1;
+			short sRemainTime = 0;
+			byte byPlayCount = 0;
+			int nRank = 0;
+			int nTotCount = 0;
+			float fPoint = 0f;
+
+			jEvt.Read().Get(ref bGenerate).Get(ref sMonID).Get(ref sRemainTime).Get(ref byPlayCount).Get(ref nRank).Get(ref nTotCount).Get(ref fPoint);
+
+			Info.bEnableWorldBoss = bGenerate;
+			if (Info.pgPVEList)
+				Info.pgPVEList.SetWorldBossInfo(bGenerate, sMonID, sRemainTime, byPlayCount, nRank, nTotCount, fPoint);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnWorldBossRankList_ACK(JEvent jEvt)
+		{
+			List<JWorldBossRankInfo> listRank = new List<JWorldBossRankInfo>();
+
+			jEvt.Read().Get(ref listRank);
+
+			if (Info.pgPVEList)
+				Info.pgPVEList.SetListRank(listRank);
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnWorldBossStart_ACK(JEvent jEvt)
+		{
+			List<JCollegueUnitInfo> listColleagueInfo = new List<JCollegueUnitInfo>();
+
+			jEvt.Read().Get(ref listColleagueInfo);
+
+			Info.m_listExternCollegeUnit = listColleagueInfo;
+			Info.is_pvp = false;
+			Info.m_eCurDunType = EDunType.eDunWorldBoss;
+			StartBattle();
+
+			return JError.eFRET_OK;
+		}
+		protected JError OnWorldBossFinish_ACK(JEvent jEvt)
+		{
+			byte byPlayCount = 0;
+			float fPoint = 0f;
+			jEvt.Read().Get(ref byPlayCount).Get(ref fPoint);
+
+			PopupWorldBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupWorldBossResult") as PopupWorldBossResult;
+			if (pop)
+				pop.SetInfo(byPlayCount, (int)fPoint);
+
+			return JError.eFRET_OK;
+		}
+		#endregion
 
 		//////////////////////////////////////////////////////////////////////////
 		//  Network thread
