@@ -493,6 +493,7 @@ namespace JNetSys
 		}
 		public void BossDamageUpdate_REQ(long nBossUID, float fTotalDamage, EBossPlay eBossPlay)
 		{
+			m_bBossFinishSent = eBossPlay == EBossPlay.eBP_FINISH;
 			JEvent evtSend = new JEvent(EEventID.eBossDamageUpdate_REQ);
 			evtSend.Write().Put(nBossUID).Put(fTotalDamage).Put((byte)eBossPlay).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
 			PushSendEvt(evtSend);
@@ -779,7 +780,6 @@ namespace JNetSys
 		}
 		public void OnGuildUserKick_REQ(int nAccountUID)
 		{
-			m_nKickAccountUID = nAccountUID;
 			JEvent evtSend = new JEvent(EEventID.eGuildUserKick_REQ);
 			evtSend.Write().Put(nAccountUID);
 			PushSendEvt(evtSend);
@@ -902,7 +902,7 @@ namespace JNetSys
 		#region ACK
 		protected string m_strLoginID = string.Empty;
 		protected string m_strLoginPass = string.Empty;
-		protected int m_nKickAccountUID = -1;
+		protected bool m_bBossFinishSent = false;
 
 		// Units and items won: kept in the account and shown one by one by the popups that show them
 		protected void AddUnits(List<JUnitInfo> listUnitInfo, bool bShow)
@@ -980,7 +980,6 @@ namespace JNetSys
 			PlayerPrefs.SetString("LastLoginType", ((int)ELoginType.WELDATO).ToString());
 			PlayerPrefs.SetString("LastLoginMail", UtilSys.JUtil.EncryptString(m_strLoginID));
 			PlayerPrefs.SetString("LastLoginPass", UtilSys.JUtil.EncryptString(m_strLoginPass));
-			PlayerPrefs.Save();
 
 			if (bNewAccount || jAccountInfo.m_strNick.Length == 0)
 				SceneSys.SceneMgr.single.OpenScene("Intro");
@@ -992,7 +991,6 @@ namespace JNetSys
 		protected JError OnDeviceConfirm_ACK(JEvent jEvt)
 		{
 			PlayerPrefs.SetInt("reported_device_id", 1);
-			PlayerPrefs.Save();
 			return JError.eFRET_OK;
 		}
 		protected JError OnAccountNickCreate_ACK(JEvent jEvt)
@@ -1031,7 +1029,6 @@ namespace JNetSys
 			PlayerPrefs.DeleteKey("LastLoginType");
 			PlayerPrefs.DeleteKey("LastLoginMail");
 			PlayerPrefs.DeleteKey("LastLoginPass");
-			PlayerPrefs.Save();
 
 			m_nAccountUID = -1;
 			Application.Quit();
@@ -1387,8 +1384,6 @@ namespace JNetSys
 
 			Info.m_nMatUnitUID = -1L;
 			SceneSys.JPage.obj.PageUnitUpgradeRefresh();
-			if (Info.puUnitUpg)
-				Info.puUnitUpg.ChangeResultInfo(bSuccess);
 
 			return JError.eFRET_OK;
 		}
@@ -1780,7 +1775,7 @@ namespace JNetSys
 
 			if (Info.puBossResult)
 				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
-			else if (SceneSys.SceneMgr.single.currentSceneName == "Battle" && Info.pgBattle != null && (bDead || Info.pgBattle.IsFinished()))
+			else if (m_bBossFinishSent || bDead)
 			{
 				PopupBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupBossResult") as PopupBossResult;
 				if (pop)
@@ -2553,7 +2548,7 @@ namespace JNetSys
 
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
-				pg.RemoveGuildListItem(nGuildUID, PageGuild.EListType.eGuildReq);
+				pg.RemoveGuildListItem(nGuildUID, PageGuild.EListType.eGuildRequest);
 
 			return JError.eFRET_OK;
 		}
@@ -2568,7 +2563,7 @@ namespace JNetSys
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
 			{
-				pg.RemoveGuildUserItem(jUserInfo.m_nAccountUID, PageGuild.EListType.eUserReq);
+				pg.RemoveGuildUserItem(jUserInfo.m_nAccountUID, PageGuild.EListType.eGuildReqUser);
 				pg.UserAddItem(jUserInfo);
 			}
 
@@ -2582,7 +2577,7 @@ namespace JNetSys
 
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
-				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eUserReq);
+				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eGuildReqUser);
 
 			return JError.eFRET_OK;
 		}
@@ -2596,7 +2591,7 @@ namespace JNetSys
 
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
-				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eUser);
+				pg.RemoveGuildUserItem(nAccountUID, PageGuild.EListType.eGuildUser);
 
 			return JError.eFRET_OK;
 		}
