@@ -1966,19 +1966,18 @@ namespace JNetSys
 		}
 		protected JError OnPVPFinish_ACK(JEvent jEvt)
 		{
-			int nGold = 0;
-			short sPoint = 0;
-			short sGetPoint = 0;
+			int nRivalAccountUID = 0;
+			int nIsFirstWin = 0;
+			short sLastWin = 0;
 			short sPVPCompass = 0;
 
-			jEvt.Read().Get(ref nGold).Get(ref sPoint).Get(ref sGetPoint).Get(ref sPVPCompass);
+			jEvt.Read().Get(ref nRivalAccountUID).Get(ref nIsFirstWin).Get(ref sLastWin).Get(ref sPVPCompass);
 
-			Info.sArenaPoint = sPoint;
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 
 			PopupPVPResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVPResult") as PopupPVPResult;
 			if (pop)
-				pop.SetInfo(nGold, sPoint, sGetPoint);
+				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.sArenaPoint, sLastWin);
 
 			return JError.eFRET_OK;
 		}
@@ -2318,15 +2317,11 @@ namespace JNetSys
 			List<JUnitDequeInfo> listUnitDeque = new List<JUnitDequeInfo>();
 			Dictionary<long, short> mapLevelUnit = new Dictionary<long, short>();
 			byte byPartyIndex = 1;
-			string strNick = string.Empty;
-			byte byLevel = 1;
 
-			jEvt.Read().Get(ref listUnitInfo).Get(ref listUnitDeque).Get(ref mapLevelUnit).Get(ref byPartyIndex).Get(ref strNick).Get(ref byLevel);
+			jEvt.Read().Get(ref listUnitInfo).Get(ref listUnitDeque).Get(ref mapLevelUnit).Get(ref byPartyIndex);
 
 			Info.m_listVisitUnitInfo = listUnitInfo;
 			Info.m_listVisitUnitDequeInfo = listUnitDeque;
-			Info.m_strVisitNick = strNick;
-			Info.m_byVisitLevel = byLevel;
 			SceneSys.SceneMgr.single.OpenScene("VisitHome");
 
 			return JError.eFRET_OK;
@@ -2395,12 +2390,12 @@ namespace JNetSys
 		}
 		protected JError OnDIMStart_ACK(JEvent jEvt)
 		{
-			short sDIMCompass = 0;
+			short sDunID = 0;
 			JCollegueUnitInfo jColleague = new JCollegueUnitInfo();
 
-			jEvt.Read().Get(ref sDIMCompass).Get(ref jColleague);
+			jEvt.Read().Get(ref sDunID).Get(ref jColleague);
 
-			Info.SetMoney(EMoneyType.eDimCompass, sDIMCompass);
+			Info.m_sCurSelectedWeeklyDunID = sDunID;
 			Info.m_jCollegeUnit = jColleague;
 			Info.is_pvp = false;
 			Info.m_eCurDunType = EDunType.eDunDim;
