@@ -100,6 +100,12 @@ namespace UnityEngine
             Save();
         }
 
+        public static void SetString(string key, string value)
+        {
+            Values[key] = value;
+            Save();
+        }
+
         public static string GetString(string key, string defaultValue)
         {
             string s;
