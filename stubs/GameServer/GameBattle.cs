@@ -1,0 +1,505 @@
+// Stand-in for the game server's battle requests: adventure (PVE), dimension (DIM) and tower dungeons, bosses, world boss, PVP and guild raids.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JClass;
+using JDict;
+using JEvtSys;
+
+namespace GameServer
+{
+    public partial class Game
+    {
+        const int BossMinutes = 60;
+
+        void RegisterBattle()
+        {
+            On(EEventID.ePVEStart_REQ, PVEStart);
+            On(EEventID.ePVEFinish_REQ, PVEFinish);
+            On(EEventID.eColleagueList_REQ, ColleagueList);
+            On(EEventID.eDIMList_REQ, DIMList);
+            On(EEventID.eDIMStart_REQ, DIMStart);
+            On(EEventID.eDIMFinish_REQ, DIMFinish);
+            On(EEventID.eTowerStart_REQ, TowerStart);
+            On(EEventID.eTowerFinish_REQ, TowerFinish);
+
+            On(EEventID.eBossGetList_REQ, BossGetList);
+            On(EEventID.eBossSummon_REQ, BossSummon);
+            On(EEventID.eBossStart_REQ, BossStart);
+            On(EEventID.eBossDamageUpdate_REQ, BossDamageUpdate);
+            On(EEventID.eBossRank_REQ, c => { Boss b = FindBoss(c.L()); if (b == null) return JError.eFRET_BOSS_TIME_OUT; c.Out.Put(Rank(b)); return JError.eFRET_OK; });
+            On(EEventID.eBossListRenew_REQ, c => { JError e = Pay(c.Acc, EMoneyType.eGold, 100); if (e == JError.eFRET_OK) c.Out.Put(c.A.m_nGold); return e; });
+            On(EEventID.eBossGetReward_REQ, BossGetReward);
+
+            On(EEventID.eWorldBossList_REQ, WorldBossList);
+            On(EEventID.eWorldBossRankList_REQ, WorldBossRankList);
+            On(EEventID.eWorldBossLastRankList_REQ, WorldBossRankList);
+            On(EEventID.eWorldBossStart_REQ, WorldBossStart);
+            On(EEventID.eWorldBossFinish_REQ, WorldBossFinish);
+
+            On(EEventID.ePVPCheckLastPoint_REQ, PVPCheckLastPoint);
+            On(EEventID.ePVPReady_REQ, PVPReady);
+            On(EEventID.ePVPStart_REQ, PVPStart);
+            On(EEventID.ePVPFinish_REQ, PVPFinish);
+
+            On(EEventID.eGuildRaidGetList_REQ, GuildRaidGetList);
+            On(EEventID.eGuildRaidStart_REQ, GuildRaidStart);
+            On(EEventID.eGuildRaidFinish_REQ, GuildRaidFinish);
+            On(EEventID.eGuildRaidRankGetAll_REQ, GuildRaidRank);
+            On(EEventID.eGuildRaidLastRankGetAll_REQ, GuildRaidRank);
+            On(EEventID.eGuildRaidUserRankGetAll_REQ, GuildRaidUserRank);
+        }
+
+        // The chosen helper (another account's leader), or an empty one.
+        JCollegueUnitInfo Helper(Ctx c, int nAccountUID)
+        {
+            Account other = w.Get(nAccountUID);
+            return other == null || other == c.Acc ? new JCollegueUnitInfo() : w.CollegueUnit(other);
+        }
+
+        // A battle's drop: a unit or an item when there is room.
+        void Drop(Ctx c, List<JUnitInfo> listUnit, List<JItemInfo> listItem)
+        {
+            if (w.Rand.Next(2) == 0 && !w.UnitsFull(c.Acc, 1))
+                listUnit.Add(w.AddUnit(c.Acc, w.RandomUnitID(1)));
+            else if (!w.ItemsFull(c.Acc, 1))
+                listItem.Add(w.AddItem(c.Acc, w.RandomItemID(1)));
+        }
+
+        //------------------------------------------------------------------------------------
+        // Dungeons
+
+        // Fields: dungeon ID, difficulty, helper account UID. Answer: adventure compasses left, the helper.
+        JError PVEStart(Ctx c)
+        {
+            short sDunID = c.S();
+            c.B();
+            int nHelper = c.I();
+            JError eRet = Pay(c.Acc, EMoneyType.eAdvCompass, 1);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            c.Acc.DunID = sDunID;
+            c.Out.Put(c.A.m_sAdvCompass).Put(Helper(c, nHelper));
+            return JError.eFRET_OK;
+        }
+
+        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: world progress, player level-ups, drops, fever, compasses, units, items.
+        JError PVEFinish(Ctx c)
+        {
+            short sDunID = c.S();
+            bool bClear = c.Z();
+            c.Out.Put(bClear).Put(sDunID);
+            if (!bClear)
+                return JError.eFRET_OK;
+            int nWorldUp = 0;
+            if (sDunID >= c.A.m_sDunProgressID)
+            {
+                c.A.m_sDunProgressID = (short)(sDunID + 1);
+                nWorldUp = 1;
+            }
+            c.A.m_nGold += 500;
+            c.A.m_nExp += 100;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            Drop(c, listUnit, listItem);
+            c.Out.Put(nWorldUp).Put(0).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem);
+            return JError.eFRET_OK;
+        }
+
+        // Field: dungeon kind. Answer: friends first, then other accounts, as helpers.
+        JError ColleagueList(Ctx c)
+        {
+            c.B();
+            List<JCollegueInfo> list = new List<JCollegueInfo>();
+            foreach (Account a in w.Accounts.Values.Where(x => x != c.Acc).OrderByDescending(x => c.Acc.Friends.Contains(x.Info.m_nAccountUID)).Take(10))
+            {
+                JUnitInfo u = w.LeaderUnit(a);
+                if (u != null)
+                    list.Add(new JCollegueInfo { m_nAccountUID = a.Info.m_nAccountUID, m_strNick = a.Info.m_strNick, m_sLeaderUnitID = u.m_sUnitID, m_nUnitExp = u.m_nUnitExp, m_byUnitUpgLv = u.m_byUpgLv, m_sLeaderSkillID = u.m_sLeaderSkillID });
+            }
+            c.Out.Put(list);
+            return JError.eFRET_OK;
+        }
+
+        // Answer: open dimension dungeons, compasses left, mission ID.
+        JError DIMList(Ctx c)
+        {
+            c.Out.Put(w.Tables.WeeklyDunIDs).Put(c.A.m_sDIMCompass).Put((short)0);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: dungeon ID, difficulty, helper account UID. Answer: dungeon ID, the helper.
+        JError DIMStart(Ctx c)
+        {
+            short sDunID = c.S();
+            c.B();
+            int nHelper = c.I();
+            JError eRet = Pay(c.Acc, EMoneyType.eDimCompass, 1);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            c.Acc.DunID = sDunID;
+            c.Out.Put(sDunID).Put(Helper(c, nHelper));
+            return JError.eFRET_OK;
+        }
+
+        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: units, items, evolution stones.
+        JError DIMFinish(Ctx c)
+        {
+            short sDunID = c.S();
+            bool bClear = c.Z();
+            c.Out.Put(bClear).Put(sDunID);
+            if (!bClear)
+                return JError.eFRET_OK;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            Drop(c, listUnit, listItem);
+            c.Out.Put(listUnit).Put(listItem).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, 2) });
+            return JError.eFRET_OK;
+        }
+
+        // Field: floor. Answer: the floor.
+        JError TowerStart(Ctx c)
+        {
+            short sFloor = c.S();
+            if (sFloor > c.A.m_sTowerFloor)
+                return JError.eFRET_DUN_PROGRESS_IMPOSSIBLE;
+            c.Out.Put(sFloor);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: cleared, floor. Answer: cleared, highest floor open, gold held.
+        JError TowerFinish(Ctx c)
+        {
+            bool bClear = c.Z();
+            short sFloor = c.S();
+            if (bClear)
+            {
+                c.A.m_nGold += 300;
+                if (sFloor >= c.A.m_sTowerFloor)
+                    c.A.m_sTowerFloor = (short)(sFloor + 1);
+            }
+            c.Out.Put(bClear).Put(c.A.m_sTowerFloor).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Bosses (summoned by a player, fought by everyone until killed or timed out)
+
+        Boss FindBoss(long nUID)
+        {
+            Boss b;
+            if (!w.Bosses.TryGetValue(nUID, out b))
+                return null;
+            RefreshBoss(b);
+            return b;
+        }
+
+        void RefreshBoss(Boss b)
+        {
+            b.Info.m_nRemainTime = Math.Max(0, (int)(b.End - DateTime.Now).TotalSeconds);
+            if (b.Info.m_byState == (byte)EBossState.eBOSS_PLAY && b.Info.m_nRemainTime == 0)
+                b.Info.m_byState = (byte)EBossState.eBOSS_TIME_OUT;
+        }
+
+        Dictionary<byte, JBossDamageInfo> Rank(Boss b)
+        {
+            Dictionary<byte, JBossDamageInfo> dict = new Dictionary<byte, JBossDamageInfo>();
+            byte byRank = 1;
+            foreach (JBossDamageInfo d in b.Damage.Values.OrderByDescending(x => x.m_fDamage).Take(10))
+                dict[byRank++] = d;
+            return dict;
+        }
+
+        // Answer: bosses by UID, bosses with a reward waiting, boss compasses, seconds to the next summon, seconds left.
+        JError BossGetList(Ctx c)
+        {
+            Dictionary<long, JBossListInfo> dict = new Dictionary<long, JBossListInfo>();
+            foreach (Boss b in w.Bosses.Values)
+            {
+                RefreshBoss(b);
+                if (b.Info.m_byState == (byte)EBossState.eBOSS_PLAY || c.Acc.BossRewards.Contains(b.Info.m_nBossUID))
+                    dict[b.Info.m_nBossUID] = b.Info;
+            }
+            c.Out.Put(dict).Put(c.Acc.BossRewards).Put(c.A.m_sBossCompass).Put(0).Put(c.A.m_nBossRemainTime);
+            return JError.eFRET_OK;
+        }
+
+        // Answer: the new boss, bosses with a reward waiting.
+        JError BossSummon(Ctx c)
+        {
+            Boss b = new Boss();
+            b.Info.m_nBossUID = w.NewUID();
+            b.Info.m_sMonsterID = w.Tables.BossIDs[w.Rand.Next(w.Tables.BossIDs.Count)];
+            b.Info.m_strCreatorNick = c.A.m_strNick;
+            b.Info.m_byBossLv = 1;
+            b.Info.m_byState = (byte)EBossState.eBOSS_PLAY;
+            b.End = DateTime.Now.AddMinutes(BossMinutes);
+            RefreshBoss(b);
+            w.Bosses[b.Info.m_nBossUID] = b;
+            c.Out.Put(b.Info).Put(c.Acc.BossRewards);
+            return JError.eFRET_OK;
+        }
+
+        // Field: boss UID. Answer: boss UID, boss compasses left, sub compasses, damage ranking.
+        JError BossStart(Ctx c)
+        {
+            Boss b = FindBoss(c.L());
+            if (b == null || b.Info.m_byState == (byte)EBossState.eBOSS_TIME_OUT)
+                return JError.eFRET_BOSS_TIME_OUT;
+            if (b.Info.m_byState == (byte)EBossState.eBOSS_FINISH)
+                return JError.eFRET_BOSS_COMPLETE;
+            JError eRet = Pay(c.Acc, EMoneyType.eBossCompass, 1);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            c.Out.Put(b.Info.m_nBossUID).Put(c.A.m_sBossCompass).Put((short)0).Put(Rank(b));
+            return JError.eFRET_OK;
+        }
+
+        // Fields: boss UID, damage, play result, cookie. Answer: ranking, killed, this account on top.
+        JError BossDamageUpdate(Ctx c)
+        {
+            Boss b = FindBoss(c.L());
+            float fDamage = c.F();
+            if (b == null)
+                return JError.eFRET_BOSS_TIME_OUT;
+            if (b.Info.m_byState == (byte)EBossState.eBOSS_PLAY)
+            {
+                JBossDamageInfo d;
+                if (!b.Damage.TryGetValue(c.A.m_nAccountUID, out d))
+                    b.Damage[c.A.m_nAccountUID] = d = new JBossDamageInfo { m_nAccountUID = c.A.m_nAccountUID, m_strNick = c.A.m_strNick };
+                d.m_fDamage += fDamage;
+                b.Info.m_fBossDamage += fDamage;
+                if (b.Info.m_fBossDamage >= b.MaxHP)
+                {
+                    b.Info.m_byState = (byte)EBossState.eBOSS_FINISH;
+                    foreach (int nUID in b.Damage.Keys)
+                    {
+                        Account a = w.Get(nUID);
+                        if (a != null && !a.BossRewards.Contains(b.Info.m_nBossUID))
+                            a.BossRewards.Add(b.Info.m_nBossUID);
+                    }
+                }
+            }
+            bool bDead = b.Info.m_byState == (byte)EBossState.eBOSS_FINISH;
+            bool bTop = b.Damage.Count > 0 && b.Damage.Values.OrderByDescending(x => x.m_fDamage).First().m_nAccountUID == c.A.m_nAccountUID;
+            c.Out.Put(Rank(b)).Put(bDead).Put(bTop);
+            return JError.eFRET_OK;
+        }
+
+        // Field: boss UID. Answer: boss UID, units, items, evolution stones.
+        JError BossGetReward(Ctx c)
+        {
+            long nBossUID = c.L();
+            if (!c.Acc.BossRewards.Remove(nBossUID))
+                return JError.eFRET_REWARD_NOT_EXISTS;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            Drop(c, listUnit, listItem);
+            c.Out.Put(nBossUID).Put(listUnit).Put(listItem).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, 3) });
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // World boss (one for everyone; ranked by total damage)
+
+        List<JWorldBossRankInfo> WorldBossRanks()
+        {
+            List<JWorldBossRankInfo> list = new List<JWorldBossRankInfo>();
+            int nRank = 1;
+            foreach (Account a in w.Accounts.Values.Where(x => x.WorldBossPoint > 0).OrderByDescending(x => x.WorldBossPoint))
+                list.Add(new JWorldBossRankInfo { m_nAccountUID = a.Info.m_nAccountUID, m_strNick = a.Info.m_strNick, m_nRank = nRank++, m_fPoint = a.WorldBossPoint, m_byPlayCount = a.WorldBossPlayCount, m_nAccountExp = a.Info.m_nExp, m_sLeaderUnitID = w.LeaderUnitID(a) });
+            return list;
+        }
+
+        int WorldBossRank(Ctx c)
+        {
+            JWorldBossRankInfo mine = WorldBossRanks().FirstOrDefault(x => x.m_nAccountUID == c.A.m_nAccountUID);
+            return mine == null ? 0 : mine.m_nRank;
+        }
+
+        // Answer: boss monster ID, own damage, play count, own rank.
+        JError WorldBossList(Ctx c)
+        {
+            c.Out.Put(w.Tables.BossIDs[0]).Put(c.Acc.WorldBossPoint).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c));
+            return JError.eFRET_OK;
+        }
+
+        // Answer: the ranking, own rank.
+        JError WorldBossRankList(Ctx c)
+        {
+            c.Out.Put(WorldBossRanks()).Put(WorldBossRank(c));
+            return JError.eFRET_OK;
+        }
+
+        // Field: helper account UIDs. Answer: boss compasses left, the helpers.
+        JError WorldBossStart(Ctx c)
+        {
+            List<int> listHelper = c.ListI();
+            JError eRet = Pay(c.Acc, EMoneyType.eBossCompass, 1);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            c.Acc.WorldBossPlayCount++;
+            c.Out.Put(c.A.m_sBossCompass).Put(listHelper.Select(n => Helper(c, n)).ToList());
+            return JError.eFRET_OK;
+        }
+
+        // Field: damage. Answer: own total damage, own rank.
+        JError WorldBossFinish(Ctx c)
+        {
+            c.Acc.WorldBossPoint += c.F();
+            c.Out.Put(c.Acc.WorldBossPoint).Put(WorldBossRank(c));
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // PVP (a rival's first party; alone, the account meets its own party)
+
+        // Answer: season, last result, defeats, kills, points, PVP compasses.
+        JError PVPCheckLastPoint(Ctx c)
+        {
+            c.Out.Put((short)1).Put(c.Acc.PVPLastWin).Put(c.Acc.PVPDefeat).Put(c.Acc.PVPKill).Put(c.Acc.PVPPoint).Put(c.A.m_sPVPCompass);
+            return JError.eFRET_OK;
+        }
+
+        // Answer: rival's points, nick, account UID, reward money, last result, PVP compasses.
+        JError PVPReady(Ctx c)
+        {
+            Account rival = w.OtherAccount(c.Acc) ?? c.Acc;
+            c.Acc.PVPRival = rival.Info.m_nAccountUID;
+            c.Out.Put(rival.PVPPoint).Put(rival.Info.m_strNick).Put(rival.Info.m_nAccountUID).Put((long)1000).Put((short)c.Acc.PVPLastWin).Put(c.A.m_sPVPCompass);
+            return JError.eFRET_OK;
+        }
+
+        // Answer: rival's party units by UID, their equipped items, their levels.
+        JError PVPStart(Ctx c)
+        {
+            Account rival = w.Get(c.Acc.PVPRival);
+            if (rival == null)
+                return JError.eFRET_PVP_TARGET_NOT_EXIST;
+            if (c.A.m_sPVPCompass <= 0)
+                return JError.eFRET_MONEY_NOT_ENOUGH;
+            c.A.m_sPVPCompass--;
+            Dictionary<long, JPVPUnitInfo> dictUnit = new Dictionary<long, JPVPUnitInfo>();
+            List<JItemMinInfo> listItem = new List<JItemMinInfo>();
+            Dictionary<long, short> dictLevel = new Dictionary<long, short>();
+            Dictionary<long, JUnitDequeInfo> d;
+            if (rival.Info.m_dictDequeUnit.TryGetValue(0, out d))
+            {
+                foreach (JUnitDequeInfo di in d.Values)
+                {
+                    JUnitInfo u;
+                    if (!rival.Info.m_dictUnit.TryGetValue(di.m_nUnitUID, out u))
+                        continue;
+                    dictUnit[u.m_nUnitUID] = new JPVPUnitInfo { m_nUnitUID = u.m_nUnitUID, m_byUnitPosition = di.m_byUnitPosition, m_bLeader = di.m_bLeader, m_sUnitID = u.m_sUnitID, m_nUnitExp = u.m_nUnitExp, m_byUpgLv = u.m_byUpgLv, m_sLeaderSkillID = u.m_sLeaderSkillID };
+                    dictLevel[u.m_nUnitUID] = 1;
+                    listItem.AddRange(rival.Info.m_dictItem.Values.Where(i => i.m_nEquipUnitUID == u.m_nUnitUID));
+                }
+            }
+            c.Out.Put(dictUnit).Put(listItem).Put(dictLevel);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: won, cookie. Answer: rival UID, first win (1/0), last result, PVP compasses.
+        JError PVPFinish(Ctx c)
+        {
+            bool bWin = c.Z();
+            bool bFirst = bWin && c.Acc.PVPKill == 0;
+            if (bWin)
+            {
+                c.Acc.PVPKill++;
+                c.Acc.PVPPoint += 10;
+                c.A.m_nGold += 1000;
+            }
+            else
+            {
+                c.Acc.PVPDefeat++;
+                c.Acc.PVPPoint = (short)Math.Max(0, c.Acc.PVPPoint - 5);
+            }
+            c.Acc.PVPLastWin = (byte)(bWin ? 1 : 0);
+            c.Out.Put(c.Acc.PVPRival).Put(bFirst ? 1 : 0).Put((short)c.Acc.PVPLastWin).Put(c.A.m_sPVPCompass);
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Guild raid (members fight in turn; the guild's points rank it)
+
+        List<JGuildRaidUserRankInfo> RaidUsers(Guild g)
+        {
+            List<JGuildRaidUserRankInfo> list = new List<JGuildRaidUserRankInfo>();
+            int nRank = 1;
+            foreach (Account a in g.Members.Keys.Select(n => w.Get(n)).Where(a => a != null).OrderByDescending(a => a.RaidPoint))
+                list.Add(new JGuildRaidUserRankInfo { m_nGuildUID = g.UID, m_nAccountUID = a.Info.m_nAccountUID, m_strAccountNick = a.Info.m_strNick, m_nRank = nRank++, m_fPoint = a.RaidPoint, m_byPlayCount = a.RaidPlayCount, m_nAccountExp = a.Info.m_nExp, m_sLeaderUnitID = w.LeaderUnitID(a) });
+            return list;
+        }
+
+        List<JGuildRaidRankInfo> RaidGuilds()
+        {
+            List<JGuildRaidRankInfo> list = new List<JGuildRaidRankInfo>();
+            int nRank = 1;
+            foreach (Guild g in w.Guilds.Values.OrderByDescending(x => x.RaidPoint))
+                list.Add(new JGuildRaidRankInfo { m_nGuildUID = g.UID, m_strGuildName = g.Name, m_nRank = nRank++, m_fPoint = g.RaidPoint });
+            return list;
+        }
+
+        int RaidRank(Guild g)
+        {
+            JGuildRaidRankInfo r = RaidGuilds().FirstOrDefault(x => x.m_nGuildUID == g.UID);
+            return r == null ? 0 : r.m_nRank;
+        }
+
+        // Answer: members' ranking, ranked count, own play count, own guild's rank, target rank, refresh cost, raid generated.
+        JError GuildRaidGetList(Ctx c)
+        {
+            Guild g = w.GuildOf(c.Acc);
+            if (g == null)
+                return JError.eFRET_GUILD_RAID_JOIN_NOT;
+            List<JGuildRaidUserRankInfo> list = RaidUsers(g);
+            int nRank = RaidRank(g);
+            c.Out.Put(list).Put((short)list.Count).Put(c.Acc.RaidPlayCount).Put(nRank).Put(Math.Max(1, nRank - 1)).Put((short)0).Put(g.RaidGenerated);
+            return JError.eFRET_OK;
+        }
+
+        // Field: member account UIDs taken along. Answer: the enemies (another guild's members, or the party's own).
+        JError GuildRaidStart(Ctx c)
+        {
+            c.ListI();
+            Guild g = w.GuildOf(c.Acc);
+            if (g == null)
+                return JError.eFRET_GUILD_RAID_JOIN_NOT;
+            g.RaidGenerated = true;
+            Guild target = w.Guilds.Values.FirstOrDefault(x => x != g) ?? g;
+            List<JCollegueUnitInfo> list = target.Members.Keys.Select(n => w.Get(n)).Where(a => a != null).Select(a => w.CollegueUnit(a)).ToList();
+            c.Out.Put(list);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: play time (points), cookie. Answer: play count, play time.
+        JError GuildRaidFinish(Ctx c)
+        {
+            float fTime = c.F();
+            Guild g = w.GuildOf(c.Acc);
+            if (g == null)
+                return JError.eFRET_GUILD_RAID_JOIN_NOT;
+            c.Acc.RaidPlayCount++;
+            c.Acc.RaidPoint += fTime;
+            g.RaidPoint += fTime;
+            c.Out.Put(c.Acc.RaidPlayCount).Put(fTime);
+            return JError.eFRET_OK;
+        }
+
+        // Answer: the guilds' ranking, own guild's rank.
+        JError GuildRaidRank(Ctx c)
+        {
+            Guild g = w.GuildOf(c.Acc);
+            c.Out.Put(RaidGuilds()).Put(g == null ? 0 : RaidRank(g));
+            return JError.eFRET_OK;
+        }
+
+        JError GuildRaidUserRank(Ctx c)
+        {
+            Guild g = w.GuildOf(c.Acc);
+            c.Out.Put(g == null ? new List<JGuildRaidUserRankInfo>() : RaidUsers(g));
+            return JError.eFRET_OK;
+        }
+    }
+}

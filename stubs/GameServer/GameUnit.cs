@@ -1,0 +1,516 @@
+// Stand-in for the game server's unit and item requests: parties, random draws, growth, equipment, selling and slots.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using JClass;
+using JDict;
+using JEvtSys;
+
+namespace GameServer
+{
+    public partial class Game
+    {
+        const byte RemovedPosition = 100;   // JNetRobot: a displaced unit left the party
+
+        void RegisterUnit()
+        {
+            On(EEventID.eUnitDequeInsert_REQ, UnitDequeInsert);
+            On(EEventID.eUnitDequeDelete_REQ, UnitDequeDelete);
+            On(EEventID.eUnitAllDequeDelete_REQ, UnitAllDequeDelete);
+            On(EEventID.eUnitDequeLeaderUpdate_REQ, UnitDequeLeaderUpdate);
+            On(EEventID.eRepresentUnitUpdate_REQ, RepresentUnitUpdate);
+
+            On(EEventID.eUnitRandomBuy_REQ, c => RandomBuy(c, false, false));
+            On(EEventID.eUnitRandomBuyTen_REQ, c => RandomBuy(c, false, true));
+            On(EEventID.eItemRandomBuy_REQ, c => RandomBuy(c, true, false));
+            On(EEventID.eItemRandomBuyTen_REQ, c => RandomBuy(c, true, true));
+
+            On(EEventID.eUnitGainExp_REQ, UnitGainExp);
+            On(EEventID.eUnitEvolution_REQ, UnitEvolution);
+            On(EEventID.eItemEvolution_REQ, ItemEvolution);
+            On(EEventID.eUnitOverLimit_REQ, UnitOverLimit);
+            On(EEventID.eItemOverLimit_REQ, ItemOverLimit);
+            On(EEventID.eUnitUpgrade_REQ, UnitUpgrade);
+            On(EEventID.eItemUpgrade_REQ, ItemUpgrade);
+            On(EEventID.eUnitReincarnation_REQ, UnitReincarnation);
+
+            On(EEventID.eItemEquipInsert_REQ, ItemEquipInsert);
+            On(EEventID.eItemEquipDelete_REQ, ItemEquipDelete);
+
+            On(EEventID.eUnitSell_REQ, UnitSell);
+            On(EEventID.eItemSell_REQ, ItemSell);
+            On(EEventID.eUnitSellByGrade_REQ, UnitSellByGrade);
+            On(EEventID.eItemSellByGrade_REQ, ItemSellByGrade);
+            On(EEventID.eUnitDecompose_REQ, UnitDecompose);
+            On(EEventID.eItemDecompose_REQ, ItemDecompose);
+            On(EEventID.eUnitSlotExtend_REQ, c => SlotExtend(c, false));
+            On(EEventID.eItemSlotExtend_REQ, c => SlotExtend(c, true));
+        }
+
+        JUnitInfo Unit(Ctx c, long nUID)
+        {
+            JUnitInfo u;
+            return c.A.m_dictUnit.TryGetValue(nUID, out u) ? u : null;
+        }
+
+        JItemInfo Item(Ctx c, long nUID)
+        {
+            JItemInfo i;
+            return c.A.m_dictItem.TryGetValue(nUID, out i) ? i : null;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Parties
+
+        // Fields: unit UID, party index, position. The unit already there moves to the unit's old place, or leaves the party (position 100).
+        // Answer: party index, unit UID, position, displaced unit UID, its new position, leader flag.
+        JError UnitDequeInsert(Ctx c)
+        {
+            long nUnitUID = c.L();
+            byte byParty = c.B();
+            byte byPos = c.B();
+            if (Unit(c, nUnitUID) == null)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            Dictionary<long, JUnitDequeInfo> d;
+            if (!c.A.m_dictDequeUnit.TryGetValue(byParty, out d))
+                c.A.m_dictDequeUnit[byParty] = d = new Dictionary<long, JUnitDequeInfo>();
+
+            JUnitDequeInfo mine;
+            d.TryGetValue(nUnitUID, out mine);
+            JUnitDequeInfo other = d.Values.FirstOrDefault(x => x.m_byUnitPosition == byPos && x.m_nUnitUID != nUnitUID);
+            long nRemoveUID = -1;
+            byte byRemovePos = RemovedPosition;
+            bool bLeader = d.Count == 0 || (mine != null && mine.m_bLeader);
+            if (other != null)
+            {
+                nRemoveUID = other.m_nUnitUID;
+                if (mine != null)
+                {
+                    byRemovePos = mine.m_byUnitPosition;
+                    other.m_byUnitPosition = byRemovePos;
+                }
+                else
+                {
+                    d.Remove(other.m_nUnitUID);
+                    bLeader = bLeader || other.m_bLeader;
+                }
+            }
+            d[nUnitUID] = new JUnitDequeInfo { m_nUnitUID = nUnitUID, m_byPartyIdx = byParty, m_byUnitPosition = byPos, m_bLeader = bLeader };
+            c.Out.Put(byParty).Put(nUnitUID).Put(byPos).Put(nRemoveUID).Put(byRemovePos).Put(bLeader);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: unit UID, party index. Answer: the same.
+        JError UnitDequeDelete(Ctx c)
+        {
+            long nUnitUID = c.L();
+            byte byParty = c.B();
+            Dictionary<long, JUnitDequeInfo> d;
+            JUnitDequeInfo di;
+            if (!c.A.m_dictDequeUnit.TryGetValue(byParty, out d) || !d.TryGetValue(nUnitUID, out di))
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            if (di.m_bLeader && d.Count > 1)
+                return JError.eFRET_DEQUE_DELETE_LEADER_UNIT;
+            d.Remove(nUnitUID);
+            c.Out.Put(nUnitUID).Put(byParty);
+            return JError.eFRET_OK;
+        }
+
+        // Field: unit UID, taken out of every party. Answer: the unit UID.
+        JError UnitAllDequeDelete(Ctx c)
+        {
+            long nUnitUID = c.L();
+            foreach (Dictionary<long, JUnitDequeInfo> d in c.A.m_dictDequeUnit.Values)
+                d.Remove(nUnitUID);
+            c.Out.Put(nUnitUID);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: unit UID, party index. Answer: the same.
+        JError UnitDequeLeaderUpdate(Ctx c)
+        {
+            long nUnitUID = c.L();
+            byte byParty = c.B();
+            Dictionary<long, JUnitDequeInfo> d;
+            if (!c.A.m_dictDequeUnit.TryGetValue(byParty, out d) || !d.ContainsKey(nUnitUID))
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            foreach (JUnitDequeInfo di in d.Values)
+                di.m_bLeader = di.m_nUnitUID == nUnitUID;
+            c.Out.Put(nUnitUID).Put(byParty);
+            return JError.eFRET_OK;
+        }
+
+        // Field: unit UID. Answer: the unit UID.
+        JError RepresentUnitUpdate(Ctx c)
+        {
+            long nUnitUID = c.L();
+            if (Unit(c, nUnitUID) == null)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            if (c.A.m_nRepresentUnitUID == nUnitUID)
+                return JError.eFRET_UNIT_REPRESENT_EXISTS;
+            c.A.m_nRepresentUnitUID = nUnitUID;
+            c.Out.Put(nUnitUID);
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Random draws (shop boxes)
+
+        // Field: box market ID. One: the unit/item, money type paid (0 gold, 1 cubic), money held. Ten: the list, cubic held.
+        JError RandomBuy(Ctx c, bool bItem, bool bTen)
+        {
+            string strBoxID = c.Str();
+            int nCount = bTen ? 10 : 1;
+            EMoneyType eDefault = bTen || strBoxID.StartsWith("Cubic", StringComparison.OrdinalIgnoreCase) ? EMoneyType.eCubic : EMoneyType.eGold;
+            int nDefaultPrice = eDefault == EMoneyType.eGold ? 1000 : (bTen ? 270 : 30);
+            EMoneyType eReq, eProd;
+            int nPrice, nValue;
+            ShopRow(strBoxID, eDefault, nDefaultPrice, bItem ? EMoneyType.eItemCoupon : EMoneyType.eUnitCoupon, nCount, out eReq, out nPrice, out eProd, out nValue);
+            if (bItem ? w.ItemsFull(c.Acc, nCount) : w.UnitsFull(c.Acc, nCount))
+                return bItem ? JError.eFRET_ITEM_COUNT_MAX : JError.eFRET_UNIT_COUNT_MAX;
+            JError eRet = Pay(c.Acc, eReq, nPrice);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+
+            int nMinGrade = eReq == EMoneyType.eGold ? 1 : 2;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            for (int i = 0; i < nCount; ++i)
+            {
+                if (bItem)
+                    listItem.Add(w.AddItem(c.Acc, w.RandomItemID(nMinGrade)));
+                else
+                    listUnit.Add(w.AddUnit(c.Acc, w.RandomUnitID(nMinGrade)));
+            }
+            if (!bItem && bTen)
+                c.A.m_bFirstUnitTenBuy = true;
+
+            if (bTen)
+            {
+                if (bItem) c.Out.Put(listItem); else c.Out.Put(listUnit);
+                c.Out.Put(w.Money(c.Acc, eReq));
+            }
+            else
+            {
+                if (bItem) c.Out.Put(listItem[0]); else c.Out.Put(listUnit[0]);
+                c.Out.Put((byte)(eReq == EMoneyType.eGold ? 0 : 1)).Put(w.Money(c.Acc, eReq));
+            }
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Growth
+
+        // Fields: unit UID, consumed unit UIDs. Answer: gold held, unit UID, its exp, consumed UIDs, same-attribute bonus flag and amount.
+        JError UnitGainExp(Ctx c)
+        {
+            long nUnitUID = c.L();
+            List<long> listConsume = c.ListL();
+            JUnitInfo u = Unit(c, nUnitUID);
+            if (u == null || listConsume.Count == 0 || listConsume.Contains(nUnitUID) || listConsume.Any(x => Unit(c, x) == null))
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            int nPrice = 100 * listConsume.Count;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, nPrice);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            int nExp = 0;
+            foreach (long nUID in listConsume)
+            {
+                Row r = w.Tables.Unit(Unit(c, nUID).m_sUnitID);
+                nExp += r == null ? 100 : r.Int("MaterialExp", 100);
+                w.RemoveUnit(c.Acc, nUID);
+            }
+            u.m_nUnitExp += nExp;
+            c.Out.Put(c.A.m_nGold).Put(nUnitUID).Put(u.m_nUnitExp).Put(listConsume).Put(false).Put(0);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: two unit UIDs of one grade. Answer: the new unit (one grade up), the two UIDs, the old grade, gold held.
+        JError UnitEvolution(Ctx c)
+        {
+            long nLeft = c.L();
+            long nRight = c.L();
+            JUnitInfo l = Unit(c, nLeft), r = Unit(c, nRight);
+            if (l == null || r == null || nLeft == nRight)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            int nGrade = w.UnitGrade(l);
+            if (nGrade != w.UnitGrade(r))
+                return JError.eFRET_UNIT_GRADE_DIFFERENT;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, 1000 * nGrade);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            w.RemoveUnit(c.Acc, nLeft);
+            w.RemoveUnit(c.Acc, nRight);
+            JUnitInfo u = w.AddUnit(c.Acc, w.RandomUnitID(nGrade + 1));
+            c.Out.Put(u).Put(nLeft).Put(nRight).Put((byte)nGrade).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: two item UIDs of one grade, money type. Answer: the two UIDs, the new item (one grade up), the old grade, gold held.
+        JError ItemEvolution(Ctx c)
+        {
+            long nLeft = c.L();
+            long nRight = c.L();
+            JItemInfo l = Item(c, nLeft), r = Item(c, nRight);
+            if (l == null || r == null || nLeft == nRight)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            int nGrade = w.ItemGrade(l);
+            if (nGrade != w.ItemGrade(r))
+                return JError.eFRET_ITEM_GRADE_DIFFERENT;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, 1000 * nGrade);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            w.RemoveItem(c.Acc, nLeft);
+            w.RemoveItem(c.Acc, nRight);
+            JItemInfo i = w.AddItem(c.Acc, w.RandomItemID(nGrade + 1));
+            c.Out.Put(nLeft).Put(nRight).Put(i).Put((byte)nGrade).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        // Fields: unit UID, consumed unit UID (the same kind). Answer: unit UID, its over-limit count, consumed UID.
+        JError UnitOverLimit(Ctx c)
+        {
+            long nUnitUID = c.L();
+            long nConsume = c.L();
+            JUnitInfo u = Unit(c, nUnitUID), m = Unit(c, nConsume);
+            if (u == null || m == null || nUnitUID == nConsume)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            if (u.m_sUnitID != m.m_sUnitID)
+                return JError.eFRET_UNIT_NOT_EQUAL;
+            w.RemoveUnit(c.Acc, nConsume);
+            u.m_byOverLimit++;
+            c.Out.Put(nUnitUID).Put(u.m_byOverLimit).Put(nConsume);
+            return JError.eFRET_OK;
+        }
+
+        JError ItemOverLimit(Ctx c)
+        {
+            long nItemUID = c.L();
+            long nConsume = c.L();
+            JItemInfo i = Item(c, nItemUID), m = Item(c, nConsume);
+            if (i == null || m == null || nItemUID == nConsume)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            if (i.m_sItemID != m.m_sItemID)
+                return JError.eFRET_ITEM_NOT_EQUAL;
+            w.RemoveItem(c.Acc, nConsume);
+            i.m_byOverLimit++;
+            c.Out.Put(nItemUID).Put(i.m_byOverLimit).Put(nConsume);
+            return JError.eFRET_OK;
+        }
+
+        // Success chance falls with the level; a failure raises the next chance.
+        bool TryUpgrade(ref byte byUpgLv, ref float fFailBonus, out float fChance)
+        {
+            fChance = Math.Min(1f, Math.Max(0.1f, 1f - byUpgLv * 0.15f) + fFailBonus);
+            bool bSuccess = w.Rand.NextDouble() < fChance;
+            if (bSuccess)
+            {
+                byUpgLv++;
+                fFailBonus = 0f;
+            }
+            else
+                fFailBonus += 0.05f;
+            return bSuccess;
+        }
+
+        // Fields: unit UID, consumed unit UID. Answer: success, unit UID, consumed UID, gold held, the unit's fail bonus.
+        JError UnitUpgrade(Ctx c)
+        {
+            long nUnitUID = c.L();
+            long nConsume = c.L();
+            JUnitInfo u = Unit(c, nUnitUID);
+            if (u == null || Unit(c, nConsume) == null || nUnitUID == nConsume)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (u.m_byUpgLv + 1));
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            w.RemoveUnit(c.Acc, nConsume);
+            float fChance;
+            bool bSuccess = TryUpgrade(ref u.m_byUpgLv, ref u.m_fUpgFailBonus, out fChance);
+            c.Out.Put(bSuccess).Put(nUnitUID).Put(nConsume).Put(c.A.m_nGold).Put(u.m_fUpgFailBonus);
+            return JError.eFRET_OK;
+        }
+
+        JError ItemUpgrade(Ctx c)
+        {
+            long nItemUID = c.L();
+            long nConsume = c.L();
+            JItemInfo i = Item(c, nItemUID);
+            if (i == null || Item(c, nConsume) == null || nItemUID == nConsume)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (i.m_byUpgLv + 1));
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            w.RemoveItem(c.Acc, nConsume);
+            float fChance;
+            bool bSuccess = TryUpgrade(ref i.m_byUpgLv, ref i.m_fUpgFailBonus, out fChance);
+            c.Out.Put(bSuccess).Put(nItemUID).Put(nConsume).Put(c.A.m_nGold).Put(i.m_fUpgFailBonus);
+            return JError.eFRET_OK;
+        }
+
+        // Field: unit UID; an upgraded unit starts again from level 1 and upgrade 0. Answer: the unit.
+        JError UnitReincarnation(Ctx c)
+        {
+            JUnitInfo u = Unit(c, c.L());
+            if (u == null)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            if (u.m_byUpgLv == 0)
+                return JError.eFRET_UNIT_REINCARNATION_NOT_UPG;
+            u.m_nUnitExp = 0;
+            u.m_byUpgLv = 0;
+            u.m_fUpgFailBonus = 0f;
+            c.Out.Put(u);
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Equipment
+
+        // Fields: unit UID, item UID, slot (0 weapon, 1 accessory). Answer: the same, then the item taken off that slot (-1 if none).
+        JError ItemEquipInsert(Ctx c)
+        {
+            long nUnitUID = c.L();
+            long nItemUID = c.L();
+            byte bySlot = c.B();
+            JItemInfo i = Item(c, nItemUID);
+            if (Unit(c, nUnitUID) == null)
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            if (i == null)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            if (i.m_nEquipUnitUID != -1)
+                w.Unequip(c.Acc, i);
+            JItemEquipUID eq;
+            if (!c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq))
+                c.A.m_dictItemEquip[nUnitUID] = eq = new JItemEquipUID();
+            long nRemoveUID = bySlot == 0 ? eq.m_nWeaponUID : eq.m_nAccessoryUID;
+            JItemInfo removed = Item(c, nRemoveUID);
+            if (removed != null)
+                removed.m_nEquipUnitUID = -1;
+            if (bySlot == 0) eq.m_nWeaponUID = nItemUID; else eq.m_nAccessoryUID = nItemUID;
+            i.m_nEquipUnitUID = nUnitUID;
+            i.m_byEquipIdx = bySlot;
+            c.Out.Put(nUnitUID).Put(nItemUID).Put(bySlot).Put(nRemoveUID);
+            return JError.eFRET_OK;
+        }
+
+        // Field: item UID. Answer: the item UID.
+        JError ItemEquipDelete(Ctx c)
+        {
+            long nItemUID = c.L();
+            JItemInfo i = Item(c, nItemUID);
+            if (i == null)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            w.Unequip(c.Acc, i);
+            c.Out.Put(nItemUID);
+            return JError.eFRET_OK;
+        }
+
+        //------------------------------------------------------------------------------------
+        // Selling, decomposing, slots
+
+        bool Locked(Ctx c, long nUnitUID)
+        {
+            return w.InDeque(c.Acc, nUnitUID) || c.A.m_nRepresentUnitUID == nUnitUID;
+        }
+
+        // Field: unit UID. Answer: unit UID, gold held.
+        JError UnitSell(Ctx c)
+        {
+            long nUnitUID = c.L();
+            JUnitInfo u = Unit(c, nUnitUID);
+            if (u == null || Locked(c, nUnitUID))
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            c.A.m_nGold += w.UnitSellGold(u);
+            w.RemoveUnit(c.Acc, nUnitUID);
+            c.Out.Put(nUnitUID).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        JError ItemSell(Ctx c)
+        {
+            long nItemUID = c.L();
+            JItemInfo i = Item(c, nItemUID);
+            if (i == null)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            c.A.m_nGold += w.ItemSellGold(i);
+            w.RemoveItem(c.Acc, nItemUID);
+            c.Out.Put(nItemUID).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        // Field: grade; sells every free unit of that grade or lower. Answer: sold UIDs, gold held.
+        JError UnitSellByGrade(Ctx c)
+        {
+            byte byGrade = c.B();
+            List<long> list = c.A.m_dictUnit.Values.Where(u => w.UnitGrade(u) <= byGrade && !Locked(c, u.m_nUnitUID)).Select(u => u.m_nUnitUID).ToList();
+            if (list.Count == 0)
+                return JError.eFRET_UNIT_SELL_BY_GRADE_NOTHING;
+            foreach (long nUID in list)
+            {
+                c.A.m_nGold += w.UnitSellGold(Unit(c, nUID));
+                w.RemoveUnit(c.Acc, nUID);
+            }
+            c.Out.Put(list).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        JError ItemSellByGrade(Ctx c)
+        {
+            byte byGrade = c.B();
+            List<long> list = c.A.m_dictItem.Values.Where(i => w.ItemGrade(i) <= byGrade && i.m_nEquipUnitUID == -1).Select(i => i.m_nItemUID).ToList();
+            if (list.Count == 0)
+                return JError.eFRET_ITEM_SELL_BY_GRADE_NOTHING;
+            foreach (long nUID in list)
+            {
+                c.A.m_nGold += w.ItemSellGold(Item(c, nUID));
+                w.RemoveItem(c.Acc, nUID);
+            }
+            c.Out.Put(list).Put(c.A.m_nGold);
+            return JError.eFRET_OK;
+        }
+
+        // Field: unit UID; the unit becomes evolution stones. Answer: unit UID, the stones got.
+        JError UnitDecompose(Ctx c)
+        {
+            long nUnitUID = c.L();
+            JUnitInfo u = Unit(c, nUnitUID);
+            if (u == null || Locked(c, nUnitUID))
+                return JError.eFRET_UNIT_NOT_EXISTS;
+            int nGrade = w.UnitGrade(u);
+            if (nGrade < 3)
+                return JError.eFRET_UNIT_DECOMPOSE_GRADE;
+            w.RemoveUnit(c.Acc, nUnitUID);
+            c.Out.Put(nUnitUID).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, (short)nGrade) });
+            return JError.eFRET_OK;
+        }
+
+        JError ItemDecompose(Ctx c)
+        {
+            long nItemUID = c.L();
+            JItemInfo i = Item(c, nItemUID);
+            if (i == null)
+                return JError.eFRET_ITEM_NOT_ENOUGH;
+            int nGrade = w.ItemGrade(i);
+            if (nGrade < 3)
+                return JError.eFRET_ITEM_DECOMPOSE_GRADE;
+            w.RemoveItem(c.Acc, nItemUID);
+            c.Out.Put(nItemUID).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, (short)nGrade) });
+            return JError.eFRET_OK;
+        }
+
+        // Answer: extra slots, cubic held.
+        JError SlotExtend(Ctx c, bool bItem)
+        {
+            short sExtend = bItem ? c.A.m_sItemInvenExtend : c.A.m_sUnitInvenExtend;
+            if (sExtend >= 100)
+                return JError.eFRET_MAX_UNIT_SLOT_EXTEND;
+            JError eRet = Pay(c.Acc, EMoneyType.eCubic, World.SlotExtendCubic);
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            sExtend += World.SlotExtendStep;
+            if (bItem) c.A.m_sItemInvenExtend = sExtend; else c.A.m_sUnitInvenExtend = sExtend;
+            c.Out.Put(sExtend).Put(c.A.m_nCubic);
+            return JError.eFRET_OK;
+        }
+    }
+}
