@@ -156,8 +156,11 @@ namespace GameServer
             return ar;
         }
 
+        // The answer is zero-filled to whole AES blocks: the clients' JUtil.DecryptData reads the CryptoStream once,
+        // which on .NET yields only the whole blocks before the padded one; the clients ignore trailing bytes.
         public static void Write(Stream stream, byte[] arPlain)
         {
+            Array.Resize(ref arPlain, (arPlain.Length + 15) / 16 * 16);
             byte[] arCipher = Encrypt(arPlain);
             byte[] arFrame = new byte[arCipher.Length + 2];
             BitConverter.GetBytes((short)arFrame.Length).CopyTo(arFrame, 0);
