@@ -14,6 +14,7 @@ namespace GameServer
         public Account Acc;
         public int AccountUID;
         public short AuthCode;
+        public bool Robot;
         public JEventBuff In;
         public JEventBuff Out = new JEventBuff();
 
@@ -55,7 +56,8 @@ namespace GameServer
 
         // Request: short event ID, int account UID, short auth code, the fields as List<byte>.
         // Answer: short event ID, short JError, Dictionary<short, byte> completed achievements, the fields as List<byte>.
-        // The clients look their handlers up by the request's ID (JNetRobot's InitializeJEvtMapper), so the answer carries it.
+        // The answer's ID is the request's ACK (JEventAck), which JNetClient's handlers are registered under;
+        // JNetRobot registers its handlers under the request IDs, so its accounts (RobotMgr's "ID0000@jcrrobot") get the request's ID back.
         public byte[] Handle(byte[] arPlain)
         {
             JEventBuff packet = new JEventBuff(arPlain);
@@ -72,8 +74,11 @@ namespace GameServer
             if (eRet != JError.eFRET_OK)
                 c.Out = new JEventBuff();
 
+            EEventID eAnswerID = JEventAck.GetAckID(eID);
+            if (c.Robot || eAnswerID == EEventID.eDefault)
+                eAnswerID = eID;
             JEventBuff answer = new JEventBuff();
-            answer.Put(sEventID).Put((short)eRet).Put(new Dictionary<short, byte>()).Put(c.Out.m_listBuff);
+            answer.Put((short)eAnswerID).Put((short)eRet).Put(new Dictionary<short, byte>()).Put(c.Out.m_listBuff);
             return answer.m_listBuff.ToArray();
         }
 
@@ -87,6 +92,7 @@ namespace GameServer
                 c.Acc = w.Get(c.AccountUID);
                 if (c.Acc == null)
                     return JError.eFRET_ACCOUNT_NOT_EXISTS;
+                c.Robot = World.IsRobot(c.Acc.Info.m_strMail);
                 if (c.Acc.Info.m_sAuthCode != c.AuthCode)
                     return JError.eFRET_WRONG_AUTH_CODE;
                 c.Acc.LastConnect = DateTime.Now;

@@ -104,6 +104,7 @@ namespace GameServer
         {
             string strID = c.Str();
             string strPassword = c.Str();
+            c.Robot = World.IsRobot(strID);
             Account acc = w.FindByMail(strID);
             if (acc == null)
                 acc = w.Create(strID, strPassword);
@@ -195,7 +196,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: the recommender's nick. Answer: the nick.
+        // Field: the recommender's nick.
         JError RecommendUser(Ctx c)
         {
             string strNick = c.Str();
@@ -210,7 +211,6 @@ namespace GameServer
                 return JError.eFRET_RECOMMEND_USER_MY_COUNT;
             c.Acc.Recommender = strNick;
             other.RecommendCount++;
-            c.Out.Put(strNick);
             return JError.eFRET_OK;
         }
 

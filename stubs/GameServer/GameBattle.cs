@@ -167,18 +167,20 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: cleared, floor. Answer: cleared, highest floor open, gold held.
+        // Fields: cleared, floor, cookie. Answer: cleared, highest floor open; when cleared: money type, amount given, amount held, units, items, evolution stones.
         JError TowerFinish(Ctx c)
         {
             bool bClear = c.Z();
             short sFloor = c.S();
-            if (bClear)
-            {
-                c.A.m_nGold += 300;
-                if (sFloor >= c.A.m_sTowerFloor)
-                    c.A.m_sTowerFloor = (short)(sFloor + 1);
-            }
-            c.Out.Put(bClear).Put(c.A.m_sTowerFloor).Put(c.A.m_nGold);
+            if (bClear && sFloor >= c.A.m_sTowerFloor)
+                c.A.m_sTowerFloor = (short)(sFloor + 1);
+            c.Out.Put(bClear).Put(c.A.m_sTowerFloor);
+            if (!bClear)
+                return JError.eFRET_OK;
+            List<JUnitInfo> listUnit = new List<JUnitInfo>();
+            List<JItemInfo> listItem = new List<JItemInfo>();
+            Drop(c, listUnit, listItem);
+            c.Out.Put((byte)EMoneyType.eGold).Put(300).Put(w.AddMoney(c.Acc, EMoneyType.eGold, 300)).Put(listUnit).Put(listItem).Put(new List<JRewardEvlStone>());
             return JError.eFRET_OK;
         }
 
@@ -317,21 +319,21 @@ namespace GameServer
             return mine == null ? 0 : mine.m_nRank;
         }
 
-        // Answer: boss monster ID, own damage, play count, own rank.
+        // Answer: boss up, its monster ID, minutes left, own play count, own rank, ranked count, own damage.
         JError WorldBossList(Ctx c)
         {
-            c.Out.Put(w.Tables.BossIDs[0]).Put(c.Acc.WorldBossPoint).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c));
+            c.Out.Put(true).Put(w.Tables.BossIDs[0]).Put((short)(24 * 60)).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
             return JError.eFRET_OK;
         }
 
-        // Answer: the ranking, own rank.
+        // Answer: the ranking.
         JError WorldBossRankList(Ctx c)
         {
-            c.Out.Put(WorldBossRanks()).Put(WorldBossRank(c));
+            c.Out.Put(WorldBossRanks());
             return JError.eFRET_OK;
         }
 
-        // Field: helper account UIDs. Answer: boss compasses left, the helpers.
+        // Field: helper account UIDs. Answer: the helpers.
         JError WorldBossStart(Ctx c)
         {
             List<int> listHelper = c.ListI();
@@ -339,15 +341,15 @@ namespace GameServer
             if (eRet != JError.eFRET_OK)
                 return eRet;
             c.Acc.WorldBossPlayCount++;
-            c.Out.Put(c.A.m_sBossCompass).Put(listHelper.Select(n => Helper(c, n)).ToList());
+            c.Out.Put(listHelper.Select(n => Helper(c, n)).ToList());
             return JError.eFRET_OK;
         }
 
-        // Field: damage. Answer: own total damage, own rank.
+        // Fields: damage, cookie. Answer: own play count, own total damage.
         JError WorldBossFinish(Ctx c)
         {
             c.Acc.WorldBossPoint += c.F();
-            c.Out.Put(c.Acc.WorldBossPoint).Put(WorldBossRank(c));
+            c.Out.Put(c.Acc.WorldBossPlayCount).Put(c.Acc.WorldBossPoint);
             return JError.eFRET_OK;
         }
 
@@ -361,12 +363,13 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Answer: rival's points, nick, account UID, reward money, last result, PVP compasses.
+        // Answer: rival's points, nick, account UID, leader unit UID and unit ID, PVP compasses.
         JError PVPReady(Ctx c)
         {
             Account rival = w.OtherAccount(c.Acc) ?? c.Acc;
+            JUnitInfo leader = w.LeaderUnit(rival);
             c.Acc.PVPRival = rival.Info.m_nAccountUID;
-            c.Out.Put(rival.PVPPoint).Put(rival.Info.m_strNick).Put(rival.Info.m_nAccountUID).Put((long)1000).Put((short)c.Acc.PVPLastWin).Put(c.A.m_sPVPCompass);
+            c.Out.Put(rival.PVPPoint).Put(rival.Info.m_strNick).Put(rival.Info.m_nAccountUID).Put(leader == null ? -1L : leader.m_nUnitUID).Put(leader == null ? (short)-1 : leader.m_sUnitID).Put(c.A.m_sPVPCompass);
             return JError.eFRET_OK;
         }
 
@@ -447,15 +450,13 @@ namespace GameServer
             return r == null ? 0 : r.m_nRank;
         }
 
-        // Answer: members' ranking, ranked count, own play count, own guild's rank, target rank, refresh cost, raid generated.
+        // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid generated.
         JError GuildRaidGetList(Ctx c)
         {
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
-            List<JGuildRaidUserRankInfo> list = RaidUsers(g);
-            int nRank = RaidRank(g);
-            c.Out.Put(list).Put((short)list.Count).Put(c.Acc.RaidPlayCount).Put(nRank).Put(Math.Max(1, nRank - 1)).Put((short)0).Put(g.RaidGenerated);
+            c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put((short)(24 * 60)).Put(g.RaidGenerated);
             return JError.eFRET_OK;
         }
 
@@ -473,7 +474,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: play time (points), cookie. Answer: play count, play time.
+        // Fields: damage (points), cookie. Answer: play count, own points.
         JError GuildRaidFinish(Ctx c)
         {
             float fTime = c.F();
@@ -483,7 +484,7 @@ namespace GameServer
             c.Acc.RaidPlayCount++;
             c.Acc.RaidPoint += fTime;
             g.RaidPoint += fTime;
-            c.Out.Put(c.Acc.RaidPlayCount).Put(fTime);
+            c.Out.Put(c.Acc.RaidPlayCount).Put(c.Acc.RaidPoint);
             return JError.eFRET_OK;
         }
 

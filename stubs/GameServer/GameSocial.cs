@@ -433,7 +433,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: donation kind (1..). Once a day, gold becomes guild points. Answer: gold held, guild points, donated today.
+        // Field: donation kind (1..). Once a day, gold becomes guild points. Answer: money type paid, money held, own week and total points, guild points.
         JError GuildDonatePointBuy(Ctx c)
         {
             byte byKind = c.B();
@@ -452,7 +452,7 @@ namespace GameServer
             g.WeekDonate.TryGetValue(c.A.m_nAccountUID, out nWeek);
             g.WeekDonate[c.A.m_nAccountUID] = nWeek + nPoint;
             c.A.m_jGuildInfo.m_bGuildDonate = true;
-            c.Out.Put(c.A.m_nGold).Put(g.DonatePoint).Put(true);
+            c.Out.Put((byte)EMoneyType.eGold).Put(c.A.m_nGold).Put(nWeek + nPoint).Put(nWeek + nPoint).Put(g.DonatePoint);
             return JError.eFRET_OK;
         }
 

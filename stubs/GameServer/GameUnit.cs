@@ -348,10 +348,11 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: unit UID; an upgraded unit starts again from level 1 and upgrade 0. Answer: the unit.
+        // Field: unit UID; an upgraded unit starts again from level 1 and upgrade 0. Answer: unit UID, the unit, gold held.
         JError UnitReincarnation(Ctx c)
         {
-            JUnitInfo u = Unit(c, c.L());
+            long nUnitUID = c.L();
+            JUnitInfo u = Unit(c, nUnitUID);
             if (u == null)
                 return JError.eFRET_UNIT_NOT_EXISTS;
             if (u.m_byUpgLv == 0)
@@ -359,7 +360,7 @@ namespace GameServer
             u.m_nUnitExp = 0;
             u.m_byUpgLv = 0;
             u.m_fUpgFailBonus = 0f;
-            c.Out.Put(u);
+            c.Out.Put(nUnitUID).Put(u).Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }
 
@@ -469,7 +470,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: unit UID; the unit becomes evolution stones. Answer: unit UID, the stones got.
+        // Field: unit UID; a unit of grade 2 or more becomes two units one grade lower. Answer: unit UID, the units got.
         JError UnitDecompose(Ctx c)
         {
             long nUnitUID = c.L();
@@ -477,13 +478,17 @@ namespace GameServer
             if (u == null || Locked(c, nUnitUID))
                 return JError.eFRET_UNIT_NOT_EXISTS;
             int nGrade = w.UnitGrade(u);
-            if (nGrade < 3)
+            if (nGrade < 2)
                 return JError.eFRET_UNIT_DECOMPOSE_GRADE;
+            if (w.UnitsFull(c.Acc, 1))
+                return JError.eFRET_UNIT_COUNT_MAX;
             w.RemoveUnit(c.Acc, nUnitUID);
-            c.Out.Put(nUnitUID).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, (short)nGrade) });
+            List<JUnitInfo> list = new List<JUnitInfo> { w.AddUnit(c.Acc, w.RandomUnitID(nGrade - 1, true)), w.AddUnit(c.Acc, w.RandomUnitID(nGrade - 1, true)) };
+            c.Out.Put(nUnitUID).Put(list);
             return JError.eFRET_OK;
         }
 
+        // Field: item UID; an item of grade 2 or more becomes two items one grade lower. Answer: item UID, the items got.
         JError ItemDecompose(Ctx c)
         {
             long nItemUID = c.L();
@@ -491,14 +496,17 @@ namespace GameServer
             if (i == null)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
             int nGrade = w.ItemGrade(i);
-            if (nGrade < 3)
+            if (nGrade < 2)
                 return JError.eFRET_ITEM_DECOMPOSE_GRADE;
+            if (w.ItemsFull(c.Acc, 1))
+                return JError.eFRET_ITEM_COUNT_MAX;
             w.RemoveItem(c.Acc, nItemUID);
-            c.Out.Put(nItemUID).Put(new List<JRewardEvlStone> { w.RewardStone(c.Acc, (short)nGrade) });
+            List<JItemInfo> list = new List<JItemInfo> { w.AddItem(c.Acc, w.RandomItemID(nGrade - 1, true)), w.AddItem(c.Acc, w.RandomItemID(nGrade - 1, true)) };
+            c.Out.Put(nItemUID).Put(list);
             return JError.eFRET_OK;
         }
 
-        // Answer: extra slots, cubic held.
+        // Answer: cubic held, extra slots.
         JError SlotExtend(Ctx c, bool bItem)
         {
             short sExtend = bItem ? c.A.m_sItemInvenExtend : c.A.m_sUnitInvenExtend;
@@ -509,7 +517,7 @@ namespace GameServer
                 return eRet;
             sExtend += World.SlotExtendStep;
             if (bItem) c.A.m_sItemInvenExtend = sExtend; else c.A.m_sUnitInvenExtend = sExtend;
-            c.Out.Put(sExtend).Put(c.A.m_nCubic);
+            c.Out.Put(c.A.m_nCubic).Put(sExtend);
             return JError.eFRET_OK;
         }
     }

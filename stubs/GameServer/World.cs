@@ -27,6 +27,7 @@ namespace GameServer
         public Dictionary<string, Row> Shop = new Dictionary<string, Row>();
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
+        public List<short> RaidMonIDs = new List<short>();
 
         public Tables(string strDataDir)
         {
@@ -40,6 +41,7 @@ namespace GameServer
             }
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
+            RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -49,6 +51,8 @@ namespace GameServer
                 BossIDs.Add(1);
             if (WeeklyDunIDs.Count == 0)
                 WeeklyDunIDs.Add(1);
+            if (RaidMonIDs.Count == 0)
+                RaidMonIDs.Add(1);
         }
 
         // Header line of column names, then one row a line (as JUtil.ReadTabTxt reads them).
@@ -192,6 +196,12 @@ namespace GameServer
         public int NewAuthNum() { return m_nNextAuthNum++; }
         public int NewGuildUID() { return m_nNextGuildUID++; }
 
+        // JNetRobot's accounts (RobotMgr stress test)
+        public static bool IsRobot(string strMail)
+        {
+            return strMail.EndsWith("@jcrrobot", StringComparison.OrdinalIgnoreCase);
+        }
+
         public Account FindByMail(string strMail)
         {
             return Accounts.Values.FirstOrDefault(a => string.Equals(a.Info.m_strMail, strMail, StringComparison.OrdinalIgnoreCase));
@@ -273,17 +283,18 @@ namespace GameServer
             return i;
         }
 
-        public short RandomUnitID(int nMinGrade)
+        // A unit ID of at least (or exactly) the grade, any when the table has none.
+        public short RandomUnitID(int nGrade, bool bExact = false)
         {
-            List<Row> rows = Tables.Units.Where(r => r.Int("Grade", 1) >= nMinGrade).ToList();
+            List<Row> rows = Tables.Units.Where(r => bExact ? r.Int("Grade", 1) == nGrade : r.Int("Grade", 1) >= nGrade).ToList();
             if (rows.Count == 0)
                 rows = Tables.Units;
             return (short)rows[Rand.Next(rows.Count)].Int("UnitID", 1);
         }
 
-        public short RandomItemID(int nMinGrade)
+        public short RandomItemID(int nGrade, bool bExact = false)
         {
-            List<Row> rows = Tables.Items.Where(r => r.Int("Grade", 1) >= nMinGrade).ToList();
+            List<Row> rows = Tables.Items.Where(r => bExact ? r.Int("Grade", 1) == nGrade : r.Int("Grade", 1) >= nGrade).ToList();
             if (rows.Count == 0)
                 rows = Tables.Items;
             return (short)rows[Rand.Next(rows.Count)].Int("ItemID", 1);
