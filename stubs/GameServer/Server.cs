@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Security.Cryptography;
+using UtilSys;
 using System.Text;
 using System.Threading;
 using JEvtSys;
@@ -107,27 +107,11 @@ namespace GameServer
     // The clients' framing: a little-endian short total length (itself included), then the AES block of the JEventBuff fields (keys as in JUtil.EncryptData).
     public static class Packet
     {
-        static readonly byte[] s_arKey = Encoding.UTF8.GetBytes("KEY_PLACEHOLDER_KEY_PLACEHOLDER_");
-        static readonly byte[] s_arIV = Encoding.UTF8.GetBytes("32_IV_PLACEHOLD_");
-
-        public static byte[] Encrypt(byte[] arPlain)
-        {
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = s_arKey;
-                aes.IV = s_arIV;
-                return aes.EncryptCbc(arPlain, s_arIV, PaddingMode.PKCS7);
-            }
-        }
-
         public static byte[] Decrypt(byte[] arCipher)
         {
-            using (Aes aes = Aes.Create())
-            {
-                aes.Key = s_arKey;
-                aes.IV = s_arIV;
-                return aes.DecryptCbc(arCipher, s_arIV, PaddingMode.PKCS7);
-            }
+            byte[] arPlain;
+            JUtil.DecryptData(arCipher, out arPlain);
+            return arPlain;
         }
 
         // One framed packet's encrypted part, or null at end of stream.
@@ -156,12 +140,9 @@ namespace GameServer
             return ar;
         }
 
-        // The answer is zero-filled to whole AES blocks: the clients' JUtil.DecryptData reads the CryptoStream once,
-        // which on .NET yields only the whole blocks before the padded one; the clients ignore trailing bytes.
         public static void Write(Stream stream, byte[] arPlain)
         {
-            Array.Resize(ref arPlain, (arPlain.Length + 15) / 16 * 16);
-            byte[] arCipher = Encrypt(arPlain);
+            byte[] arCipher = JUtil.EncryptData(arPlain);
             byte[] arFrame = new byte[arCipher.Length + 2];
             BitConverter.GetBytes((short)arFrame.Length).CopyTo(arFrame, 0);
             arCipher.CopyTo(arFrame, 2);
