@@ -178,7 +178,8 @@ namespace UnityEngine
 
         // Scene
 
-        internal static List<GameObject> SceneObjects()
+        // The objects of the scene, in creation order (the start reads the screen from them).
+        public static List<GameObject> SceneObjects()
         {
             return s_objects;
         }

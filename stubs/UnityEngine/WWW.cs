@@ -20,6 +20,7 @@ namespace UnityEngine
 
         public WWW(string url)
         {
+            url = Redirect(url);
             m_url = url;
             if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase))
                 Finish(ReadFile(url));
@@ -27,6 +28,22 @@ namespace UnityEngine
                 m_task = Fetch(url);
             else
                 Finish((null, "unsupported URL"));
+        }
+
+        // Stand-in only: the environment variable UNITY_WWW_REDIRECT="from=to[;from=to...]" replaces the
+        // start `from` of a URL with `to`, to point a fixed host of the game at a local server.
+        static string Redirect(string url)
+        {
+            string setting = Environment.GetEnvironmentVariable("UNITY_WWW_REDIRECT");
+            if (string.IsNullOrEmpty(setting))
+                return url;
+            foreach (string rule in setting.Split(';'))
+            {
+                int eq = rule.IndexOf('=');
+                if (eq > 0 && url.StartsWith(rule.Substring(0, eq), StringComparison.OrdinalIgnoreCase))
+                    return rule.Substring(eq + 1) + url.Substring(eq);
+            }
+            return url;
         }
 
         public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)

@@ -1,0 +1,646 @@
+// The start: what the Unity player and the game's scene files would do, and no more. It builds each
+// scene the game loads (its root objects with the game's own components, and the inspector fields
+// that their code reads), loads the launcher scene, runs the frames, runs taps as the tapped buttons
+// would, and prints the screen. Scripts are named by type name, as a scene file names them.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Start
+{
+    public static class Game
+    {
+        public const string FirstScene = "Launcher";
+        public const string PatchUrlVariable = "FEIRA_PATCH_URL";
+        public const string DefaultPatchUrl = "http://127.0.0.1:9996/Feira/";
+        const string RedirectVariable = "UNITY_WWW_REDIRECT";
+
+        // The scenes with pages: scene name, its dispatcher, its default page.
+        static readonly string[,] s_pageScenes =
+        {
+            { "Login", "DispatcherLogin", "PageLogin" },
+            { "Intro", "DispatcherIntro", "PageIntro" },
+            { "Home", "DispatcherHome", "PageHome" },
+            { "UnitList", "DispatcherUnit", "PageUnit" },
+            { "ItemList", "DispatcherItem", "PageItem" },
+            { "Shop", "DispatcherShop", "PageShop" },
+            { "ShopCostume", "DispatcherCostume", "PageShopCostume" },
+            { "Book", "DispatcherBook", "PageBook" },
+            { "Achieve", "DispatcherAchieve", "PageAchieve" },
+            { "FriendList", "DispatcherFriend", "PageFriendList" },
+            { "Guild", "DispatcherGuild", "PageGuild" },
+            { "VisitHome", "DispatcherVisitHome", "PageVisitHome" },
+            { "PVEList", "DispatcherPVEList", "PagePVEList" },
+            { "PVPList", "DispatcherPVPList", "PagePVPList" },
+            { "Tower", "DispatcherTower", "PageTower" },
+            { "GuildRaid", "DispatcherGuildRaid", "PageGuildRaid" },
+            { "Battle", "DispatcherBattle", "PageBattle" },
+        };
+
+        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        static readonly string[,] s_worlds =
+        {
+            { "Home", "WorldHome", "WorldHome" },
+            { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
+            { "ShopCostume", "WorldCostume", "WorldCostume" },
+            { "Tower", "WorldTower", "WorldTower" },
+            { "Battle", "WorldSys.World", "World" },
+        };
+
+        // The counters of the upper menu of the lobby scenes: object name, tag GUIMgr finds it by, script.
+        static readonly string[,] s_upperMenu =
+        {
+            { "Gold", "UIGold", "FrameUpperMenuLabel" },
+            { "Cubic", "UICubic", "FrameUpperMenuLabel" },
+            { "FriendPoint", "UIFPoint", "FrameUpperMenuLabel" },
+        };
+
+        static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
+        static readonly Dictionary<string, GameObject> s_made = new Dictionary<string, GameObject>();
+        static GameObject[] s_pagePrefabs;
+
+        // Boots the game: registers the scenes, points the patch host at patchUrl, loads the first scene
+        // and runs until it settles on the title. dataDir null: the `data` folder found from here;
+        // patchUrl null: FEIRA_PATCH_URL, or http://127.0.0.1:9996/Feira/.
+        public static void Boot(string dataDir, string patchUrl)
+        {
+            if (dataDir != null)
+                Player.DataPath = dataDir;
+            if (patchUrl == null)
+                patchUrl = Environment.GetEnvironmentVariable(PatchUrlVariable);
+            if (string.IsNullOrEmpty(patchUrl))
+                patchUrl = DefaultPatchUrl;
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(RedirectVariable)))
+            {
+                string corePath = (string)GameType("BundleHelper").GetMethod("GetCorePath").Invoke(null, null);
+                Environment.SetEnvironmentVariable(RedirectVariable, corePath + "=" + patchUrl);
+            }
+
+            Register(FirstScene, BuildLauncher);
+            Register("DataMusic", BuildDataMusic);
+            Register("DataDict", BuildDataDict);
+            Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
+            Register("DataEffect", BuildDataEffect);
+            Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
+            Register("DataUnit", () => Make("UnitContainer", "ContainerSys.UnitContainer"));
+            Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
+            Register("DataEvent", BuildDataEvent);
+            for (int i = 0; i < s_pageScenes.GetLength(0); i++)
+            {
+                int row = i;
+                Register(s_pageScenes[row, 0], () => BuildPageScene(row));
+            }
+
+            Application.LoadLevel(FirstScene);
+            Settle();
+        }
+
+        // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
+        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input).
+        public static void Tap(string tap)
+        {
+            int eq = tap.IndexOf('=');
+            if (eq > 0)
+                TypeText(tap.Substring(0, eq), tap.Substring(eq + 1));
+            else
+            {
+                string[] parts = tap.Split(':');
+                string[] cmds = parts.Length > 1 && parts[1].Length > 0 ? parts[1].Split(',') : new string[0];
+                float[] vals = new float[0];
+                if (parts.Length > 2 && parts[2].Length > 0)
+                    vals = Array.ConvertAll(parts[2].Split(','), v => float.Parse(v, System.Globalization.CultureInfo.InvariantCulture));
+                Click(parts[0], cmds, vals);
+            }
+            Settle();
+        }
+
+        // Runs frames until the game has been quiet for a while (no scene loading, no wait popup, no
+        // packet queued, the same scene and pages), the game quits, or maxFrames have run. Each frame
+        // lets the wall clock run a little so that the local servers answer.
+        public static int Settle(int maxFrames = 3000)
+        {
+            string last = null;
+            int quiet = 0;
+            int frames = 0;
+            while (frames < maxFrames && !Player.quitRequested && quiet < 40)
+            {
+                Player.Step();
+                frames++;
+                Thread.Sleep(2);
+                string state = State();
+                quiet = state == last && !Busy() ? quiet + 1 : 0;
+                last = state;
+            }
+            return frames;
+        }
+
+        // The screen: scene, pages and popups, and the text of each active label with its path.
+        public static string Screen()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine("== scene: " + Application.loadedLevelName);
+            sb.AppendLine("== pages: " + string.Join(" > ", Pages()));
+            sb.AppendLine("== labels:");
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                if (!go || !go.activeInHierarchy)
+                    continue;
+                foreach (UILabel label in go.GetComponents<UILabel>())
+                {
+                    if (label.enabled && !string.IsNullOrEmpty(label.text))
+                        sb.AppendLine(PathOf(go.transform) + ": " + label.text.Replace("\n", "\\n"));
+                }
+            }
+            return sb.ToString();
+        }
+
+        // Taps
+
+        static void Click(string key, string[] cmds, float[] vals)
+        {
+            Type tButton = GameType("UIButtonMessage");
+            Component button = null;
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                if (!go || !go.activeInHierarchy || Array.Exists(go.GetComponents<Collider>(), col => !col.enabled))
+                    continue;
+                Component c = Array.Find(go.GetComponents<Component>(), tButton.IsInstanceOfType);
+                if (c && ((Behaviour)c).enabled && (string)Get(c, "key") == key
+                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds)))
+                {
+                    button = c;
+                    break;
+                }
+            }
+
+            // A button that no written scene or prefab holds: one made for the tap.
+            GameObject made = null;
+            if (!button)
+            {
+                made = new GameObject("Tap");
+                button = made.AddComponent(tButton);
+            }
+            Debug.Log("Tap " + key + (cmds.Length > 0 ? " " + string.Join(",", cmds) : "") + " on " + PathOf(button.transform));
+            if (made || Get(button, "evtKey") == null)
+                tButton.GetMethod("SetEventKey").Invoke(button, new object[] { key, cmds, vals });
+            tButton.GetMethod("OnClick").Invoke(button, null);
+            if (made)
+                Object.DestroyImmediate(made);
+        }
+
+        static void TypeText(string name, string text)
+        {
+            UIInput found = null;
+            GameObject page = CurrentPage();
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                if (!go || !go.activeInHierarchy)
+                    continue;
+                UIInput input = Array.Find(go.GetComponents<UIInput>(), i => true);
+                string path = PathOf(go.transform);
+                if (input && (path == name || path.EndsWith("/" + name)))
+                {
+                    if (!found || (page && IsBelow(go.transform, page.transform)))
+                        found = input;
+                }
+            }
+            if (!found)
+            {
+                Debug.LogError("Tap: no active input '" + name + "'");
+                return;
+            }
+            Debug.Log("Type '" + text + "' into " + PathOf(found.transform));
+            found.value = text;
+        }
+
+        // Settling
+
+        static string State()
+        {
+            return Application.loadedLevelName + "|" + string.Join(">", Pages());
+        }
+
+        static bool Busy()
+        {
+            if (Application.loadedLevelName == FirstScene)
+            {
+                // The launcher works until it loads the next scene or shows why it cannot.
+                Object helper = FindScript("BundleHelper");
+                return helper && !(bool)Get(helper, "m_bAnyKeyToExit");
+            }
+            Object loading = FindScript("LoadingState");
+            if (loading && !(bool)Get(loading, "completed"))
+                return true;
+            GameObject page = CurrentPage();
+            if (page && page.name == "PopupWaiting")
+                return true;
+            foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
+            {
+                Type t = GameType(client);
+                object obj = t == null ? null : GetStatic(t, "Obj");
+                if (obj == null)
+                    continue;
+                for (Type tt = t; tt != null; tt = tt.BaseType)
+                {
+                    foreach (FieldInfo f in tt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (f.Name.StartsWith("m_que") && f.GetValue(obj) is ICollection queue && queue.Count > 0)
+                            return true;
+                    }
+                }
+            }
+            return false;
+        }
+
+        // The page manager's pages: the default page, then the popups opened over it, the current last.
+        static List<string> Pages()
+        {
+            List<string> names = new List<string>();
+            object mgr = GetStatic(GameType("SceneSys.JPage"), "obj");
+            if (!(mgr is Object) || !(Object)mgr)
+                return names;
+            IDictionary pages = (IDictionary)Get(mgr, "m_dicPageObj");
+            List<int> ids = new List<int>((IEnumerable<int>)Get(mgr, "m_stackPageHistory"));
+            ids.Reverse();
+            ids.Add((int)Get(mgr, "m_nCurPageID"));
+            foreach (int id in ids)
+            {
+                GameObject go = pages.Contains(id) ? pages[id] as GameObject : null;
+                names.Add(go ? go.name : "?" + id);
+            }
+            return names;
+        }
+
+        static GameObject CurrentPage()
+        {
+            object mgr = GetStatic(GameType("SceneSys.JPage"), "obj");
+            if (!(mgr is Object) || !(Object)mgr)
+                return null;
+            IDictionary pages = (IDictionary)Get(mgr, "m_dicPageObj");
+            int id = (int)Get(mgr, "m_nCurPageID");
+            return pages.Contains(id) ? pages[id] as GameObject : null;
+        }
+
+        // Scenes
+
+        // The launcher: the patch check (BundleHelper) under a slowly turning camera.
+        static void BuildLauncher()
+        {
+            Make("CameraLauncher", "Camera");
+            Make("Launcher/FadeOut");
+            Enable(Make("Launcher/FadeOutGoogle/Weldato", "TweenAlpha"), "TweenAlpha", false);
+            Enable(Make("Launcher/FadeOutGoogle/PELVINO", "TweenAlpha"), "TweenAlpha", false);
+            Make("Launcher/BundleHelperStr", "BundleHelperStr");
+            Set("Launcher/BundleHelperStr", "BundleHelperStr", "taList", StringTables());
+            Make("Launcher/BundleHelper/msg", "UILabel");
+            Make("Launcher/BundleHelper/progressbar", "UISprite").SetActive(false);
+            Make("Launcher/BundleHelper/progressbar/value", "UILabel");
+            Make("Launcher/BundleHelper/progressbar/desc", "UILabel");
+            Make("Launcher/BundleHelper", "BundleHelper");
+        }
+
+        static void BuildDataMusic()
+        {
+            GameObject go = Make("MusicContainer", "AudioSource", "ContainerSys.MusicContainer");
+            Type names = GameType("ContainerSys.MusicContainer").GetNestedType("MusicName");
+            List<AudioClip> clips = new List<AudioClip>();
+            foreach (string name in Enum.GetNames(names))
+            {
+                if (name != "Max")
+                    clips.Add(new AudioClip { name = name });
+            }
+            Set(go, "ContainerSys.MusicContainer", "music", clips.ToArray());
+        }
+
+        // The tables (data/Balance) and the strings (data/Strings).
+        static void BuildDataDict()
+        {
+            Make("Strings", "Strings");
+            Set("Strings", "Strings", "taList", StringTables());
+            Set("Strings", "Strings", "taBanWords", Asset("Strings/Ban/BanWords.txt"));
+            Set("Strings", "Strings", "taBanChats", Asset("Strings/Ban/BanChats.txt"));
+            Make("DictUnity", "DictSys.DictUnity");
+            Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
+            Make("GUIContainer", "ContainerSys.GUIContainer");
+        }
+
+        // Effect templates: data/Effect/UI/*.xml (the GUI's) and data/Effect/*.xml.
+        static void BuildDataEffect()
+        {
+            GameObject go = Make("EffManager", "EffectSys.EffManager");
+            GameObject effect = Player.CreatePrefab("Effect");
+            effect.AddComponent(GameType("EffectSys.Effect"));
+            string[] kinds = { "Plane", "Billboard", "Particle", "Slash", "Trailer", "Mesh", "Line", "Ring" };
+            GameObject[] prefabs = Array.ConvertAll(kinds, Player.CreatePrefab);
+            Set(go, "EffectSys.EffManager", "effect", effect);
+            Set(go, "EffectSys.EffManager", "prefab", prefabs);
+            Set(go, "EffectSys.EffManager", "xmlUI", Assets("Effect/UI", "*.xml"));
+            Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Effect", "*.xml"));
+        }
+
+        // Animation events: data/Event/*.xml.
+        static void BuildDataEvent()
+        {
+            Make("EventContainer", "ContainerSys.EventContainer");
+            Set("EventContainer", "ContainerSys.EventContainer", "xmlEvent", Assets("Event", "*.xml"));
+        }
+
+        // A scene with pages: the GUI root (camera and panel), the default page, the page manager
+        // with every page prefab, the dispatcher; plus what the scene's own scripts look for.
+        static void BuildPageScene(int row)
+        {
+            string scene = s_pageScenes[row, 0];
+            string dispatcher = s_pageScenes[row, 1];
+            string pageType = s_pageScenes[row, 2];
+            const string panel = "UI Root/Camera/Panel";
+
+            if (scene == "Login")
+                Make("SceneMgr", "SceneSys.SceneMgr");
+
+            Make("UI Root", "UIRoot");
+            Make("UI Root/Camera", "Camera", "UICamera");
+            Make(panel, "UIPanel");
+            Make("UI Root", "GUIMgr");
+            GameObject page = Make(panel + "/" + pageType, "UIPanel", pageType);
+            page.layer = 8;
+
+            if (scene == "Login")
+            {
+                // The title: "touch to start", the e-mail login panel, the loading gauge.
+                Make(panel + "/BtnTitle", "BoxCollider");
+                Button(panel + "/BtnTitle", "open_total_login_panel");
+                Enable(Make(panel + "/BtnTitle/Title", "TweenPosition"), "TweenPosition", false);
+                Make(panel + "/BtnTitle/Effect").SetActive(false);
+                Make(panel + "/MsgFrame").SetActive(false);
+                Make(panel + "/UserGrade15").SetActive(false);
+                Make(panel + "/UserGrade15/Copyright", "UILabel");
+                Make(panel + "/LoginPanel").SetActive(false);
+                Make(panel + "/LoginPanel/UserID", "UISprite");
+                Make(panel + "/LoginPanel/UserID/Input", "UIInput");
+                Make(panel + "/LoginPanel/Password", "UISprite");
+                Make(panel + "/LoginPanel/Password/Input", "UIInput");
+                Button(panel + "/LoginPanel/BtnLogin", "login");
+                Button(panel + "/LoginPanel/BtnJoin", "join");
+                Button(panel + "/LoginPanel/BtnFindPassword", "popup_find_password");
+                Make(panel + "/Loading/Msg", "UILabel");
+                Make(panel + "/Loading/Gauge", "UISprite");
+                Make(panel + "/Loading", "LoadingState");
+            }
+            else if (scene != "Intro" && scene != "Battle")
+            {
+                for (int i = 0; i < s_upperMenu.GetLength(0); i++)
+                {
+                    GameObject counter = Make(panel + "/UpperMenu/" + s_upperMenu[i, 0], s_upperMenu[i, 2]);
+                    counter.tag = s_upperMenu[i, 1];
+                    Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/Label", "UILabel");
+                }
+            }
+
+            for (int i = 0; i < s_worlds.GetLength(0); i++)
+            {
+                if (s_worlds[i, 0] == scene)
+                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+            }
+
+            Make("GUIPageMgr", "SceneSys.GUIPageMgr");
+            Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
+            Make("Dispatcher", "EventSys." + dispatcher);
+            Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
+        }
+
+        // One prefab per GUIPage class of the game, named after it; its inside is not written.
+        static GameObject[] PagePrefabs()
+        {
+            if (s_pagePrefabs != null)
+                return s_pagePrefabs;
+            Type tPage = GameType("GUIPage");
+            List<GameObject> list = new List<GameObject>();
+            foreach (Type t in GameTypes())
+            {
+                if (!tPage.IsAssignableFrom(t) || t == tPage || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                GameObject prefab = Player.CreatePrefab(t.Name);
+                prefab.isPlaceholder = true;
+                prefab.layer = 8;
+                prefab.AddComponent(typeof(UIPanel));
+                prefab.AddComponent(t);
+                list.Add(prefab);
+            }
+            list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+            s_pagePrefabs = list.ToArray();
+            return s_pagePrefabs;
+        }
+
+        // Scene building
+
+        static void Register(string scene, Action builder)
+        {
+            Player.RegisterScene(scene, () =>
+            {
+                s_made.Clear();
+                builder();
+            });
+        }
+
+        // Makes (or finds, among what this scene's builder made) the object at path, with the scripts named.
+        static GameObject Make(string path, params string[] types)
+        {
+            GameObject go;
+            if (!s_made.TryGetValue(path, out go) || !go)
+            {
+                int slash = path.LastIndexOf('/');
+                go = new GameObject(slash < 0 ? path : path.Substring(slash + 1));
+                if (slash >= 0)
+                    go.transform.parent = Make(path.Substring(0, slash)).transform;
+                s_made[path] = go;
+            }
+            foreach (string typeName in types)
+            {
+                Type t = GameType(typeName);
+                if (t == null)
+                    Debug.LogError("Start: no script '" + typeName + "' for " + path);
+                else if (!go.GetComponent(t))
+                    go.AddComponent(t);
+            }
+            return go;
+        }
+
+        static void Button(string path, string key)
+        {
+            GameObject go = Make(path, "BoxCollider", "UIButtonMessage");
+            Set(go, "UIButtonMessage", "key", key);
+        }
+
+        static void Enable(GameObject go, string typeName, bool enabled)
+        {
+            Behaviour b = go.GetComponent(GameType(typeName)) as Behaviour;
+            if (b)
+                b.enabled = enabled;
+        }
+
+        static void Set(string path, string typeName, string field, object value)
+        {
+            Set(Make(path), typeName, field, value);
+        }
+
+        static void Set(GameObject go, string typeName, string field, object value)
+        {
+            Type t = GameType(typeName);
+            Component c = t == null ? null : go.GetComponent(t);
+            if (!c)
+                return;
+            FieldInfo f = FindField(c.GetType(), field);
+            if (value is Array src && f.FieldType.IsArray && f.FieldType != value.GetType())
+            {
+                Array typed = Array.CreateInstance(f.FieldType.GetElementType(), src.Length);
+                Array.Copy(src, typed, src.Length);
+                value = typed;
+            }
+            f.SetValue(c, value);
+        }
+
+        // Data
+
+        static TextAsset[] StringTables()
+        {
+            return Assets("Strings", "*.txt");
+        }
+
+        // The files of a data folder as text assets named after the file (without its extension).
+        static TextAsset[] Assets(string folder, string pattern)
+        {
+            string dir = Path.Combine(Player.DataPath, folder);
+            if (!Directory.Exists(dir))
+                return new TextAsset[0];
+            string[] files = Directory.GetFiles(dir, pattern);
+            Array.Sort(files, string.CompareOrdinal);
+            return Array.ConvertAll(files, f => Asset(Path.GetRelativePath(Player.DataPath, f)));
+        }
+
+        static TextAsset Asset(string file)
+        {
+            string path = Path.Combine(Player.DataPath, file);
+            TextAsset ta = new TextAsset(File.Exists(path) ? File.ReadAllText(path) : string.Empty);
+            ta.name = Path.GetFileNameWithoutExtension(path);
+            return ta;
+        }
+
+        // Reflection: scripts by name, fields by name
+
+        static IEnumerable<Type> GameTypes()
+        {
+            Type[] types;
+            try
+            {
+                types = typeof(UILabel).Assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                types = Array.FindAll(e.Types, t => t != null);
+            }
+            return types;
+        }
+
+        // A script by full name or, when it is the only one so named, by short name.
+        static Type GameType(string name)
+        {
+            if (s_types.Count == 0)
+            {
+                List<Type> all = new List<Type>(GameTypes());
+                all.AddRange(typeof(GameObject).Assembly.GetTypes());
+                HashSet<string> ambiguous = new HashSet<string>();
+                foreach (Type t in all)
+                {
+                    s_types[t.FullName] = t;
+                    if (s_types.ContainsKey(t.Name) && s_types[t.Name] != t)
+                        ambiguous.Add(t.Name);
+                    else
+                        s_types[t.Name] = t;
+                }
+                foreach (string n in ambiguous)
+                    s_types.Remove(n);
+            }
+            Type found;
+            s_types.TryGetValue(name, out found);
+            return found;
+        }
+
+        static Object FindScript(string typeName)
+        {
+            Type t = GameType(typeName);
+            return t == null ? null : Object.FindObjectOfType(t);
+        }
+
+        static FieldInfo FindField(Type t, string name)
+        {
+            for (; t != null; t = t.BaseType)
+            {
+                FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+                if (f != null)
+                    return f;
+            }
+            return null;
+        }
+
+        static object Get(object obj, string name)
+        {
+            FieldInfo f = FindField(obj.GetType(), name);
+            return f == null ? null : f.GetValue(obj);
+        }
+
+        static object GetStatic(Type t, string name)
+        {
+            if (t == null)
+                return null;
+            FieldInfo f = FindField(t, name);
+            if (f != null)
+                return f.GetValue(null);
+            PropertyInfo p = t.GetProperty(name, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            return p == null ? null : p.GetValue(null);
+        }
+
+        static string PathOf(Transform t)
+        {
+            string path = t.name;
+            for (Transform p = t.parent; p; p = p.parent)
+                path = p.name + "/" + path;
+            return path;
+        }
+
+        static bool IsBelow(Transform t, Transform root)
+        {
+            for (; t; t = t.parent)
+            {
+                if (t == root)
+                    return true;
+            }
+            return false;
+        }
+    }
+
+    public static class Program
+    {
+        // Arguments: taps (see Game.Tap). Prints the log as it goes, then the screen.
+        public static int Main(string[] args)
+        {
+            Game.Boot(null, null);
+            foreach (string tap in args)
+            {
+                if (Player.quitRequested)
+                    break;
+                Game.Tap(tap);
+            }
+            Game.Settle();
+            Console.Write(Game.Screen());
+            Console.Out.Flush();
+            // The player quits: the network threads end with it.
+            Environment.Exit(0);
+            return 0;
+        }
+    }
+}
