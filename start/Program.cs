@@ -10,6 +10,7 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Start
 {
@@ -357,16 +358,20 @@ namespace Start
             string scene = s_pageScenes[row, 0];
             string dispatcher = s_pageScenes[row, 1];
             string pageType = s_pageScenes[row, 2];
-            const string panel = "UI Root/Camera/Panel";
+            // GUIMgr.GetPanelChild looks below the top camera's panel first.
+            const string pagePanel = "UI Root/Camera/Panel";
+            const string panel = "UI Root/CameraTop/Panel";
 
             if (scene == "Login")
                 Make("SceneMgr", "SceneSys.SceneMgr");
 
             Make("UI Root", "UIRoot");
             Make("UI Root/Camera", "Camera", "UICamera");
+            Make(pagePanel, "UIPanel");
+            Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            GameObject page = Make(panel + "/" + pageType, "UIPanel", pageType);
+            GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
 
             if (scene == "Login")
