@@ -128,7 +128,7 @@ namespace Start
             string last = null;
             int quiet = 0;
             int frames = 0;
-            while (frames < maxFrames && !Player.quitRequested && quiet < 40)
+            while (frames < maxFrames && !Player.quitRequested && quiet < 60)
             {
                 Player.Step();
                 frames++;
@@ -323,14 +323,14 @@ namespace Start
         {
             Make("Strings", "Strings");
             Set("Strings", "Strings", "taList", StringTables());
-            Set("Strings", "Strings", "taBanWords", Asset("Strings/Ban/BanWords.txt"));
-            Set("Strings", "Strings", "taBanChats", Asset("Strings/Ban/BanChats.txt"));
+            Set("Strings", "Strings", "taBanWords", Asset("Strings/BanWords.txt"));
+            Set("Strings", "Strings", "taBanChats", Asset("Strings/BanChats.txt"));
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
         }
 
-        // Effect templates: data/Effect/UI/*.xml (the GUI's) and data/Effect/*.xml.
+        // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
         static void BuildDataEffect()
         {
             GameObject go = Make("EffManager", "EffectSys.EffManager");
@@ -340,15 +340,15 @@ namespace Start
             GameObject[] prefabs = Array.ConvertAll(kinds, Player.CreatePrefab);
             Set(go, "EffectSys.EffManager", "effect", effect);
             Set(go, "EffectSys.EffManager", "prefab", prefabs);
-            Set(go, "EffectSys.EffManager", "xmlUI", Assets("Effect/UI", "*.xml"));
-            Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Effect", "*.xml"));
+            Set(go, "EffectSys.EffManager", "xmlUI", Assets("Resources/Effect/UI", "*.xml"));
+            Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Resources/Effect", "*.xml"));
         }
 
-        // Animation events: data/Event/*.xml.
+        // Animation events: data/Resources/Event/*.xml.
         static void BuildDataEvent()
         {
             Make("EventContainer", "ContainerSys.EventContainer");
-            Set("EventContainer", "ContainerSys.EventContainer", "xmlEvent", Assets("Event", "*.xml"));
+            Set("EventContainer", "ContainerSys.EventContainer", "xmlEvent", Assets("Resources/Event", "*.xml"));
         }
 
         // A scene with pages: the GUI root (camera and panel), the default page, the page manager
@@ -430,7 +430,6 @@ namespace Start
                 if (!tPage.IsAssignableFrom(t) || t == tPage || t.IsAbstract || t.IsGenericTypeDefinition)
                     continue;
                 GameObject prefab = Player.CreatePrefab(t.Name);
-                prefab.isPlaceholder = true;
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
@@ -511,9 +510,10 @@ namespace Start
 
         // Data
 
+        // The string tables: data/Strings/*.txt but the ban lists.
         static TextAsset[] StringTables()
         {
-            return Assets("Strings", "*.txt");
+            return Array.FindAll(Assets("Strings", "*.txt"), ta => !ta.name.StartsWith("Ban"));
         }
 
         // The files of a data folder as text assets named after the file (without its extension).

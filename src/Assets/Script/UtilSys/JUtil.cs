@@ -135,7 +135,7 @@ namespace UtilSys
             CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
             arOriData = new byte[arEncryptedData.Length];
             
-            int iSize = cryptoStream.Read(arOriData, 0, arOriData.Length);
+            int iSize = 0; for (int n; (n = cryptoStream.Read(arOriData, iSize, arOriData.Length - iSize)) > 0; ) iSize += n;
             Array.Resize<byte>(ref arOriData, iSize);
             
             memoryStream.Close();
