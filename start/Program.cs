@@ -88,7 +88,7 @@ namespace Start
             Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
             Register("DataEffect", BuildDataEffect);
             Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
-            Register("DataUnit", () => Make("UnitContainer", "ContainerSys.UnitContainer"));
+            Register("DataUnit", BuildDataUnit);
             Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
             Register("DataEvent", BuildDataEvent);
             for (int i = 0; i < s_pageScenes.GetLength(0); i++)
@@ -344,6 +344,24 @@ namespace Start
             Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Resources/Effect", "*.xml"));
         }
 
+        // Unit models are art: a blank prefab per unit and monster resource the tables name.
+        static void BuildDataUnit()
+        {
+            GameObject go = Make("UnitContainer", "ContainerSys.UnitContainer");
+            List<string> names = Column("xls.Unit", "ResName");
+            foreach (string name in Column("xls.Monster", "Resource"))
+            {
+                if (!names.Contains(name))
+                    names.Add(name);
+            }
+            Set(go, "ContainerSys.UnitContainer", "units", names.ConvertAll(name =>
+            {
+                GameObject prefab = Player.CreatePrefab(name);
+                prefab.isPlaceholder = true;
+                return prefab;
+            }).ToArray());
+        }
+
         // Animation events: data/Resources/Event/*.xml.
         static void BuildDataEvent()
         {
@@ -525,6 +543,24 @@ namespace Start
             string[] files = Directory.GetFiles(dir, pattern);
             Array.Sort(files, string.CompareOrdinal);
             return Array.ConvertAll(files, f => Asset(Path.GetRelativePath(Player.DataPath, f)));
+        }
+
+        // The distinct values of a column of a table of data/Balance (first line: column names).
+        static List<string> Column(string table, string column)
+        {
+            List<string> values = new List<string>();
+            string path = Path.Combine(Player.DataPath, "Balance", table + ".txt");
+            if (!File.Exists(path))
+                return values;
+            string[] lines = File.ReadAllLines(path);
+            int idx = lines.Length > 0 ? Array.IndexOf(lines[0].Split('\t'), column) : -1;
+            for (int i = 1; idx >= 0 && i < lines.Length; i++)
+            {
+                string[] cells = lines[i].Split('\t');
+                if (idx < cells.Length && cells[idx].Trim().Length > 0 && !values.Contains(cells[idx].Trim()))
+                    values.Add(cells[idx].Trim());
+            }
+            return values;
         }
 
         static TextAsset Asset(string file)
