@@ -36,11 +36,11 @@ namespace SceneSys
 
 		public void Check(ETutoCheck eCheck, string strVal)
 		{
-			if (onTutorial || m_pauseTask != null)
+			// No tutorial before an account has logged in (the tables may not be loaded yet either).
+			if (onTutorial || m_pauseTask != null || Info.jAccountInfo == null)
 				return;
 
-			if (Info.jAccountInfo != null)
-				m_unTutoHistory |= (ulong)Info.jAccountInfo.m_nTutoHistory;
+			m_unTutoHistory |= (uint)Info.jAccountInfo.m_nTutoHistory;
 
 			foreach (short sTaskID in JData.Tuto.GetTutoListByCheckType(eCheck))
 			{
