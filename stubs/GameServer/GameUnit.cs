@@ -517,6 +517,7 @@ namespace GameServer
                 return eRet;
             sExtend += World.SlotExtendStep;
             if (bItem) c.A.m_sItemInvenExtend = sExtend; else c.A.m_sUnitInvenExtend = sExtend;
+            if (bItem) c.A.m_byItemLimitCount += World.SlotExtendStep; else c.A.m_byUnitLimitCount += World.SlotExtendStep;
             c.Out.Put(c.A.m_nCubic).Put(sExtend);
             return JError.eFRET_OK;
         }

@@ -169,8 +169,8 @@ namespace GameServer
         public const int StartGold = 100000;
         public const int StartCubic = 1000;
         public const short StartCompass = 20;
-        public const int BaseUnitSlots = 50;
-        public const int BaseItemSlots = 50;
+        public const byte BaseUnitSlots = 50;
+        public const byte BaseItemSlots = 50;
         public const int SlotExtendStep = 5;
         public const int SlotExtendCubic = 10;
         public const int ChatChannels = 10;
@@ -234,6 +234,8 @@ namespace GameServer
             acc.Password = strPassword;
             a.m_nGold = StartGold;
             a.m_nCubic = StartCubic;
+            a.m_byUnitLimitCount = BaseUnitSlots;
+            a.m_byItemLimitCount = BaseItemSlots;
             a.m_sAdvCompass = StartCompass;
             a.m_sBossCompass = StartCompass;
             a.m_sPVPCompass = StartCompass;
@@ -300,8 +302,8 @@ namespace GameServer
             return (short)rows[Rand.Next(rows.Count)].Int("ItemID", 1);
         }
 
-        public int UnitSlots(Account acc) { return BaseUnitSlots + acc.Info.m_sUnitInvenExtend; }
-        public int ItemSlots(Account acc) { return BaseItemSlots + acc.Info.m_sItemInvenExtend; }
+        public int UnitSlots(Account acc) { return acc.Info.m_byUnitLimitCount; }
+        public int ItemSlots(Account acc) { return acc.Info.m_byItemLimitCount; }
         public bool UnitsFull(Account acc, int nAdd) { return acc.Info.m_dictUnit.Count + nAdd > UnitSlots(acc); }
         public bool ItemsFull(Account acc, int nAdd) { return acc.Info.m_dictItem.Count + nAdd > ItemSlots(acc); }
 

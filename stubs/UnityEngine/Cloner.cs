@@ -108,8 +108,10 @@ namespace UnityEngine
         }
 
         // As Unity's serializer does for a new script: serialized strings, arrays, lists and classes are never null.
+        // A placeholder stands for prefab content whose arrays were sized in the editor: they get a few empty slots.
         internal static void FillSerializedDefaults(Component c)
         {
+            int nLength = c.gameObject.isPlaceholder ? 4 : 0;
             for (Type t = c.GetType(); t != null && t.Assembly != typeof(Object).Assembly; t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(Flags | BindingFlags.DeclaredOnly))
@@ -120,7 +122,13 @@ namespace UnityEngine
                     if (ft == typeof(string))
                         f.SetValue(c, string.Empty);
                     else if (ft.IsArray)
-                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    {
+                        Array ar = Array.CreateInstance(ft.GetElementType(), nLength);
+                        if (ft.GetElementType() == typeof(string))
+                            for (int i = 0; i < nLength; i++)
+                                ar.SetValue(string.Empty, i);
+                        f.SetValue(c, ar);
+                    }
                     else if (!typeof(Object).IsAssignableFrom(ft) && ft.GetConstructor(Type.EmptyTypes) != null)
                         f.SetValue(c, Activator.CreateInstance(ft));
                 }

@@ -1421,6 +1421,7 @@ namespace JNetSys
 			jEvt.Read().Get(ref nLeftCubic).Get(ref sExtend);
 
 			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_byUnitLimitCount += (byte)(sExtend - Info.jAccountInfo.m_sUnitInvenExtend);
 			Info.jAccountInfo.m_sUnitInvenExtend = sExtend;
 			SceneSys.JPage.obj.PageParty_Refresh();
 
@@ -1597,6 +1598,7 @@ namespace JNetSys
 			jEvt.Read().Get(ref nLeftCubic).Get(ref sExtend);
 
 			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
+			Info.jAccountInfo.m_byItemLimitCount += (byte)(sExtend - Info.jAccountInfo.m_sItemInvenExtend);
 			Info.jAccountInfo.m_sItemInvenExtend = sExtend;
 			if (Info.pgItemList)
 				Info.pgItemList.RefreshAll();
