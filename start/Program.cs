@@ -328,6 +328,7 @@ namespace Start
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
+            Set("GUIContainer", "ContainerSys.GUIContainer", "gui", GuiPrefabs());
         }
 
         // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
@@ -456,6 +457,64 @@ namespace Start
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
+        // others are blank. A slot's button runs the slot's OnSelected (which sets its commands), then its key.
+        static GameObject[] GuiPrefabs()
+        {
+            GameObject units = GuiPrefab("UnitInvenList");
+            SetFields(units, "UnitInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            GameObject items = GuiPrefab("ItemInvenList");
+            SetFields(items, "ItemInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            PrefabButton(units, "BtnSort", "unit_change_sort");
+            PrefabButton(items, "BtnSort", "item_change_sort");
+            GameObject lineup = GuiPrefab("UnitLineup");
+            for (int i = 0; i < 9; i++)
+            {
+                GameObject slot = Player.CreatePrefab("Slot" + i);
+                slot.isPlaceholder = true;
+                slot.transform.parent = lineup.transform;
+                SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
+            }
+            return new GameObject[] { units, items, lineup,
+                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
+        }
+
+        static GameObject GuiPrefab(string name)
+        {
+            GameObject prefab = Player.CreatePrefab(name);
+            prefab.isPlaceholder = true;
+            Type t = GameType(name);
+            if (t != null)
+                prefab.AddComponent(t);
+            return prefab;
+        }
+
+        static void PrefabButton(GameObject prefab, string name, string key)
+        {
+            GameObject go = Player.CreatePrefab(name);
+            go.isPlaceholder = true;
+            go.transform.parent = prefab.transform;
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            Set(go, "UIButtonMessage", "key", key);
+        }
+
+        static GameObject SlotButton(GameObject go, string script, string key)
+        {
+            Component slot = go.GetComponent(GameType(script)) ?? go.AddComponent(GameType(script));
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            SetFields(go, "UIButtonMessage", "key", key, "cmds", new string[2], "onClickCall", new EventDelegate((MonoBehaviour)slot, "OnSelected"));
+            return go;
+        }
+
+        static void SetFields(GameObject go, string typeName, params object[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i += 2)
+                Set(go, typeName, (string)pairs[i], pairs[i + 1]);
         }
 
         // Scene building

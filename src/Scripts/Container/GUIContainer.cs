@@ -8,6 +8,8 @@ namespace ContainerSys
 		private static bool created = false;
 		private static GUIContainer _instance = null;
 
+		public GameObject[] gui;		// prefabs set in the scene; the others are loaded from Resources/GUI
+
 		void Awake()
 		{
 			if (created)
@@ -38,6 +40,14 @@ namespace ContainerSys
 
 		public GameObject GetGUI(string name)
 		{
+			if (gui != null)
+			{
+				foreach (GameObject go in gui)
+				{
+					if (go && go.name == name)
+						return go;
+				}
+			}
 			return Resources.Load<GameObject>("GUI/" + name);
 		}
 

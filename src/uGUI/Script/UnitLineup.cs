@@ -4,16 +4,24 @@ using System.Collections.Generic;
 // The nine slots (3x3, children Slot0..Slot8) of the selected party; a slot's index is the unit position.
 public class UnitLineup : Frame
 {
-	FramePartySlot[] m_arrSlot;
+	FramePartySlot[] m_arrSlotInit;
 
-	void Awake()
+	// Set up at first use: the slots' own Awake (their button) must have run, and Awake order is not fixed.
+	FramePartySlot[] m_arrSlot
 	{
-		m_arrSlot = new FramePartySlot[9];
-		for (int i = 0; i < m_arrSlot.Length; ++i)
+		get
 		{
-			m_arrSlot[i] = Any.GetChild<FramePartySlot>(transform, "Slot" + i);
-			m_arrSlot[i].m_bIsLineup = true;
-			m_arrSlot[i].Init(i, -1);
+			if (m_arrSlotInit == null)
+			{
+				m_arrSlotInit = new FramePartySlot[9];
+				for (int i = 0; i < m_arrSlotInit.Length; ++i)
+				{
+					m_arrSlotInit[i] = Any.GetChild<FramePartySlot>(transform, "Slot" + i);
+					m_arrSlotInit[i].m_bIsLineup = true;
+					m_arrSlotInit[i].Init(i, -1);
+				}
+			}
+			return m_arrSlotInit;
 		}
 	}
 

@@ -1,0 +1,55 @@
+using System.Linq;
+using JClass;
+using JNetSys;
+using UnityEngine;
+using Xunit;
+
+// The lobby pages as a player uses them: home, visits, units, items, shop, costumes, book, achievements.
+[Collection("Game")]
+public class LobbyTests
+{
+    GameFixture game;
+    public LobbyTests(GameFixture fixture) { game = fixture; }
+
+    JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
+
+    // A tap on a button of the page (a slot): its own click, as the player's finger does.
+    static void Click(Component c)
+    {
+        c.GetComponent<UIButtonMessage>().OnClick();
+        Start.Game.Settle();
+    }
+
+    [Fact]
+    public void UnitPagePutsAUnitInThePartyMakesItLeaderAndExtendsSlots()
+    {
+        game.Request(() => JNetClient.Obj.UnitRandomBuy_REQ("CubicBox_Unit1X"));
+        long nUID = Info.jAccountInfo.m_dictUnit.Keys.Max();
+        Start.Game.Tap("page_open:UnitList");
+        PageUnit page = Info.pgUnitList;
+        Assert.Contains("== scene: UnitList", Start.Game.Screen());
+
+        Click(page.m_unitInvenList.GetSlot(nUID));
+        Start.Game.Tap("unit_change_party:in");
+        Click(page.m_unitLineup.transform.Find("Slot8"));
+        Assert.Equal(8, Server.m_dictDequeUnit[Info.m_byteSelectedParty][nUID].m_byUnitPosition);
+        Assert.True(Info.IsCurLineupUnit(nUID));
+
+        Start.Game.Tap("unit_change_leader");
+        Click(page.m_unitLineup.transform.Find("Slot8"));
+        Assert.Equal(nUID, Info.GetLeaderUID(Info.m_byteSelectedParty));
+        Assert.True(Server.m_dictDequeUnit[Info.m_byteSelectedParty][nUID].m_bLeader);
+
+        byte byParty = Info.m_byteSelectedParty;
+        Start.Game.Tap("change_party_idx:right");
+        Assert.NotEqual(byParty, Info.m_byteSelectedParty);
+        Assert.Contains(Info.GetCurPartyStr(), Start.Game.Screen());
+
+        int nLimit = Info.jAccountInfo.m_byUnitLimitCount;
+        Start.Game.Tap("popup_add_unit_slot");
+        Start.Game.Tap("confirm_add_unit_slot");
+        Assert.True(Info.jAccountInfo.m_byUnitLimitCount > nLimit);
+        Assert.Equal(Server.m_byUnitLimitCount, Info.jAccountInfo.m_byUnitLimitCount);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+    }
+}
