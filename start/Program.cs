@@ -392,6 +392,8 @@ namespace Start
             Make("UI Root", "GUIMgr");
             GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "ItemList")
+                SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
 
             if (scene == "Login")
             {
@@ -454,6 +456,16 @@ namespace Start
                 prefab.AddComponent(t);
                 list.Add(prefab);
             }
+            // The message boxes' buttons close the box, then run the key they were given.
+            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO", "PopupMsgBoxConfirm/btnClose" })
+            {
+                GameObject box = list.Find(go => go.name == path.Split('/')[0]);
+                GameObject button = Player.CreatePrefab(path.Split('/')[1]);
+                button.transform.parent = box.transform;
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+                SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
+            }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
@@ -479,6 +491,7 @@ namespace Start
             }
             return new GameObject[] { units, items, lineup,
                 SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
         }
 

@@ -20,6 +20,11 @@ public class LobbyTests
         Start.Game.Settle();
     }
 
+    static System.Collections.Generic.IEnumerable<T> Find<T>() where T : Component
+    {
+        return Player.SceneObjects().ToArray().Where(go => go && go.activeInHierarchy).SelectMany(go => go.GetComponents<T>());
+    }
+
     [Fact]
     public void UnitPagePutsAUnitInThePartyMakesItLeaderAndExtendsSlots()
     {
@@ -51,5 +56,27 @@ public class LobbyTests
         Assert.True(Info.jAccountInfo.m_byUnitLimitCount > nLimit);
         Assert.Equal(Server.m_byUnitLimitCount, Info.jAccountInfo.m_byUnitLimitCount);
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+    }
+
+    [Fact]
+    public void ItemPageEquipsAndUnequipsAnItem()
+    {
+        Start.Game.Tap("page_open:ItemList");
+        Assert.Contains("== scene: ItemList", Start.Game.Screen());
+        JItemInfo item = Info.jAccountInfo.m_dictItem.Values.First(i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON);
+        long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
+
+        Click(Find<ItemInvenList>().First().GetSlot(item.m_nItemUID));
+        Start.Game.Tap("item_equip:in");
+        Click(Find<FrameItemSlot>().First(s => s.m_bIsEquipSlot && s.GetComponent<UIButtonMessage>().vals[0] == 0 && s.GetComponent<UIButtonMessage>().vals[1] == nUnitUID));
+        Assert.Equal(item.m_nItemUID, Info.jAccountInfo.m_dictItemEquip[nUnitUID].m_nWeaponUID);
+        Assert.Equal(nUnitUID, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
+
+        Start.Game.Tap("page_open:ItemList");
+        Click(Find<ItemInvenList>().First().GetSlot(item.m_nItemUID));
+        Start.Game.Tap("item_equip:out");
+        Start.Game.Tap("item_equip_del_confirm");
+        Assert.Equal(-1, Info.jAccountInfo.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
+        Assert.Equal(-1, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
     }
 }
