@@ -172,7 +172,8 @@ namespace Start
                     continue;
                 Component c = Array.Find(go.GetComponents<Component>(), tButton.IsInstanceOfType);
                 if (c && ((Behaviour)c).enabled && (string)Get(c, "key") == key
-                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds)))
+                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds))
+                    && (vals.Length == 0 || string.Join(",", (float[])Get(c, "vals") ?? new float[0]) == string.Join(",", vals)))
                 {
                     button = c;
                     break;
@@ -489,7 +490,11 @@ namespace Start
                 slot.transform.parent = lineup.transform;
                 SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
             }
-            return new GameObject[] { units, items, lineup,
+            GameObject product = GuiPrefab("ShopProduct");
+            product.AddComponent(typeof(BoxCollider));
+            product.AddComponent(GameType("UIButtonMessage"));
+            SetFields(product, "UIButtonMessage", "key", "shop_buy_product", "cmds", new string[1]);
+            return new GameObject[] { units, items, lineup, product,
                 SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };

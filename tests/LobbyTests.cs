@@ -79,4 +79,39 @@ public class LobbyTests
         Assert.Equal(-1, Info.jAccountInfo.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
         Assert.Equal(-1, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
     }
+
+    [Fact]
+    public void ShopCategoriesSellTenItemsGoldCompassesAndFastBattle()
+    {
+        Start.Game.Tap("shop_open::1");
+        Start.Game.Tap("change_category::1");
+        Assert.Contains(Strings.GetSTR("SP9"), Start.Game.Screen());
+        int nItems = Info.jAccountInfo.m_dictItem.Count;
+        Start.Game.Tap("shop_buy_product:CubicBox_Weapon10X");
+        Assert.Contains("PopupMsgBoxBuy", Start.Game.Screen());
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Equal(nItems + 10, Info.jAccountInfo.m_dictItem.Count);
+        Assert.Contains("> PopupShopItemBuy", Start.Game.Screen());
+        for (int i = 0; i < 10; i++)
+            Start.Game.Tap("shop_item_confirm");
+        Assert.DoesNotContain("PopupShopItemBuy", Start.Game.Screen());
+
+        Start.Game.Tap("change_category::2");
+        Assert.DoesNotContain(Strings.GetSTR("SP9"), Start.Game.Screen());
+        int nGold = Info.jAccountInfo.m_nGold;
+        Start.Game.Tap("shop_buy_product:Gold_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Equal(nGold + 1000, Info.jAccountInfo.m_nGold);
+
+        Start.Game.Tap("change_category::3");
+        int nCompass = Info.GetMoney(EMoneyType.eAdvCompass);
+        Start.Game.Tap("shop_buy_product:AdvCompass_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Start.Game.Tap("shop_buy_product:FastBattle_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Equal(nCompass + 5, Info.GetMoney(EMoneyType.eAdvCompass));
+        Assert.Equal(Server.m_sAdvCompass, Info.GetMoney(EMoneyType.eAdvCompass));
+        Assert.True(Info.jAccountInfo.m_nFastBattleRemainTime >= 60);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+    }
 }

@@ -312,12 +312,12 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: market ID. Answer: cubic held, fast battle seconds left.
+        // Field: market ID. Answer: cubic held, fast battle minutes left.
         JError FastBattleCharge(Ctx c)
         {
             EMoneyType eReq, eProd;
             int nPrice, nValue;
-            ShopRow(c.Str(), EMoneyType.eCubic, 10, EMoneyType.eMax, 3600, out eReq, out nPrice, out eProd, out nValue);
+            ShopRow(c.Str(), EMoneyType.eCubic, 10, EMoneyType.eMax, 60, out eReq, out nPrice, out eProd, out nValue);
             JError eRet = Pay(c.Acc, eReq, nPrice);
             if (eRet != JError.eFRET_OK)
                 return eRet;

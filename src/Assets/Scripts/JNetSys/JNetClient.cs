@@ -2074,7 +2074,7 @@ namespace JNetSys
 			jEvt.Read().Get(ref byMoneyType).Get(ref nLeftMoney).Get(ref byCompassType).Get(ref nNewCompassCount);
 
 			Info.SetMoney((EMoneyType)byMoneyType, nLeftMoney);
-			Info.SetMoney((EMoneyType)byCompassType, nNewCompassCount);
+			Info.SetMoney((EMoneyType)(byCompassType + 1), nNewCompassCount);	// 1 adventure, 2 boss, 3 DIM
 
 			return JError.eFRET_OK;
 		}
