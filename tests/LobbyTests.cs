@@ -114,4 +114,27 @@ public class LobbyTests
         Assert.True(Info.jAccountInfo.m_nFastBattleRemainTime >= 60);
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
     }
+
+    [Fact]
+    public void AchievementReachedShowsOnHomeAndItsRewardIsClaimed()
+    {
+        GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        lock (game.server.World.Lock)
+            game.server.World.Progress(acc, JDict.EAchiGoalType.ePremiumUnitBuy, 10);
+        Start.Game.Tap("page_open:Home");
+        Assert.Contains("> PopupAchieveResult", Start.Game.Screen());
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        Start.Game.Tap("achieve_next");
+        Assert.DoesNotContain("PopupAchieveResult", Start.Game.Screen());
+
+        Start.Game.Tap("achieve_open");
+        Start.Game.Tap("select_achieve_tab:daily");
+        Start.Game.Tap("select_achieve_tab:normal");
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        byte byRewarded = acc.Achieves[4].m_byRewardStep;
+        Start.Game.Tap("get_achieve_reward:4");
+        Assert.Equal(byRewarded + 1, acc.Achieves[4].m_byRewardStep);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+    }
 }

@@ -78,7 +78,16 @@ namespace GameServer
             if (c.Robot || eAnswerID == EEventID.eDefault)
                 eAnswerID = eID;
             JEventBuff answer = new JEventBuff();
-            answer.Put((short)eAnswerID).Put((short)eRet).Put(new Dictionary<short, byte>()).Put(c.Out.m_listBuff);
+            Dictionary<short, byte> dictDone = new Dictionary<short, byte>();
+            if (c.Acc != null && !c.Robot)
+            {
+                lock (w.Lock)
+                {
+                    dictDone = new Dictionary<short, byte>(c.Acc.AchievesDone);
+                    c.Acc.AchievesDone.Clear();
+                }
+            }
+            answer.Put((short)eAnswerID).Put((short)eRet).Put(dictDone).Put(c.Out.m_listBuff);
             return answer.m_listBuff.ToArray();
         }
 

@@ -181,8 +181,15 @@ namespace GameServer
         JError HomeNewCheck(Ctx c)
         {
             bool bNewPost = c.Acc.Posts.Any(p => !p.m_bRead);
-            c.Out.Put(false).Put(false).Put(bNewPost).Put(c.Acc.ReqToMe.Count > 0);
+            c.Out.Put(Rewardable(c, 0)).Put(Rewardable(c, 1)).Put(bNewPost).Put(c.Acc.ReqToMe.Count > 0);
             return JError.eFRET_OK;
+        }
+
+        // An achievement of the type (0 normal, 1 daily) has a step reached and not rewarded.
+        bool Rewardable(Ctx c, int nType)
+        {
+            return c.Acc.Achieves.Values.Any(a => a.m_byRewardStep + 1 < a.m_byStep
+                && w.Tables.Achieves.Any(r => r.Int("AchieveID", -1) == a.m_sAchieveID && r.Int("Type", 0) == nType));
         }
 
         // Answer: cubic held.
@@ -449,16 +456,19 @@ namespace GameServer
         //------------------------------------------------------------------------------------
         // Achievements
 
-        // Field: achievement ID. Answer: ID, step rewarded, money type, value given, value held.
+        // Field: achievement ID. Answer: ID, step rewarded, money type, value given, value held (the step's reward in xls.Achieve).
         JError AchieveGetReward(Ctx c)
         {
             short sID = c.S();
             JAchieveInfo info;
-            if (!c.Acc.Achieves.TryGetValue(sID, out info) || info.m_byRewardStep >= info.m_byStep)
+            if (!c.Acc.Achieves.TryGetValue(sID, out info) || info.m_byRewardStep + 1 >= info.m_byStep)
                 return JError.eFRET_REWARD_NOT_EXISTS;
             info.m_byRewardStep++;
-            int nCur = w.AddMoney(c.Acc, EMoneyType.eCubic, 10);
-            c.Out.Put(sID).Put(info.m_byRewardStep).Put(EMoneyType.eCubic).Put(10).Put(nCur);
+            Row r = w.Tables.Achieves.FirstOrDefault(x => x.Int("AchieveID", -1) == sID && x.Int("Step", 0) == info.m_byRewardStep);
+            EMoneyType eType = r == null ? EMoneyType.eCubic : (EMoneyType)r.Int("RewardType", 1);
+            int nValue = r == null ? 10 : r.Int("RewardValue", 10);
+            int nCur = w.AddMoney(c.Acc, eType, nValue);
+            c.Out.Put(sID).Put(info.m_byRewardStep).Put(eType).Put(nValue).Put(nCur);
             return JError.eFRET_OK;
         }
     }

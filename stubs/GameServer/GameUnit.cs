@@ -184,6 +184,10 @@ namespace GameServer
             }
             if (!bItem && bTen)
                 c.A.m_bFirstUnitTenBuy = true;
+            if (bItem)
+                w.Progress(c.Acc, eReq == EMoneyType.eGold ? EAchiGoalType.eNormalItemBuy : EAchiGoalType.ePremiumItemBuy, nCount);
+            else
+                w.Progress(c.Acc, eReq == EMoneyType.eGold ? EAchiGoalType.eNormalUnitBuy : EAchiGoalType.ePremiumUnitBuy, nCount);
 
             if (bTen)
             {

@@ -25,6 +25,7 @@ namespace GameServer
         public List<Row> Units = new List<Row>();
         public List<Row> Items = new List<Row>();
         public Dictionary<string, Row> Shop = new Dictionary<string, Row>();
+        public List<Row> Achieves = new List<Row>();
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
@@ -39,6 +40,7 @@ namespace GameServer
                 if (r.ContainsKey("ProductID"))
                     Shop[r["ProductID"]] = r;
             }
+            Achieves = Read(strDir, "xls.Achieve").Where(r => r.Int("AchieveID", -1) >= 0).ToList();
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
@@ -116,6 +118,7 @@ namespace GameServer
         public Dictionary<int, DateTime> PointSent = new Dictionary<int, DateTime>();
         public List<JPostList> Posts = new List<JPostList>();
         public Dictionary<short, JAchieveInfo> Achieves = new Dictionary<short, JAchieveInfo>();
+        public Dictionary<short, byte> AchievesDone = new Dictionary<short, byte>();	// steps completed since the last answer
         public HashSet<int> GuildReqs = new HashSet<int>();
         public List<long> BossRewards = new List<long>();
         public short PVPPoint = 1000;
@@ -377,6 +380,23 @@ namespace GameServer
                     acc.Info.m_dictItemEquip.Remove(i.m_nEquipUnitUID);
             }
             i.m_nEquipUnitUID = -1;
+        }
+
+        // Counts toward the achievements of a goal type (xls.Achieve): m_byStep is the step being run
+        // (past the last one when all are done), m_nCurValue the count so far; a step reached is reported in the next answer.
+        public void Progress(Account acc, EAchiGoalType eGoal, int nAdd)
+        {
+            foreach (IGrouping<int, Row> rows in Tables.Achieves.Where(r => r.Int("GoalType", -1) == (int)eGoal).GroupBy(r => r.Int("AchieveID", -1)))
+            {
+                short sID = (short)rows.Key;
+                JAchieveInfo info;
+                if (!acc.Achieves.TryGetValue(sID, out info))
+                    acc.Achieves[sID] = info = new JAchieveInfo { m_sAchieveID = sID, m_byStep = 1 };
+                info.m_nCurValue += nAdd;
+                Row step;
+                while ((step = rows.FirstOrDefault(r => r.Int("Step", 0) == info.m_byStep)) != null && info.m_nCurValue >= step.Int("GoalValue", 0))
+                    acc.AchievesDone[sID] = info.m_byStep++;
+            }
         }
 
         // Adds an amount of a money kind; returns the amount held afterwards.
