@@ -351,6 +351,7 @@ namespace Start
         {
             GameObject go = Make("UnitContainer", "ContainerSys.UnitContainer");
             List<string> names = Column("xls.Unit", "ResName");
+            names.AddRange(Column("xls.Costume", "ResourceID"));
             foreach (string name in Column("xls.Monster", "Resource"))
             {
                 if (!names.Contains(name))
@@ -457,8 +458,8 @@ namespace Start
                 prefab.AddComponent(t);
                 list.Add(prefab);
             }
-            // The message boxes' buttons close the box, then run the key they were given.
-            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO", "PopupMsgBoxConfirm/btnClose" })
+            // The yes/no box's buttons close the box, then run the key they were given.
+            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO" })
             {
                 GameObject box = list.Find(go => go.name == path.Split('/')[0]);
                 GameObject button = Player.CreatePrefab(path.Split('/')[1]);

@@ -137,4 +137,25 @@ public class LobbyTests
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
         Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
     }
+
+    [Fact]
+    public void CostumeShopBuysACostumeAndPutsItOnAUnit()
+    {
+        Start.Game.Tap("page_open:ShopCostume");
+        Start.Game.Tap("costume_unit_clicked");
+        Start.Game.Tap("costume_unit_clicked");
+        long nUnitUID = Info._selectedCosUnitUID;
+        Assert.Contains(Strings.GetSTR("SP8"), Start.Game.Screen());
+
+        Start.Game.Tap("costume_buy:Costume_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Contains((short)1, Info.jAccountInfo.m_listCostume);
+        Assert.Contains((short)1, Server.m_listCostume);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Start.Game.Tap("popup_close");
+
+        Start.Game.Tap("costume_change::1");
+        Assert.Equal(1, Info.jAccountInfo.m_dicCostumeEquip[nUnitUID]);
+        Assert.Equal(1, Server.m_dicCostumeEquip[nUnitUID]);
+    }
 }
