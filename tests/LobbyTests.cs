@@ -158,4 +158,22 @@ public class LobbyTests
         Assert.Equal(1, Info.jAccountInfo.m_dicCostumeEquip[nUnitUID]);
         Assert.Equal(1, Server.m_dicCostumeEquip[nUnitUID]);
     }
+
+    [Fact]
+    public void BookListsUnitsByAttributeAndShowsTheOneTapped()
+    {
+        Start.Game.Tap("page_open:Book");
+        Start.Game.Tap("sort_unit_list::1");
+        UnitInvenListBook list = Info.pgBook.unitInvenListBook;
+        Assert.Equal(JDict.EUnitAttr.eBLUE, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+
+        Start.Game.Tap("sort_unit_list::0");
+        Assert.Equal(JDict.EUnitAttr.eRED, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+        short sOther = JData.UnitList.Keys.First(id => JData.GetUnitInfo(id).m_eAttribute == JDict.EUnitAttr.eRED && id != list.sCurUnitID);
+        Start.Game.Tap("select_book_unit::" + sOther);
+        Assert.Equal(sOther, list.sCurUnitID);
+        Assert.Contains("UnitStat/Attr: " + Strings.GetSTR(Stat.codeAttr[(int)JDict.EUnitAttr.eRED]), Start.Game.Screen());
+        Start.Game.Tap("next_story");
+        Assert.Contains("== scene: Book", Start.Game.Screen());
+    }
 }
