@@ -176,4 +176,29 @@ public class LobbyTests
         Start.Game.Tap("next_story");
         Assert.Contains("== scene: Book", Start.Game.Screen());
     }
+
+    [Fact]
+    public void VisitingAFriendShowsTheirPartiesOneByOne()
+    {
+        GameServer.Account other;
+        lock (game.server.World.Lock)
+        {
+            other = game.server.World.Create("visited@example.com", "pw");
+            other.Info.m_strNick = "Visited";
+            long nUID = other.Info.m_dictUnit.Keys.First();
+            other.Info.m_dictDequeUnit[1] = new System.Collections.Generic.Dictionary<long, JUnitDequeInfo> { { nUID, new JUnitDequeInfo { m_nUnitUID = nUID, m_byPartyIdx = 1, m_byUnitPosition = 4, m_bLeader = true } } };
+        }
+        Start.Game.Tap("page_open:FriendList");
+        Start.Game.Tap("visit_friend:" + other.Info.m_nAccountUID + ",Visited");
+        string strScreen = Start.Game.Screen();
+        Assert.Contains("== scene: VisitHome", strScreen);
+        Assert.Contains("UserNick: Visited", strScreen);
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0039"), strScreen);
+        WorldVisitHome world = Find<WorldVisitHome>().First();
+        Assert.Equal(other.Info.m_dictDequeUnit[0].Count, world.GetComponentsInChildren<UnitSys.UnitBuilder>().Length);
+
+        Start.Game.Tap("change_party_idx:right");
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0030") + " 1", Start.Game.Screen());
+        Assert.Single(world.GetComponentsInChildren<UnitSys.UnitBuilder>());
+    }
 }

@@ -190,17 +190,14 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: account UID. Answer: its units, its first party, unit levels, the party index shown.
+        // Field: account UID. Answer: the units of its parties, the parties' places, unit levels, the party index shown.
         JError Visit(Ctx c)
         {
             Account other = w.Get(c.I());
             if (other == null)
                 return JError.eFRET_ACCOUNT_NOT_EXISTS;
-            List<JUnitDequeInfo> listDeque = new List<JUnitDequeInfo>();
-            Dictionary<long, JUnitDequeInfo> d;
-            if (other.Info.m_dictDequeUnit.TryGetValue(0, out d))
-                listDeque.AddRange(d.Values);
-            List<JUnitInfo> listUnit = listDeque.Select(x => other.Info.m_dictUnit.ContainsKey(x.m_nUnitUID) ? other.Info.m_dictUnit[x.m_nUnitUID] : null).Where(u => u != null).ToList();
+            List<JUnitDequeInfo> listDeque = other.Info.m_dictDequeUnit.Values.SelectMany(d => d.Values).ToList();
+            List<JUnitInfo> listUnit = listDeque.Select(x => x.m_nUnitUID).Distinct().Where(other.Info.m_dictUnit.ContainsKey).Select(uid => other.Info.m_dictUnit[uid]).ToList();
             Dictionary<long, short> dictLevel = listUnit.ToDictionary(u => u.m_nUnitUID, u => (short)1);
             c.Out.Put(listUnit).Put(listDeque).Put(dictLevel).Put((byte)0);
             return JError.eFRET_OK;
