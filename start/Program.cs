@@ -434,6 +434,9 @@ namespace Start
                 if (s_worlds[i, 0] == scene)
                     Make(s_worlds[i, 2], s_worlds[i, 1]);
             }
+            // The home worlds' HUD of the unit nearest the camera.
+            if (scene == "Home" || scene == "VisitHome")
+                Make(panel + "/Introduce", "Introduce");
 
             Make("GUIPageMgr", "SceneSys.GUIPageMgr");
             Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());

@@ -49,6 +49,8 @@ public class LobbyTests
         Start.Game.Tap("change_party_idx:right");
         Assert.NotEqual(byParty, Info.m_byteSelectedParty);
         Assert.Contains(Info.GetCurPartyStr(), Start.Game.Screen());
+        Start.Game.Tap("change_party_idx:left");
+        Assert.Equal(byParty, Info.m_byteSelectedParty);
 
         int nLimit = Info.jAccountInfo.m_byUnitLimitCount;
         Start.Game.Tap("popup_add_unit_slot");
@@ -200,5 +202,48 @@ public class LobbyTests
         Start.Game.Tap("change_party_idx:right");
         Assert.Contains("curParty: " + Strings.GetSTR("UI0030") + " 1", Start.Game.Screen());
         Assert.Single(world.GetComponentsInChildren<UnitSys.UnitBuilder>());
+    }
+
+    [Fact]
+    public void HomeShowsNewMarksTimersAndOpensBossAndCouponViews()
+    {
+        GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        GameServer.Account rival;
+        lock (game.server.World.Lock)
+        {
+            acc.Posts.Add(new JPostList { m_nPostUID = 88, m_byRewardType = (byte)EMoneyType.eGold, m_nValue = 1, m_strSenderNick = "GM" });
+            rival = game.server.World.Create("asker@example.com", "pw");
+            acc.ReqToMe.Add(rival.Info.m_nAccountUID);
+        }
+        game.Request(() => JNetClient.Obj.FastBattleCharge_REQ("FastBattle_1"));
+        Start.Game.Tap("page_open:Home");
+        Transform page = Info.pgHome.transform;
+        Assert.True(page.Find("MenuTopRight/BtnPost/New").gameObject.activeSelf);
+        Assert.True(page.Find("MenuBottomLeft/BtnFriend/New").gameObject.activeSelf);
+        Assert.Contains("AccountInfo/Nickname: " + GameFixture.Nick, Start.Game.Screen());
+        Assert.True(page.Find("MenuTopRight/SpeedBattleGroup").gameObject.activeSelf);
+        Start.Game.Tap("fast_battle_remain_time");
+        Assert.Contains(Strings.GetSTR("UI0649"), Find<FrameSkillTooltip>().Last().desc);
+
+        Start.Game.Tap("popup_open:PopupPostList");
+        Start.Game.Tap("show_coupon_web_view:true");
+        Assert.EndsWith("c=" + Info.jAccountInfo.m_nAccountUID, page.GetComponent<UniWebView>().url);
+
+        Start.Game.Tap("page_open_world_boss");
+        Assert.Contains("== scene: PVEList", Start.Game.Screen());
+        Assert.Equal(JDict.EDunType.eDunWorldBoss, Info.m_eCurDunType);
+    }
+
+    [Fact]
+    public void HomeShowsThePartyAndTheNearestUnitsClass()
+    {
+        Start.Game.Tap("page_open:Home");
+        WorldHome world = WorldHome.single;
+        UnitSys.UnitBuilder[] units = world.GetComponentsInChildren<UnitSys.UnitBuilder>();
+        Assert.Equal(Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Count, units.Length);
+        for (int i = 0; i < 600 && !Find<UILabel>().Any(l => l.name == "LabelClass0" && l.text.Length > 0); i++)
+            Player.Step();
+        string strClass = Start.Game.Screen().Split('\n').First(l => l.Contains("Introduce/LabelClass0: ")).Split(": ")[1];
+        Assert.Contains(units, u => Strings.GetSTR(Stat.codeClassName[(int)u.infoDicUnit.m_eClass]).StartsWith(strClass));
     }
 }
