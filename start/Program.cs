@@ -43,13 +43,13 @@ namespace Start
             { "Battle", "DispatcherBattle", "PageBattle" },
         };
 
-        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        // The 3D world of a scene: scene name, the world's scripts, the object's name (found by name).
         static readonly string[,] s_worlds =
         {
             { "Home", "WorldHome", "WorldHome" },
             { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
             { "ShopCostume", "WorldCostume", "WorldCostume" },
-            { "Tower", "WorldTower", "WorldTower" },
+            { "Tower", "AudioSource,WorldTower", "WorldTower" },
             { "Battle", "WorldSys.World", "World" },
         };
 
@@ -427,7 +427,7 @@ namespace Start
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
-                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+                    Make(s_worlds[i, 2], s_worlds[i, 1].Split(','));
             }
 
             Make("GUIPageMgr", "SceneSys.GUIPageMgr");

@@ -157,13 +157,16 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: floor. Answer: the floor.
+        // Field: floor. Answer: the floor, adventure compasses left.
         JError TowerStart(Ctx c)
         {
             short sFloor = c.S();
             if (sFloor > c.A.m_sTowerFloor)
                 return JError.eFRET_DUN_PROGRESS_IMPOSSIBLE;
-            c.Out.Put(sFloor);
+            JError eRet = Pay(c.Acc, EMoneyType.eAdvCompass, w.Tables.Statics.Int("TowerAdvCompass_Consume", 1));
+            if (eRet != JError.eFRET_OK)
+                return eRet;
+            c.Out.Put(sFloor).Put(c.A.m_sAdvCompass);
             return JError.eFRET_OK;
         }
 
@@ -322,7 +325,7 @@ namespace GameServer
         // Answer: boss up, its monster ID, minutes left, own play count, own rank, ranked count, own damage.
         JError WorldBossList(Ctx c)
         {
-            c.Out.Put(true).Put(w.Tables.BossIDs[0]).Put((short)(24 * 60)).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
+            c.Out.Put(true).Put(w.Tables.WorldBossIDs[0]).Put((short)(24 * 60)).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
             return JError.eFRET_OK;
         }
 
@@ -337,9 +340,8 @@ namespace GameServer
         JError WorldBossStart(Ctx c)
         {
             List<int> listHelper = c.ListI();
-            JError eRet = Pay(c.Acc, EMoneyType.eBossCompass, 1);
-            if (eRet != JError.eFRET_OK)
-                return eRet;
+            if (c.Acc.WorldBossPlayCount >= w.Tables.Statics.Int("WorldBossMaxJoinCount", 3))
+                return JError.eFRTE_START_COUNT_MAX;
             c.Acc.WorldBossPlayCount++;
             c.Out.Put(listHelper.Select(n => Helper(c, n)).ToList());
             return JError.eFRET_OK;
@@ -356,10 +358,20 @@ namespace GameServer
         //------------------------------------------------------------------------------------
         // PVP (a rival's first party; alone, the account meets its own party)
 
-        // Answer: season, last result, defeats, kills, points, PVP compasses.
+        // The grade row of these points (xls.PVP).
+        Row PVPGrade(short sPoint)
+        {
+            return w.Tables.PVPGrades.LastOrDefault(r => r.Int("MinPoint", 0) <= sPoint) ?? new Row();
+        }
+
+        // Answer: season, 1 when battles were fought since the last check, defeats and wins since then, points, PVP compasses, point change since then.
         JError PVPCheckLastPoint(Ctx c)
         {
-            c.Out.Put((short)1).Put(c.Acc.PVPLastWin).Put(c.Acc.PVPDefeat).Put(c.Acc.PVPKill).Put(c.Acc.PVPPoint).Put(c.A.m_sPVPCompass);
+            Account a = c.Acc;
+            c.Out.Put((short)1).Put((byte)(a.PVPKill + a.PVPDefeat > 0 ? 1 : 0)).Put(a.PVPDefeat).Put(a.PVPKill).Put(a.PVPPoint).Put(c.A.m_sPVPCompass).Put((short)(a.PVPPoint - a.PVPSeenPoint));
+            a.PVPKill = 0;
+            a.PVPDefeat = 0;
+            a.PVPSeenPoint = a.PVPPoint;
             return JError.eFRET_OK;
         }
 
@@ -402,24 +414,23 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: won, cookie. Answer: rival UID, first win (1/0), last result, PVP compasses.
+        // Fields: won, cookie. Answer: rival UID, first win (1/0), won (1/0), PVP compasses, gold held, points. Points and gold follow the grade's row of xls.PVP.
         JError PVPFinish(Ctx c)
         {
             bool bWin = c.Z();
-            bool bFirst = bWin && c.Acc.PVPKill == 0;
+            Account a = c.Acc;
+            bool bFirst = bWin && a.PVPWins == 0;
+            Row grade = PVPGrade(a.PVPPoint);
+            int nGold = (int)(a.PVPPoint * grade.Float(bWin ? "WinGoldRate" : "LoseGoldRate", 0f));
             if (bWin)
             {
-                c.Acc.PVPKill++;
-                c.Acc.PVPPoint += 10;
-                c.A.m_nGold += 1000;
+                a.PVPKill++;
+                a.PVPWins++;
             }
             else
-            {
-                c.Acc.PVPDefeat++;
-                c.Acc.PVPPoint = (short)Math.Max(0, c.Acc.PVPPoint - 5);
-            }
-            c.Acc.PVPLastWin = (byte)(bWin ? 1 : 0);
-            c.Out.Put(c.Acc.PVPRival).Put(bFirst ? 1 : 0).Put((short)c.Acc.PVPLastWin).Put(c.A.m_sPVPCompass);
+                a.PVPDefeat++;
+            a.PVPPoint = (short)Math.Max(0, a.PVPPoint + grade.Int(bWin ? "WinPoint" : "LosePoint", 0));
+            c.Out.Put(a.PVPRival).Put(bFirst ? 1 : 0).Put((short)(bWin ? 1 : 0)).Put(c.A.m_sPVPCompass).Put(w.AddMoney(a, EMoneyType.eGold, nGold)).Put(a.PVPPoint);
             return JError.eFRET_OK;
         }
 
@@ -450,27 +461,26 @@ namespace GameServer
             return r == null ? 0 : r.m_nRank;
         }
 
-        // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid generated.
+        // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid up (always).
         JError GuildRaidGetList(Ctx c)
         {
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
-            c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put((short)(24 * 60)).Put(g.RaidGenerated);
+            c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put((short)(24 * 60)).Put(true);
             return JError.eFRET_OK;
         }
 
-        // Field: member account UIDs taken along. Answer: the enemies (another guild's members, or the party's own).
+        // Field: helper account UIDs (guild members taken along). Answer: the helpers.
         JError GuildRaidStart(Ctx c)
         {
-            c.ListI();
+            List<int> listHelper = c.ListI();
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
-            g.RaidGenerated = true;
-            Guild target = w.Guilds.Values.FirstOrDefault(x => x != g) ?? g;
-            List<JCollegueUnitInfo> list = target.Members.Keys.Select(n => w.Get(n)).Where(a => a != null).Select(a => w.CollegueUnit(a)).ToList();
-            c.Out.Put(list);
+            if (c.Acc.RaidPlayCount >= w.Tables.Statics.Int("GuildRaidMaxJoinCount", 3))
+                return JError.eFRTE_START_COUNT_MAX;
+            c.Out.Put(listHelper.Select(n => Helper(c, n)).ToList());
             return JError.eFRET_OK;
         }
 

@@ -17,6 +17,13 @@ namespace GameServer
             int n;
             return TryGetValue(strKey, out str) && int.TryParse(str, out n) ? n : nDefault;
         }
+
+        public float Float(string strKey, float fDefault)
+        {
+            string str;
+            float f;
+            return TryGetValue(strKey, out str) && float.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : fDefault;
+        }
     }
 
     // The tables the server draws from (units, items, shop); plain readers of data/Balance/xls.*.txt.
@@ -28,6 +35,9 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<short> WorldBossIDs = new List<short>();
+        public List<Row> PVPGrades = new List<Row>();
+        public Row Statics = new Row();
 
         public Tables(string strDataDir)
         {
@@ -42,6 +52,9 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
+            PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
+            Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -53,6 +66,8 @@ namespace GameServer
                 WeeklyDunIDs.Add(1);
             if (RaidMonIDs.Count == 0)
                 RaidMonIDs.Add(1);
+            if (WorldBossIDs.Count == 0)
+                WorldBossIDs.Add(1);
         }
 
         // Header line of column names, then one row a line (as JUtil.ReadTabTxt reads them).
@@ -121,7 +136,8 @@ namespace GameServer
         public short PVPPoint = 1000;
         public short PVPKill;
         public short PVPDefeat;
-        public byte PVPLastWin;
+        public short PVPWins;
+        public short PVPSeenPoint = 1000;
         public int PVPRival = -1;
         public short DunID = -1;
         public byte RaidPlayCount;
@@ -152,7 +168,6 @@ namespace GameServer
         public Dictionary<int, int> WeekDonate = new Dictionary<int, int>();
         public HashSet<int> JoinReqs = new HashSet<int>();
         public List<JChatGuildMsg> Chat = new List<JChatGuildMsg>();
-        public bool RaidGenerated;
         public float RaidPoint;
     }
 

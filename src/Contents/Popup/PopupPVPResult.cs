@@ -97,6 +97,7 @@ public class PopupPVPResult : GUIPage
     public void SetInfo(int nCurGoldTo, short m_sPointTo, short sGetPoint)
     {
         m_nCurGold = nCurGoldTo;
+        this.m_sPointTo = m_sPointTo;
         m_nGainGold = m_nCurGold - (int)Info.jAccountInfo.m_nGold;
         m_sGainPoint = sGetPoint;
 

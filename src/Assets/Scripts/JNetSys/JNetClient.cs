@@ -1916,13 +1916,23 @@ namespace JNetSys
 			short sKill = 0;
 			short sPoint = 0;
 			short sPVPCompass = 0;
+			short sChangePoint = 0;
 
-			jEvt.Read().Get(ref sSeason).Get(ref byIsLastWin).Get(ref sDefeat).Get(ref sKill).Get(ref sPoint).Get(ref sPVPCompass);
+			jEvt.Read().Get(ref sSeason).Get(ref byIsLastWin).Get(ref sDefeat).Get(ref sKill).Get(ref sPoint).Get(ref sPVPCompass).Get(ref sChangePoint);
 
 			Info.sArenaPoint = sPoint;
+			Info.byArenaGrade = JData.PVP.GetPVPGrade(sPoint);
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 			if (Info.pgPVPList)
 				Info.pgPVPList.RefreshMyInfo();
+
+			// The record of the battles fought since the last look.
+			if (byIsLastWin != 0)
+			{
+				PopupPVPHistory pop = SceneSys.JPage.obj.OpenPopup("PopupPVPHistory") as PopupPVPHistory;
+				if (pop)
+					pop.SetData(sPoint, sKill, sDefeat, sChangePoint);
+			}
 
 			return JError.eFRET_OK;
 		}
@@ -1971,14 +1981,16 @@ namespace JNetSys
 			int nIsFirstWin = 0;
 			short sLastWin = 0;
 			short sPVPCompass = 0;
+			int nGold = 0;
+			short sPoint = 0;
 
-			jEvt.Read().Get(ref nRivalAccountUID).Get(ref nIsFirstWin).Get(ref sLastWin).Get(ref sPVPCompass);
+			jEvt.Read().Get(ref nRivalAccountUID).Get(ref nIsFirstWin).Get(ref sLastWin).Get(ref sPVPCompass).Get(ref nGold).Get(ref sPoint);
 
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 
 			PopupPVPResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVPResult") as PopupPVPResult;
 			if (pop)
-				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.sArenaPoint, sLastWin);
+				pop.SetInfo(nGold, sPoint, (short)(sPoint - Info.sArenaPoint));
 
 			return JError.eFRET_OK;
 		}
@@ -2436,9 +2448,11 @@ namespace JNetSys
 		protected JError OnTowerStart_ACK(JEvent jEvt)
 		{
 			short sFloor = 0;
-			jEvt.Read().Get(ref sFloor);
+			short sAdvCompass = 0;
+			jEvt.Read().Get(ref sFloor).Get(ref sAdvCompass);
 
 			Info.m_sCurTowerFloor = sFloor;
+			GUIMgr.single.RefreshKeyAdv(sAdvCompass);
 			Info.is_pvp = false;
 			Info.m_eCurDunType = EDunType.eDunTower;
 			StartBattle();
@@ -2455,6 +2469,7 @@ namespace JNetSys
 			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
 			List<JItemInfo> listItemInfo = new List<JItemInfo>();
 			List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+			short sPlayFloor = Info.m_sCurTowerFloor;
 
 			jEvt.Read().Get(ref bClear).Get(ref sFloor);
 			if (bClear)
@@ -2472,10 +2487,10 @@ namespace JNetSys
 			PopupTowerResult pop = SceneSys.JPage.obj.OpenPopup("PopupTowerResult") as PopupTowerResult;
 			if (pop)
 			{
-				pop.SetDunName(sFloor);
+				pop.SetDunName(sPlayFloor);
 				pop.SetSuccess(bClear);
 				if (bClear)
-					pop.SetRewardInfo(sFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
+					pop.SetRewardInfo(sPlayFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
 				pop.StartShow();
 			}
 
