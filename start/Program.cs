@@ -391,6 +391,12 @@ namespace Start
             Make("UI Root", "GUIMgr");
             GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "PVPList")
+            {
+                // The entrance shows first: the mode groups are shut until a mode is picked.
+                page.transform.FindChild("GrpPVP").gameObject.SetActive(false);
+                page.transform.FindChild("GrpTower").gameObject.SetActive(false);
+            }
 
             if (scene == "Login")
             {

@@ -17,8 +17,19 @@ public class DynamicProduct : Frame
 	GameObject			m_objEffect;
 	UILabel				m_uiDesc;
 
+	bool				m_bInit;
+
 	void Awake()
 	{
+		Init();
+	}
+
+	// Also run by the first call made before Awake (the frame may sit in a group still shut).
+	void Init()
+	{
+		if (m_bInit)
+			return;
+		m_bInit = true;
 		m_uiMaterial	= Any.GetChild<UISprite>(transform, "Material");
 		m_uiAmount		= Any.GetChild<UILabel>(m_uiMaterial.transform, "Amount");
 		m_frmItem		= Any.GetChild<FrameItemSlot>(transform, "FrameItemSlot");
@@ -31,6 +42,7 @@ public class DynamicProduct : Frame
 
 	public void Clear()
 	{
+		Init();
 		Show(null);
 		m_uiDesc.text = string.Empty;
 	}
@@ -42,6 +54,7 @@ public class DynamicProduct : Frame
 
 	public void SetMaterial(EMoneyType eType, int nAmount)
 	{
+		Init();
 		Show(m_uiMaterial.gameObject);
 		m_uiMaterial.spriteName = JData.GetMoneyTypeSpriteName(eType);
 		m_uiAmount.gameObject.SetActive(nAmount > 0);
@@ -51,6 +64,7 @@ public class DynamicProduct : Frame
 
 	public void SetItem(long nItemUID)
 	{
+		Init();
 		Show(m_frmItem.gameObject);
 		m_frmItem.SetItem(nItemUID);
 
@@ -65,6 +79,7 @@ public class DynamicProduct : Frame
 
 	public void SetUnit(long nUnitUID)
 	{
+		Init();
 		Show(m_frmUnit.gameObject);
 		m_frmUnit.SetUnit(nUnitUID);
 
@@ -79,6 +94,7 @@ public class DynamicProduct : Frame
 
 	public void SetUnitRes(short sUnitID)
 	{
+		Init();
 		Show(m_frmUnitRes.gameObject);
 		m_frmUnitRes.SetDictUnitID(sUnitID);
 

@@ -1,0 +1,99 @@
+using GameServer;
+using JNetSys;
+using Xunit;
+
+// The arena modes as their buttons run them up to the battle, then the finish the battle sends and its result popup.
+[Collection("Game")]
+public class ArenaTests
+{
+    GameFixture game;
+    public ArenaTests(GameFixture fixture) { game = fixture; }
+
+    Account Me { get { return game.server.World.FindByMail(GameFixture.Mail); } }
+
+    [Fact]
+    public void WorldBossIsFoughtAndItsDamageRanked()
+    {
+        Start.Game.Tap("page_open:Home");
+        Start.Game.Tap("page_open_world_boss");
+        byte byPlayed = Me.WorldBossPlayCount;
+        Assert.Contains("GrpBossInfo/MyPlayCnt/Val: " + byPlayed + " / ", Start.Game.Screen());
+
+        Start.Game.Tap("ready_world_boss");
+        Start.Game.Tap("start_world_boss");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.Equal(byPlayed + 1, Me.WorldBossPlayCount);
+
+        float fPoint = Me.WorldBossPoint;
+        game.Request(() => JNetClient.Obj.WorldBossFinish_REQ(1234f));
+        Assert.Equal(fPoint + 1234f, Me.WorldBossPoint);
+        Assert.Contains("PopupWorldBossResult", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void GuildRaidIsFoughtAndItsPointsGoToTheGuild()
+    {
+        if (!Info.bJoinGuild)
+            game.Request(() => JNetClient.Obj.GuildCreate_REQ("Raiders", "hi"));
+        Start.Game.Tap("page_open:Home");
+        Start.Game.Tap("page_open_guild_raid");
+        Assert.Contains("== scene: GuildRaid", Start.Game.Screen());
+
+        Start.Game.Tap("ready_guild_raid");
+        Start.Game.Tap("start_guild_raid");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        Guild g = game.server.World.GuildOf(Me);
+        float fGuild = g.RaidPoint;
+        game.Request(() => JNetClient.Obj.GuildRaidFinish_REQ(500f));
+        Assert.Equal(fGuild + 500f, g.RaidPoint);
+        Assert.Contains("PopupGuildRaidResult", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void PVPMatchIsWonForPointsAndGoldAndShownInTheRecord()
+    {
+        Start.Game.Tap("page_open:PVPList");
+        Start.Game.Tap("select_mode::0");
+        Assert.Contains("myinfo/pointCur: " + Me.PVPPoint, Start.Game.Screen());
+
+        Start.Game.Tap("pvp_ready_confirm");
+        Assert.Contains("PopupPVPReadyUI", Start.Game.Screen());
+        short sCompass = Me.Info.m_sPVPCompass;
+        Start.Game.Tap("pvp_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.Equal(sCompass - 1, Me.Info.m_sPVPCompass);
+
+        short sPoint = Info.sArenaPoint;
+        int nGold = Me.Info.m_nGold;
+        game.Request(() => JNetClient.Obj.PVPFinish_REQ(true));
+        Info.puPVPResult.SkipShowing();
+        Assert.True(Me.PVPPoint > sPoint && Me.Info.m_nGold > nGold);
+        Assert.Equal(Me.PVPPoint, Info.sArenaPoint);
+        Assert.Equal(Me.Info.m_nGold, Info.jAccountInfo.m_nGold);
+
+        Start.Game.Tap("page_open:PVPList");
+        Start.Game.Tap("pvp_show_result");
+        Assert.Contains("Result/point: +" + (Me.PVPPoint - sPoint), Start.Game.Screen());
+    }
+
+    [Fact]
+    public void TowerFloorIsClimbed()
+    {
+        Start.Game.Tap("page_open:PVPList");
+        Start.Game.Tap("select_mode::2");
+        short sFloor = Info.m_sCurTowerFloor;
+        Assert.Contains("MenuBottomLeft/FloorNow: " + sFloor, Start.Game.Screen());
+
+        Start.Game.Tap("popup_open:PopupTowerReady");
+        short sCompass = Me.Info.m_sAdvCompass;
+        Start.Game.Tap("tower_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.True(Me.Info.m_sAdvCompass < sCompass);
+
+        game.Request(() => JNetClient.Obj.TowerFinish_REQ(true, sFloor));
+        Assert.Equal(sFloor + 1, Me.Info.m_sTowerFloor);
+        Assert.Equal(sFloor + 1, Info.m_sCurTowerFloor);
+        Assert.Contains("PopupTowerResult", Start.Game.Screen());
+    }
+}
