@@ -43,13 +43,13 @@ namespace Start
             { "Battle", "DispatcherBattle", "PageBattle" },
         };
 
-        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        // The 3D world of a scene: scene name, the world's scripts, the object's name (found by name).
         static readonly string[,] s_worlds =
         {
             { "Home", "WorldHome", "WorldHome" },
             { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
             { "ShopCostume", "WorldCostume", "WorldCostume" },
-            { "Tower", "WorldTower", "WorldTower" },
+            { "Tower", "AudioSource,WorldTower", "WorldTower" },
             { "Battle", "WorldSys.World", "World" },
         };
 
@@ -396,6 +396,12 @@ namespace Start
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
+            if (scene == "PVPList")
+            {
+                // The entrance shows first: the mode groups are shut until a mode is picked.
+                page.transform.FindChild("GrpPVP").gameObject.SetActive(false);
+                page.transform.FindChild("GrpTower").gameObject.SetActive(false);
+            }
 
             if (scene == "Login")
             {
@@ -432,7 +438,7 @@ namespace Start
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
-                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+                    Make(s_worlds[i, 2], s_worlds[i, 1].Split(','));
             }
             // The home worlds' HUD of the unit nearest the camera.
             if (scene == "Home" || scene == "VisitHome")
