@@ -328,6 +328,36 @@ namespace Start
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
+            Set("GUIContainer", "ContainerSys.GUIContainer", "guis", GuiPrefabs());
+        }
+
+        // The GUI frames whose prefab holds inspector values (the others are blank placeholders):
+        // the unit list's grid, the unit slot's button (its click selects the slot, then runs unit_slot_clicked).
+        static GameObject[] GuiPrefabs()
+        {
+            GameObject invenList = GuiPrefab("UnitInvenList", "UnitInvenList");
+            Set(invenList, "UnitInvenList", "m_fItemWidth", 110f);
+            Set(invenList, "UnitInvenList", "m_fItemHeight", 130f);
+            Set(invenList, "UnitInvenList", "m_nAlignAmount", 4);
+            List<GameObject> list = new List<GameObject> { invenList };
+            foreach (string name in new string[] { "FramePartySlot", "FrameLineupSlot" })
+            {
+                GameObject slot = GuiPrefab(name, "FramePartySlot", "BoxCollider", "UIButtonMessage");
+                Set(slot, "UIButtonMessage", "key", "unit_slot_clicked");
+                Set(slot, "UIButtonMessage", "cmds", new string[2]);
+                Set(slot, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)slot.GetComponent(GameType("FramePartySlot")), "OnSelected"));
+                list.Add(slot);
+            }
+            return list.ToArray();
+        }
+
+        static GameObject GuiPrefab(string name, params string[] types)
+        {
+            GameObject prefab = Player.CreatePrefab(name);
+            prefab.isPlaceholder = true;
+            foreach (string typeName in types)
+                prefab.AddComponent(GameType(typeName));
+            return prefab;
         }
 
         // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.

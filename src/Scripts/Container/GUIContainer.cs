@@ -8,6 +8,9 @@ namespace ContainerSys
 		private static bool created = false;
 		private static GUIContainer _instance = null;
 
+		// Frames whose prefab sets inspector values; the others are loaded from Resources/GUI.
+		public GameObject[] guis;
+
 		void Awake()
 		{
 			if (created)
@@ -38,6 +41,14 @@ namespace ContainerSys
 
 		public GameObject GetGUI(string name)
 		{
+			if (guis != null)
+			{
+				foreach (GameObject go in guis)
+				{
+					if (go.name == name)
+						return go;
+				}
+			}
 			return Resources.Load<GameObject>("GUI/" + name);
 		}
 
