@@ -240,6 +240,10 @@ namespace Start
             GameObject page = CurrentPage();
             if (page && page.name == "PopupWaiting")
                 return true;
+            // The growth animation runs until its answer has come and it has shown the result.
+            Object abilityUp = GetStatic(GameType("Info"), "frmWaitAbtUp") as Object;
+            if (abilityUp)
+                return true;
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
                 Type t = GameType(client);
@@ -466,6 +470,13 @@ namespace Start
             Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
         }
 
+        // The popups that play the growth animation on their own object (FrameWaitAbilityUp and its tween).
+        static readonly string[] s_abilityUpPopups =
+        {
+            "PopupUnitLevelup", "PopupUnitUpgrade", "PopupUnitEvolution", "PopupUnitOverlimit",
+            "PopupItemUpgrade", "PopupItemEvolution", "PopupItemOverlimit", "PopupDecompose",
+        };
+
         // One prefab per GUIPage class of the game, named after it; its inside is not written.
         static GameObject[] PagePrefabs()
         {
@@ -481,6 +492,11 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                if (Array.IndexOf(s_abilityUpPopups, t.Name) >= 0)
+                {
+                    prefab.AddComponent(GameType("FrameWaitAbilityUp"));
+                    prefab.AddComponent(typeof(TweenPosition));
+                }
                 list.Add(prefab);
             }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));

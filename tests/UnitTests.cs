@@ -18,11 +18,21 @@ public class UnitTests
         Start.Game.Tap("page_open:UnitList");
     }
 
-    // A tap on the unit's slot of the inventory.
+    // A tap on the unit's slot in the unit inventory of the page or popup on top.
     static void TapUnit(long nUnitUID)
     {
-        Info.pgUnitList.m_unitInvenList.GetSlot(nUnitUID).GetComponent<UIButtonMessage>().OnClick();
+        UnitInvenList list = SceneSys.JPage.obj.GetCurPage().GetComponentsInChildren<UnitInvenList>()[0];
+        list.GetSlot(nUnitUID).GetComponent<UIButtonMessage>().OnClick();
         Start.Game.Settle();
+    }
+
+    // A unit drawn in the shop (as the shop's button buys it), then the unit list.
+    long DrawUnit()
+    {
+        Start.Game.Tap("page_open:Home");
+        game.Request(() => JNetSys.JNetClient.Obj.UnitRandomBuy_REQ("CubicBox_Unit1X"));
+        OpenUnitList();
+        return Info.jAccountInfo.m_dictUnit.Keys.Max();
     }
 
     [Fact]
@@ -49,5 +59,30 @@ public class UnitTests
         locker.CheckUnlock();
         Start.Game.Tap("click_locked");
         Assert.Contains("Locked/skilltooltip/Desc: [ffffff]" + Strings.GetSTR("UI0572", "99"), Start.Game.Screen());
+    }
+
+    [Fact]
+    public void LevelUpConsumesMaterialsAndTheFirstMaximumLevelPaysCubic()
+    {
+        long nMat = DrawUnit();
+        long nTarget = Info.jAccountInfo.m_dictUnit.Values.First(u => u.m_sUnitID == 1001).m_nUnitUID;
+        Server.m_dictUnit[nTarget].m_nUnitExp = 4000;   // earned in battles: one material short of grade 1's level 10
+        int nCubic = Server.m_nCubic;
+        int nGold = Server.m_nGold;
+
+        TapUnit(nTarget);
+        Start.Game.Tap("popup_open:PopupUnitLevelup");
+        TapUnit(nMat);
+        Assert.Equal(new long[] { nMat }, Info.m_listMatUnitUID);
+        Start.Game.Tap("unit_levelup");
+
+        Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nMat));
+        Assert.Equal(Server.m_dictUnit[nTarget].m_nUnitExp, Info.jAccountInfo.m_dictUnit[nTarget].m_nUnitExp);
+        Assert.Equal(10, JData.UnitGetLevel(nTarget));
+        Assert.Equal(nGold - JData.Settings.GetUnitGainExpUseGold(9, 1), Info.jAccountInfo.m_nGold);
+        Start.Game.Tap("msgbox_first_maxlv");
+        Assert.Contains("> PopupMaxLevel", Start.Game.Screen());
+        Assert.Contains("FadeIn/Count: x 5", Start.Game.Screen());
+        Assert.Equal(nCubic + 5, Server.m_nCubic);
     }
 }

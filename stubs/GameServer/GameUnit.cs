@@ -201,7 +201,10 @@ namespace GameServer
         //------------------------------------------------------------------------------------
         // Growth
 
-        // Fields: unit UID, consumed unit UIDs. Answer: gold held, unit UID, its exp, consumed UIDs, same-attribute bonus flag and amount.
+        // Fields: unit UID, consumed unit UIDs. Exp and price as the client's tables count them (material grade's exp,
+        // +20% same attribute, +30% exp-only unit; the level's compose gold a material). The first time the unit reaches
+        // its grade's maximum level it earns the grade's cubic reward.
+        // Answer: gold held, unit UID, its exp, consumed UIDs, same-attribute bonus flag and amount, first-max-level flag, cubic held.
         JError UnitGainExp(Ctx c)
         {
             long nUnitUID = c.L();
@@ -209,19 +212,38 @@ namespace GameServer
             JUnitInfo u = Unit(c, nUnitUID);
             if (u == null || listConsume.Count == 0 || listConsume.Contains(nUnitUID) || listConsume.Any(x => Unit(c, x) == null))
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            int nPrice = 100 * listConsume.Count;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, nPrice);
+            int nGrade = w.UnitGrade(u);
+            Row rLevel = w.Tables.UnitLevels.FirstOrDefault(r => r.Int("UnitLevel", -1) == w.Tables.UnitLevel(nGrade, u.m_nUnitExp));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, (rLevel == null ? 0 : rLevel.Int("ComposeReqGold", 0)) * listConsume.Count);
             if (eRet != JError.eFRET_OK)
                 return eRet;
+            Row rUnit = w.Tables.Unit(u.m_sUnitID);
             int nExp = 0;
+            int nAdvantage = 0;
             foreach (long nUID in listConsume)
             {
                 Row r = w.Tables.Unit(Unit(c, nUID).m_sUnitID);
-                nExp += r == null ? 100 : r.Int("MaterialExp", 100);
+                int nBase = w.Tables.UnitGrade(w.UnitGrade(Unit(c, nUID))).Int("MaterialExp", 100);
+                float fRate = 1f;
+                if (r != null && rUnit != null && r.GetValueOrDefault("Attribute") == rUnit.GetValueOrDefault("Attribute"))
+                {
+                    fRate += 0.2f;
+                    nAdvantage += (int)(nBase * 0.2f);
+                }
+                if (r != null && r.GetValueOrDefault("OnlyExp") == "O")
+                    fRate += 0.3f;
+                nExp += (int)(nBase * fRate);
                 w.RemoveUnit(c.Acc, nUID);
             }
             u.m_nUnitExp += nExp;
-            c.Out.Put(c.A.m_nGold).Put(nUnitUID).Put(u.m_nUnitExp).Put(listConsume).Put(false).Put(0);
+            bool bFirstMaxLv = false;
+            Row rGrade = w.Tables.UnitGrade(nGrade);
+            if (!u.m_bFirstMaxLv && w.Tables.UnitLevel(nGrade, u.m_nUnitExp) >= rGrade.Int("MaxLevel", 1))
+            {
+                u.m_bFirstMaxLv = bFirstMaxLv = true;
+                c.A.m_nCubic += rGrade.Int("MaxLvCubic", 0);
+            }
+            c.Out.Put(c.A.m_nGold).Put(nUnitUID).Put(u.m_nUnitExp).Put(listConsume).Put(nAdvantage > 0).Put(nAdvantage).Put(bFirstMaxLv).Put(c.A.m_nCubic);
             return JError.eFRET_OK;
         }
 

@@ -28,6 +28,9 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> UnitGrades = new List<Row>();
+        public List<Row> ItemGrades = new List<Row>();
+        public List<Row> UnitLevels = new List<Row>();
 
         public Tables(string strDataDir)
         {
@@ -42,6 +45,9 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            UnitGrades = Read(strDir, "xls.UnitGrade");
+            ItemGrades = Read(strDir, "xls.ItemGrade");
+            UnitLevels = Read(strDir, "xls.UnitLevel");
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -102,6 +108,29 @@ namespace GameServer
         public Row Item(short sItemID)
         {
             return Items.FirstOrDefault(r => r.Int("ItemID", -1) == sItemID);
+        }
+
+        public Row UnitGrade(int nGrade)
+        {
+            return UnitGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        public Row ItemGrade(int nGrade)
+        {
+            return ItemGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        // Level of a unit's exp as the client counts it: the first level whose required exp is not reached, at most the grade's maximum.
+        public int UnitLevel(int nGrade, int nExp)
+        {
+            int nMaxLv = UnitGrade(nGrade).Int("MaxLevel", 1);
+            for (int nLv = 1; nLv <= nMaxLv; ++nLv)
+            {
+                Row r = UnitLevels.FirstOrDefault(x => x.Int("UnitLevel", -1) == nLv);
+                if (r != null && nExp < r.Int("RequireExp", 0))
+                    return nLv;
+            }
+            return nMaxLv;
         }
     }
 
@@ -321,14 +350,12 @@ namespace GameServer
 
         public int UnitSellGold(JUnitInfo u)
         {
-            Row r = Tables.Unit(u.m_sUnitID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.UnitGrade(UnitGrade(u)).Int("SellGold", 100);
         }
 
         public int ItemSellGold(JItemInfo i)
         {
-            Row r = Tables.Item(i.m_sItemID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.ItemGrade(ItemGrade(i)).Int("SellGold", 100);
         }
 
         public bool InDeque(Account acc, long nUnitUID)

@@ -1304,19 +1304,37 @@ namespace JNetSys
 			List<long> listConsumeUnitUID = new List<long>();
 			bool bMaterialAdvantage = false;
 			int nMaterialAdvantage = 0;
+			bool bFirstMaxLv = false;
+			int nCubic = 0;
 
-			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage);
+			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage)
+				.Get(ref bFirstMaxLv).Get(ref nCubic);
 
 			foreach (long nUnitUID in listConsumeUnitUID)
 				Info.UnitRemove(nUnitUID);
 
 			JUnitInfo jUnitInfo;
 			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nGainUnitUID, out jUnitInfo))
+			{
 				jUnitInfo.m_nUnitExp = nUnitExp;
+				jUnitInfo.m_bFirstMaxLv |= bFirstMaxLv;
+			}
 			GUIMgr.single.RefreshGold(nRetValue);
 
+			// The level-up animation shows the result; a first maximum level offers its cubic reward (msgbox_first_maxlv counts it from the cubic held).
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.first_maxlv = bFirstMaxLv;
+				Info.frmWaitAbtUp.first_maxlv_unitUID = nGainUnitUID;
+				Info.frmWaitAbtUp.first_maxlv_reward_cubic = nCubic;
+			}
+			else
+				Info.SetMoney(EMoneyType.eCubic, nCubic);
+
 			Info.m_listMatUnitUID.Clear();
-			SceneSys.JPage.obj.PageUnitLevelupRefresh();
+			if (!Info.frmWaitAbtUp)
+				SceneSys.JPage.obj.PageUnitLevelupRefresh();
 
 			return JError.eFRET_OK;
 		}
@@ -1338,6 +1356,7 @@ namespace JNetSys
 			Info.UnitEvolMat1 = -1L;
 			Info.UnitEvolMat2 = -1L;
 			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -1357,6 +1376,7 @@ namespace JNetSys
 			Info.UnitRemove(nConsumeUnitUID);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1382,6 +1402,7 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageUnitUpgradeRefresh();
 
 			return JError.eFRET_OK;
@@ -1467,6 +1488,16 @@ namespace JNetSys
 			return JError.eFRET_OK;
 		}
 
+		// The growth animation playing (FrameWaitAbilityUp) ends with the answer.
+		protected void SetAbilityUpResult(bool bSuccess)
+		{
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.success = bSuccess;
+			}
+		}
+
 		// Item
 		protected JError OnItemRandomBuy_ACK(JEvent jEvt)
 		{
@@ -1516,8 +1547,8 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageItemUpgradeRefresh();
-			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR(bSuccess ? "UI0175" : "UI0176"));
 
 			return JError.eFRET_OK;
 		}
@@ -1535,6 +1566,7 @@ namespace JNetSys
 			RemoveItem(nConsumeItemUID);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1557,6 +1589,7 @@ namespace JNetSys
 			Info.ItemEvolMat1 = -1L;
 			Info.ItemEvolMat2 = -1L;
 			Info.ItemEvolResult = jItemInfo.m_nItemUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -3180,6 +3213,12 @@ namespace JNetSys
 				return;
 
 			string strMsg = Strings.GetSTR(jEvt.m_eRetValue.ToString());
+			// A growth animation playing shows the error when it ends.
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.error = strMsg;
+				return;
+			}
 			switch (jEvt.m_eEventID)
 			{
 				case EEventID.eAccountLogin_ACK:
