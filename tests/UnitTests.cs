@@ -85,4 +85,36 @@ public class UnitTests
         Assert.Contains("FadeIn/Count: x 5", Start.Game.Screen());
         Assert.Equal(nCubic + 5, Server.m_nCubic);
     }
+
+    [Fact]
+    public void UpgradeConsumesTheMaterialAndAnUpgradedUnitIsReborn()
+    {
+        long nMat = DrawUnit();
+        long nTarget = Info.jAccountInfo.m_dictUnit.Values.First(u => u.m_sUnitID == 1002).m_nUnitUID;
+        byte byUpg = Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv;
+        int nGold = Info.jAccountInfo.m_nGold;
+        TapUnit(nTarget);
+        Start.Game.Tap("popup_open:PopupUnitUpgrade");
+        TapUnit(nMat);
+        Start.Game.Tap("unit_upgrade");
+
+        Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nMat));
+        Assert.Equal(Server.m_dictUnit[nTarget].m_byUpgLv, Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv);
+        Assert.Equal(nGold - JData.Unit.GetUnitUpgradeUseGold(1, byUpg), Info.jAccountInfo.m_nGold);
+        Assert.Contains(Strings.GetSTR(Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv > byUpg ? "UI0313" : "UI0314"), Start.Game.Screen());
+
+        // A grade 5 unit upgraded 5 times, as the account holds it, is reborn as a new unit of its class.
+        JClass.JUnitInfo jOld = game.server.World.AddUnit(game.server.World.FindByMail(GameFixture.Mail), 1006);
+        jOld.m_byUpgLv = 5;
+        Info.jAccountInfo.m_dictUnit[jOld.m_nUnitUID] = new JClass.JUnitInfo { m_nUnitUID = jOld.m_nUnitUID, m_sUnitID = 1006, m_byUpgLv = 5 };
+        OpenUnitList();
+        TapUnit(jOld.m_nUnitUID);
+        Start.Game.Tap("unit_reincarnation");
+        Start.Game.Tap("unit_reincarnation_confirm");
+        long nNew = Info.jAccountInfo.m_dictUnit.Keys.Max();
+        Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(jOld.m_nUnitUID));
+        Assert.Equal(1006, Info.jAccountInfo.m_dictUnit[nNew].m_sUnitID);
+        Assert.Equal(0, Server.m_dictUnit[nNew].m_byUpgLv);
+        Assert.Contains("> PopupBuyUnit", Start.Game.Screen());
+    }
 }

@@ -335,7 +335,7 @@ namespace GameServer
             return bSuccess;
         }
 
-        // Fields: unit UID, consumed unit UID. Answer: success, unit UID, consumed UID, gold held, the unit's fail bonus.
+        // Fields: unit UID, consumed unit UID; the grade's upgrade gold of the level. Answer: success, unit UID, consumed UID, gold held, the unit's fail bonus.
         JError UnitUpgrade(Ctx c)
         {
             long nUnitUID = c.L();
@@ -343,7 +343,7 @@ namespace GameServer
             JUnitInfo u = Unit(c, nUnitUID);
             if (u == null || Unit(c, nConsume) == null || nUnitUID == nConsume)
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (u.m_byUpgLv + 1));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.UnitGrade(w.UnitGrade(u)).Int("UpgradeGold_" + u.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveUnit(c.Acc, nConsume);
@@ -370,19 +370,24 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: unit UID; an upgraded unit starts again from level 1 and upgrade 0. Answer: unit UID, the unit, gold held.
+        // Field: unit UID; a unit of grade 5 or more upgraded 5 times or more (Info.byLimitReincarnationUnitGrade/UpgLv)
+        // is reborn as a new unit of its class and grade, level 1 and not upgraded. Answer: the old unit's UID, the new unit, gold held.
         JError UnitReincarnation(Ctx c)
         {
             long nUnitUID = c.L();
             JUnitInfo u = Unit(c, nUnitUID);
-            if (u == null)
+            if (u == null || Locked(c, nUnitUID))
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            if (u.m_byUpgLv == 0)
+            int nGrade = w.UnitGrade(u);
+            if (nGrade < 5)
+                return JError.eFRET_UNIT_REINCARNATION_NOT_GRADE;
+            if (u.m_byUpgLv < 5)
                 return JError.eFRET_UNIT_REINCARNATION_NOT_UPG;
-            u.m_nUnitExp = 0;
-            u.m_byUpgLv = 0;
-            u.m_fUpgFailBonus = 0f;
-            c.Out.Put(nUnitUID).Put(u).Put(c.A.m_nGold);
+            string strClass = w.Tables.Unit(u.m_sUnitID).GetValueOrDefault("Class");
+            List<Row> rows = w.Tables.Units.Where(r => r.Int("Grade", 1) == nGrade && r.GetValueOrDefault("Class") == strClass).ToList();
+            w.RemoveUnit(c.Acc, nUnitUID);
+            JUnitInfo n = w.AddUnit(c.Acc, (short)rows[w.Rand.Next(rows.Count)].Int("UnitID", 1));
+            c.Out.Put(nUnitUID).Put(n).Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }
 

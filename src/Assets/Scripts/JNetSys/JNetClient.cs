@@ -1468,7 +1468,7 @@ namespace JNetSys
 			Info.UnitRemove(nUnitUID);
 			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
-			Info.m_bReincarnationUnit = false;
+			Info.m_bReincarnationUnit = true;
 			SceneSys.JPage.obj.ClosePopup();
 			ShowWonUnitsAndItems();
 
