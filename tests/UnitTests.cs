@@ -117,4 +117,43 @@ public class UnitTests
         Assert.Equal(0, Server.m_dictUnit[nNew].m_byUpgLv);
         Assert.Contains("> PopupBuyUnit", Start.Game.Screen());
     }
+
+    [Fact]
+    public void DecomposingAUnitAndSellingUnitsByGrade()
+    {
+        long nUnit = DrawUnit();
+        string strName = JData.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnit].m_sUnitID).m_strName;
+        TapUnit(nUnit);
+        Start.Game.Tap("unit_decompose");
+        Start.Game.Tap("unit_decompose_confirm");
+        Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nUnit));
+        Assert.Equal(Server.m_dictUnit.Keys.OrderBy(k => k), Info.jAccountInfo.m_dictUnit.Keys.OrderBy(k => k));
+        Assert.Contains("PopupDecompose/DescComplete: " + Strings.GetSTR("UI0819", strName), Start.Game.Screen());
+
+        OpenUnitList();
+        int nGold = Info.jAccountInfo.m_nGold;
+        Start.Game.Tap("unit_sell_by_grade_open");
+        Info.puSellByGrade.SelectCurGrade3();
+        Start.Game.Tap("unit_sell_by_grade");
+        Start.Game.Tap("unit_sell_by_grade_confirm");
+        Assert.DoesNotContain(Info.jAccountInfo.m_dictUnit.Values, u => JData.Unit.GetUnitGrade(u.m_sUnitID) <= 3
+            && !Info.IsLineupUnit(u.m_nUnitUID) && u.m_nUnitUID != Info.jAccountInfo.m_nRepresentUnitUID);
+        Assert.Equal(Server.m_dictUnit.Keys.OrderBy(k => k), Info.jAccountInfo.m_dictUnit.Keys.OrderBy(k => k));
+        Assert.True(Info.jAccountInfo.m_nGold > nGold);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+    }
+
+    [Fact]
+    public void ChoosingTheRepresentativeUnit()
+    {
+        OpenUnitList();
+        long nUnit = Info.jAccountInfo.m_dictUnit.Values.First(u => u.m_sUnitID == 1003).m_nUnitUID;
+        Start.Game.Tap("change_represent_state");
+        TapUnit(nUnit);
+        Assert.Contains("> PopupChangeRepresent", Start.Game.Screen());
+        Start.Game.Tap("change_represent_unit_confirm");
+        Assert.Equal(nUnit, Info.jAccountInfo.m_nRepresentUnitUID);
+        Assert.Equal(nUnit, Server.m_nRepresentUnitUID);
+        Assert.DoesNotContain("PopupChangeRepresent", Start.Game.Screen());
+    }
 }
