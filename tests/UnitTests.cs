@@ -156,4 +156,26 @@ public class UnitTests
         Assert.Equal(nUnit, Server.m_nRepresentUnitUID);
         Assert.DoesNotContain("PopupChangeRepresent", Start.Game.Screen());
     }
+
+    [Fact]
+    public void DrawnUnitsAndItemsAreShownOneByOne()
+    {
+        Start.Game.Tap("shop_open::1");
+        int nUnits = Info.jAccountInfo.m_dictUnit.Count;
+        Start.Game.Tap("shop_buy_product_final:CubicBox_Unit10X");
+        Assert.Equal(nUnits + 10, Info.jAccountInfo.m_dictUnit.Count);
+        for (int i = 0; i < 10; ++i)
+        {
+            Assert.Contains("> PopupBuyUnit", Start.Game.Screen());
+            Assert.Equal(9 - i, Info.m_qUnitShowMsgBox.Count);
+            Start.Game.Tap("show_next_unit");
+        }
+        Assert.DoesNotContain("PopupBuyUnit", Start.Game.Screen());
+
+        Start.Game.Tap("shop_buy_product_final:CubicBox_Weapon1X");
+        JClass.JItemInfo jItem = Info.jAccountInfo.m_dictItem.Values.OrderBy(i => i.m_nItemUID).Last();
+        Assert.Contains("Title/Name: " + JData.Item.GetItemInfo(jItem.m_sItemID).m_strName, Start.Game.Screen());
+        Start.Game.Tap("shop_item_confirm");
+        Assert.DoesNotContain("PopupShopItemBuy", Start.Game.Screen());
+    }
 }
