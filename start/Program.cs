@@ -336,14 +336,22 @@ namespace Start
         }
 
         // The GUI frames whose prefab holds inspector values (the others are blank placeholders):
-        // the unit list's grid, the unit slot's button (its click selects the slot, then runs unit_slot_clicked).
+        // the unit and item lists' grids, the unit and item slots' buttons (a click selects the slot, then runs unit/item_slot_clicked).
         static GameObject[] GuiPrefabs()
         {
             GameObject invenList = GuiPrefab("UnitInvenList", "UnitInvenList");
             Set(invenList, "UnitInvenList", "m_fItemWidth", 110f);
             Set(invenList, "UnitInvenList", "m_fItemHeight", 130f);
             Set(invenList, "UnitInvenList", "m_nAlignAmount", 4);
-            List<GameObject> list = new List<GameObject> { invenList };
+            GameObject itemList = GuiPrefab("ItemInvenList", "ItemInvenList");
+            Set(itemList, "ItemInvenList", "m_fItemWidth", 110f);
+            Set(itemList, "ItemInvenList", "m_fItemHeight", 130f);
+            Set(itemList, "ItemInvenList", "m_nAlignAmount", 4);
+            GameObject itemSlot = GuiPrefab("FrameItemSlot", "FrameItemSlot", "BoxCollider", "UIButtonMessage");
+            Set(itemSlot, "UIButtonMessage", "key", "item_slot_clicked");
+            Set(itemSlot, "UIButtonMessage", "cmds", new string[2]);
+            Set(itemSlot, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)itemSlot.GetComponent(GameType("FrameItemSlot")), "OnSelected"));
+            List<GameObject> list = new List<GameObject> { invenList, itemList, itemSlot };
             foreach (string name in new string[] { "FramePartySlot", "FrameLineupSlot" })
             {
                 GameObject slot = GuiPrefab(name, "FramePartySlot", "BoxCollider", "UIButtonMessage");
@@ -425,6 +433,13 @@ namespace Start
             Make("UI Root", "GUIMgr");
             GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "ItemList")
+            {
+                // The grid of the units' equipment list.
+                Set(page, "PageItem", "m_fItemWidth", 400f);
+                Set(page, "PageItem", "m_fItemHeight", 130f);
+                Set(page, "PageItem", "m_nAlignAmount", 1);
+            }
 
             if (scene == "Login")
             {

@@ -26,6 +26,14 @@ public class UnitTests
         Start.Game.Settle();
     }
 
+    // A tap on the item's slot in the item inventory of the page or popup on top.
+    static void TapItem(long nItemUID)
+    {
+        ItemInvenList list = SceneSys.JPage.obj.GetCurPage().GetComponentsInChildren<ItemInvenList>()[0];
+        list.GetSlot(nItemUID).GetComponent<UIButtonMessage>().OnClick();
+        Start.Game.Settle();
+    }
+
     // A unit drawn in the shop (as the shop's button buys it), then the unit list.
     long DrawUnit()
     {
@@ -177,5 +185,25 @@ public class UnitTests
         Assert.Contains("Title/Name: " + JData.Item.GetItemInfo(jItem.m_sItemID).m_strName, Start.Game.Screen());
         Start.Game.Tap("shop_item_confirm");
         Assert.DoesNotContain("PopupShopItemBuy", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void ItemInfoAndItemUpgrade()
+    {
+        Start.Game.Tap("page_open:Home");
+        Start.Game.Tap("page_open:ItemList");
+        long[] uids = Info.jAccountInfo.m_dictItem.Values.Where(i => i.m_nEquipUnitUID == -1).Select(i => i.m_nItemUID).OrderBy(u => u).Take(2).ToArray();
+        JClass.JItemInfo jItem = Info.jAccountInfo.m_dictItem[uids[0]];
+        int nGold = Info.jAccountInfo.m_nGold;
+        TapItem(uids[0]);
+        Assert.Contains("PopupItemInfo/Title/Name: " + JData.Item.GetItemInfo(jItem.m_sItemID).m_strName, Start.Game.Screen());
+
+        Start.Game.Tap("popup_open:PopupItemUpgrade");
+        TapItem(uids[1]);
+        Start.Game.Tap("item_upgrade");
+        Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[1]));
+        Assert.Equal(Server.m_dictItem[uids[0]].m_byUpgLv, jItem.m_byUpgLv);
+        Assert.Equal(nGold - JData.Item.GetItemUpgradeUseGold(JData.Item.GetItemInfo(jItem.m_sItemID).m_byGrade, 0), Info.jAccountInfo.m_nGold);
+        Assert.Contains(Strings.GetSTR(jItem.m_byUpgLv > 0 ? "UI0317" : "UI0318"), Start.Game.Screen());
     }
 }

@@ -360,7 +360,7 @@ namespace GameServer
             JItemInfo i = Item(c, nItemUID);
             if (i == null || Item(c, nConsume) == null || nItemUID == nConsume)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (i.m_byUpgLv + 1));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.ItemGrade(w.ItemGrade(i)).Int("UpgradeGold_" + i.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveItem(c.Acc, nConsume);
