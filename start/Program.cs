@@ -43,13 +43,13 @@ namespace Start
             { "Battle", "DispatcherBattle", "PageBattle" },
         };
 
-        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        // The 3D world of a scene: scene name, the world's scripts, the object's name (found by name).
         static readonly string[,] s_worlds =
         {
             { "Home", "WorldHome", "WorldHome" },
             { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
             { "ShopCostume", "WorldCostume", "WorldCostume" },
-            { "Tower", "WorldTower", "WorldTower" },
+            { "Tower", "AudioSource,WorldTower", "WorldTower" },
             { "Battle", "WorldSys.World", "World" },
         };
 
@@ -440,6 +440,12 @@ namespace Start
                 Set(page, "PageItem", "m_fItemHeight", 130f);
                 Set(page, "PageItem", "m_nAlignAmount", 1);
             }
+            if (scene == "PVPList")
+            {
+                // The entrance shows first: the mode groups are shut until a mode is picked.
+                page.transform.FindChild("GrpPVP").gameObject.SetActive(false);
+                page.transform.FindChild("GrpTower").gameObject.SetActive(false);
+            }
 
             if (scene == "Login")
             {
@@ -476,7 +482,7 @@ namespace Start
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
-                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+                    Make(s_worlds[i, 2], s_worlds[i, 1].Split(','));
             }
 
             Make("GUIPageMgr", "SceneSys.GUIPageMgr");
