@@ -4,10 +4,13 @@ using Xunit;
 
 // Units and items as their pages and popups run them: info, level-up, growth, selling, representative, draws.
 [Collection("Game")]
-public class UnitTests
+public class UnitTests : System.IDisposable
 {
     GameFixture game;
     public UnitTests(GameFixture fixture) { game = fixture; }
+
+    // The shared game goes back to the home page, where the fixture left it.
+    public void Dispose() { Start.Game.Tap("page_open:Home"); }
 
     JClass.JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
 
