@@ -122,7 +122,10 @@ public class LobbyTests
     {
         GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
         lock (game.server.World.Lock)
+        {
+            acc.Achieves.Remove(4);     // other tests' draws count toward it too
             game.server.World.Progress(acc, JDict.EAchiGoalType.ePremiumUnitBuy, 10);
+        }
         Start.Game.Tap("page_open:Home");
         Assert.Contains("> PopupAchieveResult", Start.Game.Screen());
         Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());

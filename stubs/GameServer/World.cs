@@ -36,6 +36,9 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> UnitGrades = new List<Row>();
+        public List<Row> ItemGrades = new List<Row>();
+        public List<Row> UnitLevels = new List<Row>();
         public List<short> WorldBossIDs = new List<short>();
         public List<Row> PVPGrades = new List<Row>();
         public Row Statics = new Row();
@@ -54,6 +57,9 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            UnitGrades = Read(strDir, "xls.UnitGrade");
+            ItemGrades = Read(strDir, "xls.ItemGrade");
+            UnitLevels = Read(strDir, "xls.UnitLevel");
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
             PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
             Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
@@ -119,6 +125,29 @@ namespace GameServer
         public Row Item(short sItemID)
         {
             return Items.FirstOrDefault(r => r.Int("ItemID", -1) == sItemID);
+        }
+
+        public Row UnitGrade(int nGrade)
+        {
+            return UnitGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        public Row ItemGrade(int nGrade)
+        {
+            return ItemGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        // Level of a unit's exp as the client counts it: the first level whose required exp is not reached, at most the grade's maximum.
+        public int UnitLevel(int nGrade, int nExp)
+        {
+            int nMaxLv = UnitGrade(nGrade).Int("MaxLevel", 1);
+            for (int nLv = 1; nLv <= nMaxLv; ++nLv)
+            {
+                Row r = UnitLevels.FirstOrDefault(x => x.Int("UnitLevel", -1) == nLv);
+                if (r != null && nExp < r.Int("RequireExp", 0))
+                    return nLv;
+            }
+            return nMaxLv;
         }
     }
 
@@ -339,14 +368,12 @@ namespace GameServer
 
         public int UnitSellGold(JUnitInfo u)
         {
-            Row r = Tables.Unit(u.m_sUnitID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.UnitGrade(UnitGrade(u)).Int("SellGold", 100);
         }
 
         public int ItemSellGold(JItemInfo i)
         {
-            Row r = Tables.Item(i.m_sItemID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.ItemGrade(ItemGrade(i)).Int("SellGold", 100);
         }
 
         public bool InDeque(Account acc, long nUnitUID)
