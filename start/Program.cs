@@ -102,7 +102,8 @@ namespace Start
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
-        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input).
+        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input);
+        // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
@@ -202,12 +203,13 @@ namespace Start
             {
                 if (!go || !go.activeInHierarchy)
                     continue;
+                // An input that the prefab holds but no code has asked for yet is a placeholder.
                 UIInput input = Array.Find(go.GetComponents<UIInput>(), i => true);
                 string path = PathOf(go.transform);
-                if (input && (path == name || path.EndsWith("/" + name)))
+                if ((input || go.isPlaceholder) && (path == name || path.EndsWith("/" + name)))
                 {
                     if (!found || (page && IsBelow(go.transform, page.transform)))
-                        found = input;
+                        found = go.GetComponent<UIInput>();
                 }
             }
             if (!found)
@@ -215,8 +217,12 @@ namespace Start
                 Debug.LogError("Tap: no active input '" + name + "'");
                 return;
             }
-            Debug.Log("Type '" + text + "' into " + PathOf(found.transform));
+            bool submit = text.EndsWith("\n");
+            text = text.TrimEnd('\n');
+            Debug.Log("Type '" + text + "'" + (submit ? " and Enter" : "") + " into " + PathOf(found.transform));
             found.value = text;
+            if (submit)
+                found.gameObject.SendMessageUpwards("OnSubmit", SendMessageOptions.DontRequireReceiver);
         }
 
         // Settling

@@ -163,7 +163,7 @@ namespace GameServer
             return true;
         }
 
-        // Field: friend's UID. Answer: own points, friend's UID, points given.
+        // Field: friend's UID. Answer: own points, friend's UID, seconds until the next gift to that friend.
         JError FriendPointSend(Ctx c)
         {
             int nUID = c.I();
@@ -172,11 +172,11 @@ namespace GameServer
                 return JError.eFRET_ACCOUNT_NOT_EXISTS;
             if (!SendPoint(c.Acc, other))
                 return JError.eFRET_FRIEND_POINT_SEND_NOT_TIME;
-            c.Out.Put(c.A.m_sFriendPoint).Put(nUID).Put(FriendPointGift);
+            c.Out.Put(c.A.m_sFriendPoint).Put(nUID).Put(Friend(c, other).m_nGiftRemainSec);
             return JError.eFRET_OK;
         }
 
-        // Answer: own points, friend UID -> points given.
+        // Answer: own points, friend UID -> seconds until the next gift.
         JError FriendPointSendAll(Ctx c)
         {
             Dictionary<int, int> dict = new Dictionary<int, int>();
@@ -184,7 +184,7 @@ namespace GameServer
             {
                 Account other = w.Get(nUID);
                 if (other != null && SendPoint(c.Acc, other))
-                    dict[nUID] = FriendPointGift;
+                    dict[nUID] = Friend(c, other).m_nGiftRemainSec;
             }
             c.Out.Put(c.A.m_sFriendPoint).Put(dict);
             return JError.eFRET_OK;

@@ -5,7 +5,20 @@ public class UIInput : MonoBehaviour
 {
 	bool mSelected = false;
 
-	public string value = "";
+	string mValue = "";
+
+	// The text; a label on the same object shows it.
+	public string value
+	{
+		get { return mValue; }
+		set
+		{
+			mValue = value ?? "";
+			UILabel label = GetComponent<UILabel>();
+			if (label)
+				label.text = mValue;
+		}
+	}
 
 	// Game's addition to NGUI: called when the field loses the focus without a submit.
 	public EventDelegate.Callback onCanceled;
