@@ -97,6 +97,8 @@ namespace Start
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
 
+            ProvideFramePrefabs();
+
             Application.LoadLevel(FirstScene);
             Settle();
         }
@@ -462,6 +464,23 @@ namespace Start
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The list items and frames that GUIContainer.GetGUI loads from Resources/GUI: one prefab per
+        // Frame class (not a page), named after it, holding it; its inside is not written.
+        static void ProvideFramePrefabs()
+        {
+            Type tFrame = GameType("Frame");
+            Type tPage = GameType("GUIPage");
+            foreach (Type t in GameTypes())
+            {
+                if (!tFrame.IsAssignableFrom(t) || tPage.IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                GameObject prefab = Player.CreatePrefab(t.Name);
+                prefab.isPlaceholder = true;
+                prefab.AddComponent(t);
+                Player.ProvideResource("GUI/" + t.Name, prefab);
+            }
         }
 
         // Scene building

@@ -6,7 +6,7 @@ using Xunit;
 public class SocialTests
 {
     GameFixture game;
-    public SocialTests(GameFixture fixture) { game = fixture; }
+    public SocialTests(GameFixture fixture) { game = fixture; var w = new System.IO.StreamWriter("/tmp/ws_log.txt") { AutoFlush = true }; System.Console.SetOut(w); }
 
     Account Me { get { return game.server.World.FindByMail(GameFixture.Mail); } }
 
@@ -18,7 +18,7 @@ public class SocialTests
     }
 
     static void Tap(string tap) { Start.Game.Tap(tap); }
-    static string Screen() { return Start.Game.Screen(); }
+    static string Screen() { string s = Start.Game.Screen(); System.IO.File.WriteAllText("/tmp/ws_screen.txt", s); return s; }
 
     [Fact]
     public void FriendsPage()
@@ -53,6 +53,7 @@ public class SocialTests
         Tap("UserID/Input=Candy");
         Tap("input_recommender");
         Assert.Equal("Candy", Me.Recommender);
+        Tap("popup_close");
         asker.Recommender = GameFixture.Nick;
         Tap("select_friend_tab:recommender");
         Assert.Contains("FriendSlot_Recommender/Lv/Nick: Asker", Screen());
@@ -61,5 +62,81 @@ public class SocialTests
         Assert.DoesNotContain(asker.Info.m_nAccountUID, Me.Friends);
         Tap("visit_friend:" + candy.Info.m_nAccountUID + ",Candy");
         Assert.Contains("== scene: VisitHome", Screen());
+    }
+
+    Guild NewGuild(string strName, Account master)
+    {
+        World w = game.server.World;
+        Guild g = new Guild { UID = w.NewGuildUID(), Name = strName };
+        w.Guilds[g.UID] = g;
+        w.SetGuild(master, g, 0);
+        return g;
+    }
+
+    [Fact]
+    public void GuildPage()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
+            Tap("breakup_guild:0");
+        Guild rivals = NewGuild("Rivals", NewAccount("Boss"));
+        string strRivals = rivals.UID.ToString();
+
+        Tap("FindBox/ChatInput/Input=Riv");
+        Info.pgGuild.OnSearch();
+        Start.Game.Settle();
+        Assert.Contains("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}/Title: Rivals", Screen());
+        Tap("visit_guild:" + strRivals + ",1");
+        Assert.Contains("PopupGuildInfo/InfoPanel/TitlePanel/MasterNick: Boss", Screen());
+        Tap("popup_close");
+        Tap("join_guild:" + strRivals);
+        Assert.Contains(Me.Info.m_nAccountUID, rivals.JoinReqs);
+        Tap("cancel_guild:" + strRivals);
+        Assert.DoesNotContain(Me.Info.m_nAccountUID, rivals.JoinReqs);
+
+        game.server.World.SetGuild(Me, rivals, 2);
+        Tap("refresh_recommend");
+        Assert.Contains("TitlePanel/GuildName: Rivals", Screen());
+        Tap("withdrawal_guild:0");
+        Assert.DoesNotContain(Me.Info.m_nAccountUID, rivals.Members.Keys);
+
+        int nGold = Info.jAccountInfo.m_nGold;
+        Tap("create_guild_popup");
+        Tap("NameInput/Input=Knights2");
+        Tap("IntroInput/Input=Hi all");
+        Tap("create_guild");
+        Guild mine = game.server.World.GuildOf(Me);
+        Assert.Equal("Knights2", mine.Name);
+        Assert.True(Info.jAccountInfo.m_nGold < nGold);
+
+        Account joiner = NewAccount("Joiner"), nope = NewAccount("Nope");
+        foreach (Account a in new Account[] { joiner, nope })
+        {
+            mine.JoinReqs.Add(a.Info.m_nAccountUID);
+            a.GuildReqs.Add(mine.UID);
+        }
+        string strJoiner = joiner.Info.m_nAccountUID.ToString();
+        Tap("refresh_recommend");
+        Tap("select_guild_user_list_tab:requser");
+        Assert.Contains("Nick: Joiner", Screen());
+        Tap("accept_user:" + strJoiner);
+        Tap("reject_user:" + nope.Info.m_nAccountUID);
+        Assert.Equal(2, mine.Members[joiner.Info.m_nAccountUID]);
+        Assert.Empty(mine.JoinReqs);
+        Tap("change_grade_user:" + strJoiner + ",change_grade_user,Joiner,1");
+        Assert.Equal(1, mine.Members[joiner.Info.m_nAccountUID]);
+
+        Tap("change_intro:Strong together");
+        Assert.Equal("Strong together", mine.Intro);
+        int nPosts = joiner.Posts.Count;
+        Tap("send_all_msg_popup");
+        Tap("ChatInput/Input=Meet at noon\n");
+        Assert.Equal(nPosts + 1, joiner.Posts.Count);
+
+        Tap("kick_user:" + strJoiner);
+        Assert.Null(game.server.World.GuildOf(joiner));
+        Tap("breakup_guild:0");
+        Assert.Equal(-1, Info.jAccountInfo.m_jGuildInfo.m_nGuildUID);
+        Assert.False(game.server.World.Guilds.ContainsKey(mine.UID));
     }
 }

@@ -76,6 +76,12 @@ namespace UnityEngine
             s_scenes[name] = builder;
         }
 
+        // Resources.Load(path) answers this asset (e.g. a prefab with its scripts).
+        public static void ProvideResource(string path, Object asset)
+        {
+            Resources.Provide(path, asset);
+        }
+
         // A prefab: an object outside the scene (no messages, not found by Find) that Instantiate copies.
         public static GameObject CreatePrefab(string name)
         {

@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         static readonly string[] s_textExtensions = { ".txt", ".xml", ".bytes" };
         static readonly Dictionary<(string, Type), Object> s_loaded = new Dictionary<(string, Type), Object>();
+        static readonly Dictionary<string, Object> s_provided = new Dictionary<string, Object>();
 
         public static Object Load(string path)
         {
@@ -24,6 +25,8 @@ namespace UnityEngine
         public static Object Load(string path, Type systemTypeInstance)
         {
             Object asset;
+            if (s_provided.TryGetValue(path, out asset) && systemTypeInstance.IsInstanceOfType(asset))
+                return asset;
             if (s_loaded.TryGetValue((path, systemTypeInstance), out asset))
                 return asset;
             asset = LoadText(path, systemTypeInstance) ?? MakeBlank(path, systemTypeInstance);
@@ -67,6 +70,12 @@ namespace UnityEngine
         {
             int slash = path.LastIndexOf('/');
             return slash < 0 ? path : path.Substring(slash + 1);
+        }
+
+        // An asset the host provides at a path (what the project's asset folder would hold).
+        internal static void Provide(string path, Object asset)
+        {
+            s_provided[path] = asset;
         }
 
         internal static void Reset()

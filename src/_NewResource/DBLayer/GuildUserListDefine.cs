@@ -5,7 +5,7 @@ namespace JDataDefine
 	{
 		public enum EGrade
 		{
-			eMASTER = 2,	// guild master
+			eMASTER = 0,	// guild master (PageGuild: 0 master, 1 elder, 2 member)
 		}
 	}
 }

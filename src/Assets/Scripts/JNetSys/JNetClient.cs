@@ -2597,9 +2597,10 @@ namespace JNetSys
 
 			jEvt.Read().Get(ref jGuildInfo);
 
-			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
-			if (pg)
-				pg.SetInfo(new List<JGuildListInfo>(), new List<JGuildListInfo>(), new List<JGuildUserListInfo>(), jGuildInfo);
+			SceneSys.JPage.obj.OpenPopup("PopupGuildInfo");
+			PopupGuildInfo pu = SceneSys.JPage.obj.GetPageComponent<PopupGuildInfo>();
+			if (pu)
+				pu.SetGuildInfo(jGuildInfo);
 
 			return JError.eFRET_OK;
 		}
@@ -2624,7 +2625,7 @@ namespace JNetSys
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
 			{
-				pg.RefreshGuildList(listGuildInfo, PageGuild.EListType.eGuildSearch);
+				pg.RefreshGuildList(listGuildInfo, PageGuild.EListType.eGuildRecommend);
 				pg.ActiveRecommendEmptyDesc(listGuildInfo.Count == 0);
 			}
 
