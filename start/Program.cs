@@ -460,6 +460,13 @@ namespace Start
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
                 list.Add(prefab);
+                if (t.Name == "PopupMsgBoxOK")
+                {
+                    // Its yes button closes the box before running its key.
+                    GameObject yes = prefab.transform.Find("btnYES").gameObject;
+                    yes.AddComponent(GameType("UIButtonMessage"));
+                    Set(yes, "UIButtonMessage", "autoClose", true);
+                }
             }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();

@@ -139,4 +139,39 @@ public class SocialTests
         Assert.Equal(-1, Info.jAccountInfo.m_jGuildInfo.m_nGuildUID);
         Assert.False(game.server.World.Guilds.ContainsKey(mine.UID));
     }
+
+    [Fact]
+    public void GuildDonationBuysABuff()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID == -1)
+        {
+            Tap("create_guild_popup");
+            Tap("NameInput/Input=Donors");
+            Tap("create_guild");
+        }
+        Guild mine = game.server.World.GuildOf(Me);
+        int nGold = Info.jAccountInfo.m_nGold, nPoint = mine.DonatePoint;
+
+        Tap("show_popup_donate_gold");
+        Tap("select_donate_gold::2");
+        Tap("donate_gold");
+        Assert.Equal(nGold - 10000, Info.jAccountInfo.m_nGold);
+        Assert.Equal(nPoint + 120, mine.DonatePoint);
+        Assert.Contains("TitlePoint/Point: " + mine.DonatePoint.ToString("N0") + " pt", Screen());
+
+        Tap("popup_open:PopupBuyGuildBuff");
+        Tap("select_guild_buff::1,100");
+        Tap("buy_guild_buff");
+        Tap("confirm_buy_guild_buff");
+        Assert.Equal("gb_adv_up_0", mine.BuffID);
+        Assert.Equal("gb_adv_up_0", Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID);
+        Assert.Equal(nPoint + 20, mine.DonatePoint);
+        Assert.Contains("Benefit_1: - " + Strings.GetSTR("UI0771"), Screen());
+
+        Tap("clear_guild_buff");
+        Tap("confirm_clear_guild_buff");
+        Assert.Equal("", mine.BuffID);
+        Assert.Equal("", Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID);
+    }
 }

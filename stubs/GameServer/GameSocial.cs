@@ -16,7 +16,6 @@ namespace GameServer
         const int MaxGuildRequests = 5;
         const int GuildCreateGold = 10000;
         const int GuildMessageGold = 1000;
-        const int GuildBuffPoint = 100;
 
         void RegisterSocial()
         {
@@ -433,20 +432,22 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: donation kind (1..). Once a day, gold becomes guild points. Answer: money type paid, money held, own week and total points, guild points.
+        // Field: donation ID (xls.GuildDonateBuy). Once a day, its gold becomes guild points. Answer: money type paid, money held, own week and total points, guild points.
         JError GuildDonatePointBuy(Ctx c)
         {
-            byte byKind = c.B();
+            byte byBuyID = c.B();
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_USER_NOT_EXIST;
             if (c.A.m_jGuildInfo.m_bGuildDonate)
                 return JError.eFRET_DAY_DONATE_ALREADY;
-            int nKind = Math.Max(1, (int)byKind);
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 1000 * nKind);
+            Row row = w.Tables.DonateBuy.FirstOrDefault(r => r.Int("BuyID", 0) == byBuyID);
+            if (row == null)
+                return JError.eFRET_GUILD_DONATE_POINT_NOT_ENOUGH;
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, row.Int("UseGold", 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
-            int nPoint = 10 * nKind;
+            int nPoint = row.Int("GetPoint", 0);
             g.DonatePoint += nPoint;
             int nWeek;
             g.WeekDonate.TryGetValue(c.A.m_nAccountUID, out nWeek);
@@ -456,20 +457,21 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: buff index; guild points buy a day-long buff for the guild. Answer: buff ID, minutes left, guild points.
+        // Field: buff buy ID (xls.GuildBuffBuy); guild points buy a day-long buff for the guild. Answer: buff ID, minutes left, guild points.
         JError GuildBuffBuy(Ctx c)
         {
-            byte byBuff = c.B();
+            byte byBuyID = c.B();
             Guild g;
             JError eRet = Officer(c, true, out g);
             if (eRet != JError.eFRET_OK)
                 return eRet;
             if (g.BuffEnd > DateTime.Now)
                 return JError.eFRET_GUILD_BUFF_EXISTS;
-            if (g.DonatePoint < GuildBuffPoint)
+            Row row = w.Tables.GuildBuffBuy.FirstOrDefault(r => r.Int("BuyID", 0) == byBuyID);
+            if (row == null || g.DonatePoint < row.Int("UsePoint", 0))
                 return JError.eFRET_GUILD_DONATE_POINT_NOT_ENOUGH;
-            g.DonatePoint -= GuildBuffPoint;
-            g.BuffID = byBuff.ToString();
+            g.DonatePoint -= row.Int("UsePoint", 0);
+            g.BuffID = row["BuffID"];
             g.BuffEnd = DateTime.Now.AddDays(1);
             w.RefreshGuildInfo(c.Acc);
             c.Out.Put(g.BuffID).Put(c.A.m_jGuildInfo.m_sGuildBuffRemainTime).Put(g.DonatePoint);

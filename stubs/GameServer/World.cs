@@ -28,6 +28,8 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> DonateBuy = new List<Row>();
+        public List<Row> GuildBuffBuy = new List<Row>();
 
         public Tables(string strDataDir)
         {
@@ -42,6 +44,8 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            DonateBuy = Read(strDir, "xls.GuildDonateBuy");
+            GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
