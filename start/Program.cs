@@ -175,7 +175,8 @@ namespace Start
                     continue;
                 Component c = Array.Find(go.GetComponents<Component>(), tButton.IsInstanceOfType);
                 if (c && ((Behaviour)c).enabled && (string)Get(c, "key") == key
-                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds)))
+                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds))
+                    && (vals.Length == 0 || string.Join(",", (float[])Get(c, "vals") ?? new float[0]) == string.Join(",", vals)))
                 {
                     button = c;
                     break;
@@ -336,6 +337,7 @@ namespace Start
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
+            Set("GUIContainer", "ContainerSys.GUIContainer", "gui", GuiPrefabs());
         }
 
         // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
@@ -399,6 +401,8 @@ namespace Start
             Make("UI Root", "GUIMgr");
             GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "ItemList")
+                SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
 
             if (scene == "Login")
             {
@@ -460,13 +464,16 @@ namespace Start
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
                 list.Add(prefab);
-                if (t.Name == "PopupMsgBoxOK")
-                {
-                    // Its yes button closes the box before running its key.
-                    GameObject yes = prefab.transform.Find("btnYES").gameObject;
-                    yes.AddComponent(GameType("UIButtonMessage"));
-                    Set(yes, "UIButtonMessage", "autoClose", true);
-                }
+            }
+            // The message boxes' buttons close the box, then run the key they were given.
+            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO", "PopupMsgBoxConfirm/btnClose" })
+            {
+                GameObject box = list.Find(go => go.name == path.Split('/')[0]);
+                GameObject button = Player.CreatePrefab(path.Split('/')[1]);
+                button.transform.parent = box.transform;
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+                SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
@@ -488,6 +495,69 @@ namespace Start
                 prefab.AddComponent(t);
                 Player.ProvideResource("GUI/" + t.Name, prefab);
             }
+        }
+
+        // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
+        // others are blank. A slot's button runs the slot's OnSelected (which sets its commands), then its key.
+        static GameObject[] GuiPrefabs()
+        {
+            GameObject units = GuiPrefab("UnitInvenList");
+            SetFields(units, "UnitInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            GameObject items = GuiPrefab("ItemInvenList");
+            SetFields(items, "ItemInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            PrefabButton(units, "BtnSort", "unit_change_sort");
+            PrefabButton(items, "BtnSort", "item_change_sort");
+            GameObject lineup = GuiPrefab("UnitLineup");
+            for (int i = 0; i < 9; i++)
+            {
+                GameObject slot = Player.CreatePrefab("Slot" + i);
+                slot.isPlaceholder = true;
+                slot.transform.parent = lineup.transform;
+                SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
+            }
+            GameObject product = GuiPrefab("ShopProduct");
+            product.AddComponent(typeof(BoxCollider));
+            product.AddComponent(GameType("UIButtonMessage"));
+            SetFields(product, "UIButtonMessage", "key", "shop_buy_product", "cmds", new string[1]);
+            return new GameObject[] { units, items, lineup, product,
+                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
+        }
+
+        static GameObject GuiPrefab(string name)
+        {
+            GameObject prefab = Player.CreatePrefab(name);
+            prefab.isPlaceholder = true;
+            Type t = GameType(name);
+            if (t != null)
+                prefab.AddComponent(t);
+            return prefab;
+        }
+
+        static void PrefabButton(GameObject prefab, string name, string key)
+        {
+            GameObject go = Player.CreatePrefab(name);
+            go.isPlaceholder = true;
+            go.transform.parent = prefab.transform;
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            Set(go, "UIButtonMessage", "key", key);
+        }
+
+        static GameObject SlotButton(GameObject go, string script, string key)
+        {
+            Component slot = go.GetComponent(GameType(script)) ?? go.AddComponent(GameType(script));
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            SetFields(go, "UIButtonMessage", "key", key, "cmds", new string[2], "onClickCall", new EventDelegate((MonoBehaviour)slot, "OnSelected"));
+            return go;
+        }
+
+        static void SetFields(GameObject go, string typeName, params object[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i += 2)
+                Set(go, typeName, (string)pairs[i], pairs[i + 1]);
         }
 
         // Scene building
