@@ -174,4 +174,40 @@ public class SocialTests
         Assert.Equal("", mine.BuffID);
         Assert.Equal("", Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID);
     }
+
+    JClass.JPostList Post(long nUID, JClass.EMoneyType eType, int nValue, int nHours)
+    {
+        JClass.JPostList p = new JClass.JPostList { m_nPostUID = nUID, m_strSenderNick = "Alice", m_byRewardType = (byte)eType, m_nValue = nValue, m_nRemainTime = nHours };
+        Me.Posts.Add(p);
+        return p;
+    }
+
+    [Fact]
+    public void MailboxReceivesPostsAndCoupons()
+    {
+        Post(901, JClass.EMoneyType.eGold, 300, 1);
+        Post(902, JClass.EMoneyType.eCubic, 5, 100);
+        Post(903, JClass.EMoneyType.eUnitCoupon, 1, 50);
+        Tap("page_open:Home");
+        Tap("popup_open:PopupPostList");
+        Tap("sort_post:time");
+        Assert.Contains("{index:0}/PostDesc: UI0471", Screen());
+
+        int nGold = Info.jAccountInfo.m_nGold;
+        Tap("receive_post:901,item");
+        Assert.Equal(nGold + 300, Info.jAccountInfo.m_nGold);
+
+        int nUnits = Info.jAccountInfo.m_dictUnit.Count;
+        Tap("select_post_tab:coupon");
+        Tap("receive_post:903,coupon");
+        Assert.Equal(nUnits + 1, Info.jAccountInfo.m_dictUnit.Count);
+        Tap("show_next_unit");
+
+        int nCubic = Info.jAccountInfo.m_nCubic;
+        Tap("select_post_tab:item");
+        Tap("receive_post_all");
+        Assert.True(Info.jAccountInfo.m_nCubic >= nCubic + 5);
+        Assert.Equal(Me.Info.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Assert.DoesNotContain(Me.Posts, p => p.m_nPostUID == 902);
+    }
 }

@@ -399,7 +399,7 @@ namespace GameServer
             if (eRet != JError.eFRET_OK)
                 return eRet;
             foreach (Account a in g.Members.Keys.Select(n => w.Get(n)).Where(a => a != null))
-                a.Posts.Add(new JPostList { m_nPostUID = w.NewUID(), m_strSenderNick = c.A.m_strNick, m_byPostType = (byte)EPostType.eGift, m_strPostType = strMsg, m_byRewardType = (byte)EMoneyType.eGuildMessage, m_nValue = 0, m_nRemainTime = 7 * 24 * 3600 });
+                a.Posts.Add(new JPostList { m_nPostUID = w.NewUID(), m_strSenderNick = c.A.m_strNick, m_byPostType = (byte)EPostType.eGift, m_strPostType = strMsg, m_byRewardType = (byte)EMoneyType.eGuildMessage, m_nValue = 0, m_nRemainTime = 7 * 24 });
             c.Out.Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }

@@ -268,7 +268,7 @@ namespace GameServer
             foreach (Row r in Tables.Items.Take(3))
                 AddItem(acc, (short)r.Int("ItemID", 1));
 
-            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 * 3600 });
+            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 });
             Accounts[a.m_nAccountUID] = acc;
             return acc;
         }

@@ -304,27 +304,27 @@ public class PopupPostList : GUIPage
 				{
 					case ESortType.eReward			:
 												{
-													if( x.m_byRewardType < y.m_byRewardType )
+													if( x.m_byRewardType != y.m_byRewardType )
 													{
-														return -1;
+														return x.m_byRewardType < y.m_byRewardType ? -1 : 1;
 													}
 												}
 												break;
 
 					case ESortType.eTime			:	
 												{
-													if( x.m_nRemainTime < y.m_nRemainTime )
+													if( x.m_nRemainTime != y.m_nRemainTime )
 													{
-														return -1;
+														return x.m_nRemainTime < y.m_nRemainTime ? -1 : 1;
 													}
 												}
 												break;
 
 					case ESortType.eReverseTime		:	
 												{
-													if( x.m_nRemainTime > y.m_nRemainTime )
+													if( x.m_nRemainTime != y.m_nRemainTime )
 													{
-														return -1;
+														return x.m_nRemainTime > y.m_nRemainTime ? -1 : 1;
 													}
 												}	
 												break;			
