@@ -59,6 +59,10 @@ namespace Start
             { "Gold", "UIGold", "FrameUpperMenuLabel" },
             { "Cubic", "UICubic", "FrameUpperMenuLabel" },
             { "FriendPoint", "UIFPoint", "FrameUpperMenuLabel" },
+            { "KeyAdv", "UIKeyAdv", "FrameUpperMenuKey" },
+            { "KeyBoss", "UIKeyBoss", "FrameUpperMenuKey" },
+            { "KeyPVP", "UIKeyPVP", "FrameUpperMenuKey" },
+            { "KeyDim", "UIKeyDim", "FrameUpperMenuKey" },
         };
 
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -234,6 +238,9 @@ namespace Start
                 Object helper = FindScript("BundleHelper");
                 return helper && !(bool)Get(helper, "m_bAnyKeyToExit");
             }
+            // Locked buttons (the opening, an ability-up show): a person waits.
+            if ((bool)GetStatic(GameType("Info"), "lockAllBtn"))
+                return true;
             Object loading = FindScript("LoadingState");
             if (loading && !(bool)Get(loading, "completed"))
                 return true;
@@ -389,7 +396,9 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
+            // The opening finds the intro page with GUIMgr.GetPanelChild, below the top camera's panel.
+            string pagePath = (scene == "Intro" ? panel : pagePanel) + "/" + pageType;
+            GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
 
             if (scene == "Login")
@@ -421,7 +430,32 @@ namespace Start
                     GameObject counter = Make(panel + "/UpperMenu/" + s_upperMenu[i, 0], s_upperMenu[i, 2]);
                     counter.tag = s_upperMenu[i, 1];
                     Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/Label", "UILabel");
+                    if (s_upperMenu[i, 2] == "FrameUpperMenuKey")
+                        Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/RemainTime", "UILabel");
                 }
+                // The chat ticker: one line that fades out.
+                Make(panel + "/ChatBox").tag = "ChatBox_Small";
+                Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
+                Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+            }
+
+            if (scene == "Intro")
+            {
+                // The opening ("World", scripted by Resources/Opening.xml) starts when the presents
+                // title has faded; its last event shows the nickname panel.
+                Make(pagePath + "/NickPanel").SetActive(false);
+                Make("World/Cam", "Camera");
+                Make("World/Cam/Fade", "MeshFilter", "MeshRenderer", "MeshSys.Plane");
+                Make("World/Gyro/Gyro0/Gyro1/Gyro2/Gyro3");
+                GameObject world = Make("World", "Opening");
+                Set(world, "Opening", "XML", Asset("Resources/Opening.xml"));
+                Set(world, "Opening", "fx", new GameObject[0]);
+                GameObject presents = Make(pagePath + "/Presents", "UISprite", "TweenAlpha");
+                Set(presents, "TweenAlpha", "from", 1f);
+                Set(presents, "TweenAlpha", "to", 0f);
+                Set(presents, "TweenAlpha", "duration", 2f);
+                Set(presents, "TweenAlpha", "eventReceiver", world);
+                Set(presents, "TweenAlpha", "callWhenFinished", "Ready");
             }
 
             for (int i = 0; i < s_worlds.GetLength(0); i++)
@@ -605,6 +639,12 @@ namespace Start
                 }
                 foreach (string n in ambiguous)
                     s_types.Remove(n);
+                // A class of the global namespace keeps its (full) name.
+                foreach (Type t in all)
+                {
+                    if (t.FullName == t.Name)
+                        s_types[t.Name] = t;
+                }
             }
             Type found;
             s_types.TryGetValue(name, out found);
