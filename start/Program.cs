@@ -176,7 +176,8 @@ namespace Start
                     continue;
                 Component c = Array.Find(go.GetComponents<Component>(), tButton.IsInstanceOfType);
                 if (c && ((Behaviour)c).enabled && (string)Get(c, "key") == key
-                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds)))
+                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds))
+                    && (vals.Length == 0 || string.Join(",", (float[])Get(c, "vals") ?? new float[0]) == string.Join(",", vals)))
                 {
                     button = c;
                     break;
@@ -193,9 +194,14 @@ namespace Start
             Debug.Log("Tap " + key + (cmds.Length > 0 ? " " + string.Join(",", cmds) : "") + " on " + PathOf(button.transform));
             if (made || Get(button, "evtKey") == null)
                 tButton.GetMethod("SetEventKey").Invoke(button, new object[] { key, cmds, vals });
-            tButton.GetMethod("OnClick").Invoke(button, null);
+            // A click reaches every script of the button's object (a toggle flips, the button runs its key).
             if (made)
+            {
+                tButton.GetMethod("OnClick").Invoke(button, null);
                 Object.DestroyImmediate(made);
+            }
+            else
+                button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         static void TypeText(string name, string text)
@@ -485,11 +491,37 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                FillPage(prefab);
                 list.Add(prefab);
             }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle
+        // whose click runs check_option with the option's index.
+        static void FillPage(GameObject prefab)
+        {
+            if (prefab.name != "PopupOption")
+                return;
+            GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
+            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            {
+                GameObject cell = PrefabChild(group, "Opt" + opt);
+                cell.AddComponent(typeof(BoxCollider));
+                cell.AddComponent(typeof(UIToggle));
+                Component button = cell.AddComponent(GameType("UIButtonMessage"));
+                FindField(button.GetType(), "key").SetValue(button, "check_option");
+                FindField(button.GetType(), "vals").SetValue(button, new float[] { (int)opt });
+            }
+        }
+
+        static GameObject PrefabChild(GameObject parent, string name)
+        {
+            GameObject child = Player.CreatePrefab(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         // Scene building

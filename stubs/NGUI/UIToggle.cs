@@ -10,4 +10,11 @@ public class UIToggle : UIWidgetContainer
 		get { return mValue; }
 		set { mValue = value; }
 	}
+
+	// A click flips it.
+	void OnClick()
+	{
+		if (enabled)
+			value = !value;
+	}
 }
