@@ -59,6 +59,10 @@ namespace Start
             { "Gold", "UIGold", "FrameUpperMenuLabel" },
             { "Cubic", "UICubic", "FrameUpperMenuLabel" },
             { "FriendPoint", "UIFPoint", "FrameUpperMenuLabel" },
+            { "KeyAdv", "UIKeyAdv", "FrameUpperMenuKey" },
+            { "KeyBoss", "UIKeyBoss", "FrameUpperMenuKey" },
+            { "KeyPVP", "UIKeyPVP", "FrameUpperMenuKey" },
+            { "KeyDim", "UIKeyDim", "FrameUpperMenuKey" },
         };
 
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -193,9 +197,14 @@ namespace Start
             Debug.Log("Tap " + key + (cmds.Length > 0 ? " " + string.Join(",", cmds) : "") + " on " + PathOf(button.transform));
             if (made || Get(button, "evtKey") == null)
                 tButton.GetMethod("SetEventKey").Invoke(button, new object[] { key, cmds, vals });
-            tButton.GetMethod("OnClick").Invoke(button, null);
+            // A click reaches every script of the button's object (a toggle flips, the button runs its key).
             if (made)
+            {
+                tButton.GetMethod("OnClick").Invoke(button, null);
                 Object.DestroyImmediate(made);
+            }
+            else
+                button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         static void TypeText(string name, string text)
@@ -243,6 +252,9 @@ namespace Start
                 Object helper = FindScript("BundleHelper");
                 return helper && !(bool)Get(helper, "m_bAnyKeyToExit");
             }
+            // Locked buttons (the opening, an ability-up show): a person waits.
+            if ((bool)GetStatic(GameType("Info"), "lockAllBtn"))
+                return true;
             Object loading = FindScript("LoadingState");
             if (loading && !(bool)Get(loading, "completed"))
                 return true;
@@ -399,7 +411,9 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
+            // The opening finds the intro page with GUIMgr.GetPanelChild, below the top camera's panel.
+            string pagePath = (scene == "Intro" ? panel : pagePanel) + "/" + pageType;
+            GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
@@ -433,7 +447,32 @@ namespace Start
                     GameObject counter = Make(panel + "/UpperMenu/" + s_upperMenu[i, 0], s_upperMenu[i, 2]);
                     counter.tag = s_upperMenu[i, 1];
                     Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/Label", "UILabel");
+                    if (s_upperMenu[i, 2] == "FrameUpperMenuKey")
+                        Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/RemainTime", "UILabel");
                 }
+                // The chat ticker: one line that fades out.
+                Make(panel + "/ChatBox").tag = "ChatBox_Small";
+                Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
+                Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+            }
+
+            if (scene == "Intro")
+            {
+                // The opening ("World", scripted by Resources/Opening.xml) starts when the presents
+                // title has faded; its last event shows the nickname panel.
+                Make(pagePath + "/NickPanel").SetActive(false);
+                Make("World/Cam", "Camera");
+                Make("World/Cam/Fade", "MeshFilter", "MeshRenderer", "MeshSys.Plane");
+                Make("World/Gyro/Gyro0/Gyro1/Gyro2/Gyro3");
+                GameObject world = Make("World", "Opening");
+                Set(world, "Opening", "XML", Asset("Resources/Opening.xml"));
+                Set(world, "Opening", "fx", new GameObject[0]);
+                GameObject presents = Make(pagePath + "/Presents", "UISprite", "TweenAlpha");
+                Set(presents, "TweenAlpha", "from", 1f);
+                Set(presents, "TweenAlpha", "to", 0f);
+                Set(presents, "TweenAlpha", "duration", 2f);
+                Set(presents, "TweenAlpha", "eventReceiver", world);
+                Set(presents, "TweenAlpha", "callWhenFinished", "Ready");
             }
 
             for (int i = 0; i < s_worlds.GetLength(0); i++)
@@ -463,6 +502,7 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                FillPage(prefab);
                 list.Add(prefab);
             }
             // The message boxes' buttons close the box, then run the key they were given.
@@ -558,6 +598,31 @@ namespace Start
         {
             for (int i = 0; i < pairs.Length; i += 2)
                 Set(go, typeName, (string)pairs[i], pairs[i + 1]);
+        }
+
+        // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle
+        // whose click runs check_option with the option's index.
+        static void FillPage(GameObject prefab)
+        {
+            if (prefab.name != "PopupOption")
+                return;
+            GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
+            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            {
+                GameObject cell = PrefabChild(group, "Opt" + opt);
+                cell.AddComponent(typeof(BoxCollider));
+                cell.AddComponent(typeof(UIToggle));
+                Component button = cell.AddComponent(GameType("UIButtonMessage"));
+                FindField(button.GetType(), "key").SetValue(button, "check_option");
+                FindField(button.GetType(), "vals").SetValue(button, new float[] { (int)opt });
+            }
+        }
+
+        static GameObject PrefabChild(GameObject parent, string name)
+        {
+            GameObject child = Player.CreatePrefab(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         // Scene building
@@ -707,6 +772,12 @@ namespace Start
                 }
                 foreach (string n in ambiguous)
                     s_types.Remove(n);
+                // A class of the global namespace keeps its (full) name.
+                foreach (Type t in all)
+                {
+                    if (t.FullName == t.Name)
+                        s_types[t.Name] = t;
+                }
             }
             Type found;
             s_types.TryGetValue(name, out found);
