@@ -454,6 +454,7 @@ namespace Start
                 Make(panel + "/ChatBox").tag = "ChatBox_Small";
                 Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
                 Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+                Set(panel + "/ChatBox/ChatBox_Small", "TweenAlpha", "delay", 3f);   // readable for a while, then fades
             }
 
             if (scene == "Intro")
@@ -515,6 +516,12 @@ namespace Start
                 button.AddComponent(GameType("UIButtonMessage"));
                 SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
+            // The large chat box's line: a label that fades in.
+            GameObject line = Player.CreatePrefab("ChatLine");
+            line.isPlaceholder = true;
+            foreach (string script in new string[] { "UILabel", "TweenAlpha", "FrameChat" })
+                line.AddComponent(GameType(script));
+            Set(list.Find(go => go.name == "PopupChatLargeBox"), "PopupChatLargeBox", "objPrefab", line);
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

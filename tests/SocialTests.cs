@@ -1,4 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Sockets;
 using GameServer;
+using JClass;
+using JEvtSys;
 using Xunit;
 
 // Friends, guild, mailbox and chat through their pages' buttons.
@@ -175,9 +180,9 @@ public class SocialTests
         Assert.Equal("", Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID);
     }
 
-    JClass.JPostList Post(long nUID, JClass.EMoneyType eType, int nValue, int nHours)
+    JPostList Post(long nUID, EMoneyType eType, int nValue, int nHours)
     {
-        JClass.JPostList p = new JClass.JPostList { m_nPostUID = nUID, m_strSenderNick = "Alice", m_byRewardType = (byte)eType, m_nValue = nValue, m_nRemainTime = nHours };
+        JPostList p = new JPostList { m_nPostUID = nUID, m_strSenderNick = "Alice", m_byRewardType = (byte)eType, m_nValue = nValue, m_nRemainTime = nHours };
         Me.Posts.Add(p);
         return p;
     }
@@ -185,9 +190,9 @@ public class SocialTests
     [Fact]
     public void MailboxReceivesPostsAndCoupons()
     {
-        Post(901, JClass.EMoneyType.eGold, 300, 1);
-        Post(902, JClass.EMoneyType.eCubic, 5, 100);
-        Post(903, JClass.EMoneyType.eUnitCoupon, 1, 50);
+        Post(901, EMoneyType.eGold, 300, 1);
+        Post(902, EMoneyType.eCubic, 5, 100);
+        Post(903, EMoneyType.eUnitCoupon, 1, 50);
         Tap("page_open:Home");
         Tap("popup_open:PopupPostList");
         Tap("sort_post:time");
@@ -209,5 +214,114 @@ public class SocialTests
         Assert.True(Info.jAccountInfo.m_nCubic >= nCubic + 5);
         Assert.Equal(Me.Info.m_nCubic, Info.jAccountInfo.m_nCubic);
         Assert.DoesNotContain(Me.Posts, p => p.m_nPostUID == 902);
+    }
+
+    // A second chat client written plainly: the chat server's packets over a socket.
+    class RawChat : IDisposable
+    {
+        TcpClient client = new TcpClient("127.0.0.1", 9994) { ReceiveTimeout = 5000 };
+
+        public void Send(EEventID eID, JEventBuff fields)
+        {
+            Packet.Write(client.GetStream(), new JEventBuff().Put((short)eID).Put(fields.m_listBuff).m_listBuff.ToArray());
+        }
+
+        // The fields of the next answer of that event.
+        public JEventBuff Next(EEventID eID)
+        {
+            while (true)
+            {
+                short sID = 0, sRet = 0;
+                List<byte> listFields = new List<byte>();
+                new JEventBuff(Packet.Decrypt(Packet.Read(client.GetStream()))).Get(ref sID).Get(ref sRet).Get(ref listFields);
+                if ((EEventID)sID == eID)
+                    return new JEventBuff(listFields.ToArray());
+            }
+        }
+
+        public void Dispose() { client.Close(); }
+    }
+
+    RawChat PalOnChat(Account pal)
+    {
+        RawChat raw = new RawChat();
+        raw.Send(EEventID.eCHS_Login_REQ, new JEventBuff().Put(pal.Info.m_nAccountUID).Put(pal.Info.m_sAuthCode));
+        raw.Next(EEventID.eCHS_Login_ACK);
+        raw.Send(EEventID.eCHS_ChangeChannel_REQ, new JEventBuff().Put(Info.sCurChatChannel));
+        raw.Next(EEventID.eCHS_ChangeChannel_ACK);
+        return raw;
+    }
+
+    void OpenChatBox()
+    {
+        Tap("page_open:Home");
+        Tap("popup_open:PopupChatLargeBox");
+        if (Info.sCurChatChannel == -1)
+            Tap("ChatInput/Input=hello\n");    // the first message logs in to chat
+    }
+
+    [Fact]
+    public void ChatRelaysBetweenTwoClients()
+    {
+        Guild g = game.server.World.GuildOf(Me) ?? NewGuild("Talkers", Me);
+        Account pal = NewAccount("Pal");
+        game.server.World.SetGuild(pal, g, 2);
+        OpenChatBox();
+        Assert.True(Info.sCurChatChannel > 0);
+
+        using (RawChat raw = PalOnChat(pal))
+        {
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("hi tester"));
+            raw.Send(EEventID.eCHS_Guild_Chat_REQ, new JEventBuff().Put("guild hi"));
+            Tap("chat_mode_change:normal");
+            Tap("ChatInput/Input=hi pal\n");
+            Assert.Contains(Info.listChatContent, c => c.text == "Pal : hi tester");
+            Assert.Contains(Info.listGuildChatContent, c => c.text == "Pal : guild hi");
+            JChatMsg msg = new JChatMsg();
+            while (msg.m_strMsg != "hi pal")
+                raw.Next(EEventID.eCHS_Chat_NOT).Get(ref msg);
+            Assert.Equal(GameFixture.Nick, msg.m_strNick);
+
+            Tap("chat_mode_change:guild");
+            Tap("ChatInput/Input=guild reply\n");
+            JChatGuildMsg gmsg = new JChatGuildMsg();
+            raw.Next(EEventID.eCHS_Guild_Chat_NOT).Get(ref gmsg);
+            Assert.Equal("guild reply", gmsg.m_strMsg);
+
+            game.server.Chat.Notice(new JUserGetNotice { m_strNick = "Pal", m_eGetType = JUserGetNotice.EGetType.eUnit, m_eLocType = JUserGetNotice.ELocType.eRandomBuy, m_nGetID = 1005 });
+            Start.Game.Settle();
+            Assert.Contains(Info.listChatContent, c => c.text.StartsWith(Strings.GetSTR("UI0456", "Pal", Strings.GetSTR("UI0459"))));
+        }
+    }
+
+    [Fact]
+    public void ChatBoxChannelsSpeakerAndTicker()
+    {
+        Tap("shop_open::3");
+        Tap("shop_buy_product_final:Speaker_1");
+        OpenChatBox();
+        Tap("chat_mode_change:normal");
+        Tap("popup_open:PopupChangeChatChannel");
+        Tap("ChatInput/Input=7");
+        Tap("change_chat_channel");
+        Assert.Equal(7, Info.sCurChatChannel);
+        Tap("ChatInput/Input=Hello channel\n");
+        string strScreen = Screen();
+        Assert.Contains("PopupChatLargeBox/ModeNormal/Label: 7 " + Strings.GetSTR("UI0454"), strScreen);
+        Assert.Contains("/UIDraggablePanel/chat index:1: Hello channel", strScreen);
+
+        short sSpeakers = Info.jAccountInfo.m_sSpeakerItemNum;
+        Info.puChatLargeBox.UseSpeaker();    // BtnSpeaker's click
+        Tap("ChatInput/Input=Big news\n");
+        Assert.Equal(sSpeakers - 1, Info.jAccountInfo.m_sSpeakerItemNum);
+        Assert.Contains(Info.listChatContent, c => c.text == Strings.GetSTR("UI0106") + " : Big news");
+
+        Tap("popup_close");
+        using (RawChat raw = PalOnChat(NewAccount("Whisper")))
+        {
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("psst"));
+            Start.Game.Settle();
+            Assert.Contains("ChatBox_Small: Whisper : psst", Screen());
+        }
     }
 }

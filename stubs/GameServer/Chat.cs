@@ -1,4 +1,4 @@
-// Stand-in for the chat server: channels and guild chat relayed between connected JChatNetClient clients (CHS_* packets).
+// Stand-in for the chat server: channels and guild chat relayed to the connected JChatNetClient clients, the sender included, and notices (CHS_* packets).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -132,6 +132,13 @@ namespace GameServer
                 Send(s, EEventID.eCHS_Chat_NOT, JError.eFRET_OK, new JEventBuff().Put(msg));
         }
 
+        // Tells everyone logged in that someone got a rare unit or item.
+        public void Notice(JUserGetNotice notice)
+        {
+            foreach (Session s in Sessions(x => true))
+                Send(s, EEventID.eCHS_UserGetNotice_NOT, JError.eFRET_OK, new JEventBuff().Put(notice));
+        }
+
         void Handle(Session s, EEventID eID, JEventBuff r)
         {
             if (eID == EEventID.eCHS_Login_REQ)
@@ -164,7 +171,7 @@ namespace GameServer
                     }
                     Send(s, EEventID.eCHS_Chat_ACK, JError.eFRET_OK, null);
                     JChatMsg msg = new JChatMsg { m_strNick = strNick, m_strMsg = strMsg, m_eType = EChatType.eNormal };
-                    foreach (Session other in Sessions(x => x != s && x.Channel == s.Channel))
+                    foreach (Session other in Sessions(x => x.Channel == s.Channel))
                         Send(other, EEventID.eCHS_Chat_NOT, JError.eFRET_OK, new JEventBuff().Put(msg));
                     break;
                 }
@@ -200,7 +207,7 @@ namespace GameServer
                         setMembers = new HashSet<int>(g.Members.Keys);
                     }
                     Send(s, EEventID.eCHS_Guild_Chat_ACK, JError.eFRET_OK, null);
-                    foreach (Session other in Sessions(x => x != s && setMembers.Contains(x.AccountUID)))
+                    foreach (Session other in Sessions(x => setMembers.Contains(x.AccountUID)))
                         Send(other, EEventID.eCHS_Guild_Chat_NOT, JError.eFRET_OK, new JEventBuff().Put(msg));
                     break;
                 }

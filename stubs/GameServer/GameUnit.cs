@@ -11,6 +11,7 @@ namespace GameServer
     public partial class Game
     {
         const byte RemovedPosition = 100;   // JNetRobot: a displaced unit left the party
+        const int NoticeGrade = 3;          // a unit drawn of this grade or more is told on chat
 
         void RegisterUnit()
         {
@@ -184,6 +185,8 @@ namespace GameServer
             }
             if (!bItem && bTen)
                 c.A.m_bFirstUnitTenBuy = true;
+            foreach (JUnitInfo u in listUnit.Where(u => w.UnitGrade(u) >= NoticeGrade))
+                m_chat.Notice(new JUserGetNotice { m_strNick = c.A.m_strNick, m_eGetType = JUserGetNotice.EGetType.eUnit, m_eLocType = JUserGetNotice.ELocType.eRandomBuy, m_nGetID = u.m_sUnitID });
 
             if (bTen)
             {

@@ -410,7 +410,7 @@ namespace JNetSys
 			m_bLoopRun = false;
 			if (!m_thLoop.Join(5000))
 			{
-				m_thLoop.Abort();
+				m_thLoop.Interrupt();
 				m_thLoop.Join(1000);
 			}
 
