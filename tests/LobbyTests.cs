@@ -49,6 +49,8 @@ public class LobbyTests
         Start.Game.Tap("change_party_idx:right");
         Assert.NotEqual(byParty, Info.m_byteSelectedParty);
         Assert.Contains(Info.GetCurPartyStr(), Start.Game.Screen());
+        Start.Game.Tap("change_party_idx:left");
+        Assert.Equal(byParty, Info.m_byteSelectedParty);
 
         int nLimit = Info.jAccountInfo.m_byUnitLimitCount;
         Start.Game.Tap("popup_add_unit_slot");
@@ -113,5 +115,135 @@ public class LobbyTests
         Assert.Equal(Server.m_sAdvCompass, Info.GetMoney(EMoneyType.eAdvCompass));
         Assert.True(Info.jAccountInfo.m_nFastBattleRemainTime >= 60);
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+    }
+
+    [Fact]
+    public void AchievementReachedShowsOnHomeAndItsRewardIsClaimed()
+    {
+        GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        lock (game.server.World.Lock)
+            game.server.World.Progress(acc, JDict.EAchiGoalType.ePremiumUnitBuy, 10);
+        Start.Game.Tap("page_open:Home");
+        Assert.Contains("> PopupAchieveResult", Start.Game.Screen());
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        Start.Game.Tap("achieve_next");
+        Assert.DoesNotContain("PopupAchieveResult", Start.Game.Screen());
+
+        Start.Game.Tap("achieve_open");
+        Start.Game.Tap("select_achieve_tab:daily");
+        Start.Game.Tap("select_achieve_tab:normal");
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        byte byRewarded = acc.Achieves[4].m_byRewardStep;
+        Start.Game.Tap("get_achieve_reward:4");
+        Assert.Equal(byRewarded + 1, acc.Achieves[4].m_byRewardStep);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+    }
+
+    [Fact]
+    public void CostumeShopBuysACostumeAndPutsItOnAUnit()
+    {
+        Start.Game.Tap("page_open:ShopCostume");
+        Start.Game.Tap("costume_unit_clicked");
+        Start.Game.Tap("costume_unit_clicked");
+        long nUnitUID = Info._selectedCosUnitUID;
+        Assert.Contains(Strings.GetSTR("SP8"), Start.Game.Screen());
+
+        Start.Game.Tap("costume_buy:Costume_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Contains((short)1, Info.jAccountInfo.m_listCostume);
+        Assert.Contains((short)1, Server.m_listCostume);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Start.Game.Tap("popup_close");
+
+        Start.Game.Tap("costume_change::1");
+        Assert.Equal(1, Info.jAccountInfo.m_dicCostumeEquip[nUnitUID]);
+        Assert.Equal(1, Server.m_dicCostumeEquip[nUnitUID]);
+    }
+
+    [Fact]
+    public void BookListsUnitsByAttributeAndShowsTheOneTapped()
+    {
+        Start.Game.Tap("page_open:Book");
+        Start.Game.Tap("sort_unit_list::1");
+        UnitInvenListBook list = Info.pgBook.unitInvenListBook;
+        Assert.Equal(JDict.EUnitAttr.eBLUE, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+
+        Start.Game.Tap("sort_unit_list::0");
+        Assert.Equal(JDict.EUnitAttr.eRED, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+        short sOther = JData.UnitList.Keys.First(id => JData.GetUnitInfo(id).m_eAttribute == JDict.EUnitAttr.eRED && id != list.sCurUnitID);
+        Start.Game.Tap("select_book_unit::" + sOther);
+        Assert.Equal(sOther, list.sCurUnitID);
+        Assert.Contains("UnitStat/Attr: " + Strings.GetSTR(Stat.codeAttr[(int)JDict.EUnitAttr.eRED]), Start.Game.Screen());
+        Start.Game.Tap("next_story");
+        Assert.Contains("== scene: Book", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void VisitingAFriendShowsTheirPartiesOneByOne()
+    {
+        GameServer.Account other;
+        lock (game.server.World.Lock)
+        {
+            other = game.server.World.Create("visited@example.com", "pw");
+            other.Info.m_strNick = "Visited";
+            long nUID = other.Info.m_dictUnit.Keys.First();
+            other.Info.m_dictDequeUnit[1] = new System.Collections.Generic.Dictionary<long, JUnitDequeInfo> { { nUID, new JUnitDequeInfo { m_nUnitUID = nUID, m_byPartyIdx = 1, m_byUnitPosition = 4, m_bLeader = true } } };
+        }
+        Start.Game.Tap("page_open:FriendList");
+        Start.Game.Tap("visit_friend:" + other.Info.m_nAccountUID + ",Visited");
+        string strScreen = Start.Game.Screen();
+        Assert.Contains("== scene: VisitHome", strScreen);
+        Assert.Contains("UserNick: Visited", strScreen);
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0039"), strScreen);
+        WorldVisitHome world = Find<WorldVisitHome>().First();
+        Assert.Equal(other.Info.m_dictDequeUnit[0].Count, world.GetComponentsInChildren<UnitSys.UnitBuilder>().Length);
+
+        Start.Game.Tap("change_party_idx:right");
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0030") + " 1", Start.Game.Screen());
+        Assert.Single(world.GetComponentsInChildren<UnitSys.UnitBuilder>());
+    }
+
+    [Fact]
+    public void HomeShowsNewMarksTimersAndOpensBossAndCouponViews()
+    {
+        GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        GameServer.Account rival;
+        lock (game.server.World.Lock)
+        {
+            acc.Posts.Add(new JPostList { m_nPostUID = 88, m_byRewardType = (byte)EMoneyType.eGold, m_nValue = 1, m_strSenderNick = "GM" });
+            rival = game.server.World.Create("asker@example.com", "pw");
+            acc.ReqToMe.Add(rival.Info.m_nAccountUID);
+        }
+        game.Request(() => JNetClient.Obj.FastBattleCharge_REQ("FastBattle_1"));
+        Start.Game.Tap("page_open:Home");
+        Transform page = Info.pgHome.transform;
+        Assert.True(page.Find("MenuTopRight/BtnPost/New").gameObject.activeSelf);
+        Assert.True(page.Find("MenuBottomLeft/BtnFriend/New").gameObject.activeSelf);
+        Assert.Contains("AccountInfo/Nickname: " + GameFixture.Nick, Start.Game.Screen());
+        Assert.True(page.Find("MenuTopRight/SpeedBattleGroup").gameObject.activeSelf);
+        Start.Game.Tap("fast_battle_remain_time");
+        Assert.Contains(Strings.GetSTR("UI0649"), Find<FrameSkillTooltip>().Last().desc);
+
+        Start.Game.Tap("popup_open:PopupPostList");
+        Start.Game.Tap("show_coupon_web_view:true");
+        Assert.EndsWith("c=" + Info.jAccountInfo.m_nAccountUID, page.GetComponent<UniWebView>().url);
+
+        Start.Game.Tap("page_open_world_boss");
+        Assert.Contains("== scene: PVEList", Start.Game.Screen());
+        Assert.Equal(JDict.EDunType.eDunWorldBoss, Info.m_eCurDunType);
+    }
+
+    [Fact]
+    public void HomeShowsThePartyAndTheNearestUnitsClass()
+    {
+        Start.Game.Tap("page_open:Home");
+        WorldHome world = WorldHome.single;
+        UnitSys.UnitBuilder[] units = world.GetComponentsInChildren<UnitSys.UnitBuilder>();
+        Assert.Equal(Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Count, units.Length);
+        for (int i = 0; i < 600 && !Find<UILabel>().Any(l => l.name == "LabelClass0" && l.text.Length > 0); i++)
+            Player.Step();
+        string strClass = Start.Game.Screen().Split('\n').First(l => l.Contains("Introduce/LabelClass0: ")).Split(": ")[1];
+        Assert.Contains(units, u => Strings.GetSTR(Stat.codeClassName[(int)u.infoDicUnit.m_eClass]).StartsWith(strClass));
     }
 }

@@ -187,6 +187,10 @@ namespace GameServer
                 c.A.m_bFirstUnitTenBuy = true;
             foreach (JUnitInfo u in listUnit.Where(u => w.UnitGrade(u) >= NoticeGrade))
                 m_chat.Notice(new JUserGetNotice { m_strNick = c.A.m_strNick, m_eGetType = JUserGetNotice.EGetType.eUnit, m_eLocType = JUserGetNotice.ELocType.eRandomBuy, m_nGetID = u.m_sUnitID });
+            if (bItem)
+                w.Progress(c.Acc, eReq == EMoneyType.eGold ? EAchiGoalType.eNormalItemBuy : EAchiGoalType.ePremiumItemBuy, nCount);
+            else
+                w.Progress(c.Acc, eReq == EMoneyType.eGold ? EAchiGoalType.eNormalUnitBuy : EAchiGoalType.ePremiumUnitBuy, nCount);
 
             if (bTen)
             {

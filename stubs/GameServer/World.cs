@@ -17,6 +17,13 @@ namespace GameServer
             int n;
             return TryGetValue(strKey, out str) && int.TryParse(str, out n) ? n : nDefault;
         }
+
+        public float Float(string strKey, float fDefault)
+        {
+            string str;
+            float f;
+            return TryGetValue(strKey, out str) && float.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : fDefault;
+        }
     }
 
     // The tables the server draws from (units, items, shop); plain readers of data/Balance/xls.*.txt.
@@ -25,11 +32,15 @@ namespace GameServer
         public List<Row> Units = new List<Row>();
         public List<Row> Items = new List<Row>();
         public Dictionary<string, Row> Shop = new Dictionary<string, Row>();
+        public List<Row> Achieves = new List<Row>();
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
         public List<Row> DonateBuy = new List<Row>();
         public List<Row> GuildBuffBuy = new List<Row>();
+        public List<short> WorldBossIDs = new List<short>();
+        public List<Row> PVPGrades = new List<Row>();
+        public Row Statics = new Row();
 
         public Tables(string strDataDir)
         {
@@ -41,11 +52,15 @@ namespace GameServer
                 if (r.ContainsKey("ProductID"))
                     Shop[r["ProductID"]] = r;
             }
+            Achieves = Read(strDir, "xls.Achieve").Where(r => r.Int("AchieveID", -1) >= 0).ToList();
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
             DonateBuy = Read(strDir, "xls.GuildDonateBuy");
             GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
+            WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
+            PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
+            Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -57,6 +72,8 @@ namespace GameServer
                 WeeklyDunIDs.Add(1);
             if (RaidMonIDs.Count == 0)
                 RaidMonIDs.Add(1);
+            if (WorldBossIDs.Count == 0)
+                WorldBossIDs.Add(1);
         }
 
         // Header line of column names, then one row a line (as JUtil.ReadTabTxt reads them).
@@ -120,12 +137,14 @@ namespace GameServer
         public Dictionary<int, DateTime> PointSent = new Dictionary<int, DateTime>();
         public List<JPostList> Posts = new List<JPostList>();
         public Dictionary<short, JAchieveInfo> Achieves = new Dictionary<short, JAchieveInfo>();
+        public Dictionary<short, byte> AchievesDone = new Dictionary<short, byte>();	// steps completed since the last answer
         public HashSet<int> GuildReqs = new HashSet<int>();
         public List<long> BossRewards = new List<long>();
         public short PVPPoint = 1000;
         public short PVPKill;
         public short PVPDefeat;
-        public byte PVPLastWin;
+        public short PVPWins;
+        public short PVPSeenPoint = 1000;
         public int PVPRival = -1;
         public short DunID = -1;
         public byte RaidPlayCount;
@@ -156,7 +175,6 @@ namespace GameServer
         public Dictionary<int, int> WeekDonate = new Dictionary<int, int>();
         public HashSet<int> JoinReqs = new HashSet<int>();
         public List<JChatGuildMsg> Chat = new List<JChatGuildMsg>();
-        public bool RaidGenerated;
         public float RaidPoint;
     }
 
@@ -381,6 +399,23 @@ namespace GameServer
                     acc.Info.m_dictItemEquip.Remove(i.m_nEquipUnitUID);
             }
             i.m_nEquipUnitUID = -1;
+        }
+
+        // Counts toward the achievements of a goal type (xls.Achieve): m_byStep is the step being run
+        // (past the last one when all are done), m_nCurValue the count so far; a step reached is reported in the next answer.
+        public void Progress(Account acc, EAchiGoalType eGoal, int nAdd)
+        {
+            foreach (IGrouping<int, Row> rows in Tables.Achieves.Where(r => r.Int("GoalType", -1) == (int)eGoal).GroupBy(r => r.Int("AchieveID", -1)))
+            {
+                short sID = (short)rows.Key;
+                JAchieveInfo info;
+                if (!acc.Achieves.TryGetValue(sID, out info))
+                    acc.Achieves[sID] = info = new JAchieveInfo { m_sAchieveID = sID, m_byStep = 1 };
+                info.m_nCurValue += nAdd;
+                Row step;
+                while ((step = rows.FirstOrDefault(r => r.Int("Step", 0) == info.m_byStep)) != null && info.m_nCurValue >= step.Int("GoalValue", 0))
+                    acc.AchievesDone[sID] = info.m_byStep++;
+            }
         }
 
         // Adds an amount of a money kind; returns the amount held afterwards.
