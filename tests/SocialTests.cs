@@ -11,7 +11,7 @@ using Xunit;
 public class SocialTests
 {
     GameFixture game;
-    public SocialTests(GameFixture fixture) { game = fixture; var w = new System.IO.StreamWriter("/tmp/ws_log.txt") { AutoFlush = true }; System.Console.SetOut(w); }
+    public SocialTests(GameFixture fixture) { game = fixture; }
 
     Account Me { get { return game.server.World.FindByMail(GameFixture.Mail); } }
 
@@ -23,7 +23,7 @@ public class SocialTests
     }
 
     static void Tap(string tap) { Start.Game.Tap(tap); }
-    static string Screen() { string s = Start.Game.Screen(); System.IO.File.WriteAllText("/tmp/ws_screen.txt", s); return s; }
+    static string Screen() { return Start.Game.Screen(); }
 
     [Fact]
     public void FriendsPage()
@@ -196,7 +196,7 @@ public class SocialTests
         Tap("page_open:Home");
         Tap("popup_open:PopupPostList");
         Tap("sort_post:time");
-        Assert.Contains("{index:0}/PostDesc: UI0471", Screen());
+        Assert.Contains("{index:0}/PostDesc: " + Strings.GetSTR("UI0471", "Alice", Info.puPostList.MakePostNameVal((byte)EMoneyType.eGold, 300)), Screen());
 
         int nGold = Info.jAccountInfo.m_nGold;
         Tap("receive_post:901,item");
