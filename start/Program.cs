@@ -59,6 +59,10 @@ namespace Start
             { "Gold", "UIGold", "FrameUpperMenuLabel" },
             { "Cubic", "UICubic", "FrameUpperMenuLabel" },
             { "FriendPoint", "UIFPoint", "FrameUpperMenuLabel" },
+            { "KeyAdv", "UIKeyAdv", "FrameUpperMenuKey" },
+            { "KeyBoss", "UIKeyBoss", "FrameUpperMenuKey" },
+            { "KeyPVP", "UIKeyPVP", "FrameUpperMenuKey" },
+            { "KeyDim", "UIKeyDim", "FrameUpperMenuKey" },
         };
 
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -97,12 +101,15 @@ namespace Start
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
 
+            ProvideFramePrefabs();
+
             Application.LoadLevel(FirstScene);
             Settle();
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
-        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input).
+        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input);
+        // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
@@ -190,9 +197,14 @@ namespace Start
             Debug.Log("Tap " + key + (cmds.Length > 0 ? " " + string.Join(",", cmds) : "") + " on " + PathOf(button.transform));
             if (made || Get(button, "evtKey") == null)
                 tButton.GetMethod("SetEventKey").Invoke(button, new object[] { key, cmds, vals });
-            tButton.GetMethod("OnClick").Invoke(button, null);
+            // A click reaches every script of the button's object (a toggle flips, the button runs its key).
             if (made)
+            {
+                tButton.GetMethod("OnClick").Invoke(button, null);
                 Object.DestroyImmediate(made);
+            }
+            else
+                button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         static void TypeText(string name, string text)
@@ -203,12 +215,13 @@ namespace Start
             {
                 if (!go || !go.activeInHierarchy)
                     continue;
+                // An input that the prefab holds but no code has asked for yet is a placeholder.
                 UIInput input = Array.Find(go.GetComponents<UIInput>(), i => true);
                 string path = PathOf(go.transform);
-                if (input && (path == name || path.EndsWith("/" + name)))
+                if ((input || go.isPlaceholder) && (path == name || path.EndsWith("/" + name)))
                 {
                     if (!found || (page && IsBelow(go.transform, page.transform)))
-                        found = input;
+                        found = go.GetComponent<UIInput>();
                 }
             }
             if (!found)
@@ -216,8 +229,12 @@ namespace Start
                 Debug.LogError("Tap: no active input '" + name + "'");
                 return;
             }
-            Debug.Log("Type '" + text + "' into " + PathOf(found.transform));
+            bool submit = text.EndsWith("\n");
+            text = text.TrimEnd('\n');
+            Debug.Log("Type '" + text + "'" + (submit ? " and Enter" : "") + " into " + PathOf(found.transform));
             found.value = text;
+            if (submit)
+                found.gameObject.SendMessageUpwards("OnSubmit", SendMessageOptions.DontRequireReceiver);
         }
 
         // Settling
@@ -235,6 +252,9 @@ namespace Start
                 Object helper = FindScript("BundleHelper");
                 return helper && !(bool)Get(helper, "m_bAnyKeyToExit");
             }
+            // Locked buttons (the opening, an ability-up show): a person waits.
+            if ((bool)GetStatic(GameType("Info"), "lockAllBtn"))
+                return true;
             Object loading = FindScript("LoadingState");
             if (loading && !(bool)Get(loading, "completed"))
                 return true;
@@ -396,7 +416,9 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
+            // The opening finds the intro page with GUIMgr.GetPanelChild, below the top camera's panel.
+            string pagePath = (scene == "Intro" ? panel : pagePanel) + "/" + pageType;
+            GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
@@ -436,7 +458,33 @@ namespace Start
                     GameObject counter = Make(panel + "/UpperMenu/" + s_upperMenu[i, 0], s_upperMenu[i, 2]);
                     counter.tag = s_upperMenu[i, 1];
                     Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/Label", "UILabel");
+                    if (s_upperMenu[i, 2] == "FrameUpperMenuKey")
+                        Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/RemainTime", "UILabel");
                 }
+                // The chat ticker: one line that fades out.
+                Make(panel + "/ChatBox").tag = "ChatBox_Small";
+                Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
+                Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+                Set(panel + "/ChatBox/ChatBox_Small", "TweenAlpha", "delay", 3f);   // readable for a while, then fades
+            }
+
+            if (scene == "Intro")
+            {
+                // The opening ("World", scripted by Resources/Opening.xml) starts when the presents
+                // title has faded; its last event shows the nickname panel.
+                Make(pagePath + "/NickPanel").SetActive(false);
+                Make("World/Cam", "Camera");
+                Make("World/Cam/Fade", "MeshFilter", "MeshRenderer", "MeshSys.Plane");
+                Make("World/Gyro/Gyro0/Gyro1/Gyro2/Gyro3");
+                GameObject world = Make("World", "Opening");
+                Set(world, "Opening", "XML", Asset("Resources/Opening.xml"));
+                Set(world, "Opening", "fx", new GameObject[0]);
+                GameObject presents = Make(pagePath + "/Presents", "UISprite", "TweenAlpha");
+                Set(presents, "TweenAlpha", "from", 1f);
+                Set(presents, "TweenAlpha", "to", 0f);
+                Set(presents, "TweenAlpha", "duration", 2f);
+                Set(presents, "TweenAlpha", "eventReceiver", world);
+                Set(presents, "TweenAlpha", "callWhenFinished", "Ready");
             }
 
             for (int i = 0; i < s_worlds.GetLength(0); i++)
@@ -481,6 +529,7 @@ namespace Start
                     prefab.AddComponent(GameType("FrameWaitAbilityUp"));
                     prefab.AddComponent(typeof(TweenPosition));
                 }
+                FillPage(prefab);
                 list.Add(prefab);
             }
             // The yes/no box's buttons close the box, then run the key they were given.
@@ -493,9 +542,32 @@ namespace Start
                 button.AddComponent(GameType("UIButtonMessage"));
                 SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
+            // The large chat box's line: a label that fades in.
+            GameObject line = Player.CreatePrefab("ChatLine");
+            line.isPlaceholder = true;
+            foreach (string script in new string[] { "UILabel", "TweenAlpha", "FrameChat" })
+                line.AddComponent(GameType(script));
+            Set(list.Find(go => go.name == "PopupChatLargeBox"), "PopupChatLargeBox", "objPrefab", line);
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The list items and frames that GUIContainer.GetGUI loads from Resources/GUI: one prefab per
+        // Frame class (not a page), named after it, holding it; its inside is not written.
+        static void ProvideFramePrefabs()
+        {
+            Type tFrame = GameType("Frame");
+            Type tPage = GameType("GUIPage");
+            foreach (Type t in GameTypes())
+            {
+                if (!tFrame.IsAssignableFrom(t) || tPage.IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                GameObject prefab = Player.CreatePrefab(t.Name);
+                prefab.isPlaceholder = true;
+                prefab.AddComponent(t);
+                Player.ProvideResource("GUI/" + t.Name, prefab);
+            }
         }
 
         // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
@@ -559,6 +631,31 @@ namespace Start
         {
             for (int i = 0; i < pairs.Length; i += 2)
                 Set(go, typeName, (string)pairs[i], pairs[i + 1]);
+        }
+
+        // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle
+        // whose click runs check_option with the option's index.
+        static void FillPage(GameObject prefab)
+        {
+            if (prefab.name != "PopupOption")
+                return;
+            GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
+            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            {
+                GameObject cell = PrefabChild(group, "Opt" + opt);
+                cell.AddComponent(typeof(BoxCollider));
+                cell.AddComponent(typeof(UIToggle));
+                Component button = cell.AddComponent(GameType("UIButtonMessage"));
+                FindField(button.GetType(), "key").SetValue(button, "check_option");
+                FindField(button.GetType(), "vals").SetValue(button, new float[] { (int)opt });
+            }
+        }
+
+        static GameObject PrefabChild(GameObject parent, string name)
+        {
+            GameObject child = Player.CreatePrefab(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         // Scene building
@@ -708,6 +805,12 @@ namespace Start
                 }
                 foreach (string n in ambiguous)
                     s_types.Remove(n);
+                // A class of the global namespace keeps its (full) name.
+                foreach (Type t in all)
+                {
+                    if (t.FullName == t.Name)
+                        s_types[t.Name] = t;
+                }
             }
             Type found;
             s_types.TryGetValue(name, out found);

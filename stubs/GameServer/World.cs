@@ -39,6 +39,8 @@ namespace GameServer
         public List<Row> UnitGrades = new List<Row>();
         public List<Row> ItemGrades = new List<Row>();
         public List<Row> UnitLevels = new List<Row>();
+        public List<Row> DonateBuy = new List<Row>();
+        public List<Row> GuildBuffBuy = new List<Row>();
         public List<short> WorldBossIDs = new List<short>();
         public List<Row> PVPGrades = new List<Row>();
         public Row Statics = new Row();
@@ -60,6 +62,8 @@ namespace GameServer
             UnitGrades = Read(strDir, "xls.UnitGrade");
             ItemGrades = Read(strDir, "xls.ItemGrade");
             UnitLevels = Read(strDir, "xls.UnitLevel");
+            DonateBuy = Read(strDir, "xls.GuildDonateBuy");
+            GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
             PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
             Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
@@ -311,7 +315,7 @@ namespace GameServer
             foreach (Row r in Tables.Items.Take(3))
                 AddItem(acc, (short)r.Int("ItemID", 1));
 
-            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 * 3600 });
+            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 });
             Accounts[a.m_nAccountUID] = acc;
             return acc;
         }
