@@ -17,6 +17,7 @@ namespace Start
     public static class Game
     {
         public const string FirstScene = "Launcher";
+        public const string RobotScene = "Robot";
         public const string PatchUrlVariable = "FEIRA_PATCH_URL";
         public const string DefaultPatchUrl = "http://127.0.0.1:9996/Feira/";
         const string RedirectVariable = "UNITY_WWW_REDIRECT";
@@ -70,6 +71,24 @@ namespace Start
         // patchUrl null: FEIRA_PATCH_URL, or http://127.0.0.1:9996/Feira/.
         public static void Boot(string dataDir, string patchUrl)
         {
+            Setup(dataDir, patchUrl);
+            Application.LoadLevel(FirstScene);
+            Settle();
+        }
+
+        // The stress test: the scene of the robots (RobotMgr), which reads setting/setting.txt from the
+        // working directory, so the data folder becomes it. The robots play as the frames run.
+        public static void LoadRobots(string dataDir)
+        {
+            Setup(dataDir, null);
+            Directory.SetCurrentDirectory(Player.DataPath);
+            Application.LoadLevel(RobotScene);
+            Player.Step();
+        }
+
+        // Registers the scenes and points the patch host at patchUrl.
+        static void Setup(string dataDir, string patchUrl)
+        {
             if (dataDir != null)
                 Player.DataPath = dataDir;
             if (patchUrl == null)
@@ -96,9 +115,7 @@ namespace Start
                 int row = i;
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
-
-            Application.LoadLevel(FirstScene);
-            Settle();
+            Register(RobotScene, BuildRobot);
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
@@ -360,6 +377,13 @@ namespace Start
                 prefab.isPlaceholder = true;
                 return prefab;
             }).ToArray());
+        }
+
+        // The stress test: the robots, with the tables their requests read.
+        static void BuildRobot()
+        {
+            BuildDataDict();
+            Make("RobotMgr", "RobotMgr");
         }
 
         // Animation events: data/Resources/Event/*.xml.
@@ -667,8 +691,21 @@ namespace Start
     public static class Program
     {
         // Arguments: taps (see Game.Tap). Prints the log as it goes, then the screen.
+        // Or "--robots [seconds]": the stress-test robots of data/setting/setting.txt play against the
+        // server for that many seconds of game time (default: until stopped).
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "--robots")
+            {
+                float seconds = args.Length > 1 ? float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture) : float.MaxValue;
+                Game.LoadRobots(null);
+                while (Time.time < seconds && !Player.quitRequested)
+                {
+                    Player.Step();
+                    Thread.Sleep(2);
+                }
+                Environment.Exit(0);
+            }
             Game.Boot(null, null);
             foreach (string tap in args)
             {

@@ -11,8 +11,13 @@ namespace UnityEngine
         {
         }
 
+        // No Java answers: a string comes back empty, anything else as its default.
         public T Call<T>(string methodName, params object[] args)
         {
+            if (typeof(T) == typeof(string))
+            {
+                return (T)(object)string.Empty;
+            }
             return default(T);
         }
     }

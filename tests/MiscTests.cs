@@ -1,0 +1,52 @@
+using System;
+using System.Diagnostics;
+using System.Threading;
+using GameServer;
+using JNetSys;
+using UnityEngine;
+using Xunit;
+
+// The stress-test robots, effects, containers, cameras and UI helpers as the game runs them.
+[Collection("Game")]
+public class MiscTests
+{
+    GameFixture game;
+    public MiscTests(GameFixture fixture) { game = fixture; }
+
+    // Runs frames until done() or the wall-clock limit; the robots' answers come on their own threads.
+    static bool RunUntil(Func<bool> done, int seconds)
+    {
+        Stopwatch sw = Stopwatch.StartNew();
+        while (!done() && sw.Elapsed.TotalSeconds < seconds)
+        {
+            Player.Step();
+            Thread.Sleep(0);
+        }
+        return done();
+    }
+
+    [Fact]
+    public void RobotsOfTheSettingLogInAndPlay()
+    {
+        int nBefore = JNetRobot.numLoginned;
+        Start.Game.LoadRobots(null);
+        try
+        {
+            Assert.True(RunUntil(() => JNetRobot.numLoginned >= nBefore + 2, 60));
+            Account[] robots = { game.server.World.FindByMail("ID0001@jcrrobot"), game.server.World.FindByMail("ID0002@jcrrobot") };
+            Func<string> state = () =>
+            {
+                lock (game.server.World.Lock)
+                    return string.Join(";", Array.ConvertAll(robots, r => r.Info.m_nGold + "|" + r.Info.m_nCubic + "|" + r.Info.m_dictUnit.Count + "|" + r.Info.m_dictItem.Count + "|" + r.Info.m_jGuildInfo.m_nGuildUID + "|" + r.Friends.Count + "|" + r.ReqByMe.Count));
+            };
+            string strLoggedIn = state();
+            Assert.True(RunUntil(() => state() != strLoggedIn, 60));
+        }
+        finally
+        {
+            UnityEngine.Object.DestroyImmediate(GameObject.Find("RobotMgr"));
+            SceneSys.SceneMgr.single.OpenScene("Home");
+            Start.Game.Settle();
+        }
+    }
+}
