@@ -49,4 +49,22 @@ public class MiscTests
             Start.Game.Settle();
         }
     }
+
+    // Issue 8 and job 49: the home builds the party's units from the tables; an effect template plays on one.
+    [Fact]
+    public void HomeBuildsThePartyUnitAndAnEffectPlaysOnIt()
+    {
+        Start.Game.Tap("page_open:Home");
+        UnitSys.UnitBuilder unit = (UnitSys.UnitBuilder)UnityEngine.Object.FindObjectOfType(typeof(UnitSys.UnitBuilder));
+        Assert.NotNull(unit);
+        Assert.Equal(JData.Unit.GetUnitInfo(unit.infoUnit.m_sUnitID).m_strRes, unit.name);
+
+        EffectSys.Effect eff = EffectSys.EffManager.single.AddUnitEff("hit_sword", unit.transform);
+        Transform flash = eff.FindPart("flash");
+        Assert.Equal(unit.transform, eff.transform.parent);
+        Player.Run(5);
+        Assert.InRange(flash.localScale.x, 1.6f, 2.9f);
+        Player.Run(10);
+        Assert.False(eff);
+    }
 }
