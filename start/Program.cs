@@ -106,9 +106,9 @@ namespace Start
             Register("DataDict", BuildDataDict);
             Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
             Register("DataEffect", BuildDataEffect);
-            Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
+            Register("DataUITex", BuildDataUITex);
             Register("DataUnit", BuildDataUnit);
-            Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
+            Register("DataSound", BuildDataSound);
             Register("DataEvent", BuildDataEvent);
             for (int i = 0; i < s_pageScenes.GetLength(0); i++)
             {
@@ -359,6 +359,49 @@ namespace Start
             Set(go, "EffectSys.EffManager", "prefab", prefabs);
             Set(go, "EffectSys.EffManager", "xmlUI", Assets("Resources/Effect/UI", "*.xml"));
             Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Resources/Effect", "*.xml"));
+        }
+
+        // Portraits and icons are art: a blank texture per icon the tables name, in its kind's list.
+        static void BuildDataUITex()
+        {
+            GameObject go = Make("UITexContainer", "ContainerSys.UITexContainer");
+            string[,] icons =
+            {
+                { "xls.Unit", "Icon", "texPortrait" }, { "xls.Monster", "Icon", "texMonster" },
+                { "xls.Skill", "SkillIcon", "texSkillIcon" }, { "xls.MonSkill", "SkillIcon", "texSkillIcon" },
+                { "xls.Item", "Icon", "texItemIcon" }, { "xls.Achieve", "IconName", "texAchieveIcon" }, { "xls.Guild", "Icon", "texGuild" },
+            };
+            Dictionary<string, List<Texture>> lists = new Dictionary<string, List<Texture>>();
+            HashSet<string> done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < icons.GetLength(0); i++)
+            {
+                if (!lists.ContainsKey(icons[i, 2]))
+                    lists[icons[i, 2]] = new List<Texture>();
+                foreach (string name in Column(icons[i, 0], icons[i, 1]))
+                {
+                    if (name != "-1" && done.Add(name))
+                        lists[icons[i, 2]].Add(new Texture2D(1, 1) { name = name });
+                }
+            }
+            foreach (KeyValuePair<string, List<Texture>> list in lists)
+                Set(go, "ContainerSys.UITexContainer", list.Key, list.Value.ToArray());
+        }
+
+        // Sounds are art: a blank clip per sound the code plays by name (the UI's, and each bone type's die and victory cries).
+        static void BuildDataSound()
+        {
+            GameObject go = Make("SoundContainer", "ContainerSys.SoundContainer");
+            List<AudioClip> ui = new List<AudioClip>();
+            foreach (string name in new string[] { "equip", "dequip", "countup", "lightfadein", "addkey", "skillbuff", "skillactive", "windsunder", "wind", "upgrade", "typing", "targetchanged", "shotsoft", "clickbutton", "addhelper", "addgold", "addcubic" })
+                ui.Add(new AudioClip { name = name });
+            List<AudioClip> voice = new List<AudioClip>();
+            foreach (string bone in Column("xls.Unit", "BoneType"))
+            {
+                foreach (string cry in new string[] { "_die", "_victory0", "_victory1", "_victory2" })
+                    voice.Add(new AudioClip { name = bone + cry });
+            }
+            Set(go, "ContainerSys.SoundContainer", "audioUI", ui.ToArray());
+            Set(go, "ContainerSys.SoundContainer", "audioVoice", voice.ToArray());
         }
 
         // Unit models are art: a blank prefab per unit and monster resource the tables name.
