@@ -335,32 +335,6 @@ namespace Start
             Set(go, "ContainerSys.MusicContainer", "music", clips.ToArray());
         }
 
-        // The tables (data/Balance) and the strings (data/Strings).
-        static void BuildDataDict()
-        {
-            Make("Strings", "Strings");
-            Set("Strings", "Strings", "taList", StringTables());
-            Set("Strings", "Strings", "taBanWords", Asset("Strings/BanWords.txt"));
-            Set("Strings", "Strings", "taBanChats", Asset("Strings/BanChats.txt"));
-            Make("DictUnity", "DictSys.DictUnity");
-            Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
-            Make("GUIContainer", "ContainerSys.GUIContainer");
-        }
-
-        // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
-        static void BuildDataEffect()
-        {
-            GameObject go = Make("EffManager", "EffectSys.EffManager");
-            GameObject effect = Player.CreatePrefab("Effect");
-            effect.AddComponent(GameType("EffectSys.Effect"));
-            string[] kinds = { "Plane", "Billboard", "Particle", "Slash", "Trailer", "Mesh", "Line", "Ring" };
-            GameObject[] prefabs = Array.ConvertAll(kinds, Player.CreatePrefab);
-            Set(go, "EffectSys.EffManager", "effect", effect);
-            Set(go, "EffectSys.EffManager", "prefab", prefabs);
-            Set(go, "EffectSys.EffManager", "xmlUI", Assets("Resources/Effect/UI", "*.xml"));
-            Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Resources/Effect", "*.xml"));
-        }
-
         // Portraits and icons are art: a blank texture per icon the tables name, in its kind's list.
         static void BuildDataUITex()
         {
@@ -404,6 +378,39 @@ namespace Start
             Set(go, "ContainerSys.SoundContainer", "audioVoice", voice.ToArray());
         }
 
+        // The stress test: the robots, with the tables their requests read.
+        static void BuildRobot()
+        {
+            BuildDataDict();
+            Make("RobotMgr", "RobotMgr");
+        }
+
+        // The tables (data/Balance) and the strings (data/Strings).
+        static void BuildDataDict()
+        {
+            Make("Strings", "Strings");
+            Set("Strings", "Strings", "taList", StringTables());
+            Set("Strings", "Strings", "taBanWords", Asset("Strings/BanWords.txt"));
+            Set("Strings", "Strings", "taBanChats", Asset("Strings/BanChats.txt"));
+            Make("DictUnity", "DictSys.DictUnity");
+            Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
+            Make("GUIContainer", "ContainerSys.GUIContainer");
+        }
+
+        // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
+        static void BuildDataEffect()
+        {
+            GameObject go = Make("EffManager", "EffectSys.EffManager");
+            GameObject effect = Player.CreatePrefab("Effect");
+            effect.AddComponent(GameType("EffectSys.Effect"));
+            string[] kinds = { "Plane", "Billboard", "Particle", "Slash", "Trailer", "Mesh", "Line", "Ring" };
+            GameObject[] prefabs = Array.ConvertAll(kinds, Player.CreatePrefab);
+            Set(go, "EffectSys.EffManager", "effect", effect);
+            Set(go, "EffectSys.EffManager", "prefab", prefabs);
+            Set(go, "EffectSys.EffManager", "xmlUI", Assets("Resources/Effect/UI", "*.xml"));
+            Set(go, "EffectSys.EffManager", "xmlEffect", Assets("Resources/Effect", "*.xml"));
+        }
+
         // Unit models are art: a blank prefab per unit and monster resource the tables name.
         static void BuildDataUnit()
         {
@@ -420,13 +427,6 @@ namespace Start
                 prefab.isPlaceholder = true;
                 return prefab;
             }).ToArray());
-        }
-
-        // The stress test: the robots, with the tables their requests read.
-        static void BuildRobot()
-        {
-            BuildDataDict();
-            Make("RobotMgr", "RobotMgr");
         }
 
         // Animation events: data/Resources/Event/*.xml.
