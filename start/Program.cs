@@ -71,24 +71,6 @@ namespace Start
         // patchUrl null: FEIRA_PATCH_URL, or http://127.0.0.1:9996/Feira/.
         public static void Boot(string dataDir, string patchUrl)
         {
-            Setup(dataDir, patchUrl);
-            Application.LoadLevel(FirstScene);
-            Settle();
-        }
-
-        // The stress test: the scene of the robots (RobotMgr), which reads setting/setting.txt from the
-        // working directory, so the data folder becomes it. The robots play as the frames run.
-        public static void LoadRobots(string dataDir)
-        {
-            Setup(dataDir, null);
-            Directory.SetCurrentDirectory(Player.DataPath);
-            Application.LoadLevel(RobotScene);
-            Player.Step();
-        }
-
-        // Registers the scenes and points the patch host at patchUrl.
-        static void Setup(string dataDir, string patchUrl)
-        {
             if (dataDir != null)
                 Player.DataPath = dataDir;
             if (patchUrl == null)
@@ -115,7 +97,22 @@ namespace Start
                 int row = i;
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
+
+            Application.LoadLevel(FirstScene);
+            Settle();
+        }
+
+        // The stress test instead of the game: the scene of the robots (RobotMgr), which reads
+        // setting/setting.txt from the working directory, so the data folder becomes it.
+        // The robots play as the frames run. dataDir null: the `data` folder found from here.
+        public static void LoadRobots(string dataDir)
+        {
+            if (dataDir != null)
+                Player.DataPath = dataDir;
             Register(RobotScene, BuildRobot);
+            Directory.SetCurrentDirectory(Player.DataPath);
+            Application.LoadLevel(RobotScene);
+            Player.Step();
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
