@@ -67,4 +67,47 @@ public class MiscTests
         Player.Run(10);
         Assert.False(eff);
     }
+
+    // Job 54: a drag orbits the unit camera, which keeps turning after the release and slows down;
+    // the sky box and the light turn by themselves; CameraOutput prints where the camera is.
+    [Fact]
+    public void DraggedCameraOrbitsAndTheSkyAndLightTurn()
+    {
+        GameObject goCam = new GameObject("Camera");
+        RotateCamera orbit = goCam.AddComponent<RotateCamera>();
+        CameraOutput output = goCam.AddComponent<CameraOutput>();
+        RotateLight light = new GameObject("Light").AddComponent<RotateLight>();
+        light.transform.parent = new GameObject("World").transform;
+        goCam.transform.parent = light.transform.parent;
+        SkyBoxCamera sky = new GameObject("SkyCamera").AddComponent<SkyBoxCamera>();
+        Player.Step();
+        Vector3 rest = goCam.transform.localPosition;
+        Quaternion lightRest = light.transform.localRotation;
+        float skyStart = Time.time;
+
+        Player.MousePosition = new Vector3(640, 360, 0);
+        orbit.PressState(true);
+        Player.MousePosition = new Vector3(740, 360, 0);
+        Player.Step();
+        Player.Step();
+        orbit.PressState(false);
+        float angleReleased = orbit.angle_h;
+        Player.Run(5);
+        float angleCoasting = orbit.angle_h;
+        Player.Run(200);
+        float angleStopped = orbit.angle_h;
+        Player.Step();
+
+        Assert.True(angleReleased < 0f && angleCoasting < angleReleased && angleStopped < angleCoasting);
+        Assert.Equal(angleStopped, orbit.angle_h, 4);
+        Vector3 now = goCam.transform.localPosition;
+        Assert.Equal(rest.y, now.y, 3);
+        Assert.Equal(new Vector2(rest.x, rest.z).magnitude, new Vector2(now.x, now.z).magnitude, 3);
+        Assert.Equal("\"v," + now.x.ToString("#.00") + "," + now.y.ToString("#.00") + "," + now.z.ToString("#.00") + "\"", output.text_pos);
+        Assert.True(Quaternion.Angle(Quaternion.AngleAxis((Time.time - skyStart) * 8f, Vector3.up) * Quaternion.AngleAxis(10, Vector3.right), sky.transform.localRotation) < 1f);
+        Assert.True(Quaternion.Angle(lightRest, light.transform.localRotation) > 1f);
+        Player.MousePosition = Vector3.zero;
+        UnityEngine.Object.DestroyImmediate(light.transform.parent.gameObject);
+        UnityEngine.Object.DestroyImmediate(sky.gameObject);
+    }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine
 
     public sealed class Input
     {
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        public static Vector3 mousePosition { get { return Player.MousePosition; } }
 
         public static bool GetKey(KeyCode key)
         {

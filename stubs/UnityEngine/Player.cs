@@ -27,6 +27,9 @@ namespace UnityEngine
 
         public static bool quitRequested { get; private set; }
 
+        // Where the host's pointer is, in screen pixels (Input.mousePosition); nothing is pressed.
+        public static Vector3 MousePosition;
+
         // Root of the game's data; Resources.Load reads DataPath/Resources. Default: the
         // first `data` folder found walking up from the current directory.
         public static string DataPath
@@ -172,6 +175,7 @@ namespace UnityEngine
             Resources.Reset();
             PlayerPrefs.Unload();
             quitRequested = false;
+            MousePosition = Vector3.zero;
             s_dataPath = null;
             s_persistentDataPath = null;
         }
