@@ -110,4 +110,113 @@ public class MiscTests
         UnityEngine.Object.DestroyImmediate(light.transform.parent.gameObject);
         UnityEngine.Object.DestroyImmediate(sky.gameObject);
     }
+
+    // Job 50: the data scenes' containers hand out what the game asks for by name.
+    [Fact]
+    public void ContainersGiveSoundsIconsAndUnitsByName()
+    {
+        JDict.JDictUnitInfo knight = JData.Unit.GetUnitInfo(1001);
+        Assert.Equal(knight.m_strIcon, ContainerSys.UITexContainer.single.GetTex(knight.m_strIcon).name);
+        Assert.Equal(knight.m_strRes, ContainerSys.UnitContainer.single.GetUnitRes(knight.m_strRes).name);
+        Assert.True(ContainerSys.EventContainer.single.isExist(knight.m_strAtkNorEvent));
+
+        ContainerSys.SoundContainer.single.Play("equip");
+        AudioSource played = GameObject.Find("One shot audio").GetComponent<AudioSource>();
+        Assert.Equal("equip", played.clip.name);
+        Assert.True(played.isPlaying);
+    }
+
+    // Job 56: the tables are read from data/Balance, and every unit and monster finds its art in the containers.
+    [Fact]
+    public void TablesAreLoadedAndTheirArtIsThere()
+    {
+        Assert.Equal(System.IO.File.ReadAllLines(System.IO.Path.Combine(Player.DataPath, "Balance", "xls.Unit.txt")).Length - 1, JData.UnitList.Count);
+        Assert.True(DictSys.DictUnity.single.CheckDataValid());
+    }
+
+    // Job 57: strings by key with parameters, and the ban lists of data/Strings.
+    [Fact]
+    public void StringsAndBanWords()
+    {
+        Assert.Contains("7", Strings.GetSTR("UI0340", "7"));
+        Assert.True(Strings.IsBanWord("theadmin"));
+        Assert.False(Strings.IsBanWord("Hero"));
+        Assert.True(Strings.IsBanChat("you idiot"));
+        string strChat = "you idiot";
+        Strings.ReplaceBanChat(ref strChat);
+        Assert.Equal("you " + Strings.GetSTR("UI0693"), strChat);
+    }
+
+    // Job 59: what JUtil does for the game: the saved login is encrypted, packets are, data compresses, settings parse.
+    [Fact]
+    public void SavedLoginDecryptsAndUtilitiesRoundTrip()
+    {
+        string strSaved = PlayerPrefs.GetString("LastLoginMail", string.Empty);
+        Assert.NotEqual(GameFixture.Mail, strSaved);
+        Assert.Equal(GameFixture.Mail, UtilSys.JUtil.DecryptString(strSaved));
+
+        byte[] data = System.Text.Encoding.UTF8.GetBytes(new string('a', 500) + "feira");
+        byte[] packed = UtilSys.JUtil.BytesCompress(data);
+        Assert.True(packed.Length < data.Length);
+        Assert.Equal(data, UtilSys.JUtil.BytesDeCompress(packed));
+        byte[] plain;
+        UtilSys.JUtil.DecryptData(UtilSys.JUtil.EncryptData(data), out plain);
+        Assert.Equal(data, plain);
+
+        string strSetting = "Server<127.0.0.1>\nPort<9995>";
+        string strOut;
+        Assert.True(UtilSys.JUtil.Load_Keyword(ref strSetting, out strOut, "Server<", ">"));
+        Assert.Equal("127.0.0.1", strOut);
+        Assert.True(UtilSys.JUtil.Load_Keyword(ref strSetting, out strOut, "Port<", ">"));
+        Assert.Equal("9995", strOut);
+        Assert.False(UtilSys.JUtil.Load_Keyword(ref strSetting, out strOut, "Mode<", ">"));
+    }
+
+    // Job 62: a button runs its key on a click; the long-press variant runs its other key after half a second and swallows the click.
+    [Fact]
+    public void LongPressRunsTheOtherKeyAndSwallowsTheClick()
+    {
+        Start.Game.Tap("page_open:Home");
+        UIButtonMessageAdv button = new GameObject("BtnAdv").AddComponent<UIButtonMessageAdv>();
+        button.SetEventKey("popup_open", new string[] { "PopupOption" }, new float[0]);
+        button.SetEventKeyEx("popup_open", new string[] { "PopupPostList" }, new float[0]);
+        Player.Step();
+
+        button.SendMessage("OnPress", true);
+        Player.Run(20);
+        button.SendMessage("OnPress", false);
+        button.OnClick();
+        Start.Game.Settle();
+        Assert.Contains("PageHome > PopupPostList\n", Start.Game.Screen().Replace("\r", ""));
+
+        Start.Game.Tap("popup_close");
+        button.SendMessage("OnPress", true);
+        Player.Step();
+        button.SendMessage("OnPress", false);
+        button.OnClick();
+        Start.Game.Settle();
+        Assert.Contains("PageHome > PopupOption\n", Start.Game.Screen().Replace("\r", ""));
+        Start.Game.Tap("popup_close");
+        UnityEngine.Object.DestroyImmediate(button.gameObject);
+    }
+
+    // Job 61: the coupon button of a popup closes it and opens the web view on the account's coupon page;
+    // a page that does not load (no coupon host here) closes the view again.
+    [Fact]
+    public void CouponWebViewOpensOnTheAccountsPage()
+    {
+        Start.Game.Tap("page_open:Home");
+        Start.Game.Tap("popup_open:PopupOption");
+        GameObject back = Info.pgHome.transform.FindChild("WebViewBack").gameObject;
+        UIButtonMessage button = new GameObject("BtnCoupon").AddComponent<UIButtonMessage>();
+        button.SetEventKey("show_coupon_web_view", new string[] { "true" }, new float[0]);
+        button.OnClick();
+
+        UniWebView view = Info.pgHome.GetComponent<UniWebView>();
+        Assert.True(back.activeSelf);
+        Assert.Equal(BundleHelper.GetCouponPath() + "p=" + BundleHelper.GetPlatformID() + "&w=1&L=1&c=" + Info.jAccountInfo.m_nAccountUID, view.url);
+        Assert.DoesNotContain("PopupOption", Start.Game.Screen());
+        Assert.True(RunUntil(() => !back.activeSelf, 30));
+        UnityEngine.Object.DestroyImmediate(button.gameObject);
+    }
 }
