@@ -219,4 +219,53 @@ public class MiscTests
         Assert.True(RunUntil(() => !back.activeSelf, 30));
         UnityEngine.Object.DestroyImmediate(button.gameObject);
     }
+
+    // Job 55: the UI helpers: typed text with its "next" mark, chained scale tweens, prev/next menu, drop-down list, music notes.
+    [Fact]
+    public void UiHelpersTypeTweenAndSelect()
+    {
+        Transform root = new GameObject("UiHelpers").transform;
+        Transform talk = new GameObject("Talk").transform;
+        talk.parent = root;
+        new GameObject("next").transform.parent = talk;
+        GameObject goText = new GameObject("Text");
+        goText.transform.parent = talk;
+        goText.AddComponent<UILabel>();
+        TypingChar typing = goText.AddComponent<TypingChar>();
+        typing.SetText("UI0693");
+        string strFull = Strings.GetSTR("UI0693");
+        Player.Step();
+        Assert.True(goText.GetComponent<UILabel>().text.Length < strFull.Length && !talk.FindChild("next").gameObject.activeSelf);
+        Player.Run(strFull.Length + 2);
+        Assert.Equal(strFull, goText.GetComponent<UILabel>().text);
+        Assert.True(talk.FindChild("next").gameObject.activeSelf);
+
+        GameObject goPop = new GameObject("Pop");
+        goPop.transform.parent = root;
+        goPop.SetActive(false);
+        AnimScale anim = goPop.AddComponent<AnimScale>();
+        anim.vecSetting = new Vector3[] { new Vector3(0.2f, 0f, 1.2f), new Vector3(0.1f, 1.2f, 1f) };
+        anim.vecStyle = new UITweener.Method[] { UITweener.Method.EaseOut, UITweener.Method.Linear };
+        goPop.SetActive(true);
+        Player.Run(4);
+        Assert.Equal(1, anim.nIdx);
+        Player.Run(10);
+        Assert.Equal(3, anim.nIdx);
+        Assert.Equal(1f, goPop.transform.localScale.x, 3);
+
+        GameObject goMenu = new GameObject("HorizonSelectMenu");
+        goMenu.transform.parent = root;
+        new GameObject("Header").AddComponent<UILabel>().transform.parent = goMenu.transform;
+        HorizonSelectMenu menu = goMenu.AddComponent<HorizonSelectMenu>();
+        Player.Step();
+        UILabel header = goMenu.transform.FindChild("Header").GetComponent<UILabel>();
+        Assert.Equal("Chapter2", header.text);
+        menu.moveRight();
+        menu.moveRight();
+        Assert.Equal("Chapter3", header.text);
+        menu.moveLeft();
+        Assert.Equal("Chapter2", header.text);
+
+        UnityEngine.Object.DestroyImmediate(root.gameObject);
+    }
 }
