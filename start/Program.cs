@@ -44,13 +44,13 @@ namespace Start
             { "Battle", "DispatcherBattle", "PageBattle" },
         };
 
-        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        // The 3D world of a scene: scene name, the world's scripts, the object's name (found by name).
         static readonly string[,] s_worlds =
         {
             { "Home", "WorldHome", "WorldHome" },
             { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
             { "ShopCostume", "WorldCostume", "WorldCostume" },
-            { "Tower", "WorldTower", "WorldTower" },
+            { "Tower", "AudioSource,WorldTower", "WorldTower" },
             { "Battle", "WorldSys.World", "World" },
         };
 
@@ -186,7 +186,8 @@ namespace Start
                     continue;
                 Component c = Array.Find(go.GetComponents<Component>(), tButton.IsInstanceOfType);
                 if (c && ((Behaviour)c).enabled && (string)Get(c, "key") == key
-                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds)))
+                    && (cmds.Length == 0 || string.Join(",", (string[])Get(c, "cmds") ?? new string[0]) == string.Join(",", cmds))
+                    && (vals.Length == 0 || string.Join(",", (float[])Get(c, "vals") ?? new float[0]) == string.Join(",", vals)))
                 {
                     button = c;
                     break;
@@ -253,6 +254,10 @@ namespace Start
                 return true;
             GameObject page = CurrentPage();
             if (page && page.name == "PopupWaiting")
+                return true;
+            // The growth animation runs until its answer has come and it has shown the result.
+            Object abilityUp = GetStatic(GameType("Info"), "frmWaitAbtUp") as Object;
+            if (abilityUp)
                 return true;
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
@@ -392,6 +397,7 @@ namespace Start
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
+            Set("GUIContainer", "ContainerSys.GUIContainer", "gui", GuiPrefabs());
         }
 
         // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
@@ -413,6 +419,7 @@ namespace Start
         {
             GameObject go = Make("UnitContainer", "ContainerSys.UnitContainer");
             List<string> names = Column("xls.Unit", "ResName");
+            names.AddRange(Column("xls.Costume", "ResourceID"));
             foreach (string name in Column("xls.Monster", "Resource"))
             {
                 if (!names.Contains(name))
@@ -455,6 +462,14 @@ namespace Start
             Make("UI Root", "GUIMgr");
             GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "ItemList")
+                SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
+            if (scene == "PVPList")
+            {
+                // The entrance shows first: the mode groups are shut until a mode is picked.
+                page.transform.FindChild("GrpPVP").gameObject.SetActive(false);
+                page.transform.FindChild("GrpTower").gameObject.SetActive(false);
+            }
 
             if (scene == "Login")
             {
@@ -491,14 +506,24 @@ namespace Start
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
-                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+                    Make(s_worlds[i, 2], s_worlds[i, 1].Split(','));
             }
+            // The home worlds' HUD of the unit nearest the camera.
+            if (scene == "Home" || scene == "VisitHome")
+                Make(panel + "/Introduce", "Introduce");
 
             Make("GUIPageMgr", "SceneSys.GUIPageMgr");
             Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
             Make("Dispatcher", "EventSys." + dispatcher);
             Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
         }
+
+        // The popups that play the growth animation on their own object (FrameWaitAbilityUp and its tween).
+        static readonly string[] s_abilityUpPopups =
+        {
+            "PopupUnitLevelup", "PopupUnitUpgrade", "PopupUnitEvolution", "PopupUnitOverlimit",
+            "PopupItemUpgrade", "PopupItemEvolution", "PopupItemOverlimit", "PopupDecompose",
+        };
 
         // One prefab per GUIPage class of the game, named after it; its inside is not written.
         static GameObject[] PagePrefabs()
@@ -515,11 +540,89 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                if (Array.IndexOf(s_abilityUpPopups, t.Name) >= 0)
+                {
+                    prefab.AddComponent(GameType("FrameWaitAbilityUp"));
+                    prefab.AddComponent(typeof(TweenPosition));
+                }
                 list.Add(prefab);
+            }
+            // The yes/no box's buttons close the box, then run the key they were given.
+            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO" })
+            {
+                GameObject box = list.Find(go => go.name == path.Split('/')[0]);
+                GameObject button = Player.CreatePrefab(path.Split('/')[1]);
+                button.transform.parent = box.transform;
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+                SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
+        // others are blank. A slot's button runs the slot's OnSelected (which sets its commands), then its key.
+        static GameObject[] GuiPrefabs()
+        {
+            GameObject units = GuiPrefab("UnitInvenList");
+            SetFields(units, "UnitInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            GameObject items = GuiPrefab("ItemInvenList");
+            SetFields(items, "ItemInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            PrefabButton(units, "BtnSort", "unit_change_sort");
+            PrefabButton(items, "BtnSort", "item_change_sort");
+            GameObject lineup = GuiPrefab("UnitLineup");
+            for (int i = 0; i < 9; i++)
+            {
+                GameObject slot = Player.CreatePrefab("Slot" + i);
+                slot.isPlaceholder = true;
+                slot.transform.parent = lineup.transform;
+                SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
+            }
+            GameObject product = GuiPrefab("ShopProduct");
+            product.AddComponent(typeof(BoxCollider));
+            product.AddComponent(GameType("UIButtonMessage"));
+            SetFields(product, "UIButtonMessage", "key", "shop_buy_product", "cmds", new string[1]);
+            return new GameObject[] { units, items, lineup, product,
+                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
+        }
+
+        static GameObject GuiPrefab(string name)
+        {
+            GameObject prefab = Player.CreatePrefab(name);
+            prefab.isPlaceholder = true;
+            Type t = GameType(name);
+            if (t != null)
+                prefab.AddComponent(t);
+            return prefab;
+        }
+
+        static void PrefabButton(GameObject prefab, string name, string key)
+        {
+            GameObject go = Player.CreatePrefab(name);
+            go.isPlaceholder = true;
+            go.transform.parent = prefab.transform;
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            Set(go, "UIButtonMessage", "key", key);
+        }
+
+        static GameObject SlotButton(GameObject go, string script, string key)
+        {
+            Component slot = go.GetComponent(GameType(script)) ?? go.AddComponent(GameType(script));
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            SetFields(go, "UIButtonMessage", "key", key, "cmds", new string[2], "onClickCall", new EventDelegate((MonoBehaviour)slot, "OnSelected"));
+            return go;
+        }
+
+        static void SetFields(GameObject go, string typeName, params object[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i += 2)
+                Set(go, typeName, (string)pairs[i], pairs[i + 1]);
         }
 
         // Scene building

@@ -1304,19 +1304,37 @@ namespace JNetSys
 			List<long> listConsumeUnitUID = new List<long>();
 			bool bMaterialAdvantage = false;
 			int nMaterialAdvantage = 0;
+			bool bFirstMaxLv = false;
+			int nCubic = 0;
 
-			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage);
+			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage)
+				.Get(ref bFirstMaxLv).Get(ref nCubic);
 
 			foreach (long nUnitUID in listConsumeUnitUID)
 				Info.UnitRemove(nUnitUID);
 
 			JUnitInfo jUnitInfo;
 			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nGainUnitUID, out jUnitInfo))
+			{
 				jUnitInfo.m_nUnitExp = nUnitExp;
+				jUnitInfo.m_bFirstMaxLv |= bFirstMaxLv;
+			}
 			GUIMgr.single.RefreshGold(nRetValue);
 
+			// The level-up animation shows the result; a first maximum level offers its cubic reward (msgbox_first_maxlv counts it from the cubic held).
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.first_maxlv = bFirstMaxLv;
+				Info.frmWaitAbtUp.first_maxlv_unitUID = nGainUnitUID;
+				Info.frmWaitAbtUp.first_maxlv_reward_cubic = nCubic;
+			}
+			else
+				Info.SetMoney(EMoneyType.eCubic, nCubic);
+
 			Info.m_listMatUnitUID.Clear();
-			SceneSys.JPage.obj.PageUnitLevelupRefresh();
+			if (!Info.frmWaitAbtUp)
+				SceneSys.JPage.obj.PageUnitLevelupRefresh();
 
 			return JError.eFRET_OK;
 		}
@@ -1338,6 +1356,7 @@ namespace JNetSys
 			Info.UnitEvolMat1 = -1L;
 			Info.UnitEvolMat2 = -1L;
 			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -1357,6 +1376,7 @@ namespace JNetSys
 			Info.UnitRemove(nConsumeUnitUID);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1382,6 +1402,7 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageUnitUpgradeRefresh();
 
 			return JError.eFRET_OK;
@@ -1447,7 +1468,7 @@ namespace JNetSys
 			Info.UnitRemove(nUnitUID);
 			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
-			Info.m_bReincarnationUnit = false;
+			Info.m_bReincarnationUnit = true;
 			SceneSys.JPage.obj.ClosePopup();
 			ShowWonUnitsAndItems();
 
@@ -1465,6 +1486,16 @@ namespace JNetSys
 				Info.puDecompose.CompleteDecompose(listUnitInfo);
 
 			return JError.eFRET_OK;
+		}
+
+		// The growth animation playing (FrameWaitAbilityUp) ends with the answer.
+		protected void SetAbilityUpResult(bool bSuccess)
+		{
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.success = bSuccess;
+			}
 		}
 
 		// Item
@@ -1516,8 +1547,8 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageItemUpgradeRefresh();
-			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR(bSuccess ? "UI0175" : "UI0176"));
 
 			return JError.eFRET_OK;
 		}
@@ -1535,6 +1566,7 @@ namespace JNetSys
 			RemoveItem(nConsumeItemUID);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1557,6 +1589,7 @@ namespace JNetSys
 			Info.ItemEvolMat1 = -1L;
 			Info.ItemEvolMat2 = -1L;
 			Info.ItemEvolResult = jItemInfo.m_nItemUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -1916,13 +1949,23 @@ namespace JNetSys
 			short sKill = 0;
 			short sPoint = 0;
 			short sPVPCompass = 0;
+			short sChangePoint = 0;
 
-			jEvt.Read().Get(ref sSeason).Get(ref byIsLastWin).Get(ref sDefeat).Get(ref sKill).Get(ref sPoint).Get(ref sPVPCompass);
+			jEvt.Read().Get(ref sSeason).Get(ref byIsLastWin).Get(ref sDefeat).Get(ref sKill).Get(ref sPoint).Get(ref sPVPCompass).Get(ref sChangePoint);
 
 			Info.sArenaPoint = sPoint;
+			Info.byArenaGrade = JData.PVP.GetPVPGrade(sPoint);
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 			if (Info.pgPVPList)
 				Info.pgPVPList.RefreshMyInfo();
+
+			// The record of the battles fought since the last look.
+			if (byIsLastWin != 0)
+			{
+				PopupPVPHistory pop = SceneSys.JPage.obj.OpenPopup("PopupPVPHistory") as PopupPVPHistory;
+				if (pop)
+					pop.SetData(sPoint, sKill, sDefeat, sChangePoint);
+			}
 
 			return JError.eFRET_OK;
 		}
@@ -1971,14 +2014,16 @@ namespace JNetSys
 			int nIsFirstWin = 0;
 			short sLastWin = 0;
 			short sPVPCompass = 0;
+			int nGold = 0;
+			short sPoint = 0;
 
-			jEvt.Read().Get(ref nRivalAccountUID).Get(ref nIsFirstWin).Get(ref sLastWin).Get(ref sPVPCompass);
+			jEvt.Read().Get(ref nRivalAccountUID).Get(ref nIsFirstWin).Get(ref sLastWin).Get(ref sPVPCompass).Get(ref nGold).Get(ref sPoint);
 
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 
 			PopupPVPResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVPResult") as PopupPVPResult;
 			if (pop)
-				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.sArenaPoint, sLastWin);
+				pop.SetInfo(nGold, sPoint, (short)(sPoint - Info.sArenaPoint));
 
 			return JError.eFRET_OK;
 		}
@@ -2074,7 +2119,7 @@ namespace JNetSys
 			jEvt.Read().Get(ref byMoneyType).Get(ref nLeftMoney).Get(ref byCompassType).Get(ref nNewCompassCount);
 
 			Info.SetMoney((EMoneyType)byMoneyType, nLeftMoney);
-			Info.SetMoney((EMoneyType)byCompassType, nNewCompassCount);
+			Info.SetMoney((EMoneyType)(byCompassType + 1), nNewCompassCount);	// 1 adventure, 2 boss, 3 DIM
 
 			return JError.eFRET_OK;
 		}
@@ -2436,9 +2481,11 @@ namespace JNetSys
 		protected JError OnTowerStart_ACK(JEvent jEvt)
 		{
 			short sFloor = 0;
-			jEvt.Read().Get(ref sFloor);
+			short sAdvCompass = 0;
+			jEvt.Read().Get(ref sFloor).Get(ref sAdvCompass);
 
 			Info.m_sCurTowerFloor = sFloor;
+			GUIMgr.single.RefreshKeyAdv(sAdvCompass);
 			Info.is_pvp = false;
 			Info.m_eCurDunType = EDunType.eDunTower;
 			StartBattle();
@@ -2455,6 +2502,7 @@ namespace JNetSys
 			List<JUnitInfo> listUnitInfo = new List<JUnitInfo>();
 			List<JItemInfo> listItemInfo = new List<JItemInfo>();
 			List<JRewardEvlStone> listRewardEvlStone = new List<JRewardEvlStone>();
+			short sPlayFloor = Info.m_sCurTowerFloor;
 
 			jEvt.Read().Get(ref bClear).Get(ref sFloor);
 			if (bClear)
@@ -2472,10 +2520,10 @@ namespace JNetSys
 			PopupTowerResult pop = SceneSys.JPage.obj.OpenPopup("PopupTowerResult") as PopupTowerResult;
 			if (pop)
 			{
-				pop.SetDunName(sFloor);
+				pop.SetDunName(sPlayFloor);
 				pop.SetSuccess(bClear);
 				if (bClear)
-					pop.SetRewardInfo(sFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
+					pop.SetRewardInfo(sPlayFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
 				pop.StartShow();
 			}
 
@@ -3180,6 +3228,12 @@ namespace JNetSys
 				return;
 
 			string strMsg = Strings.GetSTR(jEvt.m_eRetValue.ToString());
+			// A growth animation playing shows the error when it ends.
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.error = strMsg;
+				return;
+			}
 			switch (jEvt.m_eEventID)
 			{
 				case EEventID.eAccountLogin_ACK:
