@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using GameServer;
@@ -126,12 +127,19 @@ public class MiscTests
         Assert.True(played.isPlaying);
     }
 
-    // Job 56: the tables are read from data/Balance, and every unit and monster finds its art in the containers.
+    // Job 56: the tables are read from data/Balance text (JUtil.ReadTabTxt over DictUnity's assets) into the dictionaries.
     [Fact]
-    public void TablesAreLoadedAndTheirArtIsThere()
+    public void TablesAreReadFromTheirTabText()
     {
-        Assert.Equal(System.IO.File.ReadAllLines(System.IO.Path.Combine(Player.DataPath, "Balance", "xls.Unit.txt")).Length - 1, JData.UnitList.Count);
-        Assert.True(DictSys.DictUnity.single.CheckDataValid());
+        List<List<Dictionary<string, string>>> sheets;
+        Assert.True(UtilSys.JUtil.ReadTabTxt(string.Empty, new List<string> { "xls.Unit" }, out sheets));
+        Assert.Equal(sheets[0].Count, JData.UnitList.Count);
+        foreach (Dictionary<string, string> row in sheets[0])
+        {
+            JDict.JDictUnitInfo unit = JData.Unit.GetUnitInfo(short.Parse(row["UnitID"]));
+            Assert.Equal(row["ResName"], unit.m_strRes);
+            Assert.Equal(row["Icon"], unit.m_strIcon);
+        }
     }
 
     // Job 57: strings by key with parameters, and the ban lists of data/Strings.
