@@ -17,6 +17,7 @@ namespace Start
     public static class Game
     {
         public const string FirstScene = "Launcher";
+        public const string RobotScene = "Robot";
         public const string PatchUrlVariable = "FEIRA_PATCH_URL";
         public const string DefaultPatchUrl = "http://127.0.0.1:9996/Feira/";
         const string RedirectVariable = "UNITY_WWW_REDIRECT";
@@ -91,9 +92,9 @@ namespace Start
             Register("DataDict", BuildDataDict);
             Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
             Register("DataEffect", BuildDataEffect);
-            Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
+            Register("DataUITex", BuildDataUITex);
             Register("DataUnit", BuildDataUnit);
-            Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
+            Register("DataSound", BuildDataSound);
             Register("DataEvent", BuildDataEvent);
             for (int i = 0; i < s_pageScenes.GetLength(0); i++)
             {
@@ -105,6 +106,19 @@ namespace Start
 
             Application.LoadLevel(FirstScene);
             Settle();
+        }
+
+        // The stress test instead of the game: the scene of the robots (RobotMgr), which reads
+        // setting/setting.txt from the working directory, so the data folder becomes it.
+        // The robots play as the frames run. dataDir null: the `data` folder found from here.
+        public static void LoadRobots(string dataDir)
+        {
+            if (dataDir != null)
+                Player.DataPath = dataDir;
+            Register(RobotScene, BuildRobot);
+            Directory.SetCurrentDirectory(Player.DataPath);
+            Application.LoadLevel(RobotScene);
+            Player.Step();
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
@@ -341,6 +355,56 @@ namespace Start
                     clips.Add(new AudioClip { name = name });
             }
             Set(go, "ContainerSys.MusicContainer", "music", clips.ToArray());
+        }
+
+        // Portraits and icons are art: a blank texture per icon the tables name, in its kind's list.
+        static void BuildDataUITex()
+        {
+            GameObject go = Make("UITexContainer", "ContainerSys.UITexContainer");
+            string[,] icons =
+            {
+                { "xls.Unit", "Icon", "texPortrait" }, { "xls.Monster", "Icon", "texMonster" },
+                { "xls.Skill", "SkillIcon", "texSkillIcon" }, { "xls.MonSkill", "SkillIcon", "texSkillIcon" },
+                { "xls.Item", "Icon", "texItemIcon" }, { "xls.Achieve", "IconName", "texAchieveIcon" }, { "xls.Guild", "Icon", "texGuild" },
+            };
+            Dictionary<string, List<Texture>> lists = new Dictionary<string, List<Texture>>();
+            HashSet<string> done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < icons.GetLength(0); i++)
+            {
+                if (!lists.ContainsKey(icons[i, 2]))
+                    lists[icons[i, 2]] = new List<Texture>();
+                foreach (string name in Column(icons[i, 0], icons[i, 1]))
+                {
+                    if (name != "-1" && done.Add(name))
+                        lists[icons[i, 2]].Add(new Texture2D(1, 1) { name = name });
+                }
+            }
+            foreach (KeyValuePair<string, List<Texture>> list in lists)
+                Set(go, "ContainerSys.UITexContainer", list.Key, list.Value.ToArray());
+        }
+
+        // Sounds are art: a blank clip per sound the code plays by name (the UI's, and each bone type's die and victory cries).
+        static void BuildDataSound()
+        {
+            GameObject go = Make("SoundContainer", "ContainerSys.SoundContainer");
+            List<AudioClip> ui = new List<AudioClip>();
+            foreach (string name in new string[] { "equip", "dequip", "countup", "lightfadein", "addkey", "skillbuff", "skillactive", "windsunder", "wind", "upgrade", "typing", "targetchanged", "shotsoft", "clickbutton", "addhelper", "addgold", "addcubic" })
+                ui.Add(new AudioClip { name = name });
+            List<AudioClip> voice = new List<AudioClip>();
+            foreach (string bone in Column("xls.Unit", "BoneType"))
+            {
+                foreach (string cry in new string[] { "_die", "_victory0", "_victory1", "_victory2" })
+                    voice.Add(new AudioClip { name = bone + cry });
+            }
+            Set(go, "ContainerSys.SoundContainer", "audioUI", ui.ToArray());
+            Set(go, "ContainerSys.SoundContainer", "audioVoice", voice.ToArray());
+        }
+
+        // The stress test: the robots, with the tables their requests read.
+        static void BuildRobot()
+        {
+            BuildDataDict();
+            Make("RobotMgr", "RobotMgr");
         }
 
         // The tables (data/Balance) and the strings (data/Strings).
@@ -873,8 +937,21 @@ namespace Start
     public static class Program
     {
         // Arguments: taps (see Game.Tap). Prints the log as it goes, then the screen.
+        // Or "--robots [seconds]": the stress-test robots of data/setting/setting.txt play against the
+        // server for that many seconds of game time (default: until stopped).
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "--robots")
+            {
+                float seconds = args.Length > 1 ? float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture) : float.MaxValue;
+                Game.LoadRobots(null);
+                while (Time.time < seconds && !Player.quitRequested)
+                {
+                    Player.Step();
+                    Thread.Sleep(2);
+                }
+                Environment.Exit(0);
+            }
             Game.Boot(null, null);
             foreach (string tap in args)
             {
