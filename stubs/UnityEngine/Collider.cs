@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.dll): colliders hold their shape; nothing is simulated.
+// Stand-in for the Unity engine (UnityEngine.dll): colliders hold their shape; nothing is simulated,
+// rays hit the world bounds of box and sphere colliders (Physics).
 namespace UnityEngine
 {
     public class Collider : Component
@@ -11,11 +12,9 @@ namespace UnityEngine
             get { return new Bounds(transform.position, Vector3.zero); }
         }
 
-        // Physics is not simulated: a ray never hits.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
         {
-            hitInfo = new RaycastHit();
-            return false;
+            return Physics.HitBounds(this, ray, distance, out hitInfo);
         }
     }
 
@@ -46,5 +45,16 @@ namespace UnityEngine
     {
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
+
+        // World-space box around the sphere, its radius scaled by the largest scale axis.
+        public override Bounds bounds
+        {
+            get
+            {
+                Vector3 s = transform.lossyScale;
+                float r = radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+                return new Bounds(transform.TransformPoint(center), Vector3.one * (r * 2f));
+            }
+        }
     }
 }

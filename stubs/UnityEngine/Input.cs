@@ -1,4 +1,7 @@
-// Stand-in for the Unity engine (UnityEngine.dll): keyboard, mouse and touch input. Headless: nothing is ever pressed.
+// Stand-in for the Unity engine (UnityEngine.dll): keyboard, mouse and touch input. Headless: only what the host
+// presses through Player (PressKey, HoldKey, PressMouse, HoldMouse) is down, frame by frame.
+using System.Collections.Generic;
+
 namespace UnityEngine
 {
     public enum KeyCode
@@ -35,36 +38,74 @@ namespace UnityEngine
 
     public sealed class Input
     {
+        // Held by the host until released, and pressed by the host for the next frame only.
+        internal static readonly HashSet<KeyCode> s_keysHeld = new HashSet<KeyCode>();
+        internal static readonly HashSet<KeyCode> s_keysPressed = new HashSet<KeyCode>();
+        internal static readonly HashSet<int> s_mouseHeld = new HashSet<int>();
+        internal static readonly HashSet<int> s_mousePressed = new HashSet<int>();
+
+        // Down during this frame, and during the frame before.
+        static HashSet<KeyCode> s_keysNow = new HashSet<KeyCode>();
+        static HashSet<KeyCode> s_keysBefore = new HashSet<KeyCode>();
+        static HashSet<int> s_mouseNow = new HashSet<int>();
+        static HashSet<int> s_mouseBefore = new HashSet<int>();
+
         public static Vector3 mousePosition { get { return Player.MousePosition; } }
 
         public static bool GetKey(KeyCode key)
         {
-            return false;
+            return s_keysNow.Contains(key);
         }
 
         public static bool GetKeyDown(KeyCode key)
         {
-            return false;
+            return s_keysNow.Contains(key) && !s_keysBefore.Contains(key);
         }
 
         public static bool GetMouseButton(int button)
         {
-            return false;
+            return s_mouseNow.Contains(button);
         }
 
         public static bool GetMouseButtonDown(int button)
         {
-            return false;
+            return s_mouseNow.Contains(button) && !s_mouseBefore.Contains(button);
         }
 
         public static bool GetMouseButtonUp(int button)
         {
-            return false;
+            return !s_mouseNow.Contains(button) && s_mouseBefore.Contains(button);
         }
 
         public static float GetAxis(string axisName)
         {
             return 0f;
+        }
+
+        // At the start of a frame: what the host holds or pressed is down for this frame.
+        internal static void NextFrame()
+        {
+            s_keysBefore = s_keysNow;
+            s_keysNow = new HashSet<KeyCode>(s_keysHeld);
+            s_keysNow.UnionWith(s_keysPressed);
+            s_keysPressed.Clear();
+
+            s_mouseBefore = s_mouseNow;
+            s_mouseNow = new HashSet<int>(s_mouseHeld);
+            s_mouseNow.UnionWith(s_mousePressed);
+            s_mousePressed.Clear();
+        }
+
+        internal static void Reset()
+        {
+            s_keysHeld.Clear();
+            s_keysPressed.Clear();
+            s_mouseHeld.Clear();
+            s_mousePressed.Clear();
+            s_keysNow = new HashSet<KeyCode>();
+            s_keysBefore = new HashSet<KeyCode>();
+            s_mouseNow = new HashSet<int>();
+            s_mouseBefore = new HashSet<int>();
         }
     }
 }

@@ -27,8 +27,43 @@ namespace UnityEngine
 
         public static bool quitRequested { get; private set; }
 
-        // Where the host's pointer is, in screen pixels (Input.mousePosition); nothing is pressed.
+        // Where the host's pointer is, in screen pixels (Input.mousePosition).
         public static Vector3 MousePosition;
+
+        // The collider's object under the pointer (OnMouseEnter/Over/Exit).
+        static GameObject s_mouseOver;
+
+        // Input: a key or mouse button pressed is down for the next frame and up the frame after;
+        // one held stays down from the next frame until released.
+        public static void PressKey(KeyCode key)
+        {
+            Input.s_keysPressed.Add(key);
+        }
+
+        public static void HoldKey(KeyCode key)
+        {
+            Input.s_keysHeld.Add(key);
+        }
+
+        public static void ReleaseKey(KeyCode key)
+        {
+            Input.s_keysHeld.Remove(key);
+        }
+
+        public static void PressMouse(int button)
+        {
+            Input.s_mousePressed.Add(button);
+        }
+
+        public static void HoldMouse(int button)
+        {
+            Input.s_mouseHeld.Add(button);
+        }
+
+        public static void ReleaseMouse(int button)
+        {
+            Input.s_mouseHeld.Remove(button);
+        }
 
         // Root of the game's data; Resources.Load reads DataPath/Resources. Default: the
         // first `data` folder found walking up from the current directory.
@@ -108,6 +143,7 @@ namespace UnityEngine
         {
             Time.Advance(FrameTime);
             LoadPendingScenes();
+            Input.NextFrame();
 
             bool started;
             do
@@ -125,6 +161,7 @@ namespace UnityEngine
                 }
             } while (started);
 
+            SendMouseEvents();
             CallAll("Update");
             Coroutine.ResumeAll(false);
             CallAll("LateUpdate");
@@ -156,6 +193,50 @@ namespace UnityEngine
             }
         }
 
+        // The pointer's ray through each camera, the nearest first: the first collider hit is under the mouse.
+        // Nothing is cast while no script listens (the usual case: the game's own pages do not).
+        static void SendMouseEvents()
+        {
+            if (!s_mouseOver && !s_behaviours.Exists(mb => mb.m_live && ListensToMouse(mb.GetType())))
+                return;
+            GameObject over = null;
+            Camera[] cameras = Camera.allCameras;
+            for (int i = cameras.Length - 1; i >= 0 && over == null; i--)
+            {
+                Camera cam = cameras[i];
+                if (!cam.pixelRect.Contains(MousePosition))
+                    continue;
+                RaycastHit hit;
+                if (Physics.Raycast(cam.ScreenPointToRay(MousePosition), out hit, cam.farClipPlane, cam.cullingMask & Physics.DefaultRaycastLayers))
+                    over = hit.collider.gameObject;
+            }
+            if (over != s_mouseOver)
+            {
+                if (s_mouseOver)
+                    SendToObject(s_mouseOver, "OnMouseExit");
+                s_mouseOver = over;
+                if (over)
+                    SendToObject(over, "OnMouseEnter");
+            }
+            if (over)
+                SendToObject(over, "OnMouseOver");
+        }
+
+        static bool ListensToMouse(Type type)
+        {
+            return Messages.Find(type, "OnMouseOver") != null || Messages.Find(type, "OnMouseEnter") != null || Messages.Find(type, "OnMouseExit") != null;
+        }
+
+        static void SendToObject(GameObject go, string message)
+        {
+            foreach (Component c in go.m_components.ToArray())
+            {
+                MonoBehaviour mb = c as MonoBehaviour;
+                if ((object)mb != null && mb.m_live && !mb.m_destroyed && Messages.Find(mb.GetType(), message) != null)
+                    Messages.Call(mb, message);
+            }
+        }
+
         // Forgets every object, scene, pending load, time and setting: a fresh player.
         public static void Reset()
         {
@@ -182,6 +263,8 @@ namespace UnityEngine
             PlayerPrefs.Unload();
             quitRequested = false;
             MousePosition = Vector3.zero;
+            s_mouseOver = null;
+            Input.Reset();
             s_dataPath = null;
             s_persistentDataPath = null;
         }
