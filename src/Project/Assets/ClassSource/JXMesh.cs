@@ -130,6 +130,12 @@ public class JXMesh : MonoBehaviour
 	void LateUpdate()
 	{
 		if(!initialized) return;
+		if(edit_mode)
+		{
+			_update_camera();
+			_update_edit();
+			_update_multiline();
+		}
 		_update_physic();
 	}
 	void _update_edit()
