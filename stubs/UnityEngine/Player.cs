@@ -222,9 +222,17 @@ namespace UnityEngine
                 SendToObject(over, "OnMouseOver");
         }
 
+        static readonly Dictionary<Type, bool> s_mouseListeners = new Dictionary<Type, bool>();
+
         static bool ListensToMouse(Type type)
         {
-            return Messages.Find(type, "OnMouseOver") != null || Messages.Find(type, "OnMouseEnter") != null || Messages.Find(type, "OnMouseExit") != null;
+            bool listens;
+            if (!s_mouseListeners.TryGetValue(type, out listens))
+            {
+                listens = Messages.Find(type, "OnMouseOver") != null || Messages.Find(type, "OnMouseEnter") != null || Messages.Find(type, "OnMouseExit") != null;
+                s_mouseListeners[type] = listens;
+            }
+            return listens;
         }
 
         static void SendToObject(GameObject go, string message)
