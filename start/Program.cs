@@ -85,12 +85,14 @@ namespace Start
             Register(FirstScene, BuildLauncher);
             Register("DataMusic", BuildDataMusic);
             Register("DataDict", BuildDataDict);
-            Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
+            Register("DataAnimation", BuildDataAnimation);
             Register("DataEffect", BuildDataEffect);
             Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
             Register("DataUnit", BuildDataUnit);
             Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
             Register("DataEvent", BuildDataEvent);
+            foreach (string back in new string[] { "DataBackR", "DataBackB", "DataBackG", "DataBackW", "DataBackD", "DataBackN" })
+                Register(back, () => Make("Background", "WorldSys.Background"));
             for (int i = 0; i < s_pageScenes.GetLength(0); i++)
             {
                 int row = i;
@@ -362,6 +364,46 @@ namespace Start
             }).ToArray());
         }
 
+        // Animation clips are art: a blank clip of AnimationLength seconds per animation the tables name
+        // (units: their initial + the motions UnitBuilder/UnitBattle play, the normal attack; monsters:
+        // their initial + _normal/_pain; skills: their animation), so that motions end and their events run.
+        const float AnimationLength = 1f;
+
+        static void BuildDataAnimation()
+        {
+            GameObject go = Make("AniContainer", "ContainerSys.AniContainer");
+            List<string> names = new List<string>();
+            foreach (string init in Column("xls.Unit", "ResInitial"))
+            {
+                foreach (string motion in new string[] { "normal", "stand", "victory", "idle", "sick", "stop", "pain", "run" })
+                    names.Add(init + motion);
+            }
+            names.AddRange(Column("xls.Unit", "NorAtkAni"));
+            foreach (string init in Column("xls.Monster", "ResInitial"))
+            {
+                names.Add(init.ToLower() + "_normal");
+                names.Add(init.ToLower() + "_pain");
+            }
+            names.AddRange(Column("xls.Skill", "Animation"));
+            // The class's list by the name's initial (ft_, hn_...), the rest in the monsters' list.
+            string[,] lists = { { "gn_", "aniGuardian" }, { "ft_", "aniFighter" }, { "hn_", "aniHunter" }, { "mg_", "aniMagician" }, { "pr_", "aniPriest" }, { "", "aniMonster" }, { "-", "aniOpening" } };
+            List<string> done = new List<string>();
+            for (int i = 0; i < lists.GetLength(0); i++)
+            {
+                List<AnimationClip> clips = new List<AnimationClip>();
+                foreach (string name in names)
+                {
+                    string lower = name.ToLower();
+                    if (lower.StartsWith(lists[i, 0]) && !done.Contains(lower))
+                    {
+                        done.Add(lower);
+                        clips.Add(new AnimationClip { name = lower, length = AnimationLength });
+                    }
+                }
+                Set(go, "ContainerSys.AniContainer", lists[i, 1], clips.ToArray());
+            }
+        }
+
         // Animation events: data/Resources/Event/*.xml.
         static void BuildDataEvent()
         {
@@ -424,16 +466,29 @@ namespace Start
                 }
             }
 
+            Make("GUIPageMgr", "SceneSys.GUIPageMgr");
+            Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
+            Make("Dispatcher", "EventSys." + dispatcher);
+            Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
+
+            // The 3D world after the page manager and dispatcher: it opens popups over the default page.
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
                     Make(s_worlds[i, 2], s_worlds[i, 1]);
             }
 
-            Make("GUIPageMgr", "SceneSys.GUIPageMgr");
-            Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
-            Make("Dispatcher", "EventSys." + dispatcher);
-            Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
+            if (scene == "Battle")
+            {
+                // The battle world's prefabs (link effect and shadow under each unit), dissolve textures per attribute, shaders.
+                GameObject world = Make("World");
+                Set(world, "WorldSys.World", "prefab_link_effect", Player.CreatePrefab("LinkEffect"));
+                Set(world, "WorldSys.World", "prefab_link_shaodw", Player.CreatePrefab("LinkShadow"));
+                Set(world, "WorldSys.World", "tex_dissolve", Array.ConvertAll(new int[5], i => (Texture)new Texture2D(2, 2)));
+                Set(world, "WorldSys.World", "shd_dissolve", Shader.Find("Dissolve"));
+                Set(world, "WorldSys.World", "shd_alpha", Shader.Find("Alpha"));
+                Set(world, "WorldSys.World", "shd_solid", Shader.Find("Solid"));
+            }
         }
 
         // One prefab per GUIPage class of the game, named after it; its inside is not written.
@@ -453,6 +508,13 @@ namespace Start
                 prefab.AddComponent(t);
                 list.Add(prefab);
             }
+            // The loading tip page: a wait popup (PopupWaiting) with a random tip (PopupWaitingTips).
+            GameObject tips = Player.CreatePrefab("PopupWaitingTips");
+            tips.layer = 8;
+            tips.AddComponent(typeof(UIPanel));
+            tips.AddComponent(GameType("PopupWaiting"));
+            tips.AddComponent(GameType("PopupWaitingTips"));
+            list.Add(tips);
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

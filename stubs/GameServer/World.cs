@@ -243,7 +243,7 @@ namespace GameServer
             a.m_sFriendPoint = 100;
             a.m_sAuthCode = (short)Rand.Next(1, short.MaxValue);
             a.m_byDunProgressLv = 0;
-            a.m_sDunProgressID = 0;
+            a.m_sDunProgressID = 1;     // the first adventure dungeon is open
             a.m_byAttendDay = 1;
             a.m_bPushMsg = true;
             a.m_sTowerFloor = 1;

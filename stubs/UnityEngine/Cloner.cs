@@ -61,6 +61,7 @@ namespace UnityEngine
                 if (c is Transform || c.m_destroyed)
                     continue;
                 Component.s_attachTo = go;
+                Component.s_attachType = c.GetType();
                 Component copy;
                 try
                 {

@@ -8,11 +8,15 @@ namespace UnityEngine
     public class Component : Object
     {
         [ThreadStatic] internal static GameObject s_attachTo;
+        [ThreadStatic] internal static Type s_attachType;
         internal GameObject m_gameObject;
 
+        // Only the component being added gets the object: one made with `new` while it is built
+        // (e.g. in a field initializer) has none, as in the engine.
         public Component()
         {
-            m_gameObject = s_attachTo;
+            if (GetType() == s_attachType)
+                m_gameObject = s_attachTo;
         }
 
         public GameObject gameObject { get { return m_gameObject; } }

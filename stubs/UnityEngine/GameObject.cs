@@ -39,6 +39,7 @@ namespace UnityEngine
             this.name = name;
             m_inScene = inScene;
             Component.s_attachTo = this;
+            Component.s_attachType = typeof(Transform);
             m_transform = new Transform();
             Component.s_attachTo = null;
             m_components.Add(m_transform);
@@ -103,6 +104,7 @@ namespace UnityEngine
                 }
             }
             Component.s_attachTo = this;
+            Component.s_attachType = componentType;
             Component c;
             try
             {

@@ -31,9 +31,10 @@ namespace UnityEngine
             }
         }
 
+        // A component made with `new` (on no GameObject) has no engine side: it compares equal to null.
         internal static bool IsNull(Object o)
         {
-            return (object)o == null || o.m_destroyed;
+            return (object)o == null || o.m_destroyed || (o is Component c && (object)c.m_gameObject == null);
         }
 
         public static implicit operator bool(Object o)

@@ -60,7 +60,7 @@ public class GroupWeeklyList : MonoBehaviour
         m_uiDiffList[1] = Any.GetChild<UISprite>(m_uiDiffPanel.transform, "normal");
         m_uiDiffList[2] = Any.GetChild<UISprite>(m_uiDiffPanel.transform, "hard");
         m_uiDiffList[3] = Any.GetChild<UISprite>(m_uiDiffPanel.transform, "veryhard");
-        for (int i = 0; i < (int)JDict.EDunLv.eMAX; ++i)
+        for (int i = 0; i < (int)JDict.EDunLv.eDUN_MASTER; ++i)
         {
             m_lbDiffList[i] = Any.GetChild<UILabel>(m_uiDiffList[i].transform, "label");
         }
