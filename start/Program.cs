@@ -431,7 +431,8 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            GameObject page = Make(pagePanel + "/" + pageType, "UIPanel", pageType);
+            // The battle page is found by name (GUIMgr.GetPanelChild, top panel first).
+            GameObject page = Make((scene == "Battle" ? panel : pagePanel) + "/" + pageType, "UIPanel", pageType);
             page.layer = 8;
 
             if (scene == "Login")
@@ -481,7 +482,10 @@ namespace Start
             if (scene == "Battle")
             {
                 // The battle world's prefabs (link effect and shadow under each unit), dissolve textures per attribute, shaders.
+                // The units and the camera wait for the end of the loading (World._complete_load).
                 GameObject world = Make("World");
+                Make("World/Unit").SetActive(false);
+                Enable(Make("World/Camera", "Camera"), "Camera", false);
                 Set(world, "WorldSys.World", "prefab_link_effect", Player.CreatePrefab("LinkEffect"));
                 Set(world, "WorldSys.World", "prefab_link_shaodw", Player.CreatePrefab("LinkShadow"));
                 Set(world, "WorldSys.World", "tex_dissolve", Array.ConvertAll(new int[5], i => (Texture)new Texture2D(2, 2)));

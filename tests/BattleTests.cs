@@ -13,8 +13,11 @@ public class BattleTests
     {
         for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
         {
-            if (Start.Game.Screen().Contains(page))
+            string screen = Start.Game.Screen();
+            if (screen.Contains(page))
                 return true;
+            if (screen.Contains("PopupSceneGUITalk/"))
+                Start.Game.Tap("story_talk_click");
         }
         return false;
     }
