@@ -255,7 +255,7 @@ public class GroupWeeklyList : MonoBehaviour
 
         m_uiDiffPanel.gameObject.SetActive(true);
 
-        for (int i = 0; i < (int)JDict.EDunLv.eMAX; ++i)
+        for (int i = 0; i < (int)JDict.EDunLv.eDUN_MASTER; ++i)
         {
             if (i <= Info.jAccountInfo.m_byDunProgressLv)
             {
