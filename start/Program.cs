@@ -534,6 +534,13 @@ namespace Start
             tips.AddComponent(GameType("PopupWaiting"));
             tips.AddComponent(GameType("PopupWaitingTips"));
             list.Add(tips);
+            // The failed adventure's result: the result page with its failed flag set.
+            GameObject failed = Player.CreatePrefab("PopupPVEFailed");
+            failed.layer = 8;
+            failed.AddComponent(typeof(UIPanel));
+            failed.AddComponent(GameType("PopupPVEResult"));
+            SetFields(failed, "PopupPVEResult", "m_bFailed", true);
+            list.Add(failed);
             // The yes/no box's buttons close the box, then run the key they were given.
             foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO" })
             {
@@ -579,6 +586,15 @@ namespace Start
                 GameObject prefab = GuiPrefab(gui[0]);
                 prefab.AddComponent(GameType(gui[1]));
                 battle.Add(prefab);
+            }
+            // The char slot's two skill buttons (FrameCharSlot gives them the unit's skills).
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject skill = Player.CreatePrefab("Skill" + i);
+                skill.isPlaceholder = true;
+                skill.transform.parent = battle[2].transform;
+                foreach (string type in new string[] { "BoxCollider", "UIPlaySound", "UIButtonMessageAdv", "FrameSkill" })
+                    skill.AddComponent(GameType(type));
             }
             return battle.Concat(new GameObject[] { units, items, lineup, product,
                 SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),

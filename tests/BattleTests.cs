@@ -1,20 +1,24 @@
-using System;
 using System.Linq;
+using UnitSys;
+using WorldSys;
 using Xunit;
 
+// Battles as their buttons start them, run headless to their end by the game's own rules.
 [Collection("Game")]
 public class BattleTests
 {
     GameFixture game;
     public BattleTests(GameFixture fixture) { game = fixture; }
 
-    // Runs the frames until the page is open (a battle runs to its end), at most maxFrames.
-    static bool RunUntil(string page, int maxFrames = 30000)
+    JClass.JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
+
+    // Runs the frames (tapping through story talks) until the text is on the screen, at most maxFrames.
+    static bool RunUntil(string text, int maxFrames = 20000)
     {
         for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
         {
             string screen = Start.Game.Screen();
-            if (screen.Contains(page))
+            if (screen.Contains(text))
                 return true;
             if (screen.Contains("PopupSceneGUITalk/"))
                 Start.Game.Tap("story_talk_click");
@@ -22,27 +26,51 @@ public class BattleTests
         return false;
     }
 
+    static bool Won(string result)
+    {
+        return Start.Game.Screen().Contains(result + "/frameresulttitle/Sword/Msg: " + Strings.GetSTR("UI0079"));
+    }
+
     [Fact]
-    public void Explore()
+    public void AdventureRunsFromTheListToItsResultAndReward()
     {
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("popup_open:PopupPVEStart");
-        Console.WriteLine("DUN " + Info.m_sCurSelectedDunID + " " + Info.m_eCurSelectedDunDiff);
+        int nGold = Server.m_nGold;
+        short sCompass = Server.m_sAdvCompass;
+        short sDunID = Info.m_sCurSelectedDunID;
         Start.Game.Tap("pve_start");
-        Console.WriteLine(Start.Game.Screen());
-        var w = WorldSys.World.single;
-        var f = typeof(WorldSys.World);
-        System.Func<string, System.Collections.Generic.List<WorldSys.Action>> L = n => (System.Collections.Generic.List<WorldSys.Action>)f.GetField(n, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(w);
-        Console.WriteLine("RESULT " + RunUntil("PopupPVEResult") + " T " + UnityEngine.Time.timeSinceLevelLoad);
-        for (int k = 0; k < 0; k++)
-        {
-            UnityEngine.Player.Step();
-            if (Start.Game.Screen().Contains("PopupSceneGUITalk/")) Start.Game.Tap("story_talk_click");
-            if (k % 6 != 0 || UnityEngine.Time.timeSinceLevelLoad < 8) continue;
-            Console.WriteLine("T " + UnityEngine.Time.timeSinceLevelLoad + " " + w.state + " ts " + UnityEngine.Time.timeScale + " stop " + f.GetField("stopAction", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(w) + " split " + w.timeToSplit
-              + " nor " + string.Join(",", L("listActionNor").Select(x => x.unit.name + ":" + x.cat)) + " spc " + string.Join(",", L("listActionSpc").Select(x => x.unit.name + ":" + x.cat)) + " now " + string.Join(",", L("listActionNow").Select(x => x.unit.name + ":" + x.cat)));
-            foreach (var u in w.GetComponentsInChildren<UnitSys.UnitBattle>(false)) Console.WriteLine("  " + u.name + " " + u.state + " ani " + u.catAni + " play " + u.animation.isPlaying + " evt " + (u.nowEvent != null) + " hp " + (float)u.hp + " sk " + string.Join(",", u.stateSkill.Select(x => x.charged + (x.reserved ? "r" : "") + (x.started ? "s" : ""))));
-        }
-        Console.WriteLine(Start.Game.Screen());
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        Assert.True(RunUntil("/frameresulttitle/Sword/Msg: "));
+        bool bWon = !Start.Game.Screen().Contains("PopupPVEFailed");
+        Assert.Equal(sCompass - 1, Server.m_sAdvCompass);
+        Assert.Equal(Server.m_sAdvCompass, Info.jAccountInfo.m_sAdvCompass);
+        Assert.Equal(bWon ? nGold + 500 : nGold, Server.m_nGold);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+        Assert.True(!bWon || Info.jAccountInfo.m_sDunProgressID > sDunID);
+
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void SkillButtonUsesAChargedSkill()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        Start.Game.Tap("pve_start");
+        // The first unit's first skill charges during the battle; its button shows the charge.
+        Assert.True(RunUntil("BtnSkill1/LabelChargeLv: 1"));
+        UnitBattle unit = World.single.listFriendly.First(u => u.uid == 0);
+        StateSkill ss = unit.stateSkill[1];
+        Assert.False(ss.reserved || ss.started);
+
+        Start.Game.Tap("use_skill:0,1");
+        Assert.True(ss.reserved || ss.started || ss.charged == 0);
+        Assert.True(RunUntil("txDamageLabel: "));
+
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
     }
 }

@@ -1144,21 +1144,28 @@ namespace JNetSys
 			byte byDropCount = 0;
 			bool bFever = false;
 			short sAdvCompass = 0;
+			int nGold = Info.jAccountInfo.m_nGold;
+			int nExp = Info.jAccountInfo.m_nExp;
 
 			jEvt.Read().Get(ref bClear).Get(ref sDungeonID);
 			if (bClear)
 			{
+				// then the account's gold, exp and adventure progress after the reward
 				jEvt.Read().Get(ref nWorldLevelUp).Get(ref nPlayerLevelUp)
-					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo);
+					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo)
+					.Get(ref nGold).Get(ref nExp).Get(ref Info.jAccountInfo.m_sDunProgressID).Get(ref Info.jAccountInfo.m_byDunProgressLv);
 
 				AddUnits(listUnitInfo, false);
 				AddItems(listItemInfo, false);
 				Info.SetMoney(EMoneyType.eAdvCompass, sAdvCompass);
 			}
 
-			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVEResult") as PopupPVEResult;
+			// a failed adventure has its own result page (PopupPVEResult with m_bFailed)
+			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup(bClear ? "PopupPVEResult" : "PopupPVEFailed") as PopupPVEResult;
 			if (pop)
-				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.jAccountInfo.m_nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+				pop.SetInfo(nGold, nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+			Info.jAccountInfo.m_nGold = nGold;
+			Info.jAccountInfo.m_nExp = nExp;
 
 			return JError.eFRET_OK;
 		}
