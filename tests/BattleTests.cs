@@ -73,4 +73,40 @@ public class BattleTests
         Start.Game.Tap("dungeon_back_home");
         Assert.Contains("== scene: Home", Start.Game.Screen());
     }
+
+    [Fact]
+    public void SummonedBossIsFoughtRankedAndRewarded()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:boss");
+        Start.Game.Tap("boss_summon");
+        long nBossUID = Info.m_dicBossList.Keys.Max();
+        GameServer.Boss boss = game.server.World.Bosses[nBossUID];
+        short sCompass = Server.m_sBossCompass;
+        Start.Game.Tap("boss_ready:" + nBossUID);
+        Start.Game.Tap("boss_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        // The fight reports the damage as it goes and at its end; the result shows the ranking.
+        Assert.True(RunUntil("PopupBossResult/frameresulttitle/Sword/Msg: "));
+        Assert.Equal(sCompass - 1, Server.m_sBossCompass);
+        Assert.True(boss.Info.m_fBossDamage > 0);
+        Assert.Contains("rankuser_1/nick: " + GameFixture.Nick, Start.Game.Screen());
+        Assert.Equal((byte)JClass.EBossState.eBOSS_FINISH, boss.Info.m_byState);
+        Assert.Contains("Msg: " + Strings.GetSTR("UI0079"), Start.Game.Screen());
+
+        Start.Game.Tap("dungeon_back_home");
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:boss");
+        Start.Game.Tap("boss_record_list:" + nBossUID);
+        Assert.Contains("PopupBossRecord", Start.Game.Screen());
+        Start.Game.Tap("popup_close");
+        // The killed boss's reward: the server's drops reach the account.
+        int nStones = Server.m_dictEvlStone.Values.Sum(v => v);
+        Start.Game.Tap("boss_reward:" + nBossUID);
+        Assert.DoesNotContain(nBossUID, game.server.World.FindByMail(GameFixture.Mail).BossRewards);
+        Assert.False(Info.m_dicBossList.ContainsKey(nBossUID));
+        Assert.True(Server.m_dictEvlStone.Values.Sum(v => v) > nStones);
+        Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+    }
 }

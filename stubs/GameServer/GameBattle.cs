@@ -238,6 +238,7 @@ namespace GameServer
             b.Info.m_sMonsterID = w.Tables.BossIDs[w.Rand.Next(w.Tables.BossIDs.Count)];
             b.Info.m_strCreatorNick = c.A.m_strNick;
             b.Info.m_byBossLv = 1;
+            w.Tables.BossHP.TryGetValue(b.Info.m_sMonsterID, out b.MaxHP);
             b.Info.m_byState = (byte)EBossState.eBOSS_PLAY;
             b.End = DateTime.Now.AddMinutes(BossMinutes);
             RefreshBoss(b);
@@ -261,7 +262,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: boss UID, damage, play result, cookie. Answer: ranking, killed, this account on top.
+        // Fields: boss UID, this account's total damage, play result, cookie. Answer: ranking, killed, this account on top.
         JError BossDamageUpdate(Ctx c)
         {
             Boss b = FindBoss(c.L());
@@ -273,8 +274,9 @@ namespace GameServer
                 JBossDamageInfo d;
                 if (!b.Damage.TryGetValue(c.A.m_nAccountUID, out d))
                     b.Damage[c.A.m_nAccountUID] = d = new JBossDamageInfo { m_nAccountUID = c.A.m_nAccountUID, m_strNick = c.A.m_strNick };
-                d.m_fDamage += fDamage;
-                b.Info.m_fBossDamage += fDamage;
+                // the client reports its running total
+                b.Info.m_fBossDamage += Math.Max(0f, fDamage - d.m_fDamage);
+                d.m_fDamage = Math.Max(d.m_fDamage, fDamage);
                 if (b.Info.m_fBossDamage >= b.MaxHP)
                 {
                     b.Info.m_byState = (byte)EBossState.eBOSS_FINISH;

@@ -34,6 +34,7 @@ namespace GameServer
         public Dictionary<string, Row> Shop = new Dictionary<string, Row>();
         public List<Row> Achieves = new List<Row>();
         public List<short> BossIDs = new List<short>();
+        public Dictionary<short, float> BossHP = new Dictionary<short, float>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
         public List<short> WorldBossIDs = new List<short>();
@@ -51,7 +52,11 @@ namespace GameServer
                     Shop[r["ProductID"]] = r;
             }
             Achieves = Read(strDir, "xls.Achieve").Where(r => r.Int("AchieveID", -1) >= 0).ToList();
-            BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
+            // The bosses a summon picks from: the monsters of level 1 (Monster_0..Monster_4), with their HP at that level.
+            Row rowBoss = Read(strDir, "xls.Boss").FirstOrDefault(r => r.Int("BossLv", 0) == 1) ?? new Row();
+            BossIDs = Enumerable.Range(0, 5).Select(i => (short)rowBoss.Int("Monster_" + i, -1)).Where(id => id > 0).ToList();
+            foreach (Row r in Read(strDir, "xls.Monster"))
+                BossHP[(short)r.Int("MonsterID", -1)] = r.Int("HP", 0) * rowBoss.Float("HPRate_0", 1f);
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();

@@ -1760,9 +1760,8 @@ namespace JNetSys
 			}
 			if (jMine != null)
 				Info.m_fCurSelectedBossMyTotalDmg = jMine.m_fDamage;
-			JBossListInfo jBoss = Info.GetBossInList(nBossUID);
-			if (jBoss != null)
-				Info.m_sCurSelectedBossDunID = (short)jBoss.m_sMonsterID;
+			// the boss fight's dungeon (its boss pattern and scene); the boss itself is the listed one
+			Info.m_sCurSelectedBossDunID = JData.Dungeon.GetDunID(EDunType.eDunBoss);
 			Info.is_pvp = false;
 			Info.m_eCurDunType = EDunType.eDunBoss;
 			StartBattle();
@@ -1782,12 +1781,12 @@ namespace JNetSys
 				jBoss.m_byState = (byte)(bTop ? 1 : 2);
 
 			if (Info.puBossResult)
-				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0079" : "UI0396"));
 			else if (m_bBossFinishSent || bDead)
 			{
 				PopupBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupBossResult") as PopupBossResult;
 				if (pop)
-					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0079" : "UI0396"));
 			}
 
 			return JError.eFRET_OK;
