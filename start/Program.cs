@@ -18,6 +18,7 @@ namespace Start
     public static class Game
     {
         public const string FirstScene = "Launcher";
+        public const string RobotScene = "Robot";
         public const string PatchUrlVariable = "FEIRA_PATCH_URL";
         public const string DefaultPatchUrl = "http://127.0.0.1:9996/Feira/";
         const string RedirectVariable = "UNITY_WWW_REDIRECT";
@@ -60,6 +61,10 @@ namespace Start
             { "Gold", "UIGold", "FrameUpperMenuLabel" },
             { "Cubic", "UICubic", "FrameUpperMenuLabel" },
             { "FriendPoint", "UIFPoint", "FrameUpperMenuLabel" },
+            { "KeyAdv", "UIKeyAdv", "FrameUpperMenuKey" },
+            { "KeyBoss", "UIKeyBoss", "FrameUpperMenuKey" },
+            { "KeyPVP", "UIKeyPVP", "FrameUpperMenuKey" },
+            { "KeyDim", "UIKeyDim", "FrameUpperMenuKey" },
         };
 
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
@@ -88,9 +93,9 @@ namespace Start
             Register("DataDict", BuildDataDict);
             Register("DataAnimation", BuildDataAnimation);
             Register("DataEffect", BuildDataEffect);
-            Register("DataUITex", () => Make("UITexContainer", "ContainerSys.UITexContainer"));
+            Register("DataUITex", BuildDataUITex);
             Register("DataUnit", BuildDataUnit);
-            Register("DataSound", () => Make("SoundContainer", "ContainerSys.SoundContainer"));
+            Register("DataSound", BuildDataSound);
             Register("DataEvent", BuildDataEvent);
             foreach (string back in new string[] { "DataBackR", "DataBackB", "DataBackG", "DataBackW", "DataBackD", "DataBackN" })
                 Register(back, () => Make("Background", "WorldSys.Background"));
@@ -100,12 +105,28 @@ namespace Start
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
 
+            ProvideFramePrefabs();
+
             Application.LoadLevel(FirstScene);
             Settle();
         }
 
+        // The stress test instead of the game: the scene of the robots (RobotMgr), which reads
+        // setting/setting.txt from the working directory, so the data folder becomes it.
+        // The robots play as the frames run. dataDir null: the `data` folder found from here.
+        public static void LoadRobots(string dataDir)
+        {
+            if (dataDir != null)
+                Player.DataPath = dataDir;
+            Register(RobotScene, BuildRobot);
+            Directory.SetCurrentDirectory(Player.DataPath);
+            Application.LoadLevel(RobotScene);
+            Player.Step();
+        }
+
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
-        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input).
+        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input);
+        // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
@@ -193,9 +214,14 @@ namespace Start
             Debug.Log("Tap " + key + (cmds.Length > 0 ? " " + string.Join(",", cmds) : "") + " on " + PathOf(button.transform));
             if (made || Get(button, "evtKey") == null)
                 tButton.GetMethod("SetEventKey").Invoke(button, new object[] { key, cmds, vals });
-            tButton.GetMethod("OnClick").Invoke(button, null);
+            // A click reaches every script of the button's object (a toggle flips, the button runs its key).
             if (made)
+            {
+                tButton.GetMethod("OnClick").Invoke(button, null);
                 Object.DestroyImmediate(made);
+            }
+            else
+                button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
         static void TypeText(string name, string text)
@@ -206,12 +232,13 @@ namespace Start
             {
                 if (!go || !go.activeInHierarchy)
                     continue;
+                // An input that the prefab holds but no code has asked for yet is a placeholder.
                 UIInput input = Array.Find(go.GetComponents<UIInput>(), i => true);
                 string path = PathOf(go.transform);
-                if (input && (path == name || path.EndsWith("/" + name)))
+                if ((input || go.isPlaceholder) && (path == name || path.EndsWith("/" + name)))
                 {
                     if (!found || (page && IsBelow(go.transform, page.transform)))
-                        found = input;
+                        found = go.GetComponent<UIInput>();
                 }
             }
             if (!found)
@@ -219,8 +246,12 @@ namespace Start
                 Debug.LogError("Tap: no active input '" + name + "'");
                 return;
             }
-            Debug.Log("Type '" + text + "' into " + PathOf(found.transform));
+            bool submit = text.EndsWith("\n");
+            text = text.TrimEnd('\n');
+            Debug.Log("Type '" + text + "'" + (submit ? " and Enter" : "") + " into " + PathOf(found.transform));
             found.value = text;
+            if (submit)
+                found.gameObject.SendMessageUpwards("OnSubmit", SendMessageOptions.DontRequireReceiver);
         }
 
         // Settling
@@ -238,11 +269,18 @@ namespace Start
                 Object helper = FindScript("BundleHelper");
                 return helper && !(bool)Get(helper, "m_bAnyKeyToExit");
             }
+            // Locked buttons (the opening, an ability-up show): a person waits.
+            if ((bool)GetStatic(GameType("Info"), "lockAllBtn"))
+                return true;
             Object loading = FindScript("LoadingState");
             if (loading && !(bool)Get(loading, "completed"))
                 return true;
             GameObject page = CurrentPage();
             if (page && page.name == "PopupWaiting")
+                return true;
+            // The growth animation runs until its answer has come and it has shown the result.
+            Object abilityUp = GetStatic(GameType("Info"), "frmWaitAbtUp") as Object;
+            if (abilityUp)
                 return true;
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
@@ -320,6 +358,56 @@ namespace Start
                     clips.Add(new AudioClip { name = name });
             }
             Set(go, "ContainerSys.MusicContainer", "music", clips.ToArray());
+        }
+
+        // Portraits and icons are art: a blank texture per icon the tables name, in its kind's list.
+        static void BuildDataUITex()
+        {
+            GameObject go = Make("UITexContainer", "ContainerSys.UITexContainer");
+            string[,] icons =
+            {
+                { "xls.Unit", "Icon", "texPortrait" }, { "xls.Monster", "Icon", "texMonster" },
+                { "xls.Skill", "SkillIcon", "texSkillIcon" }, { "xls.MonSkill", "SkillIcon", "texSkillIcon" },
+                { "xls.Item", "Icon", "texItemIcon" }, { "xls.Achieve", "IconName", "texAchieveIcon" }, { "xls.Guild", "Icon", "texGuild" },
+            };
+            Dictionary<string, List<Texture>> lists = new Dictionary<string, List<Texture>>();
+            HashSet<string> done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            for (int i = 0; i < icons.GetLength(0); i++)
+            {
+                if (!lists.ContainsKey(icons[i, 2]))
+                    lists[icons[i, 2]] = new List<Texture>();
+                foreach (string name in Column(icons[i, 0], icons[i, 1]))
+                {
+                    if (name != "-1" && done.Add(name))
+                        lists[icons[i, 2]].Add(new Texture2D(1, 1) { name = name });
+                }
+            }
+            foreach (KeyValuePair<string, List<Texture>> list in lists)
+                Set(go, "ContainerSys.UITexContainer", list.Key, list.Value.ToArray());
+        }
+
+        // Sounds are art: a blank clip per sound the code plays by name (the UI's, and each bone type's die and victory cries).
+        static void BuildDataSound()
+        {
+            GameObject go = Make("SoundContainer", "ContainerSys.SoundContainer");
+            List<AudioClip> ui = new List<AudioClip>();
+            foreach (string name in new string[] { "equip", "dequip", "countup", "lightfadein", "addkey", "skillbuff", "skillactive", "windsunder", "wind", "upgrade", "typing", "targetchanged", "shotsoft", "clickbutton", "addhelper", "addgold", "addcubic" })
+                ui.Add(new AudioClip { name = name });
+            List<AudioClip> voice = new List<AudioClip>();
+            foreach (string bone in Column("xls.Unit", "BoneType"))
+            {
+                foreach (string cry in new string[] { "_die", "_victory0", "_victory1", "_victory2" })
+                    voice.Add(new AudioClip { name = bone + cry });
+            }
+            Set(go, "ContainerSys.SoundContainer", "audioUI", ui.ToArray());
+            Set(go, "ContainerSys.SoundContainer", "audioVoice", voice.ToArray());
+        }
+
+        // The stress test: the robots, with the tables their requests read.
+        static void BuildRobot()
+        {
+            BuildDataDict();
+            Make("RobotMgr", "RobotMgr");
         }
 
         // The tables (data/Balance) and the strings (data/Strings).
@@ -435,8 +523,10 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            // The battle page is found by name (GUIMgr.GetPanelChild, top panel first).
-            GameObject page = Make((scene == "Battle" ? panel : pagePanel) + "/" + pageType, "UIPanel", pageType);
+            // The opening finds the intro page, and the battle world the battle page, with GUIMgr.GetPanelChild,
+            // below the top camera's panel.
+            string pagePath = (scene == "Intro" || scene == "Battle" ? panel : pagePanel) + "/" + pageType;
+            GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
@@ -476,7 +566,33 @@ namespace Start
                     GameObject counter = Make(panel + "/UpperMenu/" + s_upperMenu[i, 0], s_upperMenu[i, 2]);
                     counter.tag = s_upperMenu[i, 1];
                     Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/Label", "UILabel");
+                    if (s_upperMenu[i, 2] == "FrameUpperMenuKey")
+                        Make(panel + "/UpperMenu/" + s_upperMenu[i, 0] + "/RemainTime", "UILabel");
                 }
+                // The chat ticker: one line that fades out.
+                Make(panel + "/ChatBox").tag = "ChatBox_Small";
+                Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
+                Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+                Set(panel + "/ChatBox/ChatBox_Small", "TweenAlpha", "delay", 3f);   // readable for a while, then fades
+            }
+
+            if (scene == "Intro")
+            {
+                // The opening ("World", scripted by Resources/Opening.xml) starts when the presents
+                // title has faded; its last event shows the nickname panel.
+                Make(pagePath + "/NickPanel").SetActive(false);
+                Make("World/Cam", "Camera");
+                Make("World/Cam/Fade", "MeshFilter", "MeshRenderer", "MeshSys.Plane");
+                Make("World/Gyro/Gyro0/Gyro1/Gyro2/Gyro3");
+                GameObject world = Make("World", "Opening");
+                Set(world, "Opening", "XML", Asset("Resources/Opening.xml"));
+                Set(world, "Opening", "fx", new GameObject[0]);
+                GameObject presents = Make(pagePath + "/Presents", "UISprite", "TweenAlpha");
+                Set(presents, "TweenAlpha", "from", 1f);
+                Set(presents, "TweenAlpha", "to", 0f);
+                Set(presents, "TweenAlpha", "duration", 2f);
+                Set(presents, "TweenAlpha", "eventReceiver", world);
+                Set(presents, "TweenAlpha", "callWhenFinished", "Ready");
             }
 
             Make("GUIPageMgr", "SceneSys.GUIPageMgr");
@@ -510,6 +626,13 @@ namespace Start
             }
         }
 
+        // The popups that play the growth animation on their own object (FrameWaitAbilityUp and its tween).
+        static readonly string[] s_abilityUpPopups =
+        {
+            "PopupUnitLevelup", "PopupUnitUpgrade", "PopupUnitEvolution", "PopupUnitOverlimit",
+            "PopupItemUpgrade", "PopupItemEvolution", "PopupItemOverlimit", "PopupDecompose",
+        };
+
         // One prefab per GUIPage class of the game, named after it; its inside is not written.
         static GameObject[] PagePrefabs()
         {
@@ -525,6 +648,12 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                if (Array.IndexOf(s_abilityUpPopups, t.Name) >= 0)
+                {
+                    prefab.AddComponent(GameType("FrameWaitAbilityUp"));
+                    prefab.AddComponent(typeof(TweenPosition));
+                }
+                FillPage(prefab);
                 list.Add(prefab);
             }
             // The loading tip page: a wait popup (PopupWaiting) with a random tip (PopupWaitingTips).
@@ -551,9 +680,32 @@ namespace Start
                 button.AddComponent(GameType("UIButtonMessage"));
                 SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
+            // The large chat box's line: a label that fades in.
+            GameObject line = Player.CreatePrefab("ChatLine");
+            line.isPlaceholder = true;
+            foreach (string script in new string[] { "UILabel", "TweenAlpha", "FrameChat" })
+                line.AddComponent(GameType(script));
+            Set(list.Find(go => go.name == "PopupChatLargeBox"), "PopupChatLargeBox", "objPrefab", line);
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The list items and frames that GUIContainer.GetGUI loads from Resources/GUI: one prefab per
+        // Frame class (not a page), named after it, holding it; its inside is not written.
+        static void ProvideFramePrefabs()
+        {
+            Type tFrame = GameType("Frame");
+            Type tPage = GameType("GUIPage");
+            foreach (Type t in GameTypes())
+            {
+                if (!tFrame.IsAssignableFrom(t) || tPage.IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                GameObject prefab = Player.CreatePrefab(t.Name);
+                prefab.isPlaceholder = true;
+                prefab.AddComponent(t);
+                Player.ProvideResource("GUI/" + t.Name, prefab);
+            }
         }
 
         // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
@@ -635,6 +787,31 @@ namespace Start
         {
             for (int i = 0; i < pairs.Length; i += 2)
                 Set(go, typeName, (string)pairs[i], pairs[i + 1]);
+        }
+
+        // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle
+        // whose click runs check_option with the option's index.
+        static void FillPage(GameObject prefab)
+        {
+            if (prefab.name != "PopupOption")
+                return;
+            GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
+            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            {
+                GameObject cell = PrefabChild(group, "Opt" + opt);
+                cell.AddComponent(typeof(BoxCollider));
+                cell.AddComponent(typeof(UIToggle));
+                Component button = cell.AddComponent(GameType("UIButtonMessage"));
+                FindField(button.GetType(), "key").SetValue(button, "check_option");
+                FindField(button.GetType(), "vals").SetValue(button, new float[] { (int)opt });
+            }
+        }
+
+        static GameObject PrefabChild(GameObject parent, string name)
+        {
+            GameObject child = Player.CreatePrefab(name);
+            child.transform.parent = parent.transform;
+            return child;
         }
 
         // Scene building
@@ -784,6 +961,12 @@ namespace Start
                 }
                 foreach (string n in ambiguous)
                     s_types.Remove(n);
+                // A class of the global namespace keeps its (full) name.
+                foreach (Type t in all)
+                {
+                    if (t.FullName == t.Name)
+                        s_types[t.Name] = t;
+                }
             }
             Type found;
             s_types.TryGetValue(name, out found);
@@ -846,8 +1029,21 @@ namespace Start
     public static class Program
     {
         // Arguments: taps (see Game.Tap). Prints the log as it goes, then the screen.
+        // Or "--robots [seconds]": the stress-test robots of data/setting/setting.txt play against the
+        // server for that many seconds of game time (default: until stopped).
         public static int Main(string[] args)
         {
+            if (args.Length > 0 && args[0] == "--robots")
+            {
+                float seconds = args.Length > 1 ? float.Parse(args[1], System.Globalization.CultureInfo.InvariantCulture) : float.MaxValue;
+                Game.LoadRobots(null);
+                while (Time.time < seconds && !Player.quitRequested)
+                {
+                    Player.Step();
+                    Thread.Sleep(2);
+                }
+                Environment.Exit(0);
+            }
             Game.Boot(null, null);
             foreach (string tap in args)
             {

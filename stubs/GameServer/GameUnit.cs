@@ -11,6 +11,7 @@ namespace GameServer
     public partial class Game
     {
         const byte RemovedPosition = 100;   // JNetRobot: a displaced unit left the party
+        const int NoticeGrade = 3;          // a unit drawn of this grade or more is told on chat
 
         void RegisterUnit()
         {
@@ -184,6 +185,8 @@ namespace GameServer
             }
             if (!bItem && bTen)
                 c.A.m_bFirstUnitTenBuy = true;
+            foreach (JUnitInfo u in listUnit.Where(u => w.UnitGrade(u) >= NoticeGrade))
+                m_chat.Notice(new JUserGetNotice { m_strNick = c.A.m_strNick, m_eGetType = JUserGetNotice.EGetType.eUnit, m_eLocType = JUserGetNotice.ELocType.eRandomBuy, m_nGetID = u.m_sUnitID });
             if (bItem)
                 w.Progress(c.Acc, eReq == EMoneyType.eGold ? EAchiGoalType.eNormalItemBuy : EAchiGoalType.ePremiumItemBuy, nCount);
             else
@@ -205,7 +208,10 @@ namespace GameServer
         //------------------------------------------------------------------------------------
         // Growth
 
-        // Fields: unit UID, consumed unit UIDs. Answer: gold held, unit UID, its exp, consumed UIDs, same-attribute bonus flag and amount.
+        // Fields: unit UID, consumed unit UIDs. Exp and price as the client's tables count them (material grade's exp,
+        // +20% same attribute, +30% exp-only unit; the level's compose gold a material). The first time the unit reaches
+        // its grade's maximum level it earns the grade's cubic reward.
+        // Answer: gold held, unit UID, its exp, consumed UIDs, same-attribute bonus flag and amount, first-max-level flag, cubic held.
         JError UnitGainExp(Ctx c)
         {
             long nUnitUID = c.L();
@@ -213,19 +219,38 @@ namespace GameServer
             JUnitInfo u = Unit(c, nUnitUID);
             if (u == null || listConsume.Count == 0 || listConsume.Contains(nUnitUID) || listConsume.Any(x => Unit(c, x) == null))
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            int nPrice = 100 * listConsume.Count;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, nPrice);
+            int nGrade = w.UnitGrade(u);
+            Row rLevel = w.Tables.UnitLevels.FirstOrDefault(r => r.Int("UnitLevel", -1) == w.Tables.UnitLevel(nGrade, u.m_nUnitExp));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, (rLevel == null ? 0 : rLevel.Int("ComposeReqGold", 0)) * listConsume.Count);
             if (eRet != JError.eFRET_OK)
                 return eRet;
+            Row rUnit = w.Tables.Unit(u.m_sUnitID);
             int nExp = 0;
+            int nAdvantage = 0;
             foreach (long nUID in listConsume)
             {
                 Row r = w.Tables.Unit(Unit(c, nUID).m_sUnitID);
-                nExp += r == null ? 100 : r.Int("MaterialExp", 100);
+                int nBase = w.Tables.UnitGrade(w.UnitGrade(Unit(c, nUID))).Int("MaterialExp", 100);
+                float fRate = 1f;
+                if (r != null && rUnit != null && r.GetValueOrDefault("Attribute") == rUnit.GetValueOrDefault("Attribute"))
+                {
+                    fRate += 0.2f;
+                    nAdvantage += (int)(nBase * 0.2f);
+                }
+                if (r != null && r.GetValueOrDefault("OnlyExp") == "O")
+                    fRate += 0.3f;
+                nExp += (int)(nBase * fRate);
                 w.RemoveUnit(c.Acc, nUID);
             }
             u.m_nUnitExp += nExp;
-            c.Out.Put(c.A.m_nGold).Put(nUnitUID).Put(u.m_nUnitExp).Put(listConsume).Put(false).Put(0);
+            bool bFirstMaxLv = false;
+            Row rGrade = w.Tables.UnitGrade(nGrade);
+            if (!u.m_bFirstMaxLv && w.Tables.UnitLevel(nGrade, u.m_nUnitExp) >= rGrade.Int("MaxLevel", 1))
+            {
+                u.m_bFirstMaxLv = bFirstMaxLv = true;
+                c.A.m_nCubic += rGrade.Int("MaxLvCubic", 0);
+            }
+            c.Out.Put(c.A.m_nGold).Put(nUnitUID).Put(u.m_nUnitExp).Put(listConsume).Put(nAdvantage > 0).Put(nAdvantage).Put(bFirstMaxLv).Put(c.A.m_nCubic);
             return JError.eFRET_OK;
         }
 
@@ -317,7 +342,7 @@ namespace GameServer
             return bSuccess;
         }
 
-        // Fields: unit UID, consumed unit UID. Answer: success, unit UID, consumed UID, gold held, the unit's fail bonus.
+        // Fields: unit UID, consumed unit UID; the grade's upgrade gold of the level. Answer: success, unit UID, consumed UID, gold held, the unit's fail bonus.
         JError UnitUpgrade(Ctx c)
         {
             long nUnitUID = c.L();
@@ -325,7 +350,7 @@ namespace GameServer
             JUnitInfo u = Unit(c, nUnitUID);
             if (u == null || Unit(c, nConsume) == null || nUnitUID == nConsume)
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (u.m_byUpgLv + 1));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.UnitGrade(w.UnitGrade(u)).Int("UpgradeGold_" + u.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveUnit(c.Acc, nConsume);
@@ -342,7 +367,7 @@ namespace GameServer
             JItemInfo i = Item(c, nItemUID);
             if (i == null || Item(c, nConsume) == null || nItemUID == nConsume)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 500 * (i.m_byUpgLv + 1));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.ItemGrade(w.ItemGrade(i)).Int("UpgradeGold_" + i.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveItem(c.Acc, nConsume);
@@ -352,19 +377,24 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Field: unit UID; an upgraded unit starts again from level 1 and upgrade 0. Answer: unit UID, the unit, gold held.
+        // Field: unit UID; a unit of grade 5 or more upgraded 5 times or more (Info.byLimitReincarnationUnitGrade/UpgLv)
+        // is reborn as a new unit of its class and grade, level 1 and not upgraded. Answer: the old unit's UID, the new unit, gold held.
         JError UnitReincarnation(Ctx c)
         {
             long nUnitUID = c.L();
             JUnitInfo u = Unit(c, nUnitUID);
-            if (u == null)
+            if (u == null || Locked(c, nUnitUID))
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            if (u.m_byUpgLv == 0)
+            int nGrade = w.UnitGrade(u);
+            if (nGrade < 5)
+                return JError.eFRET_UNIT_REINCARNATION_NOT_GRADE;
+            if (u.m_byUpgLv < 5)
                 return JError.eFRET_UNIT_REINCARNATION_NOT_UPG;
-            u.m_nUnitExp = 0;
-            u.m_byUpgLv = 0;
-            u.m_fUpgFailBonus = 0f;
-            c.Out.Put(nUnitUID).Put(u).Put(c.A.m_nGold);
+            string strClass = w.Tables.Unit(u.m_sUnitID).GetValueOrDefault("Class");
+            List<Row> rows = w.Tables.Units.Where(r => r.Int("Grade", 1) == nGrade && r.GetValueOrDefault("Class") == strClass).ToList();
+            w.RemoveUnit(c.Acc, nUnitUID);
+            JUnitInfo n = w.AddUnit(c.Acc, (short)rows[w.Rand.Next(rows.Count)].Int("UnitID", 1));
+            c.Out.Put(nUnitUID).Put(n).Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }
 

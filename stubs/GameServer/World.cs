@@ -37,6 +37,11 @@ namespace GameServer
         public Dictionary<short, float> BossHP = new Dictionary<short, float>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> UnitGrades = new List<Row>();
+        public List<Row> ItemGrades = new List<Row>();
+        public List<Row> UnitLevels = new List<Row>();
+        public List<Row> DonateBuy = new List<Row>();
+        public List<Row> GuildBuffBuy = new List<Row>();
         public List<short> WorldBossIDs = new List<short>();
         public List<Row> PVPGrades = new List<Row>();
         public Row Statics = new Row();
@@ -59,6 +64,11 @@ namespace GameServer
                 BossHP[(short)r.Int("MonsterID", -1)] = r.Int("HP", 0) * rowBoss.Float("HPRate_0", 1f);
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            UnitGrades = Read(strDir, "xls.UnitGrade");
+            ItemGrades = Read(strDir, "xls.ItemGrade");
+            UnitLevels = Read(strDir, "xls.UnitLevel");
+            DonateBuy = Read(strDir, "xls.GuildDonateBuy");
+            GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
             PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
             Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
@@ -124,6 +134,29 @@ namespace GameServer
         public Row Item(short sItemID)
         {
             return Items.FirstOrDefault(r => r.Int("ItemID", -1) == sItemID);
+        }
+
+        public Row UnitGrade(int nGrade)
+        {
+            return UnitGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        public Row ItemGrade(int nGrade)
+        {
+            return ItemGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        // Level of a unit's exp as the client counts it: the first level whose required exp is not reached, at most the grade's maximum.
+        public int UnitLevel(int nGrade, int nExp)
+        {
+            int nMaxLv = UnitGrade(nGrade).Int("MaxLevel", 1);
+            for (int nLv = 1; nLv <= nMaxLv; ++nLv)
+            {
+                Row r = UnitLevels.FirstOrDefault(x => x.Int("UnitLevel", -1) == nLv);
+                if (r != null && nExp < r.Int("RequireExp", 0))
+                    return nLv;
+            }
+            return nMaxLv;
         }
     }
 
@@ -287,7 +320,7 @@ namespace GameServer
             foreach (Row r in Tables.Items.Take(3))
                 AddItem(acc, (short)r.Int("ItemID", 1));
 
-            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 * 3600 });
+            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 });
             Accounts[a.m_nAccountUID] = acc;
             return acc;
         }
@@ -344,14 +377,12 @@ namespace GameServer
 
         public int UnitSellGold(JUnitInfo u)
         {
-            Row r = Tables.Unit(u.m_sUnitID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.UnitGrade(UnitGrade(u)).Int("SellGold", 100);
         }
 
         public int ItemSellGold(JItemInfo i)
         {
-            Row r = Tables.Item(i.m_sItemID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.ItemGrade(ItemGrade(i)).Int("SellGold", 100);
         }
 
         public bool InDeque(Account acc, long nUnitUID)

@@ -1311,19 +1311,37 @@ namespace JNetSys
 			List<long> listConsumeUnitUID = new List<long>();
 			bool bMaterialAdvantage = false;
 			int nMaterialAdvantage = 0;
+			bool bFirstMaxLv = false;
+			int nCubic = 0;
 
-			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage);
+			jEvt.Read().Get(ref nRetValue).Get(ref nGainUnitUID).Get(ref nUnitExp).Get(ref listConsumeUnitUID).Get(ref bMaterialAdvantage).Get(ref nMaterialAdvantage)
+				.Get(ref bFirstMaxLv).Get(ref nCubic);
 
 			foreach (long nUnitUID in listConsumeUnitUID)
 				Info.UnitRemove(nUnitUID);
 
 			JUnitInfo jUnitInfo;
 			if (Info.jAccountInfo.m_dictUnit.TryGetValue(nGainUnitUID, out jUnitInfo))
+			{
 				jUnitInfo.m_nUnitExp = nUnitExp;
+				jUnitInfo.m_bFirstMaxLv |= bFirstMaxLv;
+			}
 			GUIMgr.single.RefreshGold(nRetValue);
 
+			// The level-up animation shows the result; a first maximum level offers its cubic reward (msgbox_first_maxlv counts it from the cubic held).
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.first_maxlv = bFirstMaxLv;
+				Info.frmWaitAbtUp.first_maxlv_unitUID = nGainUnitUID;
+				Info.frmWaitAbtUp.first_maxlv_reward_cubic = nCubic;
+			}
+			else
+				Info.SetMoney(EMoneyType.eCubic, nCubic);
+
 			Info.m_listMatUnitUID.Clear();
-			SceneSys.JPage.obj.PageUnitLevelupRefresh();
+			if (!Info.frmWaitAbtUp)
+				SceneSys.JPage.obj.PageUnitLevelupRefresh();
 
 			return JError.eFRET_OK;
 		}
@@ -1345,6 +1363,7 @@ namespace JNetSys
 			Info.UnitEvolMat1 = -1L;
 			Info.UnitEvolMat2 = -1L;
 			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -1364,6 +1383,7 @@ namespace JNetSys
 			Info.UnitRemove(nConsumeUnitUID);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageUnitOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1389,6 +1409,7 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.m_nMatUnitUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageUnitUpgradeRefresh();
 
 			return JError.eFRET_OK;
@@ -1454,7 +1475,7 @@ namespace JNetSys
 			Info.UnitRemove(nUnitUID);
 			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
-			Info.m_bReincarnationUnit = false;
+			Info.m_bReincarnationUnit = true;
 			SceneSys.JPage.obj.ClosePopup();
 			ShowWonUnitsAndItems();
 
@@ -1472,6 +1493,16 @@ namespace JNetSys
 				Info.puDecompose.CompleteDecompose(listUnitInfo);
 
 			return JError.eFRET_OK;
+		}
+
+		// The growth animation playing (FrameWaitAbilityUp) ends with the answer.
+		protected void SetAbilityUpResult(bool bSuccess)
+		{
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.get_result = true;
+				Info.frmWaitAbtUp.success = bSuccess;
+			}
 		}
 
 		// Item
@@ -1523,8 +1554,8 @@ namespace JNetSys
 			GUIMgr.single.RefreshGold(nGold);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(bSuccess);
 			SceneSys.JPage.obj.PageItemUpgradeRefresh();
-			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR(bSuccess ? "UI0175" : "UI0176"));
 
 			return JError.eFRET_OK;
 		}
@@ -1542,6 +1573,7 @@ namespace JNetSys
 			RemoveItem(nConsumeItemUID);
 
 			Info.matItemUID = -1L;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemOverlimitRefresh();
 
 			return JError.eFRET_OK;
@@ -1564,6 +1596,7 @@ namespace JNetSys
 			Info.ItemEvolMat1 = -1L;
 			Info.ItemEvolMat2 = -1L;
 			Info.ItemEvolResult = jItemInfo.m_nItemUID;
+			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
@@ -2618,9 +2651,10 @@ namespace JNetSys
 
 			jEvt.Read().Get(ref jGuildInfo);
 
-			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
-			if (pg)
-				pg.SetInfo(new List<JGuildListInfo>(), new List<JGuildListInfo>(), new List<JGuildUserListInfo>(), jGuildInfo);
+			SceneSys.JPage.obj.OpenPopup("PopupGuildInfo");
+			PopupGuildInfo pu = SceneSys.JPage.obj.GetPageComponent<PopupGuildInfo>();
+			if (pu)
+				pu.SetGuildInfo(jGuildInfo);
 
 			return JError.eFRET_OK;
 		}
@@ -2645,7 +2679,7 @@ namespace JNetSys
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
 			{
-				pg.RefreshGuildList(listGuildInfo, PageGuild.EListType.eGuildSearch);
+				pg.RefreshGuildList(listGuildInfo, PageGuild.EListType.eGuildRecommend);
 				pg.ActiveRecommendEmptyDesc(listGuildInfo.Count == 0);
 			}
 
@@ -3201,6 +3235,12 @@ namespace JNetSys
 				return;
 
 			string strMsg = Strings.GetSTR(jEvt.m_eRetValue.ToString());
+			// A growth animation playing shows the error when it ends.
+			if (Info.frmWaitAbtUp)
+			{
+				Info.frmWaitAbtUp.error = strMsg;
+				return;
+			}
 			switch (jEvt.m_eEventID)
 			{
 				case EEventID.eAccountLogin_ACK:
