@@ -35,6 +35,7 @@ public class BattleTests
     public void AdventureRunsFromTheListToItsResultAndReward()
     {
         Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
         Start.Game.Tap("popup_open:PopupPVEStart");
         int nGold = Server.m_nGold;
         short sCompass = Server.m_sAdvCompass;
@@ -58,6 +59,7 @@ public class BattleTests
     public void SkillButtonUsesAChargedSkill()
     {
         Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
         Start.Game.Tap("popup_open:PopupPVEStart");
         Start.Game.Tap("pve_start");
         // The first unit's first skill charges during the battle; its button shows the charge.
@@ -108,5 +110,28 @@ public class BattleTests
         Assert.False(Info.m_dicBossList.ContainsKey(nBossUID));
         Assert.True(Server.m_dictEvlStone.Values.Sum(v => v) > nStones);
         Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+    }
+
+    [Fact]
+    public void WeeklyDungeonStartsAndFinishes()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:weekly");
+        // The day's dimension dungeon's start button picks it and opens the party/helper picker.
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        short sCompass = Server.m_sDIMCompass;
+        int nStones = Server.m_dictEvlStone.Values.Sum(v => v);
+        Start.Game.Tap("weekly_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.Equal(JData.Dungeon.m_dictDimDungeinInfo[1].m_listOpenDunID[0], Info.m_sCurSelectedWeeklyDunID);
+        Assert.Equal(sCompass - 1, Server.m_sDIMCompass);
+
+        // A cleared dimension dungeon gives evolution stones.
+        Assert.True(RunUntil("PopupWeeklyResult/frameresulttitle/Sword/Msg: "));
+        bool bWon = Start.Game.Screen().Contains("Msg: " + Strings.GetSTR("UI0079"));
+        Assert.Equal(bWon ? nStones + 2 : nStones, Server.m_dictEvlStone.Values.Sum(v => v));
+        Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
     }
 }

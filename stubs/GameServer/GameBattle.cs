@@ -122,10 +122,10 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Answer: open dimension dungeons, compasses left, mission ID.
+        // Answer: open dimension dungeons, compasses left, the weekly day they belong to.
         JError DIMList(Ctx c)
         {
-            c.Out.Put(w.Tables.WeeklyDunIDs).Put(c.A.m_sDIMCompass).Put((short)0);
+            c.Out.Put(w.Tables.WeeklyDunIDs).Put(c.A.m_sDIMCompass).Put(w.Tables.WeeklyDay);
             return JError.eFRET_OK;
         }
 

@@ -36,6 +36,7 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public Dictionary<short, float> BossHP = new Dictionary<short, float>();
         public List<short> WeeklyDunIDs = new List<short>();
+        public short WeeklyDay;
         public List<short> RaidMonIDs = new List<short>();
         public List<Row> UnitGrades = new List<Row>();
         public List<Row> ItemGrades = new List<Row>();
@@ -62,7 +63,10 @@ namespace GameServer
             BossIDs = Enumerable.Range(0, 5).Select(i => (short)rowBoss.Int("Monster_" + i, -1)).Where(id => id > 0).ToList();
             foreach (Row r in Read(strDir, "xls.Monster"))
                 BossHP[(short)r.Int("MonsterID", -1)] = r.Int("HP", 0) * rowBoss.Float("HPRate_0", 1f);
-            WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
+            // The dimension dungeons open now: those of the first weekly row (its day).
+            Row rowWeekly = Read(strDir, "xls.WeeklyDungeon").FirstOrDefault() ?? new Row();
+            WeeklyDay = (short)rowWeekly.Int("Weekly", 0);
+            WeeklyDunIDs = Enumerable.Range(1, 5).Select(i => (short)rowWeekly.Int("OpenDunID" + i, -1)).Where(id => id > 0).ToList();
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
             UnitGrades = Read(strDir, "xls.UnitGrade");
             ItemGrades = Read(strDir, "xls.ItemGrade");
