@@ -63,11 +63,11 @@ public class LobbyTests
     [Fact]
     public void ItemPageEquipsAndUnequipsAnItem()
     {
-        Start.Game.Tap("page_open:ItemList");
-        Assert.Contains("== scene: ItemList", Start.Game.Screen());
         System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
         for (int n = 0; n < 30 && !Info.jAccountInfo.m_dictItem.Values.Any(freeWeapon); n++)     // other tests sell and use up items
             game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        Start.Game.Tap("page_open:ItemList");
+        Assert.Contains("== scene: ItemList", Start.Game.Screen());
         JItemInfo item = Info.jAccountInfo.m_dictItem.Values.First(freeWeapon);
         long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
 
