@@ -101,12 +101,15 @@ namespace Start
                 Register(s_pageScenes[row, 0], () => BuildPageScene(row));
             }
 
+            ProvideFramePrefabs();
+
             Application.LoadLevel(FirstScene);
             Settle();
         }
 
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
-        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input).
+        // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input);
+        // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
@@ -212,12 +215,13 @@ namespace Start
             {
                 if (!go || !go.activeInHierarchy)
                     continue;
+                // An input that the prefab holds but no code has asked for yet is a placeholder.
                 UIInput input = Array.Find(go.GetComponents<UIInput>(), i => true);
                 string path = PathOf(go.transform);
-                if (input && (path == name || path.EndsWith("/" + name)))
+                if ((input || go.isPlaceholder) && (path == name || path.EndsWith("/" + name)))
                 {
                     if (!found || (page && IsBelow(go.transform, page.transform)))
-                        found = input;
+                        found = go.GetComponent<UIInput>();
                 }
             }
             if (!found)
@@ -225,8 +229,12 @@ namespace Start
                 Debug.LogError("Tap: no active input '" + name + "'");
                 return;
             }
-            Debug.Log("Type '" + text + "' into " + PathOf(found.transform));
+            bool submit = text.EndsWith("\n");
+            text = text.TrimEnd('\n');
+            Debug.Log("Type '" + text + "'" + (submit ? " and Enter" : "") + " into " + PathOf(found.transform));
             found.value = text;
+            if (submit)
+                found.gameObject.SendMessageUpwards("OnSubmit", SendMessageOptions.DontRequireReceiver);
         }
 
         // Settling
@@ -341,6 +349,7 @@ namespace Start
             Make("DictUnity", "DictSys.DictUnity");
             Set("DictUnity", "DictSys.DictUnity", "tas", Assets("Balance", "*.txt"));
             Make("GUIContainer", "ContainerSys.GUIContainer");
+            Set("GUIContainer", "ContainerSys.GUIContainer", "gui", GuiPrefabs());
         }
 
         // Effect templates: data/Resources/Effect/UI/*.xml (the GUI's) and data/Resources/Effect/*.xml.
@@ -406,6 +415,8 @@ namespace Start
             string pagePath = (scene == "Intro" ? panel : pagePanel) + "/" + pageType;
             GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
+            if (scene == "ItemList")
+                SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
 
             if (scene == "Login")
             {
@@ -494,9 +505,99 @@ namespace Start
                 FillPage(prefab);
                 list.Add(prefab);
             }
+            // The message boxes' buttons close the box, then run the key they were given.
+            foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO", "PopupMsgBoxConfirm/btnClose" })
+            {
+                GameObject box = list.Find(go => go.name == path.Split('/')[0]);
+                GameObject button = Player.CreatePrefab(path.Split('/')[1]);
+                button.transform.parent = box.transform;
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+                SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
+            }
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;
+        }
+
+        // The list items and frames that GUIContainer.GetGUI loads from Resources/GUI: one prefab per
+        // Frame class (not a page), named after it, holding it; its inside is not written.
+        static void ProvideFramePrefabs()
+        {
+            Type tFrame = GameType("Frame");
+            Type tPage = GameType("GUIPage");
+            foreach (Type t in GameTypes())
+            {
+                if (!tFrame.IsAssignableFrom(t) || tPage.IsAssignableFrom(t) || t.IsAbstract || t.IsGenericTypeDefinition)
+                    continue;
+                GameObject prefab = Player.CreatePrefab(t.Name);
+                prefab.isPlaceholder = true;
+                prefab.AddComponent(t);
+                Player.ProvideResource("GUI/" + t.Name, prefab);
+            }
+        }
+
+        // The GUI prefabs (GUIContainer.gui) whose inspector values or buttons their code needs; the
+        // others are blank. A slot's button runs the slot's OnSelected (which sets its commands), then its key.
+        static GameObject[] GuiPrefabs()
+        {
+            GameObject units = GuiPrefab("UnitInvenList");
+            SetFields(units, "UnitInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            GameObject items = GuiPrefab("ItemInvenList");
+            SetFields(items, "ItemInvenList", "m_fItemWidth", 120f, "m_fItemHeight", 120f, "m_nAlignAmount", 5);
+            PrefabButton(units, "BtnSort", "unit_change_sort");
+            PrefabButton(items, "BtnSort", "item_change_sort");
+            GameObject lineup = GuiPrefab("UnitLineup");
+            for (int i = 0; i < 9; i++)
+            {
+                GameObject slot = Player.CreatePrefab("Slot" + i);
+                slot.isPlaceholder = true;
+                slot.transform.parent = lineup.transform;
+                SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
+            }
+            GameObject product = GuiPrefab("ShopProduct");
+            product.AddComponent(typeof(BoxCollider));
+            product.AddComponent(GameType("UIButtonMessage"));
+            SetFields(product, "UIButtonMessage", "key", "shop_buy_product", "cmds", new string[1]);
+            return new GameObject[] { units, items, lineup, product,
+                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
+                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
+        }
+
+        static GameObject GuiPrefab(string name)
+        {
+            GameObject prefab = Player.CreatePrefab(name);
+            prefab.isPlaceholder = true;
+            Type t = GameType(name);
+            if (t != null)
+                prefab.AddComponent(t);
+            return prefab;
+        }
+
+        static void PrefabButton(GameObject prefab, string name, string key)
+        {
+            GameObject go = Player.CreatePrefab(name);
+            go.isPlaceholder = true;
+            go.transform.parent = prefab.transform;
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            Set(go, "UIButtonMessage", "key", key);
+        }
+
+        static GameObject SlotButton(GameObject go, string script, string key)
+        {
+            Component slot = go.GetComponent(GameType(script)) ?? go.AddComponent(GameType(script));
+            go.AddComponent(typeof(BoxCollider));
+            go.AddComponent(GameType("UIButtonMessage"));
+            SetFields(go, "UIButtonMessage", "key", key, "cmds", new string[2], "onClickCall", new EventDelegate((MonoBehaviour)slot, "OnSelected"));
+            return go;
+        }
+
+        static void SetFields(GameObject go, string typeName, params object[] pairs)
+        {
+            for (int i = 0; i < pairs.Length; i += 2)
+                Set(go, typeName, (string)pairs[i], pairs[i + 1]);
         }
 
         // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle

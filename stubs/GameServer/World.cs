@@ -28,6 +28,8 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> DonateBuy = new List<Row>();
+        public List<Row> GuildBuffBuy = new List<Row>();
 
         public Tables(string strDataDir)
         {
@@ -42,6 +44,8 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            DonateBuy = Read(strDir, "xls.GuildDonateBuy");
+            GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -264,7 +268,7 @@ namespace GameServer
             foreach (Row r in Tables.Items.Take(3))
                 AddItem(acc, (short)r.Int("ItemID", 1));
 
-            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 * 3600 });
+            acc.Posts.Add(new JPostList { m_nPostUID = NewUID(), m_strSenderNick = "GM", m_byPostType = (byte)EPostType.eEvent, m_strPostType = "Welcome", m_byRewardType = (byte)EMoneyType.eCubic, m_nValue = 100, m_nRemainTime = 7 * 24 });
             Accounts[a.m_nAccountUID] = acc;
             return acc;
         }
