@@ -114,4 +114,91 @@ public class LobbyTests
         Assert.True(Info.jAccountInfo.m_nFastBattleRemainTime >= 60);
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
     }
+
+    [Fact]
+    public void AchievementReachedShowsOnHomeAndItsRewardIsClaimed()
+    {
+        GameServer.Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        lock (game.server.World.Lock)
+            game.server.World.Progress(acc, JDict.EAchiGoalType.ePremiumUnitBuy, 10);
+        Start.Game.Tap("page_open:Home");
+        Assert.Contains("> PopupAchieveResult", Start.Game.Screen());
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        Start.Game.Tap("achieve_next");
+        Assert.DoesNotContain("PopupAchieveResult", Start.Game.Screen());
+
+        Start.Game.Tap("achieve_open");
+        Start.Game.Tap("select_achieve_tab:daily");
+        Start.Game.Tap("select_achieve_tab:normal");
+        Assert.Contains(Strings.GetSTR("AN4"), Start.Game.Screen());
+        byte byRewarded = acc.Achieves[4].m_byRewardStep;
+        Start.Game.Tap("get_achieve_reward:4");
+        Assert.Equal(byRewarded + 1, acc.Achieves[4].m_byRewardStep);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+    }
+
+    [Fact]
+    public void CostumeShopBuysACostumeAndPutsItOnAUnit()
+    {
+        Start.Game.Tap("page_open:ShopCostume");
+        Start.Game.Tap("costume_unit_clicked");
+        Start.Game.Tap("costume_unit_clicked");
+        long nUnitUID = Info._selectedCosUnitUID;
+        Assert.Contains(Strings.GetSTR("SP8"), Start.Game.Screen());
+
+        Start.Game.Tap("costume_buy:Costume_1");
+        Start.Game.Tap("shop_buy_product_final");
+        Assert.Contains((short)1, Info.jAccountInfo.m_listCostume);
+        Assert.Contains((short)1, Server.m_listCostume);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Start.Game.Tap("popup_close");
+
+        Start.Game.Tap("costume_change::1");
+        Assert.Equal(1, Info.jAccountInfo.m_dicCostumeEquip[nUnitUID]);
+        Assert.Equal(1, Server.m_dicCostumeEquip[nUnitUID]);
+    }
+
+    [Fact]
+    public void BookListsUnitsByAttributeAndShowsTheOneTapped()
+    {
+        Start.Game.Tap("page_open:Book");
+        Start.Game.Tap("sort_unit_list::1");
+        UnitInvenListBook list = Info.pgBook.unitInvenListBook;
+        Assert.Equal(JDict.EUnitAttr.eBLUE, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+
+        Start.Game.Tap("sort_unit_list::0");
+        Assert.Equal(JDict.EUnitAttr.eRED, JData.GetUnitInfo(list.sCurUnitID).m_eAttribute);
+        short sOther = JData.UnitList.Keys.First(id => JData.GetUnitInfo(id).m_eAttribute == JDict.EUnitAttr.eRED && id != list.sCurUnitID);
+        Start.Game.Tap("select_book_unit::" + sOther);
+        Assert.Equal(sOther, list.sCurUnitID);
+        Assert.Contains("UnitStat/Attr: " + Strings.GetSTR(Stat.codeAttr[(int)JDict.EUnitAttr.eRED]), Start.Game.Screen());
+        Start.Game.Tap("next_story");
+        Assert.Contains("== scene: Book", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void VisitingAFriendShowsTheirPartiesOneByOne()
+    {
+        GameServer.Account other;
+        lock (game.server.World.Lock)
+        {
+            other = game.server.World.Create("visited@example.com", "pw");
+            other.Info.m_strNick = "Visited";
+            long nUID = other.Info.m_dictUnit.Keys.First();
+            other.Info.m_dictDequeUnit[1] = new System.Collections.Generic.Dictionary<long, JUnitDequeInfo> { { nUID, new JUnitDequeInfo { m_nUnitUID = nUID, m_byPartyIdx = 1, m_byUnitPosition = 4, m_bLeader = true } } };
+        }
+        Start.Game.Tap("page_open:FriendList");
+        Start.Game.Tap("visit_friend:" + other.Info.m_nAccountUID + ",Visited");
+        string strScreen = Start.Game.Screen();
+        Assert.Contains("== scene: VisitHome", strScreen);
+        Assert.Contains("UserNick: Visited", strScreen);
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0039"), strScreen);
+        WorldVisitHome world = Find<WorldVisitHome>().First();
+        Assert.Equal(other.Info.m_dictDequeUnit[0].Count, world.GetComponentsInChildren<UnitSys.UnitBuilder>().Length);
+
+        Start.Game.Tap("change_party_idx:right");
+        Assert.Contains("curParty: " + Strings.GetSTR("UI0030") + " 1", Start.Game.Screen());
+        Assert.Single(world.GetComponentsInChildren<UnitSys.UnitBuilder>());
+    }
 }
