@@ -667,6 +667,15 @@ namespace Start
         // whose click runs check_option with the option's index.
         static void FillPage(GameObject prefab)
         {
+            if (prefab.name == "PopupSceneGUITalk")
+            {
+                // The talk box spans the screen.
+                GameObject frame = PrefabChild(prefab, "frame");
+                frame.isPlaceholder = true;
+                GameObject desc = PrefabChild(frame, "desc");
+                desc.isPlaceholder = true;
+                ((UILabel)desc.AddComponent(typeof(UILabel))).width = 900;
+            }
             if (prefab.name != "PopupOption")
                 return;
             GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");

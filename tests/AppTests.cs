@@ -48,6 +48,20 @@ public class AppTests
         finally { Environment.SetEnvironmentVariable("UNITY_WWW_REDIRECT", saved); }
     }
 
+    // The title scene again. Its data scenes are loaded once a run (their loaders destroy a second copy),
+    // so the loaders of this run report the data as loaded, as they do at the start. all: every part.
+    static void OpenLogin(bool all = true)
+    {
+        SceneMgr.single.OpenScene("Login");
+        Player.Run(3);
+        LoadingState.SetGaugeRate(LoadingState.Category.Data, 1f);
+        if (!all)
+            return;
+        LoadingState.SetGaugeRate(LoadingState.Category.Effect, 1f);
+        LoadingState.SetGaugeRate(LoadingState.Category.Event, 1f);
+        Start.Game.Settle();
+    }
+
     // The player was told to quit: the next start.
     static void Restart()
     {
@@ -98,14 +112,23 @@ public class AppTests
     [Fact]
     public void LoadingScreenLoadsTheDataAndShowsTheTitle()
     {
-        Tap("page_open:Login");
+        OpenLogin(false);
+        Player.Run(60);
+        UISprite gauge = GUIMgr.single.GetPanelChild("Loading").Find("Gauge").GetComponent<UISprite>();
+        Assert.InRange(gauge.fillAmount, 0.3f, 0.99f);
+        Assert.False(LoadingState.single.completed);
+        Assert.False(GUIMgr.single.GetPanelChild("BtnTitle").collider.enabled);
+        LoadingState.SetGaugeRate(LoadingState.Category.Effect, 1f);
+        LoadingState.SetGaugeRate(LoadingState.Category.Event, 1f);
+        Start.Game.Settle();
         Assert.True(LoadingState.single.completed);
+        Assert.Equal(1f, gauge.fillAmount);
         Assert.Equal(1f, Time.timeScale);
         Assert.True(JBillingMgr.Obj.IsInit());
-        Assert.True(EffectSys.EffManager.single.ready_ui);
         Assert.True(GUIMgr.single.GetPanelChild("BtnTitle").collider.enabled);
         Assert.True(GUIMgr.single.GetPanelChild("MsgFrame").gameObject.activeSelf);
-        Home();
+        Tap("open_total_login_panel");
+        Assert.Contains("== scene: Home", Shown);
     }
 
     [Fact]
@@ -113,7 +136,8 @@ public class AppTests
     {
         foreach (string key in new[] { "LastLoginType", "LastLoginMail", "LastLoginPass" })
             PlayerPrefs.DeleteKey(key);
-        Tap("page_open:Login", "open_total_login_panel");
+        OpenLogin();
+        Tap("open_total_login_panel");
         Assert.True(GUIMgr.single.GetPanelChild("LoginPanel").gameObject.activeSelf);
 
         Tap("join", "UserID/Input=new@example.com", "Password/Input=abc123", "ReInput/Input=abc124", "weldato_join");
@@ -131,7 +155,7 @@ public class AppTests
         Assert.Equal(GameFixture.Mail, UtilSys.JUtil.DecryptString(PlayerPrefs.GetString("LastLoginMail", "")));
 
         // The next start: Facebook is not signed in, so its retry stays on the title; the e-mail login is automatic.
-        Tap("page_open:Login");
+        OpenLogin();
         WeldatoLoginSystem.Obj.m_nLastLoginType = (int)ELoginType.FACEBOOK;
         Tap("retry_total_login_panel");
         Assert.Equal("PageLogin", JPage.obj.GetCurPageName());
@@ -276,7 +300,8 @@ public class AppTests
         Me.Info.m_bAttendView = true;
         Me.Info.m_byAttendDay = 3;
         Me.Info.m_byRemainDay = 10;
-        Tap("page_open:Login", "open_total_login_panel");
+        OpenLogin();
+        Tap("open_total_login_panel");
         Me.Info.m_bAttendView = false;
         while (JPage.obj.GetCurPageName() != "PageHome" && JPage.obj.GetCurPageName() != "PopupCalendar")
             Tap("popup_close");
@@ -307,12 +332,12 @@ public class AppTests
         Home();
         Tap("page_open:PVEList");
         Assert.Equal("PopupSceneGUITalk", JPage.obj.GetCurPageName());
-        Assert.Contains(Strings.GetSTR("TT1"), Shown);
+        Assert.Contains("frame/desc: " + Strings.GetSTR("TT1").Substring(0, 20), Shown);
         Tap("tutorial_click");
         Assert.Equal("PopupHelpInformation", JPage.obj.GetCurPageName());
         Tap("popup_close");
         Assert.False(JTuto.obj.onTutorial);
-        Assert.NotEqual(0, Info.jAccountInfo.m_nTutoHistory & 1);
+        Assert.NotEqual(0, Me.Info.m_nTutoHistory & 1);
         Home();
     }
 

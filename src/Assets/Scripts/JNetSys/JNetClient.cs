@@ -73,6 +73,7 @@ namespace JNetSys
 			m_jevtMapper.Add((int)EEventID.eReviewReward_ACK, OnReviewReward_ACK);
 			m_jevtMapper.Add((int)EEventID.eDynamicDataUpdate_ACK, OnDynamicDataUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eHomeNewCheck_ACK, OnHomeNewCheck_ACK);
+			m_jevtMapper.Add((int)EEventID.eTutoUpdate_ACK, OnTutoUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUser_ACK, OnRecommendUser_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUserList_ACK, OnRecommendUserList_ACK);
 
@@ -272,6 +273,12 @@ namespace JNetSys
 		{
 			JEvent evtSend = new JEvent(EEventID.eDynamicDataUpdate_REQ);
 			evtSend.Write().Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			PushSendEvt(evtSend);
+		}
+		public void TutoUpdate_REQ(int nTutoHistory)
+		{
+			JEvent evtSend = new JEvent(EEventID.eTutoUpdate_REQ);
+			evtSend.Write().Put(nTutoHistory);
 			PushSendEvt(evtSend);
 		}
 		public void HomeNewCheck_REQ()
@@ -1063,6 +1070,10 @@ namespace JNetSys
 			GUIMgr.single.RefreshKeyPVP(sPVPCompass);
 			Info.jAccountInfo.m_nFastBattleRemainTime = nFastRemainTime;
 
+			return JError.eFRET_OK;
+		}
+		protected JError OnTutoUpdate_ACK(JEvent jEvt)
+		{
 			return JError.eFRET_OK;
 		}
 		protected JError OnHomeNewCheck_ACK(JEvent jEvt)

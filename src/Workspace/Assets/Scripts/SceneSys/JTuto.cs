@@ -185,6 +185,7 @@ namespace SceneSys
 				m_unTutoHistory |= task.m_unHistoryID;
 				if (Info.jAccountInfo != null)
 					Info.jAccountInfo.m_nTutoHistory = (int)m_unTutoHistory;
+				JNetSys.JNetClient.Obj.TutoUpdate_REQ((int)m_unTutoHistory);
 			}
 			else
 			{
