@@ -43,13 +43,13 @@ namespace Start
             { "Battle", "DispatcherBattle", "PageBattle" },
         };
 
-        // The 3D world of a scene: scene name, the world's script, the object's name (found by name).
+        // The 3D world of a scene: scene name, the world's scripts, the object's name (found by name).
         static readonly string[,] s_worlds =
         {
             { "Home", "WorldHome", "WorldHome" },
             { "VisitHome", "WorldVisitHome", "WorldVisitHome" },
             { "ShopCostume", "WorldCostume", "WorldCostume" },
-            { "Tower", "WorldTower", "WorldTower" },
+            { "Tower", "AudioSource,WorldTower", "WorldTower" },
             { "Battle", "WorldSys.World", "World" },
         };
 
@@ -263,6 +263,10 @@ namespace Start
             GameObject page = CurrentPage();
             if (page && page.name == "PopupWaiting")
                 return true;
+            // The growth animation runs until its answer has come and it has shown the result.
+            Object abilityUp = GetStatic(GameType("Info"), "frmWaitAbtUp") as Object;
+            if (abilityUp)
+                return true;
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
                 Type t = GameType(client);
@@ -460,6 +464,12 @@ namespace Start
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
+            if (scene == "PVPList")
+            {
+                // The entrance shows first: the mode groups are shut until a mode is picked.
+                page.transform.FindChild("GrpPVP").gameObject.SetActive(false);
+                page.transform.FindChild("GrpTower").gameObject.SetActive(false);
+            }
 
             if (scene == "Login")
             {
@@ -497,6 +507,7 @@ namespace Start
                 Make(panel + "/ChatBox").tag = "ChatBox_Small";
                 Make(panel + "/ChatBox/ChatBox_Small", "UILabel", "TweenAlpha").SetActive(false);
                 Make(panel + "/ChatBox/ChatBox_Small/Frame", "UISprite");
+                Set(panel + "/ChatBox/ChatBox_Small", "TweenAlpha", "delay", 3f);   // readable for a while, then fades
             }
 
             if (scene == "Intro")
@@ -527,8 +538,11 @@ namespace Start
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
-                    Make(s_worlds[i, 2], s_worlds[i, 1]);
+                    Make(s_worlds[i, 2], s_worlds[i, 1].Split(','));
             }
+            // The home worlds' HUD of the unit nearest the camera.
+            if (scene == "Home" || scene == "VisitHome")
+                Make(panel + "/Introduce", "Introduce");
 
             if (scene == "Battle")
             {
@@ -542,6 +556,13 @@ namespace Start
                 Set(world, "WorldSys.World", "shd_solid", Shader.Find("Solid"));
             }
         }
+
+        // The popups that play the growth animation on their own object (FrameWaitAbilityUp and its tween).
+        static readonly string[] s_abilityUpPopups =
+        {
+            "PopupUnitLevelup", "PopupUnitUpgrade", "PopupUnitEvolution", "PopupUnitOverlimit",
+            "PopupItemUpgrade", "PopupItemEvolution", "PopupItemOverlimit", "PopupDecompose",
+        };
 
         // One prefab per GUIPage class of the game, named after it; its inside is not written.
         static GameObject[] PagePrefabs()
@@ -558,6 +579,11 @@ namespace Start
                 prefab.layer = 8;
                 prefab.AddComponent(typeof(UIPanel));
                 prefab.AddComponent(t);
+                if (Array.IndexOf(s_abilityUpPopups, t.Name) >= 0)
+                {
+                    prefab.AddComponent(GameType("FrameWaitAbilityUp"));
+                    prefab.AddComponent(typeof(TweenPosition));
+                }
                 FillPage(prefab);
                 list.Add(prefab);
             }
@@ -578,6 +604,12 @@ namespace Start
             tips.AddComponent(GameType("PopupWaiting"));
             tips.AddComponent(GameType("PopupWaitingTips"));
             list.Add(tips);
+            // The large chat box's line: a label that fades in.
+            GameObject line = Player.CreatePrefab("ChatLine");
+            line.isPlaceholder = true;
+            foreach (string script in new string[] { "UILabel", "TweenAlpha", "FrameChat" })
+                line.AddComponent(GameType(script));
+            Set(list.Find(go => go.name == "PopupChatLargeBox"), "PopupChatLargeBox", "objPrefab", line);
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

@@ -17,6 +17,13 @@ namespace GameServer
             int n;
             return TryGetValue(strKey, out str) && int.TryParse(str, out n) ? n : nDefault;
         }
+
+        public float Float(string strKey, float fDefault)
+        {
+            string str;
+            float f;
+            return TryGetValue(strKey, out str) && float.TryParse(str, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f) ? f : fDefault;
+        }
     }
 
     // The tables the server draws from (units, items, shop); plain readers of data/Balance/xls.*.txt.
@@ -29,8 +36,14 @@ namespace GameServer
         public List<short> BossIDs = new List<short>();
         public List<short> WeeklyDunIDs = new List<short>();
         public List<short> RaidMonIDs = new List<short>();
+        public List<Row> UnitGrades = new List<Row>();
+        public List<Row> ItemGrades = new List<Row>();
+        public List<Row> UnitLevels = new List<Row>();
         public List<Row> DonateBuy = new List<Row>();
         public List<Row> GuildBuffBuy = new List<Row>();
+        public List<short> WorldBossIDs = new List<short>();
+        public List<Row> PVPGrades = new List<Row>();
+        public Row Statics = new Row();
 
         public Tables(string strDataDir)
         {
@@ -46,8 +59,14 @@ namespace GameServer
             BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
             WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
+            UnitGrades = Read(strDir, "xls.UnitGrade");
+            ItemGrades = Read(strDir, "xls.ItemGrade");
+            UnitLevels = Read(strDir, "xls.UnitLevel");
             DonateBuy = Read(strDir, "xls.GuildDonateBuy");
             GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
+            WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
+            PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
+            Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -59,6 +78,8 @@ namespace GameServer
                 WeeklyDunIDs.Add(1);
             if (RaidMonIDs.Count == 0)
                 RaidMonIDs.Add(1);
+            if (WorldBossIDs.Count == 0)
+                WorldBossIDs.Add(1);
         }
 
         // Header line of column names, then one row a line (as JUtil.ReadTabTxt reads them).
@@ -109,6 +130,29 @@ namespace GameServer
         {
             return Items.FirstOrDefault(r => r.Int("ItemID", -1) == sItemID);
         }
+
+        public Row UnitGrade(int nGrade)
+        {
+            return UnitGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        public Row ItemGrade(int nGrade)
+        {
+            return ItemGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
+        }
+
+        // Level of a unit's exp as the client counts it: the first level whose required exp is not reached, at most the grade's maximum.
+        public int UnitLevel(int nGrade, int nExp)
+        {
+            int nMaxLv = UnitGrade(nGrade).Int("MaxLevel", 1);
+            for (int nLv = 1; nLv <= nMaxLv; ++nLv)
+            {
+                Row r = UnitLevels.FirstOrDefault(x => x.Int("UnitLevel", -1) == nLv);
+                if (r != null && nExp < r.Int("RequireExp", 0))
+                    return nLv;
+            }
+            return nMaxLv;
+        }
     }
 
     public class Account
@@ -128,7 +172,8 @@ namespace GameServer
         public short PVPPoint = 1000;
         public short PVPKill;
         public short PVPDefeat;
-        public byte PVPLastWin;
+        public short PVPWins;
+        public short PVPSeenPoint = 1000;
         public int PVPRival = -1;
         public short DunID = -1;
         public byte RaidPlayCount;
@@ -159,7 +204,6 @@ namespace GameServer
         public Dictionary<int, int> WeekDonate = new Dictionary<int, int>();
         public HashSet<int> JoinReqs = new HashSet<int>();
         public List<JChatGuildMsg> Chat = new List<JChatGuildMsg>();
-        public bool RaidGenerated;
         public float RaidPoint;
     }
 
@@ -328,14 +372,12 @@ namespace GameServer
 
         public int UnitSellGold(JUnitInfo u)
         {
-            Row r = Tables.Unit(u.m_sUnitID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.UnitGrade(UnitGrade(u)).Int("SellGold", 100);
         }
 
         public int ItemSellGold(JItemInfo i)
         {
-            Row r = Tables.Item(i.m_sItemID);
-            return r == null ? 100 : r.Int("SellGold", 100);
+            return Tables.ItemGrade(ItemGrade(i)).Int("SellGold", 100);
         }
 
         public bool InDeque(Account acc, long nUnitUID)
