@@ -30,8 +30,9 @@ public class AppTests
     static void Home()
     {
         Tap("page_open:Home");
-        while (JPage.obj.GetCurPageName() != "PageHome")
+        for (int i = 0; i < 5 && JPage.obj.GetCurPageName() != "PageHome"; i++)
             Tap("popup_close");
+        Assert.Equal("PageHome", JPage.obj.GetCurPageName());
     }
 
     // Points the patch host at a folder holding this FeiraSky.txt (and the real packs), runs body, points it back.
@@ -303,7 +304,7 @@ public class AppTests
         OpenLogin();
         Tap("open_total_login_panel");
         Me.Info.m_bAttendView = false;
-        while (JPage.obj.GetCurPageName() != "PageHome" && JPage.obj.GetCurPageName() != "PopupCalendar")
+        for (int i = 0; i < 5 && JPage.obj.GetCurPageName() != "PageHome" && JPage.obj.GetCurPageName() != "PopupCalendar"; i++)
             Tap("popup_close");
         Player.Run(2);
         Assert.Contains(Strings.GetSTR("UI0620", "3"), Shown);
