@@ -68,8 +68,8 @@ public class BattleTests
         StateSkill ss = unit.stateSkill[1];
         Assert.False(ss.reserved || ss.started);
 
-        Start.Game.Tap("use_skill:0,1");
-        Assert.True(ss.reserved || ss.started || ss.charged == 0);
+        new EventSys.EventKey { key = "use_skill", cmds = new string[] { "0", "1" } }.Run();     // as the button, before the battle moves on
+        Assert.True(ss.reserved || ss.started);
         Assert.True(RunUntil("txDamageLabel: "));
 
         Start.Game.Tap("dungeon_back_home");

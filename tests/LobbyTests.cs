@@ -97,7 +97,7 @@ public class LobbyTests
         Start.Game.Tap("shop_buy_product_final");
         Assert.Equal(nItems + 10, Info.jAccountInfo.m_dictItem.Count);
         Assert.Contains("> PopupShopItemBuy", Start.Game.Screen());
-        for (int i = 0; i < 10; i++)
+        for (int i = 0; i < 20 && Start.Game.Screen().Contains("> PopupShopItemBuy"); i++)     // the ten, and any that another test left
             Start.Game.Tap("shop_item_confirm");
         Assert.DoesNotContain("PopupShopItemBuy", Start.Game.Screen());
 
