@@ -805,7 +805,7 @@ namespace Start
             if (prefab.name != "PopupOption")
                 return;
             GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
-            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            foreach (object opt in Enum.GetValues(GameType("jarvis.Any").GetNestedType("OptName")))
             {
                 GameObject cell = PrefabChild(group, "Opt" + opt);
                 cell.AddComponent(typeof(BoxCollider));

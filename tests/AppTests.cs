@@ -6,6 +6,7 @@ using JClass;
 using JNetSys;
 using SceneSys;
 using UnityEngine;
+using jarvis;
 using Xunit;
 using GameServer;
 

@@ -6,6 +6,7 @@ using JDict;
 using SceneSys;
 using ContainerSys;
 using JNetSys;
+using jarvis;
 
 public class PageGuild : GUIPage {
     private UILabel m_uiRequestNum;
@@ -131,9 +132,9 @@ public class PageGuild : GUIPage {
 			Transform transDraggablePanel = transBaseList.FindChild("DraggablePanel");
 			if(transDraggablePanel)
 			{
-				m_uiSV_Request	= Any.GetChild<UIScrollView>(transDraggablePanel, "UIDraggablePanel");
+				m_uiSV_Request	= jarvis.Any.GetChild<UIScrollView>(transDraggablePanel, "UIDraggablePanel");
 				m_uiSV_Request.numMaintainActivate = 6;
-				m_uiPanel_Request = Any.GetChild<UIPanel>(transDraggablePanel, "UIDraggablePanel");
+				m_uiPanel_Request = jarvis.Any.GetChild<UIPanel>(transDraggablePanel, "UIDraggablePanel");
 			}
 
 			m_transRequestEmptyDesc = transDraggablePanel.FindChild("Empty");
@@ -141,7 +142,7 @@ public class PageGuild : GUIPage {
 			Transform transInfoBox = transBaseList.FindChild("InfoBox");
 			if(transInfoBox)
 			{
-				m_uiRequestNum = Any.GetChild<UILabel>(transInfoBox, "Title");
+				m_uiRequestNum = jarvis.Any.GetChild<UILabel>(transInfoBox, "Title");
 			}
 		}
 
@@ -151,9 +152,9 @@ public class PageGuild : GUIPage {
 			Transform transDraggablePanel = transBaseList.FindChild("DraggablePanel");
 			if(transDraggablePanel)
 			{
-				m_uiSV_Recommend = Any.GetChild<UIScrollView>(transDraggablePanel, "UIDraggablePanel");
+				m_uiSV_Recommend = jarvis.Any.GetChild<UIScrollView>(transDraggablePanel, "UIDraggablePanel");
 				m_uiSV_Recommend.numMaintainActivate = 5;
-				m_uiPanel_Recommend = Any.GetChild<UIPanel>(transDraggablePanel, "UIDraggablePanel");
+				m_uiPanel_Recommend = jarvis.Any.GetChild<UIPanel>(transDraggablePanel, "UIDraggablePanel");
 			}
 
 			m_transRecommendEmptyDesc = transDraggablePanel.FindChild("Empty");
@@ -164,7 +165,7 @@ public class PageGuild : GUIPage {
 				Transform transInput = transInfoBox.FindChild("ChatInput");
 				if(transInput)
 				{
-					m_uiSearchInput = Any.GetChild<UIInput>(transInput, "Input");
+					m_uiSearchInput = jarvis.Any.GetChild<UIInput>(transInput, "Input");
 				}
 			}
 		}
@@ -180,7 +181,7 @@ public class PageGuild : GUIPage {
 		Transform transModeGuildInfo = m_transGroupGuildInfo.FindChild("ModeGuildInfo");
 		if(transModeGuildInfo)
 		{
-			m_uiGuildInfoNewIcon = Any.GetChild<UISprite>(transModeGuildInfo, "New");
+			m_uiGuildInfoNewIcon = jarvis.Any.GetChild<UISprite>(transModeGuildInfo, "New");
 		}
 
 		m_listUserInfo				= new List<JGuildUserListInfo>();
@@ -193,21 +194,21 @@ public class PageGuild : GUIPage {
 		if(m_transGuildInfo == null) return;
 
 		m_uiToggleUserList			= new UIToggle[(int)EUserListTabType.eMax];
-		m_uiToggleUserList[0]		= Any.GetChild<UIToggle>(m_transGuildInfo, "ModeUserList");
-		m_uiToggleUserList[1]		= Any.GetChild<UIToggle>(m_transGuildInfo, "ModeReqList");
+		m_uiToggleUserList[0]		= jarvis.Any.GetChild<UIToggle>(m_transGuildInfo, "ModeUserList");
+		m_uiToggleUserList[1]		= jarvis.Any.GetChild<UIToggle>(m_transGuildInfo, "ModeReqList");
 		m_uiReqListNewIcon			= Any.GetChild<UISprite>(m_uiToggleUserList[(int)EUserListTabType.eReqUser].transform, "New");
 
 		Transform transGuidUserList = m_transGuildInfo.FindChild("DraggablePanel");
 		if(transGuidUserList)
 		{
-			m_uiSV_User			= Any.GetChild<UIScrollView>(transGuidUserList, "UIDraggablePanel");
+			m_uiSV_User			= jarvis.Any.GetChild<UIScrollView>(transGuidUserList, "UIDraggablePanel");
 			m_uiSV_User.numMaintainActivate = 7;
-			m_uiPanel_User		= Any.GetChild<UIPanel>(transGuidUserList, "UIDraggablePanel");
+			m_uiPanel_User		= jarvis.Any.GetChild<UIPanel>(transGuidUserList, "UIDraggablePanel");
 
 			m_transReqListEmptyDesc = transGuidUserList.FindChild("EmptyReqDesc");
 		}
 
-		m_uiUserCnt				= Any.GetChild<UILabel>(m_uiToggleUserList[0].transform, "Label");
+		m_uiUserCnt				= jarvis.Any.GetChild<UILabel>(m_uiToggleUserList[0].transform, "Label");
 
 		Transform transInfoPanel = m_transGuildInfo.FindChild("InfoPanel");
 		if(transInfoPanel)
@@ -215,8 +216,8 @@ public class PageGuild : GUIPage {
 			Transform transTitlePanel = transInfoPanel.FindChild("TitlePanel");
 			if(transTitlePanel)
 			{
-				m_uiGuildName				= Any.GetChild<UILabel>(transTitlePanel, "GuildName");
-				m_uiMasterNick				= Any.GetChild<UILabel>(transTitlePanel, "MasterNick");
+				m_uiGuildName				= jarvis.Any.GetChild<UILabel>(transTitlePanel, "GuildName");
+				m_uiMasterNick				= jarvis.Any.GetChild<UILabel>(transTitlePanel, "MasterNick");
 				m_frmGuildGrade				= Any.GetChild<FrameGuildGrade>(transTitlePanel, "FrameGuildGrade");
 			}
 
@@ -224,14 +225,14 @@ public class PageGuild : GUIPage {
 			if(transTitlePanel)
 			{
 				m_uiBenefit					= new UILabel[2];
-				m_uiBenefit[0]				= Any.GetChild<UILabel>(transTitlePanel, "Benefit_0");
-				m_uiBenefit[1]				= Any.GetChild<UILabel>(transTitlePanel, "Benefit_1");
+				m_uiBenefit[0]				= jarvis.Any.GetChild<UILabel>(transTitlePanel, "Benefit_0");
+				m_uiBenefit[1]				= jarvis.Any.GetChild<UILabel>(transTitlePanel, "Benefit_1");
 			}
 
 			transTitlePanel = transInfoPanel.FindChild("TitlePoint");
 			if(transTitlePanel)
 			{
-				m_uiGuildPoint				= Any.GetChild<UILabel>(transTitlePanel, "Point");
+				m_uiGuildPoint				= jarvis.Any.GetChild<UILabel>(transTitlePanel, "Point");
 			}
 
 			transTitlePanel = transInfoPanel.FindChild("IntroducePanel");
@@ -241,7 +242,7 @@ public class PageGuild : GUIPage {
 			}
 
 			m_MsgGuildExit					= Any.GetChild<UIButtonMessage>(transInfoPanel, "BtnGuildExit");
-			m_uiGuildExistBtnTitle			= Any.GetChild<UILabel>(m_MsgGuildExit.transform, "Label");
+			m_uiGuildExistBtnTitle			= jarvis.Any.GetChild<UILabel>(m_MsgGuildExit.transform, "Label");
 
 			m_MsgDonateBtn					= Any.GetChild<UIButtonMessage>(transInfoPanel, "BtnDonateGold");
 
