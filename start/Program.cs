@@ -6,6 +6,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -90,12 +91,14 @@ namespace Start
             Register(FirstScene, BuildLauncher);
             Register("DataMusic", BuildDataMusic);
             Register("DataDict", BuildDataDict);
-            Register("DataAnimation", () => Make("AniContainer", "ContainerSys.AniContainer"));
+            Register("DataAnimation", BuildDataAnimation);
             Register("DataEffect", BuildDataEffect);
             Register("DataUITex", BuildDataUITex);
             Register("DataUnit", BuildDataUnit);
             Register("DataSound", BuildDataSound);
             Register("DataEvent", BuildDataEvent);
+            foreach (string back in new string[] { "DataBackR", "DataBackB", "DataBackG", "DataBackW", "DataBackD", "DataBackN" })
+                Register(back, () => Make("Background", "WorldSys.Background"));
             for (int i = 0; i < s_pageScenes.GetLength(0); i++)
             {
                 int row = i;
@@ -453,6 +456,46 @@ namespace Start
             }).ToArray());
         }
 
+        // Animation clips are art: a blank clip of AnimationLength seconds per animation the tables name
+        // (units: their initial + the motions UnitBuilder/UnitBattle play, the normal attack; monsters:
+        // their initial + _normal/_pain; skills: their animation), so that motions end and their events run.
+        const float AnimationLength = 1f;
+
+        static void BuildDataAnimation()
+        {
+            GameObject go = Make("AniContainer", "ContainerSys.AniContainer");
+            List<string> names = new List<string>();
+            foreach (string init in Column("xls.Unit", "ResInitial"))
+            {
+                foreach (string motion in new string[] { "normal", "stand", "victory", "idle", "sick", "stop", "pain", "run" })
+                    names.Add(init + motion);
+            }
+            names.AddRange(Column("xls.Unit", "NorAtkAni"));
+            foreach (string init in Column("xls.Monster", "ResInitial"))
+            {
+                names.Add(init.ToLower() + "_normal");
+                names.Add(init.ToLower() + "_pain");
+            }
+            names.AddRange(Column("xls.Skill", "Animation"));
+            // The class's list by the name's initial (ft_, hn_...), the rest in the monsters' list.
+            string[,] lists = { { "gn_", "aniGuardian" }, { "ft_", "aniFighter" }, { "hn_", "aniHunter" }, { "mg_", "aniMagician" }, { "pr_", "aniPriest" }, { "", "aniMonster" }, { "-", "aniOpening" } };
+            List<string> done = new List<string>();
+            for (int i = 0; i < lists.GetLength(0); i++)
+            {
+                List<AnimationClip> clips = new List<AnimationClip>();
+                foreach (string name in names)
+                {
+                    string lower = name.ToLower();
+                    if (lower.StartsWith(lists[i, 0]) && !done.Contains(lower))
+                    {
+                        done.Add(lower);
+                        clips.Add(new AnimationClip { name = lower, length = AnimationLength });
+                    }
+                }
+                Set(go, "ContainerSys.AniContainer", lists[i, 1], clips.ToArray());
+            }
+        }
+
         // Animation events: data/Resources/Event/*.xml.
         static void BuildDataEvent()
         {
@@ -480,8 +523,9 @@ namespace Start
             Make("UI Root/CameraTop", "Camera", "UICamera");
             Make(panel, "UIPanel");
             Make("UI Root", "GUIMgr");
-            // The opening finds the intro page with GUIMgr.GetPanelChild, below the top camera's panel.
-            string pagePath = (scene == "Intro" ? panel : pagePanel) + "/" + pageType;
+            // The opening finds the intro page, and the battle world the battle page, with GUIMgr.GetPanelChild,
+            // below the top camera's panel.
+            string pagePath = (scene == "Intro" || scene == "Battle" ? panel : pagePanel) + "/" + pageType;
             GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
             if (scene == "ItemList")
@@ -551,6 +595,12 @@ namespace Start
                 Set(presents, "TweenAlpha", "callWhenFinished", "Ready");
             }
 
+            Make("GUIPageMgr", "SceneSys.GUIPageMgr");
+            Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
+            Make("Dispatcher", "EventSys." + dispatcher);
+            Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
+
+            // The 3D world after the page manager and dispatcher: it opens popups over the default page.
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
@@ -560,10 +610,20 @@ namespace Start
             if (scene == "Home" || scene == "VisitHome")
                 Make(panel + "/Introduce", "Introduce");
 
-            Make("GUIPageMgr", "SceneSys.GUIPageMgr");
-            Set("GUIPageMgr", "SceneSys.GUIPageMgr", "m_pagePrefList", PagePrefabs());
-            Make("Dispatcher", "EventSys." + dispatcher);
-            Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
+            if (scene == "Battle")
+            {
+                // The battle world's prefabs (link effect and shadow under each unit), dissolve textures per attribute, shaders.
+                // The units and the camera wait for the end of the loading (World._complete_load).
+                GameObject world = Make("World");
+                Make("World/Unit").SetActive(false);
+                Enable(Make("World/Camera", "Camera"), "Camera", false);
+                Set(world, "WorldSys.World", "prefab_link_effect", Player.CreatePrefab("LinkEffect"));
+                Set(world, "WorldSys.World", "prefab_link_shaodw", Player.CreatePrefab("LinkShadow"));
+                Set(world, "WorldSys.World", "tex_dissolve", Array.ConvertAll(new int[5], i => (Texture)new Texture2D(2, 2)));
+                Set(world, "WorldSys.World", "shd_dissolve", Shader.Find("Dissolve"));
+                Set(world, "WorldSys.World", "shd_alpha", Shader.Find("Alpha"));
+                Set(world, "WorldSys.World", "shd_solid", Shader.Find("Solid"));
+            }
         }
 
         // The popups that play the growth animation on their own object (FrameWaitAbilityUp and its tween).
@@ -596,6 +656,20 @@ namespace Start
                 FillPage(prefab);
                 list.Add(prefab);
             }
+            // The loading tip page: a wait popup (PopupWaiting) with a random tip (PopupWaitingTips).
+            GameObject tips = Player.CreatePrefab("PopupWaitingTips");
+            tips.layer = 8;
+            tips.AddComponent(typeof(UIPanel));
+            tips.AddComponent(GameType("PopupWaiting"));
+            tips.AddComponent(GameType("PopupWaitingTips"));
+            list.Add(tips);
+            // The failed adventure's result: the result page with its failed flag set.
+            GameObject failed = Player.CreatePrefab("PopupPVEFailed");
+            failed.layer = 8;
+            failed.AddComponent(typeof(UIPanel));
+            failed.AddComponent(GameType("PopupPVEResult"));
+            SetFields(failed, "PopupPVEResult", "m_bFailed", true);
+            list.Add(failed);
             // The yes/no box's buttons close the box, then run the key they were given.
             foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO" })
             {
@@ -656,10 +730,28 @@ namespace Start
             product.AddComponent(typeof(BoxCollider));
             product.AddComponent(GameType("UIButtonMessage"));
             SetFields(product, "UIButtonMessage", "key", "shop_buy_product", "cmds", new string[1]);
-            return new GameObject[] { units, items, lineup, product,
+            // The battle's frames: damage labels, a unit's skill slot, the result title.
+            List<GameObject> battle = new List<GameObject>();
+            foreach (string[] gui in new string[][] { new[] { "damagelabel", "FrameDmgLabel" }, new[] { "damagelabelcritical", "FrameDmgLabel" },
+                new[] { "CharSlot", "WorldSys.FrameCharSlot" }, new[] { "frameresulttitle", "FrameResultTitle" }, new[] { "BtnTargeting", "BoxCollider" } })
+            {
+                GameObject prefab = GuiPrefab(gui[0]);
+                prefab.AddComponent(GameType(gui[1]));
+                battle.Add(prefab);
+            }
+            // The char slot's two skill buttons (FrameCharSlot gives them the unit's skills).
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject skill = Player.CreatePrefab("Skill" + i);
+                skill.isPlaceholder = true;
+                skill.transform.parent = battle[2].transform;
+                foreach (string type in new string[] { "BoxCollider", "UIPlaySound", "UIButtonMessageAdv", "FrameSkill" })
+                    skill.AddComponent(GameType(type));
+            }
+            return battle.Concat(new GameObject[] { units, items, lineup, product,
                 SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
-                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") };
+                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") }).ToArray();
         }
 
         static GameObject GuiPrefab(string name)
@@ -701,10 +793,19 @@ namespace Start
         // whose click runs check_option with the option's index.
         static void FillPage(GameObject prefab)
         {
+            if (prefab.name == "PopupSceneGUITalk")
+            {
+                // The talk box spans the screen.
+                GameObject frame = PrefabChild(prefab, "frame");
+                frame.isPlaceholder = true;
+                GameObject desc = PrefabChild(frame, "desc");
+                desc.isPlaceholder = true;
+                ((UILabel)desc.AddComponent(typeof(UILabel))).width = 900;
+            }
             if (prefab.name != "PopupOption")
                 return;
             GameObject group = PrefabChild(PrefabChild(prefab, "GrpOption"), "GrpNormal");
-            foreach (object opt in Enum.GetValues(GameType("Any").GetNestedType("OptName")))
+            foreach (object opt in Enum.GetValues(GameType("jarvis.Any").GetNestedType("OptName")))
             {
                 GameObject cell = PrefabChild(group, "Opt" + opt);
                 cell.AddComponent(typeof(BoxCollider));

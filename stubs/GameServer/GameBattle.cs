@@ -83,7 +83,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: world progress, player level-ups, drops, fever, compasses, units, items.
+        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: world progress, player level-ups, drops, fever, compasses, units, items, gold, exp, progress dungeon and level.
         JError PVEFinish(Ctx c)
         {
             short sDunID = c.S();
@@ -102,7 +102,8 @@ namespace GameServer
             List<JUnitInfo> listUnit = new List<JUnitInfo>();
             List<JItemInfo> listItem = new List<JItemInfo>();
             Drop(c, listUnit, listItem);
-            c.Out.Put(nWorldUp).Put(0).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem);
+            c.Out.Put(nWorldUp).Put(0).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem)
+                .Put(c.A.m_nGold).Put(c.A.m_nExp).Put(c.A.m_sDunProgressID).Put(c.A.m_byDunProgressLv);
             return JError.eFRET_OK;
         }
 
@@ -121,10 +122,10 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Answer: open dimension dungeons, compasses left, mission ID.
+        // Answer: open dimension dungeons, compasses left, the weekly day they belong to.
         JError DIMList(Ctx c)
         {
-            c.Out.Put(w.Tables.WeeklyDunIDs).Put(c.A.m_sDIMCompass).Put((short)0);
+            c.Out.Put(w.Tables.WeeklyDunIDs).Put(c.A.m_sDIMCompass).Put(w.Tables.WeeklyDay);
             return JError.eFRET_OK;
         }
 
@@ -237,6 +238,7 @@ namespace GameServer
             b.Info.m_sMonsterID = w.Tables.BossIDs[w.Rand.Next(w.Tables.BossIDs.Count)];
             b.Info.m_strCreatorNick = c.A.m_strNick;
             b.Info.m_byBossLv = 1;
+            w.Tables.BossHP.TryGetValue(b.Info.m_sMonsterID, out b.MaxHP);
             b.Info.m_byState = (byte)EBossState.eBOSS_PLAY;
             b.End = DateTime.Now.AddMinutes(BossMinutes);
             RefreshBoss(b);
@@ -260,7 +262,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: boss UID, damage, play result, cookie. Answer: ranking, killed, this account on top.
+        // Fields: boss UID, this account's total damage, play result, cookie. Answer: ranking, killed, this account on top.
         JError BossDamageUpdate(Ctx c)
         {
             Boss b = FindBoss(c.L());
@@ -272,8 +274,9 @@ namespace GameServer
                 JBossDamageInfo d;
                 if (!b.Damage.TryGetValue(c.A.m_nAccountUID, out d))
                     b.Damage[c.A.m_nAccountUID] = d = new JBossDamageInfo { m_nAccountUID = c.A.m_nAccountUID, m_strNick = c.A.m_strNick };
-                d.m_fDamage += fDamage;
-                b.Info.m_fBossDamage += fDamage;
+                // the client reports its running total
+                b.Info.m_fBossDamage += Math.Max(0f, fDamage - d.m_fDamage);
+                d.m_fDamage = Math.Max(d.m_fDamage, fDamage);
                 if (b.Info.m_fBossDamage >= b.MaxHP)
                 {
                     b.Info.m_byState = (byte)EBossState.eBOSS_FINISH;

@@ -34,7 +34,9 @@ namespace GameServer
         public Dictionary<string, Row> Shop = new Dictionary<string, Row>();
         public List<Row> Achieves = new List<Row>();
         public List<short> BossIDs = new List<short>();
+        public Dictionary<short, float> BossHP = new Dictionary<short, float>();
         public List<short> WeeklyDunIDs = new List<short>();
+        public short WeeklyDay;
         public List<short> RaidMonIDs = new List<short>();
         public List<Row> UnitGrades = new List<Row>();
         public List<Row> ItemGrades = new List<Row>();
@@ -56,8 +58,15 @@ namespace GameServer
                     Shop[r["ProductID"]] = r;
             }
             Achieves = Read(strDir, "xls.Achieve").Where(r => r.Int("AchieveID", -1) >= 0).ToList();
-            BossIDs = FirstColumn(Read(strDir, "xls.Boss"));
-            WeeklyDunIDs = FirstColumn(Read(strDir, "xls.WeeklyDungeon"));
+            // The bosses a summon picks from: the monsters of level 1 (Monster_0..Monster_4), with their HP at that level.
+            Row rowBoss = Read(strDir, "xls.Boss").FirstOrDefault(r => r.Int("BossLv", 0) == 1) ?? new Row();
+            BossIDs = Enumerable.Range(0, 5).Select(i => (short)rowBoss.Int("Monster_" + i, -1)).Where(id => id > 0).ToList();
+            foreach (Row r in Read(strDir, "xls.Monster"))
+                BossHP[(short)r.Int("MonsterID", -1)] = r.Int("HP", 0) * rowBoss.Float("HPRate_0", 1f);
+            // The dimension dungeons open now: those of the first weekly row (its day).
+            Row rowWeekly = Read(strDir, "xls.WeeklyDungeon").FirstOrDefault() ?? new Row();
+            WeeklyDay = (short)rowWeekly.Int("Weekly", 0);
+            WeeklyDunIDs = Enumerable.Range(1, 5).Select(i => (short)rowWeekly.Int("OpenDunID" + i, -1)).Where(id => id > 0).ToList();
             RaidMonIDs = FirstColumn(Read(strDir, "xls.GuildRaidMon"));
             UnitGrades = Read(strDir, "xls.UnitGrade");
             ItemGrades = Read(strDir, "xls.ItemGrade");
@@ -294,7 +303,7 @@ namespace GameServer
             a.m_sFriendPoint = 100;
             a.m_sAuthCode = (short)Rand.Next(1, short.MaxValue);
             a.m_byDunProgressLv = 0;
-            a.m_sDunProgressID = 0;
+            a.m_sDunProgressID = 1;     // the first adventure dungeon is open
             a.m_byAttendDay = 1;
             a.m_bPushMsg = true;
             a.m_sTowerFloor = 1;

@@ -73,6 +73,7 @@ namespace JNetSys
 			m_jevtMapper.Add((int)EEventID.eReviewReward_ACK, OnReviewReward_ACK);
 			m_jevtMapper.Add((int)EEventID.eDynamicDataUpdate_ACK, OnDynamicDataUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eHomeNewCheck_ACK, OnHomeNewCheck_ACK);
+			m_jevtMapper.Add((int)EEventID.eTutoUpdate_ACK, OnTutoUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUser_ACK, OnRecommendUser_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUserList_ACK, OnRecommendUserList_ACK);
 
@@ -272,6 +273,12 @@ namespace JNetSys
 		{
 			JEvent evtSend = new JEvent(EEventID.eDynamicDataUpdate_REQ);
 			evtSend.Write().Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			PushSendEvt(evtSend);
+		}
+		public void TutoUpdate_REQ(int nTutoHistory)
+		{
+			JEvent evtSend = new JEvent(EEventID.eTutoUpdate_REQ);
+			evtSend.Write().Put(nTutoHistory);
 			PushSendEvt(evtSend);
 		}
 		public void HomeNewCheck_REQ()
@@ -1065,6 +1072,10 @@ namespace JNetSys
 
 			return JError.eFRET_OK;
 		}
+		protected JError OnTutoUpdate_ACK(JEvent jEvt)
+		{
+			return JError.eFRET_OK;
+		}
 		protected JError OnHomeNewCheck_ACK(JEvent jEvt)
 		{
 			bool bNewAchieveUnit = false;
@@ -1144,21 +1155,28 @@ namespace JNetSys
 			byte byDropCount = 0;
 			bool bFever = false;
 			short sAdvCompass = 0;
+			int nGold = Info.jAccountInfo.m_nGold;
+			int nExp = Info.jAccountInfo.m_nExp;
 
 			jEvt.Read().Get(ref bClear).Get(ref sDungeonID);
 			if (bClear)
 			{
+				// then the account's gold, exp and adventure progress after the reward
 				jEvt.Read().Get(ref nWorldLevelUp).Get(ref nPlayerLevelUp)
-					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo);
+					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo)
+					.Get(ref nGold).Get(ref nExp).Get(ref Info.jAccountInfo.m_sDunProgressID).Get(ref Info.jAccountInfo.m_byDunProgressLv);
 
 				AddUnits(listUnitInfo, false);
 				AddItems(listItemInfo, false);
 				Info.SetMoney(EMoneyType.eAdvCompass, sAdvCompass);
 			}
 
-			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVEResult") as PopupPVEResult;
+			// a failed adventure has its own result page (PopupPVEResult with m_bFailed)
+			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup(bClear ? "PopupPVEResult" : "PopupPVEFailed") as PopupPVEResult;
 			if (pop)
-				pop.SetInfo(Info.jAccountInfo.m_nGold, Info.jAccountInfo.m_nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+				pop.SetInfo(nGold, nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+			Info.jAccountInfo.m_nGold = nGold;
+			Info.jAccountInfo.m_nExp = nExp;
 
 			return JError.eFRET_OK;
 		}
@@ -1786,9 +1804,8 @@ namespace JNetSys
 			}
 			if (jMine != null)
 				Info.m_fCurSelectedBossMyTotalDmg = jMine.m_fDamage;
-			JBossListInfo jBoss = Info.GetBossInList(nBossUID);
-			if (jBoss != null)
-				Info.m_sCurSelectedBossDunID = (short)jBoss.m_sMonsterID;
+			// the boss fight's dungeon (its boss pattern and scene); the boss itself is the listed one
+			Info.m_sCurSelectedBossDunID = JData.Dungeon.GetDunID(EDunType.eDunBoss);
 			Info.is_pvp = false;
 			Info.m_eCurDunType = EDunType.eDunBoss;
 			StartBattle();
@@ -1808,12 +1825,12 @@ namespace JNetSys
 				jBoss.m_byState = (byte)(bTop ? 1 : 2);
 
 			if (Info.puBossResult)
-				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+				Info.puBossResult.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0079" : "UI0396"));
 			else if (m_bBossFinishSent || bDead)
 			{
 				PopupBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupBossResult") as PopupBossResult;
 				if (pop)
-					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0181" : "UI0182"));
+					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0079" : "UI0396"));
 			}
 
 			return JError.eFRET_OK;

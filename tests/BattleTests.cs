@@ -1,0 +1,137 @@
+using System.Linq;
+using UnitSys;
+using WorldSys;
+using Xunit;
+
+// Battles as their buttons start them, run headless to their end by the game's own rules.
+[Collection("Game")]
+public class BattleTests
+{
+    GameFixture game;
+    public BattleTests(GameFixture fixture) { game = fixture; }
+
+    JClass.JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
+
+    // Runs the frames (tapping through story talks) until the text is on the screen, at most maxFrames.
+    static bool RunUntil(string text, int maxFrames = 20000)
+    {
+        for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
+        {
+            string screen = Start.Game.Screen();
+            if (screen.Contains(text))
+                return true;
+            if (screen.Contains("PopupSceneGUITalk/"))
+                Start.Game.Tap("story_talk_click");
+        }
+        return false;
+    }
+
+    static bool Won(string result)
+    {
+        return Start.Game.Screen().Contains(result + "/frameresulttitle/Sword/Msg: " + Strings.GetSTR("UI0079"));
+    }
+
+    [Fact]
+    public void AdventureRunsFromTheListToItsResultAndReward()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        int nGold = Server.m_nGold;
+        short sCompass = Server.m_sAdvCompass;
+        short sDunID = Info.m_sCurSelectedDunID;
+        Start.Game.Tap("pve_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        Assert.True(RunUntil("/frameresulttitle/Sword/Msg: "));
+        bool bWon = !Start.Game.Screen().Contains("PopupPVEFailed");
+        Assert.Equal(sCompass - 1, Server.m_sAdvCompass);
+        Assert.Equal(Server.m_sAdvCompass, Info.jAccountInfo.m_sAdvCompass);
+        Assert.Equal(bWon ? nGold + 500 : nGold, Server.m_nGold);
+        Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+        Assert.True(!bWon || Info.jAccountInfo.m_sDunProgressID > sDunID);
+
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void SkillButtonUsesAChargedSkill()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        Start.Game.Tap("pve_start");
+        // The first unit's first skill charges during the battle; its button shows the charge.
+        Assert.True(RunUntil("BtnSkill1/LabelChargeLv: 1"));
+        UnitBattle unit = World.single.listFriendly.First(u => u.uid == 0);
+        StateSkill ss = unit.stateSkill[1];
+        Assert.False(ss.reserved || ss.started);
+
+        new EventSys.EventKey { key = "use_skill", cmds = new string[] { "0", "1" } }.Run();     // as the button, before the battle moves on
+        Assert.True(ss.reserved || ss.started);
+        Assert.True(RunUntil("txDamageLabel: "));
+
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
+
+    [Fact]
+    public void SummonedBossIsFoughtRankedAndRewarded()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:boss");
+        Start.Game.Tap("boss_summon");
+        long nBossUID = Info.m_dicBossList.Keys.Max();
+        GameServer.Boss boss = game.server.World.Bosses[nBossUID];
+        short sCompass = Server.m_sBossCompass;
+        Start.Game.Tap("boss_ready:" + nBossUID);
+        Start.Game.Tap("boss_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        // The fight reports the damage as it goes and at its end; the result shows the ranking.
+        Assert.True(RunUntil("PopupBossResult/frameresulttitle/Sword/Msg: "));
+        Assert.Equal(sCompass - 1, Server.m_sBossCompass);
+        Assert.True(boss.Info.m_fBossDamage > 0);
+        Assert.Contains("rankuser_1/nick: " + GameFixture.Nick, Start.Game.Screen());
+        Assert.Equal((byte)JClass.EBossState.eBOSS_FINISH, boss.Info.m_byState);
+        Assert.Contains("Msg: " + Strings.GetSTR("UI0079"), Start.Game.Screen());
+
+        Start.Game.Tap("dungeon_back_home");
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:boss");
+        Start.Game.Tap("boss_record_list:" + nBossUID);
+        Assert.Contains("PopupBossRecord", Start.Game.Screen());
+        Start.Game.Tap("popup_close");
+        // The killed boss's reward: the server's drops reach the account.
+        int nStones = Server.m_dictEvlStone.Values.Sum(v => v);
+        Start.Game.Tap("boss_reward:" + nBossUID);
+        Assert.DoesNotContain(nBossUID, game.server.World.FindByMail(GameFixture.Mail).BossRewards);
+        Assert.False(Info.m_dicBossList.ContainsKey(nBossUID));
+        Assert.True(Server.m_dictEvlStone.Values.Sum(v => v) > nStones);
+        Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+    }
+
+    [Fact]
+    public void WeeklyDungeonStartsAndFinishes()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:weekly");
+        // The day's dimension dungeon's start button picks it and opens the party/helper picker.
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        short sCompass = Server.m_sDIMCompass;
+        int nStones = Server.m_dictEvlStone.Values.Sum(v => v);
+        Start.Game.Tap("weekly_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.Equal(JData.Dungeon.m_dictDimDungeinInfo[1].m_listOpenDunID[0], Info.m_sCurSelectedWeeklyDunID);
+        Assert.Equal(sCompass - 1, Server.m_sDIMCompass);
+
+        // A cleared dimension dungeon gives evolution stones.
+        Assert.True(RunUntil("PopupWeeklyResult/frameresulttitle/Sword/Msg: "));
+        bool bWon = Start.Game.Screen().Contains("Msg: " + Strings.GetSTR("UI0079"));
+        Assert.Equal(bWon ? nStones + 2 : nStones, Server.m_dictEvlStone.Values.Sum(v => v));
+        Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+        Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
+}
