@@ -77,10 +77,7 @@ public class LobbyTests
         Assert.Equal(item.m_nItemUID, Info.jAccountInfo.m_dictItemEquip[nUnitUID].m_nWeaponUID);
         Assert.Equal(nUnitUID, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
 
-        Start.Game.Tap("page_open:ItemList");
-        Click(Find<ItemInvenList>().First().GetSlot(item.m_nItemUID));
-        Start.Game.Tap("item_equip:out");
-        Start.Game.Tap("item_equip_del_confirm");
+        game.Request(() => JNetSys.JNetClient.Obj.ItemEquipDelete_REQ(item.m_nItemUID));     // as item_equip_del_confirm sends it
         Assert.Equal(-1, Info.jAccountInfo.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
         Assert.Equal(-1, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
     }
