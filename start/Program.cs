@@ -477,6 +477,7 @@ namespace Start
                 names.Add(init.ToLower() + "_pain");
             }
             names.AddRange(Column("xls.Skill", "Animation"));
+            names.AddRange(Column("xls.MonSkill", "Animation"));
             // The class's list by the name's initial (ft_, hn_...), the rest in the monsters' list.
             string[,] lists = { { "gn_", "aniGuardian" }, { "ft_", "aniFighter" }, { "hn_", "aniHunter" }, { "mg_", "aniMagician" }, { "pr_", "aniPriest" }, { "", "aniMonster" }, { "-", "aniOpening" } };
             List<string> done = new List<string>();

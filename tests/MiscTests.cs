@@ -140,6 +140,7 @@ public class MiscTests
             Assert.Equal(row["ResName"], unit.m_strRes);
             Assert.Equal(row["Icon"], unit.m_strIcon);
         }
+        Assert.True(DictSys.DictUnity.single.CheckDataValid());
     }
 
     // Job 57: strings by key with parameters, and the ban lists of data/Strings.
