@@ -727,6 +727,14 @@ namespace Start
                 slot.transform.parent = lineup.transform;
                 SlotButton(slot, "FramePartySlot", "unit_slot_clicked");
             }
+            // A dungeon of the list: its start button selects the dungeon, then opens its start popup.
+            GameObject dungeon = GuiPrefab("DungeonListItem");
+            GameObject start = PrefabChild(dungeon, "BtnStart");
+            start.isPlaceholder = true;
+            start.AddComponent(typeof(BoxCollider));
+            start.AddComponent(GameType("UIButtonMessage"));
+            SetFields(start, "UIButtonMessage", "key", "popup_open", "cmds", new string[] { "PopupPVEStart" },
+                "onClickCall", new EventDelegate((MonoBehaviour)dungeon.GetComponent(GameType("DungeonListItem")), "SelectDungeon"));
             GameObject product = GuiPrefab("ShopProduct");
             product.AddComponent(typeof(BoxCollider));
             product.AddComponent(GameType("UIButtonMessage"));
@@ -749,7 +757,7 @@ namespace Start
                 foreach (string type in new string[] { "BoxCollider", "UIPlaySound", "UIButtonMessageAdv", "FrameSkill" })
                     skill.AddComponent(GameType(type));
             }
-            return battle.Concat(new GameObject[] { units, items, lineup, product,
+            return battle.Concat(new GameObject[] { units, items, lineup, dungeon, product,
                 SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
                 SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") }).ToArray();

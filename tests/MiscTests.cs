@@ -143,6 +143,31 @@ public class MiscTests
         Assert.True(DictSys.DictUnity.single.CheckDataValid());
     }
 
+    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen.
+    [Fact]
+    public void StoryTalksBeforeTheFirstDungeon()
+    {
+        Info.jAccountInfo.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
+        if (SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk")
+            Start.Game.Tap("popup_close");      // the list's tutorial talk, if not yet done
+        Start.Game.Tap("change_diff:easy");
+        Start.Game.Tap("popup_open:PopupPVEStart");     // the first dungeon's start button in the list
+        Assert.Equal(1, Info.m_sCurSelectedDunID);
+        Start.Game.Tap("pve_start");
+        Assert.True(RunUntil(() => SceneSys.JStory.obj.onStory, 60));
+        Start.Game.Settle();
+        Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST1"), Start.Game.Screen());
+        Start.Game.Tap("story_talk_click");
+        Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST2"), Start.Game.Screen());
+        Start.Game.Tap("story_talk_click");
+        Assert.False(SceneSys.JStory.obj.onStory);
+        Assert.Equal(1, Info.jAccountInfo.m_nStoryHistory);
+        Assert.DoesNotContain("PopupSceneGUITalk", Start.Game.Screen());
+        Start.Game.Tap("dungeon_back_home");
+    }
+
     // Job 57: strings by key with parameters, and the ban lists of data/Strings.
     [Fact]
     public void StringsAndBanWords()
