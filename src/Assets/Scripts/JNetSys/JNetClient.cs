@@ -2408,14 +2408,20 @@ namespace JNetSys
 			List<JPostListReceipt> listPostResult = new List<JPostListReceipt>();
 			jEvt.Read().Get(ref listPostResult);
 
+			// Receiving all shows the rewards one by one (show_next_reward).
+			PopupMultipleReward pop = jEvt.m_eEventID == EEventID.ePostListReceiptAll_ACK ? SceneSys.JPage.obj.OpenPopup("PopupMultipleReward") as PopupMultipleReward : null;
 			foreach (JPostListReceipt jResult in listPostResult)
 			{
 				Info.SetMoney((EMoneyType)jResult.m_byRewardType, jResult.m_nCurValue);
+				if (pop)
+					pop.listAmountsMaterial.Add(new PopupMultipleReward.AmountsMaterial((EMoneyType)jResult.m_byRewardType, jResult.m_nGetValue));
 				m_listPostList.RemoveAll(jPost => jPost.m_nPostUID == jResult.m_nPostUID);
 				if (Info.puPostList)
 					Info.puPostList.RemoveItem(jResult.m_nPostUID);
 			}
 			Info.newPost = m_listPostList.Count > 0;
+			if (pop)
+				pop.ShowNextProduct();
 
 			return JError.eFRET_OK;
 		}
