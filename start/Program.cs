@@ -84,8 +84,11 @@ namespace Start
                 patchUrl = DefaultPatchUrl;
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(RedirectVariable)))
             {
+                // The bundles and the coupon web page's host (its paths under /coupon/) point at the patch server.
                 string corePath = (string)GameType("BundleHelper").GetMethod("GetCorePath").Invoke(null, null);
-                Environment.SetEnvironmentVariable(RedirectVariable, corePath + "=" + patchUrl);
+                string couponHost = new Uri((string)GameType("BundleHelper").GetMethod("GetCouponPath").Invoke(null, null)).GetLeftPart(UriPartial.Authority) + "/";
+                string couponUrl = new Uri(patchUrl).GetLeftPart(UriPartial.Authority) + "/coupon/";
+                Environment.SetEnvironmentVariable(RedirectVariable, corePath + "=" + patchUrl + ";" + couponHost + "=" + couponUrl);
             }
 
             Register(FirstScene, BuildLauncher);

@@ -209,7 +209,7 @@ public class MiscTests
     }
 
     // Job 61: the coupon button of a popup closes it and opens the web view on the account's coupon page;
-    // a page that does not load (no coupon host here) closes the view again.
+    // the start points the coupon host at the patch server, so the page loads and the view stays open.
     [Fact]
     public void CouponWebViewOpensOnTheAccountsPage()
     {
@@ -221,10 +221,16 @@ public class MiscTests
         button.OnClick();
 
         UniWebView view = Info.pgHome.GetComponent<UniWebView>();
+        bool? loaded = null;
+        view.OnLoadComplete += (v, success, error) => loaded = success;
         Assert.True(back.activeSelf);
         Assert.Equal(BundleHelper.GetCouponPath() + "p=" + BundleHelper.GetPlatformID() + "&w=1&L=1&c=" + Info.jAccountInfo.m_nAccountUID, view.url);
         Assert.DoesNotContain("PopupOption", Start.Game.Screen());
-        Assert.True(RunUntil(() => !back.activeSelf, 30));
+        Assert.True(RunUntil(() => loaded != null, 30));
+        Assert.True(loaded);
+        Assert.True(back.activeSelf);
+        Start.Game.Tap("show_coupon_web_view:false");
+        Assert.False(back.activeSelf);
         UnityEngine.Object.DestroyImmediate(button.gameObject);
     }
 

@@ -1,6 +1,5 @@
-// Stand-in for the UniWebView plugin (native web view): loads the page over HTTP, draws nothing.
-using System.Net.Http;
-using System.Threading.Tasks;
+// Stand-in for the UniWebView plugin (native web view): loads the page through the WWW stand-in
+// (so UNITY_WWW_REDIRECT applies to it), draws nothing.
 using UnityEngine;
 
 public class UniWebView : MonoBehaviour
@@ -15,21 +14,12 @@ public class UniWebView : MonoBehaviour
     public string url;
     public UniWebViewEdgeInsets insets;
 
-    static readonly HttpClient s_httpClient = new HttpClient();
-
-    // Error message of the load in progress: null on success.
-    Task<string> m_taskLoad;
+    // The load in progress.
+    WWW m_www;
 
     public void Load()
     {
-        string strUrl = url;
-        m_taskLoad = Task.Run(async () =>
-        {
-            using (HttpResponseMessage response = await s_httpClient.GetAsync(strUrl))
-            {
-                return response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
-            }
-        });
+        m_www = new WWW(url);
     }
 
     public void Show()
@@ -42,14 +32,13 @@ public class UniWebView : MonoBehaviour
 
     void Update()
     {
-        if (m_taskLoad == null || !m_taskLoad.IsCompleted)
+        if (m_www == null || !m_www.isDone)
         {
             return;
         }
 
-        Task<string> task = m_taskLoad;
-        m_taskLoad = null;
-        string strError = task.IsFaulted ? task.Exception.GetBaseException().Message : task.Result;
+        string strError = m_www.error;
+        m_www = null;
         if (OnLoadComplete != null)
         {
             OnLoadComplete(this, strError == null, strError);

@@ -1,0 +1,1 @@
+<html><body>Coupon</body></html>
