@@ -226,15 +226,15 @@ namespace JNetSys
 			m_strLoginPass = strPassword;
 
 			JEvent evtSend = new JEvent(EEventID.eAccountLogin_REQ);
-			evtSend.Write().Put(strID ?? string.Empty).Put(strPassword ?? string.Empty).Put(strPushID ?? string.Empty).Put(bySocialType)
-				.Put(Info.GetMyPushID() ?? string.Empty).Put(Info.GetDeviceID() ?? string.Empty).Put(Info.GetCountryCode() ?? string.Empty)
-				.Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(strID).Put(strPassword).Put(strPushID).Put(bySocialType)
+				.Put(Info.GetMyPushID()).Put(Info.GetDeviceID()).Put(Info.GetCountryCode())
+				.Put(JBillingMgr.Obj.m_strPlatformID).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		public void DeviceConfirm_REQ()
 		{
 			JEvent evtSend = new JEvent(EEventID.eDeviceConfirm_REQ);
-			evtSend.Write().Put(Info.GetDeviceID() ?? string.Empty).Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty);
+			evtSend.Write().Put(Info.GetDeviceID()).Put(JBillingMgr.Obj.m_strPlatformID);
 			PushSendEvt(evtSend);
 		}
 		public void AccountNickCreate_REQ(string strNick)
@@ -272,7 +272,7 @@ namespace JNetSys
 		public void DynamicDataUpdate_REQ()
 		{
 			JEvent evtSend = new JEvent(EEventID.eDynamicDataUpdate_REQ);
-			evtSend.Write().Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		public void TutoUpdate_REQ(int nTutoHistory)
@@ -306,7 +306,7 @@ namespace JNetSys
 		public void PVEFinish_REQ(short sDungeonID, bool bClear, byte byDunLv)
 		{
 			JEvent evtSend = new JEvent(EEventID.ePVEFinish_REQ);
-			evtSend.Write().Put(sDungeonID).Put(bClear).Put(byDunLv).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(sDungeonID).Put(bClear).Put(byDunLv).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		public void ColleagueList_REQ(byte byColleType)
@@ -501,7 +501,7 @@ namespace JNetSys
 		{
 			m_bBossFinishSent = eBossPlay == EBossPlay.eBP_FINISH;
 			JEvent evtSend = new JEvent(EEventID.eBossDamageUpdate_REQ);
-			evtSend.Write().Put(nBossUID).Put(fTotalDamage).Put((byte)eBossPlay).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(nBossUID).Put(fTotalDamage).Put((byte)eBossPlay).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		public void BossRank_REQ(long nBossUID)
@@ -549,7 +549,7 @@ namespace JNetSys
 		public void PVPFinish_REQ(bool bWin)
 		{
 			JEvent evtSend = new JEvent(EEventID.ePVPFinish_REQ);
-			evtSend.Write().Put(bWin).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(bWin).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 
@@ -557,25 +557,25 @@ namespace JNetSys
 		public void CubicChargeStart_REQ(string strProductID)
 		{
 			JEvent evtSend = new JEvent(EEventID.eCubicChargeStart_REQ);
-			evtSend.Write().Put(strProductID).Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty);
+			evtSend.Write().Put(strProductID).Put(JBillingMgr.Obj.m_strPlatformID);
 			PushSendEvt(evtSend);
 		}
 		public void CubicChargeFinish_REQ(string strProductID, int nAuthNum)
 		{
 			JEvent evtSend = new JEvent(EEventID.eCubicChargeFinish_REQ);
-			evtSend.Write().Put(strProductID).Put(nAuthNum).Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty);
+			evtSend.Write().Put(strProductID).Put(nAuthNum).Put(JBillingMgr.Obj.m_strPlatformID);
 			PushSendEvt(evtSend);
 		}
 		public void DailyCubicPackageBuyStart_REQ(string strProductID)
 		{
 			JEvent evtSend = new JEvent(EEventID.eDailyCubicPackageBuyStart_REQ);
-			evtSend.Write().Put(strProductID).Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty);
+			evtSend.Write().Put(strProductID).Put(JBillingMgr.Obj.m_strPlatformID);
 			PushSendEvt(evtSend);
 		}
 		public void DailyCubicPackageBuyFinish_REQ(string strProductID, int nAuthNum)
 		{
 			JEvent evtSend = new JEvent(EEventID.eDailyCubicPackageBuyFinish_REQ);
-			evtSend.Write().Put(strProductID).Put(nAuthNum).Put(JBillingMgr.Obj.m_strPlatformID ?? string.Empty);
+			evtSend.Write().Put(strProductID).Put(nAuthNum).Put(JBillingMgr.Obj.m_strPlatformID);
 			PushSendEvt(evtSend);
 		}
 		public void DailyCubicReceipt_REQ()
@@ -731,7 +731,7 @@ namespace JNetSys
 		public void DIMFinish_REQ(short sDunID, bool bWin, byte byDunLv)
 		{
 			JEvent evtSend = new JEvent(EEventID.eDIMFinish_REQ);
-			evtSend.Write().Put(sDunID).Put(bWin).Put(byDunLv).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(sDunID).Put(bWin).Put(byDunLv).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 
@@ -745,7 +745,7 @@ namespace JNetSys
 		public void TowerFinish_REQ(bool bClear, short sFloor)
 		{
 			JEvent evtSend = new JEvent(EEventID.eTowerFinish_REQ);
-			evtSend.Write().Put(bClear).Put(sFloor).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(bClear).Put(sFloor).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 
@@ -859,7 +859,7 @@ namespace JNetSys
 		public void GuildRaidFinish_REQ(float fDamage)
 		{
 			JEvent evtSend = new JEvent(EEventID.eGuildRaidFinish_REQ);
-			evtSend.Write().Put(fDamage).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(fDamage).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		public void GuildRaidRankGetAll_REQ()
@@ -897,7 +897,7 @@ namespace JNetSys
 		public void WorldBossFinish_REQ(float fDamage)
 		{
 			JEvent evtSend = new JEvent(EEventID.eWorldBossFinish_REQ);
-			evtSend.Write().Put(fDamage).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie() ?? string.Empty);
+			evtSend.Write().Put(fDamage).Put(WeldatoLoginSystem.Obj.GetXigncodeCookie());
 			PushSendEvt(evtSend);
 		}
 		#endregion
