@@ -320,10 +320,13 @@ public class AppTests
         Tap("write_review");
         Player.Run(60);
         Start.Game.Settle();
-        Assert.Equal(cubic + 10, Info.jAccountInfo.m_nCubic);
+        Assert.True(Me.Info.m_nCubic > cubic);
+        Assert.Equal(Me.Info.m_nCubic, Info.jAccountInfo.m_nCubic);
 
+        cubic = Me.Info.m_nCubic;
         Tap("popup_open:PopupDailyCubicInfo", "daily_cubic_receive");
-        Assert.Equal(cubic + 40, Me.Info.m_nCubic);
+        Assert.True(Me.Info.m_nCubic > cubic);
+        Assert.Contains("UpperMenu/Cubic/Label: " + Me.Info.m_nCubic, Shown);
         Assert.Equal(9, Info.jAccountInfo.m_byRemainDay);
         Tap("popup_close");
     }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnitSys;
 using WorldSys;
 using Xunit;
@@ -47,8 +48,11 @@ public class BattleTests
         bool bWon = !Start.Game.Screen().Contains("PopupPVEFailed");
         Assert.Equal(sCompass - 1, Server.m_sAdvCompass);
         Assert.Equal(Server.m_sAdvCompass, Info.jAccountInfo.m_sAdvCompass);
-        Assert.Equal(bWon ? nGold + 500 : nGold, Server.m_nGold);
+        Assert.Equal(bWon, Server.m_nGold > nGold);
         Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+        // The result counts up the gold the server gave (a guild member's bonus apart, in AddGoldVal).
+        UnityEngine.Player.Run(180);
+        Assert.Equal(Server.m_nGold - nGold, Regex.Matches(Start.Game.Screen(), "/(Add)?GoldVal: \\+?(-?\\d+)").Sum(m => int.Parse(m.Groups[2].Value)));
         Assert.True(!bWon || Info.jAccountInfo.m_sDunProgressID > sDunID);
 
         Start.Game.Tap("dungeon_back_home");
@@ -68,7 +72,9 @@ public class BattleTests
         StateSkill ss = unit.stateSkill[1];
         Assert.False(ss.reserved || ss.started);
 
-        new EventSys.EventKey { key = "use_skill", cmds = new string[] { "0", "1" } }.Run();     // as the button, before the battle moves on
+        // A tap on the skill's button, before the battle moves on.
+        UIButtonMessage button = UnityEngine.Player.SceneObjects().Select(go => go.GetComponent<UIButtonMessageAdv>()).First(b => b && b.key == "use_skill" && string.Join(",", b.cmds) == "0,1");
+        button.gameObject.SendMessage("OnClick");
         Assert.True(ss.reserved || ss.started);
         Assert.True(RunUntil("txDamageLabel: "));
 

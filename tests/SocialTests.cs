@@ -45,6 +45,7 @@ public class SocialTests
         Assert.Contains("FriendSlot_Recommend/Lv/Nick: Candy", Screen());
         Tap("request_friend:" + candy.Info.m_nAccountUID);
         Assert.Contains(Me.Info.m_nAccountUID, candy.ReqToMe);
+        Assert.Contains(candy.Info.m_nAccountUID, Info.m_listFriendRequestUID);
         Tap("popup_close");
 
         Tap("select_friend_tab:game");
@@ -112,7 +113,9 @@ public class SocialTests
         Tap("create_guild");
         Guild mine = game.server.World.GuildOf(Me);
         Assert.Equal("Knights2", mine.Name);
+        Assert.Equal(mine.UID, Info.jAccountInfo.m_jGuildInfo.m_nGuildUID);
         Assert.True(Info.jAccountInfo.m_nGold < nGold);
+        Assert.Equal(Me.Info.m_nGold, Info.jAccountInfo.m_nGold);
 
         Account joiner = NewAccount("Joiner"), nope = NewAccount("Nope");
         foreach (Account a in new Account[] { joiner, nope })
@@ -201,6 +204,7 @@ public class SocialTests
         int nGold = Info.jAccountInfo.m_nGold;
         Tap("receive_post:901,item");
         Assert.Equal(nGold + 300, Info.jAccountInfo.m_nGold);
+        Assert.Equal(Me.Info.m_nGold, Info.jAccountInfo.m_nGold);
 
         int nUnits = Info.jAccountInfo.m_dictUnit.Count;
         Tap("select_post_tab:coupon");

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 [Collection("Game")]
@@ -16,6 +17,14 @@ public class StartTests
         Assert.Contains("AccountInfo/Nickname: " + GameFixture.Nick, strScreen);
         Assert.Contains("UpperMenu/Gold/Label: " + jServer.m_nGold, strScreen);
         Assert.Contains("UpperMenu/Cubic/Label: " + jServer.m_nCubic, strScreen);
-        Assert.NotNull(JData.Unit.GetUnitInfo(1001));
+        Assert.Equal(jServer.m_nAccountUID, JNetSys.JNetClient.Obj.m_nAccountUID);
+        Assert.Equal(jServer.m_dictUnit.Keys.OrderBy(k => k), Info.jAccountInfo.m_dictUnit.Keys.OrderBy(k => k));
+        Assert.Equal(jServer.m_dictItem.Count, Info.jAccountInfo.m_dictItem.Count);
+        // The party stands on the home ground, each unit in the model its table row names.
+        foreach (long nUnitUID in Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Keys)
+        {
+            JDict.JDictUnitInfo row = JData.Unit.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);
+            Assert.Contains(WorldHome.single.GetComponentsInChildren<UnitSys.UnitBuilder>(), ub => ub.infoUnit.m_nUnitUID == nUnitUID && ub.infoDicUnit == row && ub.name == row.m_strRes);
+        }
     }
 }
