@@ -114,10 +114,23 @@ public class UnitTests : System.IDisposable
         Assert.Equal(nGold - JData.Unit.GetUnitUpgradeUseGold(1, byUpg), Info.jAccountInfo.m_nGold);
         Assert.Contains(Strings.GetSTR(Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv > byUpg ? "UI0313" : "UI0314"), Start.Game.Screen());
 
-        // A grade 5 unit upgraded 5 times, as the account holds it, is reborn as a new unit of its class.
+        // A grade 5 unit upgraded 5 times is reborn as a new unit of its class. The account holds one upgraded 4 times
+        // (its next upgrade sure to succeed), the next login brings it, and an upgrade from the popup makes 5.
         JClass.JUnitInfo jOld = game.server.World.AddUnit(game.server.World.FindByMail(GameFixture.Mail), 1006);
-        jOld.m_byUpgLv = 5;
-        Info.jAccountInfo.m_dictUnit[jOld.m_nUnitUID] = new JClass.JUnitInfo { m_nUnitUID = jOld.m_nUnitUID, m_sUnitID = 1006, m_byUpgLv = 5 };
+        jOld.m_byUpgLv = 4;
+        jOld.m_fUpgFailBonus = 1f;
+        SceneSys.SceneMgr.single.OpenScene("Login");
+        Player.Run(3);
+        foreach (LoadingState.Category eCat in new[] { LoadingState.Category.Data, LoadingState.Category.Effect, LoadingState.Category.Event })
+            LoadingState.SetGaugeRate(eCat, 1f);     // the data scenes were loaded once, at the start
+        Start.Game.Settle();
+        Start.Game.Tap("open_total_login_panel");
+        nMat = DrawUnit();
+        TapUnit(jOld.m_nUnitUID);
+        Start.Game.Tap("popup_open:PopupUnitUpgrade");
+        TapUnit(nMat);
+        Start.Game.Tap("unit_upgrade");
+        Assert.Equal(5, Info.jAccountInfo.m_dictUnit[jOld.m_nUnitUID].m_byUpgLv);
         OpenUnitList();
         TapUnit(jOld.m_nUnitUID);
         Start.Game.Tap("unit_reincarnation");
