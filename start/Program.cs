@@ -184,6 +184,23 @@ namespace Start
                         sb.AppendLine(PathOf(go.transform) + ": " + label.text.Replace("\n", "\\n"));
                 }
             }
+            // The effects playing: each with its parts (path below it and part class).
+            Type tEffect = GameType("EffectSys.Effect");
+            Type tPart = GameType("EffectSys.EffChild");
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                Component eff = go && go.activeInHierarchy ? go.GetComponent(tEffect) : null;
+                object template = eff ? Get(eff, "template") : null;
+                if (template == null)
+                    continue;
+                List<string> parts = new List<string>();
+                foreach (MonoBehaviour part in go.GetComponentsInChildren<MonoBehaviour>(true))
+                {
+                    if (tPart.IsInstanceOfType(part))
+                        parts.Add(PathOf(part.transform).Substring(PathOf(go.transform).Length + 1) + " " + Get(part, "info").GetType().Name);
+                }
+                sb.AppendLine("== effect " + Get(template, "name") + " at " + PathOf(go.transform) + ": " + string.Join(", ", parts));
+            }
             return sb.ToString();
         }
 
@@ -288,7 +305,7 @@ namespace Start
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
                 Type t = GameType(client);
-                object obj = t == null ? null : GetStatic(t, "Obj");
+                object obj = t == null ? null : GetStatic(t, "m_jInstance");
                 if (obj == null)
                     continue;
                 for (Type tt = t; tt != null; tt = tt.BaseType)
@@ -372,24 +389,56 @@ namespace Start
                 { "xls.Unit", "Icon", "texPortrait" }, { "xls.Monster", "Icon", "texMonster" },
                 { "xls.Skill", "SkillIcon", "texSkillIcon" }, { "xls.MonSkill", "SkillIcon", "texSkillIcon" },
                 { "xls.Item", "Icon", "texItemIcon" }, { "xls.Achieve", "IconName", "texAchieveIcon" }, { "xls.Guild", "Icon", "texGuild" },
+                { "xls.Shop", "Resource", "texEtc" }, { "xls.Story", "TalkerTextrueName", "texGUITalk" },
+                { "xls.Tutorial", "TalkerTextrueName", "texGUITalk" }, { "xls.Tutorial", "HelpTextureName", "texEtc" },
             };
             Dictionary<string, List<Texture>> lists = new Dictionary<string, List<Texture>>();
             HashSet<string> done = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            Action<string, string> add = (list, name) =>
+            {
+                if (!lists.ContainsKey(list))
+                    lists[list] = new List<Texture>();
+                if (name != "-1" && done.Add(name))
+                    lists[list].Add(new Texture2D(1, 1) { name = name });
+            };
             for (int i = 0; i < icons.GetLength(0); i++)
             {
-                if (!lists.ContainsKey(icons[i, 2]))
-                    lists[icons[i, 2]] = new List<Texture>();
                 foreach (string name in Column(icons[i, 0], icons[i, 1]))
-                {
-                    if (name != "-1" && done.Add(name))
-                        lists[icons[i, 2]].Add(new Texture2D(1, 1) { name = name });
-                }
+                    add(icons[i, 2], name);
             }
+            // The textures the code names: per attribute and class (Stat), a skill icon per attribute
+            // (JDictSkillInfo.GetStrIcon), per PVP grade and money type (JData), and a few by their name.
+            Type stat = GameType("Stat");
+            foreach (string col in (string[])GetStatic(stat, "colInitial"))
+            {
+                add("texBackground", "panel" + col);
+                add("texStart", "btnstart" + col);
+                add("texEnergy", "energy" + col);
+            }
+            foreach (string cls in (string[])GetStatic(stat, "classIntial"))
+            {
+                add("texEtc", "IconClass" + cls);
+                add("texEtc", "IconClassTiny" + cls);
+            }
+            object skill = Activator.CreateInstance(GameType("JDict.JDictSkillInfo"));
+            foreach (string icon in Column("xls.Skill", "SkillIcon"))
+            {
+                skill.GetType().GetProperty("m_strIconName").SetValue(skill, icon);
+                foreach (object attr in Enum.GetValues(GameType("JDict.EUnitAttr")))
+                    add("texSkillIcon", (string)skill.GetType().GetMethod("GetStrIcon").Invoke(skill, new object[] { attr }));
+            }
+            Type data = GameType("JData");
+            foreach (string grade in Column("xls.PVP", "Grade"))
+                add("texPVP", (string)data.GetMethod("GetPVPGradeTextureName", new Type[] { typeof(byte) }).Invoke(null, new object[] { byte.Parse(grade) }));
+            foreach (object money in Enum.GetValues(GameType("JClass.EMoneyType")))
+                add("texEtc", (string)data.GetMethod("GetMoneyTypeSpriteName").Invoke(null, new object[] { money }) ?? "-1");
+            foreach (string name in new string[] { "tutorialguide", "ShopGuide", "iconmondefault", "Face_default", "Icon_Guild_Elder", "IconUnitDecompose", "IconItemDecompose" })
+                add("texEtc", name);
             foreach (KeyValuePair<string, List<Texture>> list in lists)
                 Set(go, "ContainerSys.UITexContainer", list.Key, list.Value.ToArray());
         }
 
-        // Sounds are art: a blank clip per sound the code plays by name (the UI's, and each bone type's die and victory cries).
+        // Sounds are art: a blank clip per sound the code plays by name (the UI's, and each unit's and monster's bone type's die and victory cries).
         static void BuildDataSound()
         {
             GameObject go = Make("SoundContainer", "ContainerSys.SoundContainer");
@@ -397,7 +446,7 @@ namespace Start
             foreach (string name in new string[] { "equip", "dequip", "countup", "lightfadein", "addkey", "skillbuff", "skillactive", "windsunder", "wind", "upgrade", "typing", "targetchanged", "shotsoft", "clickbutton", "addhelper", "addgold", "addcubic" })
                 ui.Add(new AudioClip { name = name });
             List<AudioClip> voice = new List<AudioClip>();
-            foreach (string bone in Column("xls.Unit", "BoneType"))
+            foreach (string bone in Column("xls.Unit", "BoneType").Union(Column("xls.Monster", "BoneType")))
             {
                 foreach (string cry in new string[] { "_die", "_victory0", "_victory1", "_victory2" })
                     voice.Add(new AudioClip { name = bone + cry });
@@ -432,8 +481,21 @@ namespace Start
             GameObject go = Make("EffManager", "EffectSys.EffManager");
             GameObject effect = Player.CreatePrefab("Effect");
             effect.AddComponent(GameType("EffectSys.Effect"));
-            string[] kinds = { "Plane", "Billboard", "Particle", "Slash", "Trailer", "Mesh", "Line", "Ring" };
-            GameObject[] prefabs = Array.ConvertAll(kinds, Player.CreatePrefab);
+            // A part's prefab: the part's script (the class its Eff* part asks for) and what draws it.
+            string[,] kinds =
+            {
+                { "Plane", "EffectSys.EffChild,MeshFilter,MeshRenderer" }, { "Billboard", "EffectSys.EffChild,MeshFilter,MeshRenderer" },
+                { "Particle", "EffectSys.ChildParticle,ParticleRenderer" }, { "Slash", "EffectSys.ChildSlash,MeshFilter,MeshRenderer" },
+                { "Trailer", "EffectSys.ChildTrailer,TrailRenderer" }, { "Mesh", "EffectSys.EffChild,MeshFilter,MeshRenderer" },
+                { "Line", "EffectSys.EffChild,LineRenderer" }, { "Ring", "EffectSys.EffChild,MeshFilter,MeshRenderer" },
+            };
+            GameObject[] prefabs = new GameObject[kinds.GetLength(0)];
+            for (int i = 0; i < prefabs.Length; i++)
+            {
+                prefabs[i] = Player.CreatePrefab(kinds[i, 0]);
+                foreach (string script in kinds[i, 1].Split(','))
+                    prefabs[i].AddComponent(GameType(script));
+            }
             Set(go, "EffectSys.EffManager", "effect", effect);
             Set(go, "EffectSys.EffManager", "prefab", prefabs);
             Set(go, "EffectSys.EffManager", "xmlUI", Assets("Resources/Effect/UI", "*.xml"));
@@ -1063,6 +1125,11 @@ namespace Start
                     Player.Step();
                     Thread.Sleep(2);
                 }
+                // The robots' screen: what RobotMgr.OnGUI draws.
+                Console.WriteLine("== robots' screen:");
+                foreach (string label in GUI.labels)
+                    Console.WriteLine(label);
+                Console.Out.Flush();
                 Environment.Exit(0);
             }
             Game.Boot(null, null);

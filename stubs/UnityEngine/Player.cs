@@ -1,5 +1,5 @@
 // Stand-in only, no Unity equivalent: the host's part of the Unity player. It keeps the scene,
-// runs the frame loop (Start, Update, coroutines, LateUpdate, end of frame, destroys), loads
+// runs the frame loop (Start, Update, coroutines, LateUpdate, OnGUI, end of frame, destroys), loads
 // scenes through builders registered by name, and holds the paths and the quit flag.
 using System;
 using System.Collections;
@@ -165,6 +165,8 @@ namespace UnityEngine
             CallAll("Update");
             Coroutine.ResumeAll(false);
             CallAll("LateUpdate");
+            GUI.labels.Clear();
+            CallAll("OnGUI");
             Coroutine.ResumeAll(true);
 
             for (int i = s_timedDestroys.Count - 1; i >= 0; i--)
