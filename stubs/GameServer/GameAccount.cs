@@ -77,6 +77,7 @@ namespace GameServer
         {
             if (eType == EMoneyType.eCash)
                 return JError.eFRET_BUY_NOT;
+            w.Recharge(acc);
             if (w.Money(acc, eType) < nPrice)
             {
                 switch (eType)
@@ -113,9 +114,22 @@ namespace GameServer
 
             acc.Info.m_sAuthCode = (short)w.Rand.Next(1, short.MaxValue);
             acc.LastConnect = DateTime.Now;
+            // The first login of a day is attended (its day's reward of xls.RewardAttend) and shows the calendar, once.
+            if (acc.LastLogin.Date != DateTime.Today)
+            {
+                acc.Info.m_bAttendView = true;
+                if (acc.LastLogin != DateTime.MinValue)
+                    acc.Info.m_byAttendDay = (byte)(acc.Info.m_byAttendDay % Math.Max(1, w.Tables.AttendRewards.Count) + 1);
+                Row r = w.Tables.AttendRewards.FirstOrDefault(x => x.Int("AttendDay", 0) == acc.Info.m_byAttendDay);
+                if (r != null)
+                    w.AddMoney(acc, (EMoneyType)r.Int("Reward", 0), r.Int("Value", 0));
+            }
+            acc.LastLogin = DateTime.Now;
+            w.Recharge(acc);
             w.RefreshGuildInfo(acc);
             acc.Info.m_bDailyCubicReceipt = acc.LastDailyCubic.Date == DateTime.Today;
             c.Out.Put(acc.Info).Put(acc.Info.m_strNick.Length == 0);
+            acc.Info.m_bAttendView = false;
             return JError.eFRET_OK;
         }
 
@@ -174,6 +188,7 @@ namespace GameServer
 
         JError DynamicDataUpdate(Ctx c)
         {
+            w.Recharge(c.Acc);
             c.Out.Put(c.A.m_sAdvCompass).Put(c.A.m_sBossCompass).Put(c.A.m_sPVPCompass).Put(c.A.m_sDIMCompass).Put(c.A.m_nFastBattleRemainTime);
             return JError.eFRET_OK;
         }
@@ -246,18 +261,17 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: product ID, auth number, platform. Answer: cubic held.
+        // Fields: product ID, auth number, platform. Answer: cubic held. Pays only the cash product pending under that auth number.
         JError CubicChargeFinish(Ctx c)
         {
             string strProductID = c.Str();
             int nAuthNum = c.I();
-            if (nAuthNum == 0 || nAuthNum != c.Acc.PendingAuthNum)
+            Row r;
+            if (nAuthNum == 0 || nAuthNum != c.Acc.PendingAuthNum || strProductID != c.Acc.PendingProductID
+                || !w.Tables.Shop.TryGetValue(c.Acc.PendingProductID, out r) || r.Int("RequireType", -1) != (int)EMoneyType.eCash)
                 return JError.eFRET_BUY_NOT;
             c.Acc.PendingAuthNum = 0;
-            EMoneyType eReq, eProd;
-            int nPrice, nValue;
-            ShopRow(strProductID, EMoneyType.eCash, 0, EMoneyType.eCubic, 100, out eReq, out nPrice, out eProd, out nValue);
-            w.AddMoney(c.Acc, eProd, nValue);
+            w.AddMoney(c.Acc, (EMoneyType)r.Int("ProductType", (int)EMoneyType.eCubic), r.Int("ProductValue", 0));
             c.A.m_bFirstBuyCubic = true;
             c.Out.Put(c.A.m_nCubic);
             return JError.eFRET_OK;
@@ -403,17 +417,25 @@ namespace GameServer
             return new JPostListReceipt { m_nPostUID = p.m_nPostUID, m_byRewardType = p.m_byRewardType, m_nGetValue = p.m_nValue, m_nCurValue = nCur, m_byPostType = p.m_byPostType };
         }
 
+        // The posts the client files under coupons (PopupPostList.DivideList): receiving all leaves them.
         static bool IsCoupon(JPostList p)
         {
             EMoneyType e = (EMoneyType)p.m_byRewardType;
-            return e == EMoneyType.eRandomBox || e == EMoneyType.eUnitCoupon || e == EMoneyType.eItemCoupon || (e >= EMoneyType.eUnitCounpon_1 && e < EMoneyType.eMax);
+            return e == EMoneyType.eCoupon_Upgrade || e == EMoneyType.eCoupon_Evolve || (e >= EMoneyType.eUnitCoupon && e <= EMoneyType.eItemCounpon_4_6);
+        }
+
+        // The coupons that draw units or items: the client receives them with PostCouponPay (PostListItem).
+        static bool IsDraw(JPostList p)
+        {
+            EMoneyType e = (EMoneyType)p.m_byRewardType;
+            return e == EMoneyType.eUnitCoupon || e == EMoneyType.eItemCoupon || (e >= EMoneyType.eUnitCounpon_1 && e <= EMoneyType.eItemCounpon_4_6);
         }
 
         JError PostListReceipt(Ctx c)
         {
             long nPostUID = c.L();
             JPostList p = c.Acc.Posts.FirstOrDefault(x => x.m_nPostUID == nPostUID);
-            if (p == null || IsCoupon(p))
+            if (p == null || IsDraw(p))
                 return JError.eFRET_REWARD_NOT_EXISTS;
             c.Out.Put(new List<JPostListReceipt> { Receive(c.Acc, p) });
             return JError.eFRET_OK;

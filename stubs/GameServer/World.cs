@@ -45,6 +45,7 @@ namespace GameServer
         public List<Row> GuildBuffBuy = new List<Row>();
         public List<short> WorldBossIDs = new List<short>();
         public List<Row> PVPGrades = new List<Row>();
+        public List<Row> AttendRewards = new List<Row>();
         public Row Statics = new Row();
 
         public Tables(string strDataDir)
@@ -76,6 +77,7 @@ namespace GameServer
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
             PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
             Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
+            AttendRewards = Read(strDir, "xls.RewardAttend");
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -196,6 +198,8 @@ namespace GameServer
         public string Recommender = string.Empty;
         public int RecommendCount;
         public DateTime LastConnect = DateTime.Now;
+        public DateTime[] NextCompass = new DateTime[4];	// when the adventure, boss, PVP and DIM compasses gain one
+        public DateTime LastLogin = DateTime.MinValue;
 
         public JAccountInfo A { get { return Info; } }
     }
@@ -296,10 +300,10 @@ namespace GameServer
             a.m_nCubic = StartCubic;
             a.m_byUnitLimitCount = BaseUnitSlots;
             a.m_byItemLimitCount = BaseItemSlots;
-            a.m_sAdvCompass = StartCompass;
-            a.m_sBossCompass = StartCompass;
-            a.m_sPVPCompass = StartCompass;
-            a.m_sDIMCompass = StartCompass;
+            a.m_sAdvCompass = (short)Tables.Statics.Int("Adv_Compass_Max", StartCompass);
+            a.m_sBossCompass = (short)Tables.Statics.Int("Boss_Compass_Max", StartCompass);
+            a.m_sPVPCompass = (short)Tables.Statics.Int("PVP_Compass_Max", StartCompass);
+            a.m_sDIMCompass = (short)Tables.Statics.Int("Dim_Compass_Max", StartCompass);
             a.m_sFriendPoint = 100;
             a.m_sAuthCode = (short)Rand.Next(1, short.MaxValue);
             a.m_byDunProgressLv = 0;
@@ -340,9 +344,43 @@ namespace GameServer
 
         public JItemInfo AddItem(Account acc, short sItemID)
         {
-            JItemInfo i = new JItemInfo { m_nItemUID = NewUID(), m_sItemID = sItemID, m_fValue1 = Rand.Next(1, 10), m_fValue2 = Rand.Next(1, 10) };
+            Row r = Tables.Item(sItemID) ?? new Row();
+            JItemInfo i = new JItemInfo { m_nItemUID = NewUID(), m_sItemID = sItemID, m_fValue1 = Roll(r, 1), m_fValue2 = Roll(r, 2) };
             acc.Info.m_dictItem[i.m_nItemUID] = i;
             return i;
+        }
+
+        // An ability value of the item's row, between its MinValue_n and MaxValue_n.
+        float Roll(Row r, int n)
+        {
+            float fMin = r.Float("MinValue_" + n, 1f);
+            return fMin + (float)Rand.NextDouble() * (r.Float("MaxValue_" + n, fMin) - fMin);
+        }
+
+        // The compasses gain one every Xxx_Compass_RecTime minutes up to Xxx_Compass_Max (xls.StaticInfo); a full one's
+        // timer stands at a whole period. Sets the seconds left to the next one.
+        public void Recharge(Account acc)
+        {
+            JAccountInfo a = acc.Info;
+            a.m_sAdvCompass = Recharge(acc, 0, "Adv", a.m_sAdvCompass, out a.m_nAdvRemainTime);
+            a.m_sBossCompass = Recharge(acc, 1, "Boss", a.m_sBossCompass, out a.m_nBossRemainTime);
+            a.m_sPVPCompass = Recharge(acc, 2, "PVP", a.m_sPVPCompass, out a.m_nPVPRemainTime);
+            a.m_sDIMCompass = Recharge(acc, 3, "Dim", a.m_sDIMCompass, out a.m_nDimRemainTime);
+        }
+
+        short Recharge(Account acc, int nKind, string strKind, short sCount, out int nRemainSec)
+        {
+            int nMax = Tables.Statics.Int(strKind + "_Compass_Max", StartCompass);
+            TimeSpan period = TimeSpan.FromMinutes(Tables.Statics.Int(strKind + "_Compass_RecTime", 5));
+            DateTime now = DateTime.Now;
+            if (acc.NextCompass[nKind] == DateTime.MinValue)
+                acc.NextCompass[nKind] = now + period;
+            for (; sCount < nMax && acc.NextCompass[nKind] <= now; ++sCount)
+                acc.NextCompass[nKind] += period;
+            if (sCount >= nMax)
+                acc.NextCompass[nKind] = now + period;
+            nRemainSec = (int)Math.Ceiling((acc.NextCompass[nKind] - now).TotalSeconds);
+            return sCount;
         }
 
         // A unit ID of at least (or exactly) the grade, any when the table has none.
