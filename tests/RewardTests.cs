@@ -31,4 +31,45 @@ public class RewardTests
         Assert.Equal(acc.Info.m_nCubic, Info.jAccountInfo.m_nCubic);
         Start.Game.Tap("popup_close");
     }
+
+    // A guild message is filed under coupons as the client files it: receiving all leaves it there until it is received.
+    [Fact]
+    public void GuildMessageStaysUnderCouponsUntilReceived()
+    {
+        Start.Game.Tap("page_open:Home");
+        Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        acc.Posts.Add(new JPostList { m_nPostUID = 891, m_byRewardType = (byte)EMoneyType.eGuildMessage, m_strPostType = "Meet at nine", m_strSenderNick = "Guildy", m_nRemainTime = 24 });
+        acc.Posts.Add(new JPostList { m_nPostUID = 892, m_byRewardType = (byte)EMoneyType.eGold, m_nValue = 300, m_strSenderNick = "GM" });
+        Start.Game.Tap("popup_open:PopupPostList");
+        Start.Game.Tap("receive_post_all");
+        for (int i = 0; i < 20 && JPage.obj.GetCurPageName() == "PopupMultipleReward"; i++)
+            Start.Game.Tap("show_next_reward");
+        Assert.Contains(acc.Posts, p => p.m_nPostUID == 891);
+        Start.Game.Tap("select_post_tab:coupon");
+        Assert.Contains("PostDesc: Meet at nine", Start.Game.Screen());
+
+        Start.Game.Tap("receive_post:891,item");
+        Assert.DoesNotContain(acc.Posts, p => p.m_nPostUID == 891);
+        Assert.DoesNotContain("PostDesc: Meet at nine", Start.Game.Screen());
+        Start.Game.Tap("popup_close");
+    }
+
+    // The first login of a day attends the next day (its reward of xls.RewardAttend) and shows the calendar; a second does not.
+    [Fact]
+    public void FirstLoginOfADayAttendsTheNextDay()
+    {
+        Account acc = game.server.World.FindByMail(GameFixture.Mail);
+        acc.LastLogin = System.DateTime.Today.AddDays(-1);
+        byte byDay = (byte)(acc.Info.m_byAttendDay % JData.Reward.dictRewardAttendInfo.Count + 1);
+        JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardAttendInfo[byDay];
+        int nHeld = Info.GetMoney(reward.m_eMoneyType);
+        game.Request(() => JNetSys.JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
+        Assert.True(Info.jAccountInfo.m_bAttendView);
+        Assert.Equal(byDay, Info.jAccountInfo.m_byAttendDay);
+        Assert.Equal(nHeld + reward.m_nValue, Info.GetMoney(reward.m_eMoneyType));
+
+        game.Request(() => JNetSys.JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
+        Assert.False(Info.jAccountInfo.m_bAttendView);
+        Assert.Equal(byDay, Info.jAccountInfo.m_byAttendDay);
+    }
 }
