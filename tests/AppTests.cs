@@ -266,10 +266,13 @@ public class AppTests
     [Fact]
     public void TopBarCompassRechargesOnItsTimer()
     {
-        Home();
         Me.Info.m_sBossCompass = 3;
-        game.Request(() => JNetClient.Obj.DynamicDataUpdate_REQ());
-        Player.Run(2);
+        Me.NextCompass[1] = System.DateTime.Now.AddSeconds(20);
+        OpenLogin();
+        Tap("open_total_login_panel");
+        Home();
+        Assert.Contains("KeyBoss/Label: x 3", Shown);
+        Player.Run(20 * 30);
         Assert.Contains("KeyBoss/Label: x 4", Shown);
         Assert.Contains("KeyBoss/RemainTime: 29:5", Shown);
         Player.Run(30 * 30);
@@ -299,12 +302,16 @@ public class AppTests
     [Fact]
     public void DailyRewardsAttendanceLevelUpReviewAndDailyCubic()
     {
-        Me.Info.m_bAttendView = true;
-        Me.Info.m_byAttendDay = 3;
+        // The day's first login attends the next day, pays its reward and shows the calendar (once a run of the app).
+        Me.LastLogin = System.DateTime.Today.AddDays(-1);
+        Me.Info.m_byAttendDay = 2;
         Me.Info.m_byRemainDay = 10;
+        PageHome.showAttend = false;
+        JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardAttendInfo[3];
+        int nHeld = Info.GetMoney(reward.m_eMoneyType);
         OpenLogin();
         Tap("open_total_login_panel");
-        Me.Info.m_bAttendView = false;
+        Assert.Equal(nHeld + reward.m_nValue, Info.GetMoney(reward.m_eMoneyType));
         for (int i = 0; i < 5 && JPage.obj.GetCurPageName() != "PageHome" && JPage.obj.GetCurPageName() != "PopupCalendar"; i++)
             Tap("popup_close");
         Player.Run(2);

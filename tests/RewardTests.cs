@@ -53,23 +53,4 @@ public class RewardTests
         Assert.DoesNotContain("PostDesc: Meet at nine", Start.Game.Screen());
         Start.Game.Tap("popup_close");
     }
-
-    // The first login of a day attends the next day (its reward of xls.RewardAttend) and shows the calendar; a second does not.
-    [Fact]
-    public void FirstLoginOfADayAttendsTheNextDay()
-    {
-        Account acc = game.server.World.FindByMail(GameFixture.Mail);
-        acc.LastLogin = System.DateTime.Today.AddDays(-1);
-        byte byDay = (byte)(acc.Info.m_byAttendDay % JData.Reward.dictRewardAttendInfo.Count + 1);
-        JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardAttendInfo[byDay];
-        int nHeld = Info.GetMoney(reward.m_eMoneyType);
-        game.Request(() => JNetSys.JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
-        Assert.True(Info.jAccountInfo.m_bAttendView);
-        Assert.Equal(byDay, Info.jAccountInfo.m_byAttendDay);
-        Assert.Equal(nHeld + reward.m_nValue, Info.GetMoney(reward.m_eMoneyType));
-
-        game.Request(() => JNetSys.JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
-        Assert.False(Info.jAccountInfo.m_bAttendView);
-        Assert.Equal(byDay, Info.jAccountInfo.m_byAttendDay);
-    }
 }
