@@ -309,3 +309,40 @@ public class MiscTests
         UnityEngine.Object.DestroyImmediate(root.gameObject);
     }
 }
+
+// The data the code reads: the strings it names, the buffs its skills cast.
+[Collection("Game")]
+public class DataTests
+{
+    public DataTests(GameFixture fixture) { }
+
+    // Every string key that the game's code names, and every error code that JNetClient.OnError shows, has a text.
+    [Fact]
+    public void EveryLiteralKeyOfSrcAndEveryErrorNameHasAString()
+    {
+        string strSrc = System.IO.Path.GetFullPath(System.IO.Path.Combine(AppContext.BaseDirectory, "../../../../src"));
+        SortedSet<string> keys = new SortedSet<string>(Enum.GetNames(typeof(JEvtSys.JError)));
+        keys.Remove(JEvtSys.JError.eFRET_OK.ToString());
+        foreach (string strFile in System.IO.Directory.GetFiles(strSrc, "*.cs", System.IO.SearchOption.AllDirectories))
+            foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(strFile), "\"(UI[0-9]{4})\""))
+                keys.Add(m.Groups[1].Value);
+        Assert.True(keys.Count > 300);
+        Assert.Empty(new List<string>(keys).FindAll(k => Strings.GetSTR(k) == k));
+    }
+
+    // The archer's critical buff skill (104, b_cri_up) raises in battle what its tooltip names.
+    [Fact]
+    public void BuffSkillRaisesInBattleWhatItsTooltipSays()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        Start.Game.Tap("pve_start");
+        UnitSys.UnitBattle unit = WorldSys.World.single.listFriendly[0];
+        float fBefore = unit.buffVal[(int)Stat.Type.CriticalHitChance];
+        WorldSys.World.single.AdjustBuff("b_cri_up", unit, unit, 1f);      // as the skill's buff_target key does
+        Assert.Equal(0.1f, unit.buffVal[(int)Stat.Type.CriticalHitChance] - fBefore, 3);
+        Assert.Contains("Critical rate +10%", JData.GetSkillDesc("104"));
+        Start.Game.Tap("dungeon_back_home");
+    }
+}
