@@ -70,6 +70,8 @@ public static class Stat
 	public static readonly string[] classIntial = { "GN", "FT", "HN", "MG", "PR" };
 	public static readonly string[] codeClassName = { "UI0115", "UI0116", "UI0117", "UI0118", "UI0119" };
 
+	// by buff type, as World applies them: 0 attack, 1 attack rate, 2 normal attack rate, 3/4 damage taken (fixed/rate),
+	// 5-11 as Type, 12 counterattack, 13 life steal, 14 stun (its value lengthens the buff: WorldSkillEffect.Duration)
 	public static readonly string[] BuffDesc = {
 		"UI0132", "UI0133", "UI0134", "UI0135", "UI0136",
 		"UI0137", "UI0138", "UI0139", "UI0140", "UI0141",
