@@ -330,7 +330,7 @@ public class DataTests
         Assert.Empty(new List<string>(keys).FindAll(k => Strings.GetSTR(k) == k));
     }
 
-    // The archer's critical buff skill (104, b_cri_up) raises in battle what its tooltip names.
+    // The buff of the archer's skill 104 (b_cri_up) raises in battle what the skill's tooltip names.
     [Fact]
     public void BuffSkillRaisesInBattleWhatItsTooltipSays()
     {
@@ -338,11 +338,14 @@ public class DataTests
         Start.Game.Tap("select_pve:adventure");
         Start.Game.Tap("popup_open:PopupPVEStart");
         Start.Game.Tap("pve_start");
+        for (int i = 0; i < 20 && Start.Game.Screen().Contains("PopupWaitingTips"); i++)
+            Start.Game.Settle();
         UnitSys.UnitBattle unit = WorldSys.World.single.listFriendly[0];
         float fBefore = unit.buffVal[(int)Stat.Type.CriticalHitChance];
         WorldSys.World.single.AdjustBuff("b_cri_up", unit, unit, 1f);      // as the skill's buff_target key does
         Assert.Equal(0.1f, unit.buffVal[(int)Stat.Type.CriticalHitChance] - fBefore, 3);
         Assert.Contains("Critical rate +10%", JData.GetSkillDesc("104"));
         Start.Game.Tap("dungeon_back_home");
+        Assert.Contains("== scene: Home", Start.Game.Screen());
     }
 }
