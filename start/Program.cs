@@ -130,10 +130,14 @@ namespace Start
         // A tap: "key[:cmd1,cmd2[:val1,val2]]" runs the event key as its button would;
         // "name=text" types text into the active UIInput of that name (or path end, e.g. UserID/Input);
         // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
+        // "@path" touches the active button at that path (or path end, e.g. BtnSpeaker) as a finger does: it is
+        // pressed, let go and clicked, so its scripts run (its key, its onClickCall); "@@path" holds it past the long press.
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
-            if (eq > 0)
+            if (tap.StartsWith("@"))
+                Touch(tap.TrimStart('@'), tap.StartsWith("@@"));
+            else if (eq > 0)
                 TypeText(tap.Substring(0, eq), tap.Substring(eq + 1));
             else
             {
@@ -227,6 +231,33 @@ namespace Start
                 button.gameObject.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
         }
 
+        // The long press of UIButtonMessageAdv, in seconds.
+        const float LongPress = 0.5f;
+
+        static void Touch(string name, bool hold)
+        {
+            GameObject found = null;
+            GameObject page = CurrentPage();
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                string path = go ? PathOf(go.transform) : "";
+                if (go && go.activeInHierarchy && Array.Exists(go.GetComponents<Collider>(), col => col.enabled)
+                    && (path == name || path.EndsWith("/" + name)) && (!found || (page && IsBelow(go.transform, page.transform))))
+                    found = go;
+            }
+            if (!found)
+            {
+                Debug.LogError("Tap: no active button '" + name + "'");
+                return;
+            }
+            Debug.Log((hold ? "Hold " : "Touch ") + PathOf(found.transform));
+            found.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+            for (float start = Time.realtimeSinceStartup; hold && Time.realtimeSinceStartup - start <= LongPress; )
+                Player.Step();
+            found.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+            found.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
         static void TypeText(string name, string text)
         {
             UIInput found = null;
@@ -254,7 +285,10 @@ namespace Start
             Debug.Log("Type '" + text + "'" + (submit ? " and Enter" : "") + " into " + PathOf(found.transform));
             found.value = text;
             if (submit)
+            {
+                found.Submit();
                 found.gameObject.SendMessageUpwards("OnSubmit", SendMessageOptions.DontRequireReceiver);
+            }
         }
 
         // Settling
@@ -534,6 +568,8 @@ namespace Start
             page.layer = 8;
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
+            if (scene == "Guild")   // the guild list's find box searches on Enter
+                page.transform.Find("ListRecommend/FindBox/ChatInput/Input").GetComponent<UIInput>().onSubmit.Add(new EventDelegate((MonoBehaviour)page.GetComponent(GameType(pageType)), "OnSearch"));
             if (scene == "PVPList")
             {
                 // The entrance shows first: the mode groups are shut until a mode is picked.
@@ -690,6 +726,12 @@ namespace Start
             foreach (string script in new string[] { "UILabel", "TweenAlpha", "FrameChat" })
                 line.AddComponent(GameType(script));
             Set(list.Find(go => go.name == "PopupChatLargeBox"), "PopupChatLargeBox", "objPrefab", line);
+            // Its speaker button runs the box's UseSpeaker.
+            GameObject chat = list.Find(go => go.name == "PopupChatLargeBox");
+            GameObject speaker = PrefabChild(chat, "BtnSpeaker");
+            speaker.AddComponent(typeof(BoxCollider));
+            speaker.AddComponent(GameType("UIButtonMessage"));
+            SetFields(speaker, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)chat.GetComponent(GameType("PopupChatLargeBox")), "UseSpeaker"));
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

@@ -1,4 +1,5 @@
 // Stand-in for the NGUI library (Tasharen): UIInput, a text field: its value and whether it has the keyboard focus.
+using System.Collections.Generic;
 using UnityEngine;
 
 public class UIInput : MonoBehaviour
@@ -22,6 +23,14 @@ public class UIInput : MonoBehaviour
 
 	// Game's addition to NGUI: called when the field loses the focus without a submit.
 	public EventDelegate.Callback onCanceled;
+
+	// Called on Enter (set in the prefab).
+	public List<EventDelegate> onSubmit = new List<EventDelegate>();
+
+	public void Submit()
+	{
+		EventDelegate.Execute(onSubmit);
+	}
 
 	public bool isSelected
 	{

@@ -74,6 +74,7 @@ namespace JNetSys
 			m_jevtMapper.Add((int)EEventID.eDynamicDataUpdate_ACK, OnDynamicDataUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eHomeNewCheck_ACK, OnHomeNewCheck_ACK);
 			m_jevtMapper.Add((int)EEventID.eTutoUpdate_ACK, OnTutoUpdate_ACK);
+			m_jevtMapper.Add((int)EEventID.eStoryUpdate_ACK, OnStoryUpdate_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUser_ACK, OnRecommendUser_ACK);
 			m_jevtMapper.Add((int)EEventID.eRecommendUserList_ACK, OnRecommendUserList_ACK);
 
@@ -279,6 +280,12 @@ namespace JNetSys
 		{
 			JEvent evtSend = new JEvent(EEventID.eTutoUpdate_REQ);
 			evtSend.Write().Put(nTutoHistory);
+			PushSendEvt(evtSend);
+		}
+		public void StoryUpdate_REQ(int nStoryHistory)
+		{
+			JEvent evtSend = new JEvent(EEventID.eStoryUpdate_REQ);
+			evtSend.Write().Put(nStoryHistory);
 			PushSendEvt(evtSend);
 		}
 		public void HomeNewCheck_REQ()
@@ -1076,6 +1083,10 @@ namespace JNetSys
 		{
 			return JError.eFRET_OK;
 		}
+		protected JError OnStoryUpdate_ACK(JEvent jEvt)
+		{
+			return JError.eFRET_OK;
+		}
 		protected JError OnHomeNewCheck_ACK(JEvent jEvt)
 		{
 			bool bNewAchieveUnit = false;
@@ -1462,6 +1473,8 @@ namespace JNetSys
 			Info.SetMoney(EMoneyType.eCubic, nLeftCubic);
 			Info.jAccountInfo.m_byUnitLimitCount += (byte)(sExtend - Info.jAccountInfo.m_sUnitInvenExtend);
 			Info.jAccountInfo.m_sUnitInvenExtend = sExtend;
+			if (Info.pgUnitList)
+				Info.pgUnitList.RemoveAllInven();
 			SceneSys.JPage.obj.PageParty_Refresh();
 
 			return JError.eFRET_OK;
@@ -1652,7 +1665,10 @@ namespace JNetSys
 			Info.jAccountInfo.m_byItemLimitCount += (byte)(sExtend - Info.jAccountInfo.m_sItemInvenExtend);
 			Info.jAccountInfo.m_sItemInvenExtend = sExtend;
 			if (Info.pgItemList)
+			{
+				Info.pgItemList.RemoveAllInven();
 				Info.pgItemList.RefreshAll();
+			}
 
 			return JError.eFRET_OK;
 		}
@@ -2741,6 +2757,9 @@ namespace JNetSys
 			Info.jAccountInfo.m_jGuildInfo.m_strGuildBuffID = string.Empty;
 			Info.jAccountInfo.m_jGuildInfo.m_sGuildBuffRemainTime = 0;
 			Info.bJoinGuild = false;
+			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
+			if (pg)
+				pg.m_bMyGuildExist = false;
 
 			GuildList_REQ();
 
@@ -3261,6 +3280,10 @@ namespace JNetSys
 			switch (jEvt.m_eEventID)
 			{
 				case EEventID.eAccountLogin_ACK:
+					// A refused saved login is forgotten, so the login panel asks again
+					PlayerPrefs.DeleteKey("LastLoginType");
+					PlayerPrefs.DeleteKey("LastLoginMail");
+					PlayerPrefs.DeleteKey("LastLoginPass");
 					SceneSys.JPage.obj.MsgBoxConfirm(strMsg, "open_login_panel");
 					break;
 				case EEventID.eDeviceConfirm_ACK:

@@ -31,9 +31,7 @@ namespace EventSys
         {
 			base.OnDestroy();
 
-            EventKey.UnregisterRunable("open_login_panel");
-            EventKey.UnregisterRunable("open_total_login_panel");
-			EventKey.UnregisterRunable("login");
+            EventKey.UnregisterRunable("create_nick");
 		}
         #endregion
 		

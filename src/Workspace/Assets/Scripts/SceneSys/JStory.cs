@@ -78,6 +78,7 @@ namespace SceneSys
 				return;
 
 			Info.jAccountInfo.m_nStoryHistory = m_curStory.m_nStoryID;
+			JNetSys.JNetClient.Obj.StoryUpdate_REQ(m_curStory.m_nStoryID);
 			m_curStory = null;
 			m_nTalk = -1;
 		}
