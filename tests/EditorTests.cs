@@ -108,4 +108,33 @@ public class EditorTests
         Player.PressMouse(0);
         Player.Run(2);
     }
+
+    // PhysicEditor's F12: the points left on the dynamic list become the cloak's dynamic vertices, saved to its
+    // preset, which F5 reads back.
+    [Fact]
+    public void PhysicEditorFinalizesTheDynamicListToItsPreset()
+    {
+        Player.Reset();
+        Player.DataPath = System.IO.Directory.CreateTempSubdirectory("physic").FullName;
+        Camera cam = new GameObject("Camera").AddComponent<Camera>();
+        Transform trBase = new GameObject("cape").transform;
+        Transform trBone = Child(Child(trBase, "core"), "bone");
+        GameObject goCloak = Child(Child(trBone, "holder"), "cloak").gameObject;
+        Sheet(trBase, new Transform[] { trBone, trBase }).sharedMesh.boneWeights = new BoneWeight[] { new BoneWeight { weight0 = 1f }, new BoneWeight { weight0 = 1f }, new BoneWeight { boneIndex0 = 1, weight0 = 1f } };
+        PhysicCloak cloak = goCloak.AddComponent<PhysicCloak>();
+        goCloak.AddComponent<PhysicEditor>();
+        Player.Step();
+
+        Press(KeyCode.Return);
+        Click(cam, GameObject.Find("Vertex_00001"));
+        Press(KeyCode.Space);
+        Press(KeyCode.F12);
+        Assert.Equal(new[] { 0 }, cloak.listDynamicVertex.ConvertAll(dv => dv.idx));
+        PhysicBase.DynamicVertex saved = cloak.listDynamicVertex[0];
+        Assert.True(System.IO.File.Exists(System.IO.Path.Combine(Player.DataPath, "Resources", cloak.preset + ".bytes")));
+
+        cloak.listDynamicVertex.Clear();
+        Press(KeyCode.F5);
+        Assert.Equal(new[] { saved }, cloak.listDynamicVertex);
+    }
 }

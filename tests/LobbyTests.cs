@@ -249,4 +249,59 @@ public class LobbyTests
         string strClass = Start.Game.Screen().Split('\n').First(l => l.Contains("Introduce/LabelClass0: ")).Split(": ")[1];
         Assert.Contains(units, u => Strings.GetSTR(Stat.codeClassName[(int)u.infoDicUnit.m_eClass]).StartsWith(strClass));
     }
+
+    // Each slot extension after the first sends its request too, and the list then holds the new count of slots.
+    [Fact]
+    public void SlotExtensionsGrowTheListsEachTime()
+    {
+        Start.Game.Tap("page_open:UnitList");
+        for (int n = 0; n < 2; n++)
+            foreach (string tap in new[] { "popup_add_unit_slot", "confirm_add_unit_slot", "page_open:ItemList", "popup_add_item_slot", "confirm_add_item_slot", "page_open:UnitList" })
+                Start.Game.Tap(tap);
+        Assert.Equal(Server.m_byUnitLimitCount, Info.jAccountInfo.m_byUnitLimitCount);
+        Assert.Equal(Info.jAccountInfo.m_byUnitLimitCount, Info.pgUnitList.m_unitInvenList.GetComponentsInChildren<FramePartySlot>().Length);
+        Start.Game.Tap("page_open:ItemList");
+        Assert.Equal(Server.m_byItemLimitCount, Info.jAccountInfo.m_byItemLimitCount);
+        Assert.Equal(Info.jAccountInfo.m_byItemLimitCount, Find<ItemInvenList>().First().GetComponentsInChildren<FrameItemSlot>().Length);
+    }
+
+    // The intro leaves with its key: entering it again registers create_nick anew.
+    [Fact]
+    public void IntroEnteredAgainHasNoDuplicateKey()
+    {
+        Start.Game.Tap("page_open:Intro");
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try
+        {
+            Start.Game.Tap("page_open:Intro");
+        }
+        finally
+        {
+            System.Console.SetOut(console);
+        }
+        Assert.Contains("Open scene Intro", log.ToString());
+        Assert.DoesNotContain("Duplicated key used! create_nick", log.ToString());
+        Start.Game.Tap("page_open:Home");
+    }
+
+    // A saved login that the server refuses is forgotten: after the error the login panel asks.
+    [Fact]
+    public void RefusedSavedLoginAsksAgain()
+    {
+        PlayerPrefs.SetString("LastLoginType", ((int)ELoginType.WELDATO).ToString());
+        PlayerPrefs.SetString("LastLoginMail", UtilSys.JUtil.EncryptString(GameFixture.Mail));
+        PlayerPrefs.SetString("LastLoginPass", UtilSys.JUtil.EncryptString("wrong1"));
+        Start.Game.Tap("page_open:Login");
+        Start.Game.Tap("open_total_login_panel");
+        Assert.Contains(Strings.GetSTR("eFRET_ACCOUNT_INVALID_PASS"), Start.Game.Screen());
+        Start.Game.Tap("open_login_panel");     // the message box's OK
+        Assert.False(PlayerPrefs.HasKey("LastLoginMail"));
+        Assert.True(GUIMgr.single.GetPanelChild("LoginPanel").gameObject.activeSelf);
+        Start.Game.Tap("popup_close");
+        foreach (string tap in new[] { "LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=abc123", "login" })
+            Start.Game.Tap(tap);
+        Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
 }

@@ -143,11 +143,15 @@ public class MiscTests
         Assert.True(DictSys.DictUnity.single.CheckDataValid());
     }
 
-    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen.
+    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen by the server.
     [Fact]
     public void StoryTalksBeforeTheFirstDungeon()
     {
-        Info.jAccountInfo.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen
+        JClass.JAccountInfo server = game.server.World.FindByMail(GameFixture.Mail).Info;
+        server.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen, from the next login
+        PlayerPrefs.DeleteKey("LastLoginMail");
+        foreach (string tap in new[] { "page_open:Login", "open_total_login_panel", "LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=abc123", "login" })
+            Start.Game.Tap(tap);
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         if (SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk")
@@ -163,7 +167,7 @@ public class MiscTests
         Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST2"), Start.Game.Screen());
         Start.Game.Tap("story_talk_click");
         Assert.False(SceneSys.JStory.obj.onStory);
-        Assert.Equal(1, Info.jAccountInfo.m_nStoryHistory);
+        Assert.Equal(1, server.m_nStoryHistory);
         Assert.DoesNotContain("PopupSceneGUITalk", Start.Game.Screen());
         Start.Game.Tap("dungeon_back_home");
     }

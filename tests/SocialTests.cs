@@ -324,4 +324,46 @@ public class SocialTests
             Assert.Contains("ChatBox_Small: Whisper : psst", Screen());
         }
     }
+
+    [Fact]
+    public void GuildFindBoxSearchesOnEnter()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
+            Tap("breakup_guild:0");
+        NewGuild("Seekers", NewAccount("Seeker"));
+        Tap("FindBox/ChatInput/Input=Seek\n");
+        Assert.Contains("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}/Title: Seekers", Screen());
+        Tap("FindBox/ChatInput/Input=Nobody\n");
+        Assert.DoesNotContain("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}", Screen());
+    }
+
+    [Fact]
+    public void LeavingTheGuildLeavesThePageWithoutIt()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
+            Tap("breakup_guild:0");
+        game.server.World.SetGuild(Me, NewGuild("Leavers", NewAccount("Stayer")), 2);
+        Tap("refresh_recommend");
+        Assert.Contains("TitlePanel/GuildName: Leavers", Screen());
+        Tap("withdrawal_guild:0");
+        Assert.DoesNotContain("GuildName: Leavers", Screen());
+        Assert.Contains("ListRequest/InfoBox/Title: ", Screen());
+    }
+
+    // The chat box's speaker button, tapped as a finger does, makes the next message a speaker's.
+    [Fact]
+    public void SpeakerButtonSendsTheNextMessageBySpeaker()
+    {
+        Tap("shop_open::3");
+        Tap("shop_buy_product_final:Speaker_1");
+        OpenChatBox();
+        Tap("chat_mode_change:normal");
+        short sSpeakers = Info.jAccountInfo.m_sSpeakerItemNum;
+        Tap("@BtnSpeaker");
+        Tap("ChatInput/Input=Hear ye\n");
+        Assert.Equal(sSpeakers - 1, Info.jAccountInfo.m_sSpeakerItemNum);
+        Assert.Equal(sSpeakers - 1, Me.Info.m_sSpeakerItemNum);
+    }
 }

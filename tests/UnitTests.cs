@@ -209,4 +209,45 @@ public class UnitTests : System.IDisposable
         Assert.Equal(nGold - JData.Item.GetItemUpgradeUseGold(JData.Item.GetItemInfo(jItem.m_sItemID).m_byGrade, 0), Info.jAccountInfo.m_nGold);
         Assert.Contains(Strings.GetSTR(jItem.m_byUpgLv > 0 ? "UI0317" : "UI0318"), Start.Game.Screen());
     }
+
+    // A material item chosen by a tap on its slot over-limits an item; two chosen +5 items evolve.
+    [Fact]
+    public void ChosenMaterialItemsOverLimitAndEvolve()
+    {
+        Start.Game.Tap("page_open:Home");
+        Server.m_nCubic = 100000;
+        long[] uids = new long[0];
+        for (int n = 0; n < 5 && uids.Length < 4; n++)
+        {
+            game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuyTen_REQ("CubicBox_Weapon10X"));
+            uids = Info.jAccountInfo.m_dictItem.Values.Where(i => i.m_nEquipUnitUID == -1 && i.m_byOverLimit == 0).GroupBy(i => i.m_sItemID)
+                .OrderByDescending(g => g.Count()).First().Select(i => i.m_nItemUID).Take(4).ToArray();
+        }
+        Start.Game.Tap("page_open:ItemList");
+        TapItem(uids[0]);
+        Start.Game.Tap("popup_open:PopupItemOverlimit");
+        TouchItem(uids[1]);
+        Start.Game.Tap("item_overlimit");
+        Assert.Equal(1, Server.m_dictItem[uids[0]].m_byOverLimit);
+        Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[1]));
+
+        foreach (long uid in new[] { uids[2], uids[3] })
+            Info.jAccountInfo.m_dictItem[uid].m_byUpgLv = Server.m_dictItem[uid].m_byUpgLv = 5;
+        Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr] = Server.m_dictEvlStone[Info.m_eEvolStoneAttr] = 10;
+        Start.Game.Tap("page_open:Home");
+        Start.Game.Tap("page_open:ItemList");
+        TapItem(uids[2]);
+        Start.Game.Tap("popup_open:PopupItemEvolution");
+        TouchItem(uids[3]);
+        Start.Game.Tap("item_evolution");
+        Assert.False(Server.m_dictItem.ContainsKey(uids[2]) || Server.m_dictItem.ContainsKey(uids[3]));
+        Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[3]));
+    }
+
+    // A finger on the item's slot in the item inventory of the page or popup on top, named by its path end.
+    static void TouchItem(long nItemUID)
+    {
+        ItemInvenList list = SceneSys.JPage.obj.GetCurPage().GetComponentsInChildren<ItemInvenList>()[0];
+        Start.Game.Tap("@UIScrollView/" + list.GetSlot(nItemUID).name);
+    }
 }

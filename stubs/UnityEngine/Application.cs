@@ -23,6 +23,9 @@ namespace UnityEngine
 
         public static string persistentDataPath { get { return Player.PersistentDataPath; } }
 
+        // The project's asset folder: its Resources are what Resources.Load reads.
+        public static string dataPath { get { return Player.DataPath; } }
+
         public static int targetFrameRate { get; set; } = -1;
 
         // The level is loaded at the start of the next frame; everything not kept by DontDestroyOnLoad goes.

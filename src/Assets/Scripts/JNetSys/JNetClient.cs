@@ -2759,7 +2759,10 @@ namespace JNetSys
 			Info.bJoinGuild = false;
 			PageGuild pg = SceneSys.JPage.obj.GetPageComponent<PageGuild>();
 			if (pg)
+			{
 				pg.m_bMyGuildExist = false;
+				pg.ChangeGuildInfoTabType(PageGuild.EInfoTabType.eGuildList);
+			}
 
 			GuildList_REQ();
 

@@ -397,7 +397,31 @@ public class PhysicEditor : MonoBehaviour {
 		}
 	}
 
+	// F12: the points on the dynamic list become the physic's dynamic vertices, saved to its preset (as Load reads it).
 	void _update_finalize(){
+		if (!Input.GetKeyDown(KeyCode.F12)){
+			return;
+		}
+		physic.listDynamicVertex.Clear();
+		foreach(int idx in listActivated){
+			_build_dynamic(idx);
+		}
+		string path = Application.dataPath + "/Resources/" + physic.preset + ".bytes";
+		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
+		using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Create(path))){
+			bw.Write(0);
+			bw.Write(physic.gravity);
+			bw.Write(physic.listDynamicVertex.Count);
+			foreach(PhysicBase.DynamicVertex dv in physic.listDynamicVertex){
+				bw.Write(dv.idx);
+				bw.Write(dv.h);
+				bw.Write(dv.v);
+				bw.Write(dv.local.x);
+				bw.Write(dv.local.y);
+				bw.Write(dv.local.z);
+			}
+		}
+		Debug.Log("Saved " + physic.listDynamicVertex.Count.ToString() + " dynamic vertices to '" + path + "'");
 	}
 
 	// h [-1 .. 1] v[-1 .. 1]
