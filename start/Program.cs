@@ -78,6 +78,9 @@ namespace Start
         {
             if (dataDir != null)
                 Player.DataPath = dataDir;
+            // The device's own folder (PlayerPrefs: the saved login), kept from one start to the next when set.
+            if (!string.IsNullOrEmpty(Environment.GetEnvironmentVariable("FEIRA_DEVICE_DIR")))
+                Player.PersistentDataPath = Environment.GetEnvironmentVariable("FEIRA_DEVICE_DIR");
             if (patchUrl == null)
                 patchUrl = Environment.GetEnvironmentVariable(PatchUrlVariable);
             if (string.IsNullOrEmpty(patchUrl))
