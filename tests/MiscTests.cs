@@ -149,9 +149,7 @@ public class MiscTests
     {
         JClass.JAccountInfo server = game.server.World.FindByMail(GameFixture.Mail).Info;
         server.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen, from the next login
-        PlayerPrefs.DeleteKey("LastLoginMail");
-        foreach (string tap in new[] { "page_open:Login", "open_total_login_panel", "LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=abc123", "login" })
-            Start.Game.Tap(tap);
+        game.Request(() => JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         if (SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk")

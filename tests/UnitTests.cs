@@ -215,7 +215,7 @@ public class UnitTests : System.IDisposable
     public void ChosenMaterialItemsOverLimitAndEvolve()
     {
         Start.Game.Tap("page_open:Home");
-        Server.m_nCubic = 100000;
+        Info.jAccountInfo.m_nCubic = Server.m_nCubic = 100000;
         long[] uids = new long[0];
         for (int n = 0; n < 5 && uids.Length < 4; n++)
         {
@@ -242,6 +242,7 @@ public class UnitTests : System.IDisposable
         Start.Game.Tap("item_evolution");
         Assert.False(Server.m_dictItem.ContainsKey(uids[2]) || Server.m_dictItem.ContainsKey(uids[3]));
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[3]));
+        Assert.Equal(Server.m_dictEvlStone[Info.m_eEvolStoneAttr], Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr]);
     }
 
     // A finger on the item's slot in the item inventory of the page or popup on top, named by its path end.

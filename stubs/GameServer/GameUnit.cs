@@ -275,24 +275,26 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: two item UIDs of one grade, money type. Answer: the two UIDs, the new item (one grade up), the old grade, gold held.
+        // Fields: two item UIDs of one grade, stone money type (the grade's ReqEvolutionStone is paid in it).
+        // Answer: the two UIDs, the new item (one grade up), the old grade, stones held.
         JError ItemEvolution(Ctx c)
         {
             long nLeft = c.L();
             long nRight = c.L();
+            EMoneyType eStone = (EMoneyType)c.B();
             JItemInfo l = Item(c, nLeft), r = Item(c, nRight);
             if (l == null || r == null || nLeft == nRight)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
             int nGrade = w.ItemGrade(l);
             if (nGrade != w.ItemGrade(r))
                 return JError.eFRET_ITEM_GRADE_DIFFERENT;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 1000 * nGrade);
+            JError eRet = Pay(c.Acc, eStone, w.Tables.ItemGrade(nGrade).Int("ReqEvolutionStone", 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveItem(c.Acc, nLeft);
             w.RemoveItem(c.Acc, nRight);
             JItemInfo i = w.AddItem(c.Acc, w.RandomItemID(nGrade + 1));
-            c.Out.Put(nLeft).Put(nRight).Put(i).Put((byte)nGrade).Put(c.A.m_nGold);
+            c.Out.Put(nLeft).Put(nRight).Put(i).Put((byte)nGrade).Put(w.Money(c.Acc, eStone));
             return JError.eFRET_OK;
         }
 
