@@ -255,12 +255,13 @@ public class LobbyTests
     public void SlotExtensionsGrowTheListsEachTime()
     {
         Start.Game.Tap("page_open:UnitList");
-        for (int n = 0; n < 2; n++)
-            foreach (string tap in new[] { "popup_add_unit_slot", "confirm_add_unit_slot", "page_open:ItemList", "popup_add_item_slot", "confirm_add_item_slot", "page_open:UnitList" })
-                Start.Game.Tap(tap);
+        foreach (string tap in new[] { "popup_add_unit_slot", "confirm_add_unit_slot", "popup_add_unit_slot", "confirm_add_unit_slot" })
+            Start.Game.Tap(tap);
         Assert.Equal(Server.m_byUnitLimitCount, Info.jAccountInfo.m_byUnitLimitCount);
         Assert.Equal(Info.jAccountInfo.m_byUnitLimitCount, Info.pgUnitList.m_unitInvenList.GetComponentsInChildren<FramePartySlot>().Length);
         Start.Game.Tap("page_open:ItemList");
+        foreach (string tap in new[] { "popup_add_item_slot", "confirm_add_item_slot", "popup_add_item_slot", "confirm_add_item_slot" })
+            Start.Game.Tap(tap);
         Assert.Equal(Server.m_byItemLimitCount, Info.jAccountInfo.m_byItemLimitCount);
         Assert.Equal(Info.jAccountInfo.m_byItemLimitCount, Find<ItemInvenList>().First().GetComponentsInChildren<FrameItemSlot>().Length);
     }
