@@ -143,11 +143,13 @@ public class MiscTests
         Assert.True(DictSys.DictUnity.single.CheckDataValid());
     }
 
-    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen.
+    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen by the server.
     [Fact]
     public void StoryTalksBeforeTheFirstDungeon()
     {
-        Info.jAccountInfo.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen
+        JClass.JAccountInfo server = game.server.World.FindByMail(GameFixture.Mail).Info;
+        server.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen, from the next login
+        game.Request(() => JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         if (SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk")
@@ -163,7 +165,7 @@ public class MiscTests
         Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST2"), Start.Game.Screen());
         Start.Game.Tap("story_talk_click");
         Assert.False(SceneSys.JStory.obj.onStory);
-        Assert.Equal(1, Info.jAccountInfo.m_nStoryHistory);
+        Assert.Equal(1, server.m_nStoryHistory);
         Assert.DoesNotContain("PopupSceneGUITalk", Start.Game.Screen());
         Start.Game.Tap("dungeon_back_home");
     }
