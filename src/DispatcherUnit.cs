@@ -547,6 +547,7 @@ namespace EventSys
             long nUnitUID = long.Parse(key.cmds[0]);
             int cubic = int.Parse(key.cmds[1]);
             int plusCubic = cubic - (int)Info.jAccountInfo.m_nCubic;
+            Info.SetMoney(JClass.EMoneyType.eCubic, cubic);
 
             JClass.JUnitInfo tUnitInfo;
             if (Info.jAccountInfo.m_dictUnit.TryGetValue(nUnitUID, out tUnitInfo))

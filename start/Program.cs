@@ -627,6 +627,13 @@ namespace Start
                 Set(world, "WorldSys.World", "shd_dissolve", Shader.Find("Dissolve"));
                 Set(world, "WorldSys.World", "shd_alpha", Shader.Find("Alpha"));
                 Set(world, "WorldSys.World", "shd_solid", Shader.Find("Solid"));
+                // The page's auto and boost toggles (found by PageBattle.Awake): each button switches to its state.
+                foreach (string toggle in new string[] { "Auto", "Boost" })
+                {
+                    Transform grp = page.transform.Find("MenuTopRight/grp" + toggle);
+                    SetFields(grp.Find("btn" + toggle + "On").gameObject, "UIButtonMessage", "key", "battle_" + toggle.ToLower(), "cmds", new string[] { "true" });
+                    SetFields(grp.Find("btn" + toggle + "Off").gameObject, "UIButtonMessage", "key", "battle_" + toggle.ToLower(), "cmds", new string[] { "false" });
+                }
             }
         }
 

@@ -83,7 +83,7 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: world progress, player level-ups, drops, fever, compasses, units, items, gold, exp, progress dungeon and level.
+        // Fields: dungeon ID, cleared, stratagem, cookie. Answer: cleared, dungeon ID; when cleared: world progress, account levels gained (xls.AccountLevel), drops, fever, compasses, units, items, gold, exp, progress dungeon and level.
         JError PVEFinish(Ctx c)
         {
             short sDunID = c.S();
@@ -98,11 +98,13 @@ namespace GameServer
                 nWorldUp = 1;
             }
             c.A.m_nGold += 500;
+            int nLevel = w.Tables.AccountLevel(c.A.m_nExp);
             c.A.m_nExp += 100;
+            int nLevelUp = w.Tables.AccountLevel(c.A.m_nExp) - nLevel;
             List<JUnitInfo> listUnit = new List<JUnitInfo>();
             List<JItemInfo> listItem = new List<JItemInfo>();
             Drop(c, listUnit, listItem);
-            c.Out.Put(nWorldUp).Put(0).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem)
+            c.Out.Put(nWorldUp).Put(nLevelUp).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem)
                 .Put(c.A.m_nGold).Put(c.A.m_nExp).Put(c.A.m_sDunProgressID).Put(c.A.m_byDunProgressLv);
             return JError.eFRET_OK;
         }

@@ -41,6 +41,7 @@ namespace GameServer
         public List<Row> UnitGrades = new List<Row>();
         public List<Row> ItemGrades = new List<Row>();
         public List<Row> UnitLevels = new List<Row>();
+        public List<Row> AccountLevels = new List<Row>();
         public List<Row> DonateBuy = new List<Row>();
         public List<Row> GuildBuffBuy = new List<Row>();
         public List<short> WorldBossIDs = new List<short>();
@@ -71,6 +72,7 @@ namespace GameServer
             UnitGrades = Read(strDir, "xls.UnitGrade");
             ItemGrades = Read(strDir, "xls.ItemGrade");
             UnitLevels = Read(strDir, "xls.UnitLevel");
+            AccountLevels = Read(strDir, "xls.AccountLevel");
             DonateBuy = Read(strDir, "xls.GuildDonateBuy");
             GuildBuffBuy = Read(strDir, "xls.GuildBuffBuy");
             WorldBossIDs = Read(strDir, "xls.WorldBossMon").Select(r => (short)r.Int("WorldBossMonID", 1)).ToList();
@@ -161,6 +163,13 @@ namespace GameServer
                     return nLv;
             }
             return nMaxLv;
+        }
+
+        // Level of an account's exp as the client counts it (JDictSettings.GetAccountLv): the first level whose required exp is not reached (-1: the last level).
+        public int AccountLevel(int nExp)
+        {
+            Row r = AccountLevels.FirstOrDefault(x => nExp < x.Int("RequireExp", 0) || x.Int("RequireExp", 0) == -1);
+            return r == null ? 1 : r.Int("Level", 1);
         }
     }
 

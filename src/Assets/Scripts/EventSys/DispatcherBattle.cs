@@ -4,7 +4,8 @@ using WorldSys;
 
 namespace EventSys
 {
-	// Keys of the battle scene: the skill buttons (use_skill) and leaving a battle whose result never came (dungeon_back_home).
+	// Keys of the battle scene: the skill buttons (use_skill), leaving a battle whose result never came (dungeon_back_home)
+	// and the auto and boost toggles (battle_auto, battle_boost; cmds { "true" | "false" }).
 	public class DispatcherBattle : DispatcherPopup
 	{
 		protected override void Awake()
@@ -17,6 +18,8 @@ namespace EventSys
 		{
 			EventKey.RegisterRunable("use_skill", new CallEvent(this.EventUseSkill));
 			EventKey.RegisterRunable("dungeon_back_home", new CallEvent(this.EventDungeonBackHome));
+			EventKey.RegisterRunable("battle_auto", new CallEvent(this.EventBattleAuto));
+			EventKey.RegisterRunable("battle_boost", new CallEvent(this.EventBattleBoost));
 		}
 
 		protected override void OnDestroy()
@@ -24,6 +27,8 @@ namespace EventSys
 			base.OnDestroy();
 			EventKey.UnregisterRunable("use_skill");
 			EventKey.UnregisterRunable("dungeon_back_home");
+			EventKey.UnregisterRunable("battle_auto");
+			EventKey.UnregisterRunable("battle_boost");
 		}
 
 		// cmds { unit uid, skill index }: a charged skill of a living unit is queued, as the unit's own AI queues it.
@@ -53,6 +58,18 @@ namespace EventSys
 		{
 			SceneSys.JPage.obj.ClosePopup();
 			SceneSys.SceneMgr.single.OpenScene("Home");
+		}
+
+		void EventBattleAuto(Transform transUnit, EventKey key)
+		{
+			if (Info.pgBattle)
+				Info.pgBattle.AutoBattle(bool.Parse(key.cmds[0]));
+		}
+
+		void EventBattleBoost(Transform transUnit, EventKey key)
+		{
+			if (Info.pgBattle)
+				Info.pgBattle.BoostBattle(bool.Parse(key.cmds[0]));
 		}
 	}
 }

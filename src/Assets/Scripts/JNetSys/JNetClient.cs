@@ -964,6 +964,12 @@ namespace JNetSys
 		{
 			SceneSys.SceneMgr.single.OpenScene("Battle");
 		}
+		// The battle's world waits for its result page after the victory animation
+		protected void SetResultPage(GUIPage page)
+		{
+			if (WorldSys.World.ExistInstance())
+				WorldSys.World.single.resultPage = page;
+		}
 
 		// Account
 		protected JError OnAccountLogin_ACK(JEvent jEvt)
@@ -1166,15 +1172,18 @@ namespace JNetSys
 					.Get(ref byDropCount).Get(ref bFever).Get(ref sAdvCompass).Get(ref listUnitInfo).Get(ref listItemInfo)
 					.Get(ref nGold).Get(ref nExp).Get(ref Info.jAccountInfo.m_sDunProgressID).Get(ref Info.jAccountInfo.m_byDunProgressLv);
 
-				AddUnits(listUnitInfo, false);
-				AddItems(listItemInfo, false);
+				// the result popup keeps the dropped units and items as it shows them (ShowNextReward)
 				Info.SetMoney(EMoneyType.eAdvCompass, sAdvCompass);
+				// the dungeon list opens PopupLevelUp (PagePVEList.Start)
+				if (nPlayerLevelUp > 0)
+					Info.bLvUpState = true;
 			}
 
 			// a failed adventure has its own result page (PopupPVEResult with m_bFailed)
 			PopupPVEResult pop = SceneSys.JPage.obj.OpenPopup(bClear ? "PopupPVEResult" : "PopupPVEFailed") as PopupPVEResult;
 			if (pop)
 				pop.SetInfo(nGold, nExp, listUnitInfo, listItemInfo, sDungeonID, (byte)Info.m_eCurSelectedDunDiff);
+			SetResultPage(pop);
 			Info.jAccountInfo.m_nGold = nGold;
 			Info.jAccountInfo.m_nExp = nExp;
 
@@ -1831,6 +1840,7 @@ namespace JNetSys
 				PopupBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupBossResult") as PopupBossResult;
 				if (pop)
 					pop.SetInfo(dictRank, Strings.GetSTR(bDead ? "UI0079" : "UI0396"));
+				SetResultPage(pop);
 			}
 
 			return JError.eFRET_OK;
@@ -2041,6 +2051,7 @@ namespace JNetSys
 			PopupPVPResult pop = SceneSys.JPage.obj.OpenPopup("PopupPVPResult") as PopupPVPResult;
 			if (pop)
 				pop.SetInfo(nGold, sPoint, (short)(sPoint - Info.sArenaPoint));
+			SetResultPage(pop);
 
 			return JError.eFRET_OK;
 		}
@@ -2496,6 +2507,7 @@ namespace JNetSys
 				pop.SetInfo(listUnitInfo, listItemInfo, listRewardEvlStone);
 				pop.ChangeResultInfo(bClear);
 			}
+			SetResultPage(pop);
 
 			return JError.eFRET_OK;
 		}
@@ -2549,6 +2561,7 @@ namespace JNetSys
 					pop.SetRewardInfo(sPlayFloor, (EMoneyType)byMoneyType, nRewardVal, nCurValue, listUnitInfo, listItemInfo, listRewardEvlStone);
 				pop.StartShow();
 			}
+			SetResultPage(pop);
 
 			return JError.eFRET_OK;
 		}
@@ -2841,6 +2854,7 @@ namespace JNetSys
 			PopupGuildRaidResult pop = SceneSys.JPage.obj.OpenPopup("PopupGuildRaidResult") as PopupGuildRaidResult;
 			if (pop)
 				pop.SetInfo(byPlayCount, (int)fPoint);
+			SetResultPage(pop);
 
 			return JError.eFRET_OK;
 		}
@@ -2932,6 +2946,7 @@ namespace JNetSys
 			PopupWorldBossResult pop = SceneSys.JPage.obj.OpenPopup("PopupWorldBossResult") as PopupWorldBossResult;
 			if (pop)
 				pop.SetInfo(byPlayCount, (int)fPoint);
+			SetResultPage(pop);
 
 			return JError.eFRET_OK;
 		}
