@@ -11,6 +11,17 @@ public class ArenaTests
 
     Account Me { get { return game.server.World.FindByMail(GameFixture.Mail); } }
 
+    // Runs the frames until the text is on the screen, at most maxFrames.
+    static bool RunUntil(string text, int maxFrames = 20000)
+    {
+        for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
+        {
+            if (Start.Game.Screen().Contains(text))
+                return true;
+        }
+        return false;
+    }
+
     [Fact]
     public void WorldBossIsFoughtAndItsDamageRanked()
     {
@@ -24,10 +35,10 @@ public class ArenaTests
         Assert.Contains("== scene: Battle", Start.Game.Screen());
         Assert.Equal(byPlayed + 1, Me.WorldBossPlayCount);
 
+        // The fight ends on its own and reports the damage dealt.
         float fPoint = Me.WorldBossPoint;
-        game.Request(() => JNetClient.Obj.WorldBossFinish_REQ(1234f));
-        Assert.Equal(fPoint + 1234f, Me.WorldBossPoint);
-        Assert.Contains("PopupWorldBossResult", Start.Game.Screen());
+        Assert.True(RunUntil("> PopupWorldBossResult"));
+        Assert.True(Me.WorldBossPoint > fPoint);
     }
 
     [Fact]
@@ -45,9 +56,8 @@ public class ArenaTests
 
         Guild g = game.server.World.GuildOf(Me);
         float fGuild = g.RaidPoint;
-        game.Request(() => JNetClient.Obj.GuildRaidFinish_REQ(500f));
-        Assert.Equal(fGuild + 500f, g.RaidPoint);
-        Assert.Contains("PopupGuildRaidResult", Start.Game.Screen());
+        Assert.True(RunUntil("> PopupGuildRaidResult"));
+        Assert.True(g.RaidPoint > fGuild);
     }
 
     [Fact]

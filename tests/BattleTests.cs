@@ -134,4 +134,70 @@ public class BattleTests
         Start.Game.Tap("dungeon_back_home");
         Assert.Contains("== scene: Home", Start.Game.Screen());
     }
+
+    // An adventure from the list, won, to its result.
+    static void WinAdventure()
+    {
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:adventure");
+        Start.Game.Tap("popup_open:PopupPVEStart");
+        Start.Game.Tap("pve_start");
+        Assert.True(RunUntil("PopupPVEResult/frameresulttitle/Sword/Msg: "));
+        Assert.True(Won("PopupPVEResult"));
+    }
+
+    [Fact]
+    public void AdventureResultShowsItsDropOnceAndNoLateNoResultBox()
+    {
+        var units = Server.m_dictUnit.Keys.ToList();
+        var items = Server.m_dictItem.Keys.ToList();
+        WinAdventure();
+        // The popup shows the drop and keeps it in the account.
+        Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameReward/Slot0/"));
+        Assert.Subset(Info.jAccountInfo.m_dictUnit.Keys.ToHashSet(), Server.m_dictUnit.Keys.Except(units).ToHashSet());
+        Assert.Subset(Info.jAccountInfo.m_dictItem.Keys.ToHashSet(), Server.m_dictItem.Keys.Except(items).ToHashSet());
+
+        // The world has its result page: no "no result" box after 30 s.
+        UnityEngine.Player.Run(35 * 30);
+        Assert.DoesNotContain(Strings.GetSTR("UI0338"), Start.Game.Screen());
+        Start.Game.Tap("dungeon_back_home");
+    }
+
+    // The server raises the account's level and says so; the dungeon list opens PopupLevelUp on it (PagePVEList.Start).
+    [Fact]
+    public void AdventureWinPastTheExpNeedLevelsTheAccountUp()
+    {
+        int nLv = JData.Settings.GetAccountLv(Server.m_nExp);
+        Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 50;     // a win (100 exp) short of the next level
+        Info.bLvUpState = false;
+        WinAdventure();
+        Assert.True(Info.bLvUpState);
+        Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameResult/Lv: Lv." + (nLv + 1)));
+        Info.bLvUpState = false;
+        Start.Game.Tap("dungeon_back_home");
+    }
+
+    [Fact]
+    public void BuffSkillRaisesItsTargetsValuesInPVP()
+    {
+        Start.Game.Tap("page_open:PVPList");
+        Start.Game.Tap("select_mode::0");
+        Start.Game.Tap("pvp_ready_confirm");
+        Start.Game.Tap("pvp_start");
+        Assert.Contains("== scene: Battle", Start.Game.Screen());
+
+        // The values at the fight's start (leader skills, guild buff), then a buff skill's buff_target raises some.
+        for (int i = 0; i < 3000 && World.single.state != StateBattle.Battle; i++)
+            UnityEngine.Player.Step();
+        System.Func<UnitBattle, float> sum = u => u.buffVal.Sum(v => (float)v);
+        var before = World.single.listFriendly.Concat(World.single.listOpponent).ToDictionary(u => u, sum);
+        bool bRaised = false;
+        for (int i = 0; i < 6000 && !bRaised; i++)
+        {
+            UnityEngine.Player.Step();
+            bRaised = before.Any(p => p.Key && sum(p.Key) > p.Value);
+        }
+        Assert.True(bRaised);
+        Start.Game.Tap("dungeon_back_home");
+    }
 }
