@@ -532,6 +532,7 @@ namespace Start
             string pagePath = (scene == "Intro" || scene == "Battle" ? panel : pagePanel) + "/" + pageType;
             GameObject page = Make(pagePath, "UIPanel", pageType);
             page.layer = 8;
+            page.SetActive(false);      // the page manager shows it (SetDefaultPage)
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
             if (scene == "PVPList")
