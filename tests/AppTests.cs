@@ -341,6 +341,9 @@ public class AppTests
     [Fact]
     public void TutorialTalksOnEnteringPVEListAndIsKept()
     {
+        Me.Info.m_nTutoHistory &= ~1;       // not seen yet, as the next login tells the client
+        OpenLogin();
+        Tap("open_total_login_panel");
         Home();
         Tap("page_open:PVEList");
         Assert.Equal("PopupSceneGUITalk", JPage.obj.GetCurPageName());

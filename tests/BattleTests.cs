@@ -175,12 +175,14 @@ public class BattleTests
     {
         int nLv = JData.Settings.GetAccountLv(Server.m_nExp);
         Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 50;     // a win (100 exp) short of the next level
-        Info.bLvUpState = false;
+        Start.Game.Tap("page_open:PVEList");     // the list's tutorial first: the popup waits while one runs
+        for (int i = 0; i < 5 && SceneSys.JTuto.obj.onTutorial; i++)
+            Start.Game.Tap(SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk" ? "tutorial_click" : "popup_close");
         WinAdventure();
-        Assert.True(Info.bLvUpState);
         Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameResult/Lv: Lv." + (nLv + 1)));
-        Info.bLvUpState = false;
-        Start.Game.Tap("dungeon_back_home");
+        Start.Game.Tap("page_open:PVEList");
+        Assert.Contains("PopupLevelUp", Start.Game.Screen().Split('\n')[1]);
+        Start.Game.Tap("popup_close");
     }
 
     [Fact]

@@ -40,7 +40,7 @@ namespace SceneSys
 			if (onTutorial || m_pauseTask != null || Info.jAccountInfo == null)
 				return;
 
-			m_unTutoHistory |= (uint)Info.jAccountInfo.m_nTutoHistory;
+			m_unTutoHistory = (uint)Info.jAccountInfo.m_nTutoHistory;		// the logged-in account's history
 
 			foreach (short sTaskID in JData.Tuto.GetTutoListByCheckType(eCheck))
 			{
