@@ -95,6 +95,7 @@ public class UnitTests : System.IDisposable
         Assert.Contains("> PopupMaxLevel", Start.Game.Screen());
         Assert.Contains("FadeIn/Count: x 5", Start.Game.Screen());
         Assert.Equal(nCubic + 5, Server.m_nCubic);
+        Assert.Contains("UpperMenu/Cubic/Label: " + Server.m_nCubic, Start.Game.Screen());
     }
 
     [Fact]
