@@ -707,6 +707,10 @@ namespace Start
             Set("Dispatcher", "EventSys." + dispatcher, "m_defaultPage", page.GetComponent(GameType(pageType)));
 
             // The 3D world after the page manager and dispatcher: it opens popups over the default page.
+            // The tower's walls that hold a torch (WorldTower._make_torch): plain objects, no unit on them.
+            if (scene == "Tower")
+                foreach (string wall in new string[] { "Floor1/wall_07", "Floor1/wall_10", "Floor2/wall_01", "Floor2/wall_04", "Floor3/wall_07", "Floor3/wall_10" })
+                    Make("WorldTower/" + wall + "/Torch");
             for (int i = 0; i < s_worlds.GetLength(0); i++)
             {
                 if (s_worlds[i, 0] == scene)
