@@ -396,6 +396,7 @@ namespace GameServer
             Account rival = w.Get(c.Acc.PVPRival);
             if (rival == null)
                 return JError.eFRET_PVP_TARGET_NOT_EXIST;
+            w.Recharge(c.Acc);
             if (c.A.m_sPVPCompass <= 0)
                 return JError.eFRET_MONEY_NOT_ENOUGH;
             c.A.m_sPVPCompass--;
