@@ -62,10 +62,7 @@ public class BattleTests
     [Fact]
     public void SkillButtonUsesAChargedSkill()
     {
-        Start.Game.Tap("page_open:PVEList");
-        Start.Game.Tap("select_pve:adventure");
-        Start.Game.Tap("popup_open:PopupPVEStart");
-        Start.Game.Tap("pve_start");
+        StartAdventure();
         // The first unit's first skill charges during the battle; its button shows the charge.
         Assert.True(RunUntil("BtnSkill1/LabelChargeLv: 1"));
         UnitBattle unit = World.single.listFriendly.First(u => u.uid == 0);
@@ -141,13 +138,19 @@ public class BattleTests
         Assert.Contains("== scene: Home", Start.Game.Screen());
     }
 
-    // An adventure from the list, won, to its result.
-    static void WinAdventure()
+    // The first adventure of the list, started with the party as it is.
+    public static void StartAdventure()
     {
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         Start.Game.Tap("popup_open:PopupPVEStart");
         Start.Game.Tap("pve_start");
+    }
+
+    // An adventure from the list, won, to its result.
+    static void WinAdventure()
+    {
+        StartAdventure();
         Assert.True(RunUntil("PopupPVEResult/frameresulttitle/Sword/Msg: "));
         Assert.True(Won("PopupPVEResult"));
     }

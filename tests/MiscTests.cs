@@ -336,10 +336,7 @@ public class DataTests
     [Fact]
     public void BuffSkillRaisesInBattleWhatItsTooltipSays()
     {
-        Start.Game.Tap("page_open:PVEList");
-        Start.Game.Tap("select_pve:adventure");
-        Start.Game.Tap("popup_open:PopupPVEStart");
-        Start.Game.Tap("pve_start");
+        BattleTests.StartAdventure();
         for (int i = 0; i < 20 && Start.Game.Screen().Contains("PopupWaitingTips"); i++)
             Start.Game.Settle();
         UnitSys.UnitBattle unit = WorldSys.World.single.listFriendly[0];
