@@ -52,7 +52,7 @@ public class AppTests
 
     // The title scene again. Its data scenes are loaded once a run (their loaders destroy a second copy),
     // so the loaders of this run report the data as loaded, as they do at the start. all: every part.
-    static void OpenLogin(bool all = true)
+    public static void OpenLogin(bool all = true)
     {
         SceneMgr.single.OpenScene("Login");
         Player.Run(3);

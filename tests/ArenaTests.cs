@@ -11,17 +11,6 @@ public class ArenaTests
 
     Account Me { get { return game.server.World.FindByMail(GameFixture.Mail); } }
 
-    // Runs the frames until the text is on the screen, at most maxFrames.
-    static bool RunUntil(string text, int maxFrames = 20000)
-    {
-        for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
-        {
-            if (Start.Game.Screen().Contains(text))
-                return true;
-        }
-        return false;
-    }
-
     [Fact]
     public void WorldBossIsFoughtAndItsDamageRanked()
     {
@@ -37,7 +26,7 @@ public class ArenaTests
 
         // The fight ends on its own and reports the damage dealt.
         float fPoint = Me.WorldBossPoint;
-        Assert.True(RunUntil("> PopupWorldBossResult"));
+        Assert.True(BattleTests.RunUntil("> PopupWorldBossResult"));
         Assert.True(Me.WorldBossPoint > fPoint);
     }
 
@@ -56,7 +45,7 @@ public class ArenaTests
 
         Guild g = game.server.World.GuildOf(Me);
         float fGuild = g.RaidPoint;
-        Assert.True(RunUntil("> PopupGuildRaidResult"));
+        Assert.True(BattleTests.RunUntil("> PopupGuildRaidResult"));
         Assert.True(g.RaidPoint > fGuild);
     }
 

@@ -14,7 +14,7 @@ public class BattleTests
     JClass.JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
 
     // Runs the frames (tapping through story talks) until the text is on the screen, at most maxFrames.
-    static bool RunUntil(string text, int maxFrames = 20000)
+    public static bool RunUntil(string text, int maxFrames = 20000)
     {
         for (int frames = 0; frames < maxFrames; frames += Start.Game.Settle())
         {

@@ -294,10 +294,7 @@ public class LobbyTests
         PlayerPrefs.SetString("LastLoginType", ((int)ELoginType.WELDATO).ToString());
         PlayerPrefs.SetString("LastLoginMail", UtilSys.JUtil.EncryptString(GameFixture.Mail));
         PlayerPrefs.SetString("LastLoginPass", UtilSys.JUtil.EncryptString("wrong1"));
-        SceneSys.SceneMgr.single.OpenScene("Login");     // the next start's title, its data loaded
-        Player.Run(3);
-        foreach (LoadingState.Category eCategory in new[] { LoadingState.Category.Data, LoadingState.Category.Effect, LoadingState.Category.Event })
-            LoadingState.SetGaugeRate(eCategory, 1f);
+        AppTests.OpenLogin();     // the next start's title, its data loaded
         Start.Game.Tap("open_total_login_panel");
         Assert.Contains(Strings.GetSTR("eFRET_ACCOUNT_INVALID_PASS"), Start.Game.Screen());
         Start.Game.Tap("open_login_panel");     // the message box's OK

@@ -120,11 +120,7 @@ public class UnitTests : System.IDisposable
         JClass.JUnitInfo jOld = game.server.World.AddUnit(game.server.World.FindByMail(GameFixture.Mail), 1006);
         jOld.m_byUpgLv = 4;
         jOld.m_fUpgFailBonus = 1f;
-        SceneSys.SceneMgr.single.OpenScene("Login");
-        Player.Run(3);
-        foreach (LoadingState.Category eCat in new[] { LoadingState.Category.Data, LoadingState.Category.Effect, LoadingState.Category.Event })
-            LoadingState.SetGaugeRate(eCat, 1f);     // the data scenes were loaded once, at the start
-        Start.Game.Settle();
+        AppTests.OpenLogin();
         Start.Game.Tap("open_total_login_panel");
         nMat = DrawUnit();
         TapUnit(jOld.m_nUnitUID);
