@@ -3024,7 +3024,8 @@ namespace JNetSys
 					}
 					while (m_queProcess.Count > 0)
 					{
-						JEvent jEvt = m_queProcess.Dequeue();
+						// The request stays queued until its answer (or failure) is received
+						JEvent jEvt = m_queProcess.Peek();
 						if (!SendEvt(jEvt))
 						{
 							Debug.LogError("JNetClient SendEvt Error : " + jEvt.m_eEventID.ToString());
@@ -3037,6 +3038,7 @@ namespace JNetSys
 								m_queReceiveEvt.Enqueue(jFail);
 							}
 						}
+						m_queProcess.Dequeue();
 					}
 				}
 			}
