@@ -135,10 +135,19 @@ namespace Start
         // a text ending in a new line is submitted, as the Enter key does (OnSubmit of the input's scripts).
         // "@path" touches the active button at that path (or path end, e.g. BtnSpeaker) as a finger does: it is
         // pressed, let go and clicked, so its scripts run (its key, its onClickCall); "@@path" holds it past the long press.
+        // "!Key" presses a key of the device for a frame (KeyCode name: "!Escape" is the phone's back button).
         public static void Tap(string tap)
         {
             int eq = tap.IndexOf('=');
-            if (tap.StartsWith("@"))
+            KeyCode code;
+            if (tap.StartsWith("!") && Enum.TryParse(tap.Substring(1), out code))
+            {
+                Debug.Log("Press " + code);
+                Player.PressKey(code);
+            }
+            else if (tap.StartsWith("!"))
+                Debug.LogError("Tap: no key '" + tap.Substring(1) + "'");
+            else if (tap.StartsWith("@"))
                 Touch(tap.TrimStart('@'), tap.StartsWith("@@"));
             else if (eq > 0)
                 TypeText(tap.Substring(0, eq), tap.Substring(eq + 1));
@@ -339,6 +348,7 @@ namespace Start
             Object abilityUp = GetStatic(GameType("Info"), "frmWaitAbtUp") as Object;
             if (abilityUp)
                 return true;
+            // A request stays in its client's queue until its answer has come; the answer until it has run.
             foreach (string client in new string[] { "JNetSys.JNetClient", "JNetSys.JChatNetClient" })
             {
                 Type t = GameType(client);
@@ -796,6 +806,27 @@ namespace Start
                 button.AddComponent(typeof(BoxCollider));
                 button.AddComponent(GameType("UIButtonMessage"));
                 SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
+            }
+            // The confirm boxes' button closes the box, or runs the key it was given (PopupMsgBoxConfirm.setInfo).
+            foreach (string box in new string[] { "PopupMsgBoxConfirm", "PopupMsgBoxRepair" })
+            {
+                GameObject button = PrefabChild(list.Find(go => go.name == box), "btnClose");
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+                Set(button, "UIButtonMessage", "key", "popup_close");
+            }
+            // The unit info's skill buttons show their skill's tooltip (FrameSkillInfo names the skill).
+            GameObject stat = PrefabChild(list.Find(go => go.name == "PopupUnitInfo"), "UnitStat");
+            stat.isPlaceholder = true;
+            GameObject skills = PrefabChild(stat, "SkillInfo");
+            skills.isPlaceholder = true;
+            for (int i = 1; i <= 2; i++)
+            {
+                GameObject skill = PrefabChild(skills, "BtnSkill" + i);
+                skill.isPlaceholder = true;
+                foreach (string type in new string[] { "BoxCollider", "UITexture", "UIButtonMessage", "FrameSkillInfo" })
+                    skill.AddComponent(GameType(type));
+                SetFields(skill, "UIButtonMessage", "key", "show_skill_tooltip", "cmds", new string[1], "vals", new float[] { 0f, 0f });
             }
             // The large chat box's line: a label that fades in.
             GameObject line = Player.CreatePrefab("ChatLine");

@@ -379,4 +379,16 @@ public class AppTests
         Assert.Matches(Strings.GetSTR("TIP1") + "|" + Strings.GetSTR("TIP2") + "|" + Strings.GetSTR("TIP3"), Shown);
         JPage.obj.ClosePopup();
     }
+
+    [Fact]
+    public void BackButtonClosesAPopupButNotTheRepairBox()
+    {
+        Home();
+        Tap("messagebox:Hello there", "!Escape");
+        Assert.Equal("PageHome", JPage.obj.GetCurPageName());
+        Tap("messagebox:!Under repair", "!Escape");
+        Assert.Equal("PopupMsgBoxRepair", JPage.obj.GetCurPageName());
+        Tap("@btnClose");
+        Assert.Equal("PageHome", JPage.obj.GetCurPageName());
+    }
 }

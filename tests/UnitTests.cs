@@ -57,7 +57,7 @@ public class UnitTests : System.IDisposable
         Assert.Contains("> PopupUnitInfo", strScreen);
         Assert.Contains("UnitName: " + dict.m_strName, strScreen);
 
-        Start.Game.Tap("show_skill_tooltip:" + dict.m_strSkillID1 + ":0,0");
+        Start.Game.Tap("@BtnSkill1");
         Assert.Contains("Desc: " + JData.GetSkillDesc(dict.m_strSkillID1).Replace("\n", "\\n"), Start.Game.Screen());
 
         // A button of the popup locked until level 99, as a prefab holds it.
