@@ -797,6 +797,13 @@ namespace Start
                 button.AddComponent(GameType("UIButtonMessage"));
                 SetFields(button, "UIButtonMessage", "key", "nothing", "autoClose", true);
             }
+            // The buy box's buttons (PopupMsgBoxBuy gives them their keys).
+            foreach (string name in new string[] { "btnYES", "btnNO" })
+            {
+                GameObject button = PrefabChild(list.Find(go => go.name == "PopupMsgBoxBuy"), name);
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+            }
             // The large chat box's line: a label that fades in.
             GameObject line = Player.CreatePrefab("ChatLine");
             line.isPlaceholder = true;

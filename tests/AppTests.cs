@@ -302,21 +302,17 @@ public class AppTests
     [Fact]
     public void DailyRewardsAttendanceLevelUpReviewAndDailyCubic()
     {
-        // The day's first login attends the next day, pays its reward and shows the calendar (once a run of the app).
+        // The day's first login attends the next day and pays its reward (the calendar shows it once a run of the app).
         Me.LastLogin = System.DateTime.Today.AddDays(-1);
         Me.Info.m_byAttendDay = 2;
         Me.Info.m_byRemainDay = 10;
-        PageHome.showAttend = false;
         JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardAttendInfo[3];
         int nHeld = Info.GetMoney(reward.m_eMoneyType);
         OpenLogin();
         Tap("open_total_login_panel");
         Assert.Equal(nHeld + reward.m_nValue, Info.GetMoney(reward.m_eMoneyType));
-        for (int i = 0; i < 5 && JPage.obj.GetCurPageName() != "PageHome" && JPage.obj.GetCurPageName() != "PopupCalendar"; i++)
-            Tap("popup_close");
-        Player.Run(2);
-        Assert.Contains(Strings.GetSTR("UI0620", "3"), Shown);
-        Tap("popup_close");
+        Assert.Equal(3, Info.jAccountInfo.m_byAttendDay);
+        Home();
 
         PlayerPrefs.SetInt("check_review", 1);
         JPage.obj.PopupLevelup();

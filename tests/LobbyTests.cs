@@ -297,10 +297,10 @@ public class LobbyTests
         AppTests.OpenLogin();     // the next start's title, its data loaded
         Start.Game.Tap("open_total_login_panel");
         Assert.Contains(Strings.GetSTR("eFRET_ACCOUNT_INVALID_PASS"), Start.Game.Screen());
-        Start.Game.Tap("open_login_panel");     // the message box's OK
+        Start.Game.Tap("@PopupMsgBoxConfirm/btnClose");     // the message box's OK
+        Assert.DoesNotContain("PopupMsgBoxConfirm", Start.Game.Screen());
         Assert.False(PlayerPrefs.HasKey("LastLoginMail"));
         Assert.True(GUIMgr.single.GetPanelChild("LoginPanel").gameObject.activeSelf);
-        Start.Game.Tap("popup_close");
         foreach (string tap in new[] { "LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=abc123", "login" })
             Start.Game.Tap(tap);
         Assert.Contains("== scene: Home", Start.Game.Screen());

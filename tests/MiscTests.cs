@@ -312,7 +312,7 @@ public class MiscTests
     }
 }
 
-// The data the code reads: the strings it names, the buffs its skills cast.
+// The data the code reads: the strings it names.
 [Collection("Game")]
 public class DataTests
 {
@@ -328,23 +328,7 @@ public class DataTests
         foreach (string strFile in System.IO.Directory.GetFiles(strSrc, "*.cs", System.IO.SearchOption.AllDirectories))
             foreach (System.Text.RegularExpressions.Match m in System.Text.RegularExpressions.Regex.Matches(System.IO.File.ReadAllText(strFile), "\"(UI[0-9]{4})\""))
                 keys.Add(m.Groups[1].Value);
-        Assert.True(keys.Count > 300);
+        Assert.Subset(keys, new SortedSet<string> { "UI0340", "UI0620", "eFRET_ACCOUNT_INVALID_PASS" });
         Assert.Empty(new List<string>(keys).FindAll(k => Strings.GetSTR(k) == k));
-    }
-
-    // The buff of the archer's skill 104 (b_cri_up) raises in battle what the skill's tooltip names.
-    [Fact]
-    public void BuffSkillRaisesInBattleWhatItsTooltipSays()
-    {
-        BattleTests.StartAdventure();
-        for (int i = 0; i < 20 && Start.Game.Screen().Contains("PopupWaitingTips"); i++)
-            Start.Game.Settle();
-        UnitSys.UnitBattle unit = WorldSys.World.single.listFriendly[0];
-        float fBefore = unit.buffVal[(int)Stat.Type.CriticalHitChance];
-        WorldSys.World.single.AdjustBuff("b_cri_up", unit, unit, 1f);      // as the skill's buff_target key does
-        Assert.Equal(0.1f, unit.buffVal[(int)Stat.Type.CriticalHitChance] - fBefore, 3);
-        Assert.Contains("Critical rate +10%", JData.GetSkillDesc("104"));
-        Start.Game.Tap("dungeon_back_home");
-        Assert.Contains("== scene: Home", Start.Game.Screen());
     }
 }

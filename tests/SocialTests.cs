@@ -302,7 +302,8 @@ public class SocialTests
     public void ChatBoxChannelsSpeakerAndTicker()
     {
         Tap("shop_open::3");
-        Tap("shop_buy_product_final:Speaker_1");
+        Tap("shop_buy_product:Speaker_1");
+        Tap("@PopupMsgBoxBuy/btnYES");
         OpenChatBox();
         Tap("chat_mode_change:normal");
         Tap("popup_open:PopupChangeChatChannel");
@@ -338,8 +339,10 @@ public class SocialTests
         NewGuild("Seekers", NewAccount("Seeker"));
         Tap("FindBox/ChatInput/Input=Seek\n");
         Assert.Contains("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}/Title: Seekers", Screen());
+        Assert.False(Info.pgGuild.transform.Find("ListRecommend/DraggablePanel/Empty").gameObject.activeInHierarchy);
         Tap("FindBox/ChatInput/Input=Nobody\n");
         Assert.DoesNotContain("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}", Screen());
+        Assert.True(Info.pgGuild.transform.Find("ListRecommend/DraggablePanel/Empty").gameObject.activeInHierarchy);
     }
 
     [Fact]
@@ -361,7 +364,8 @@ public class SocialTests
     public void SpeakerButtonSendsTheNextMessageBySpeaker()
     {
         Tap("shop_open::3");
-        Tap("shop_buy_product_final:Speaker_1");
+        Tap("shop_buy_product:Speaker_1");
+        Tap("@PopupMsgBoxBuy/btnYES");
         OpenChatBox();
         Tap("chat_mode_change:normal");
         short sSpeakers = Info.jAccountInfo.m_sSpeakerItemNum;

@@ -21,6 +21,8 @@ public class StartTests
         Assert.Equal(jServer.m_dictUnit.Keys.OrderBy(k => k), Info.jAccountInfo.m_dictUnit.Keys.OrderBy(k => k));
         Assert.Equal(jServer.m_dictItem.Count, Info.jAccountInfo.m_dictItem.Count);
         // The party stands on the home ground, each unit in the model its table row names.
+        Assert.NotEmpty(jServer.m_dictDequeUnit[Info.m_byteSelectedParty]);
+        Assert.Equal(jServer.m_dictDequeUnit[Info.m_byteSelectedParty].Keys.OrderBy(k => k), Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Keys.OrderBy(k => k));
         foreach (long nUnitUID in Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Keys)
         {
             JDict.JDictUnitInfo row = JData.Unit.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);

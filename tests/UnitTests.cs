@@ -224,15 +224,13 @@ public class UnitTests : System.IDisposable
     [Fact]
     public void ChosenMaterialItemsOverLimitAndEvolve()
     {
-        Start.Game.Tap("page_open:Home");
-        Info.jAccountInfo.m_nCubic = Server.m_nCubic = 100000;
-        long[] uids = new long[0];
-        for (int n = 0; n < 5 && uids.Length < 4; n++)
-        {
-            game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuyTen_REQ("CubicBox_Weapon10X"));
-            uids = Info.jAccountInfo.m_dictItem.Values.Where(i => i.m_nEquipUnitUID == -1 && i.m_byOverLimit == 0).GroupBy(i => i.m_sItemID)
-                .OrderByDescending(g => g.Count()).First().Select(i => i.m_nItemUID).Take(4).ToArray();
-        }
+        // The account holds two items of a kind, two more upgraded to +5 and the stones of their evolution; the next login brings them.
+        GameServer.Account me = game.server.World.FindByMail(GameFixture.Mail);
+        long[] uids = new short[] { 3001, 3001, 3002, 3002 }.Select(id => game.server.World.AddItem(me, id).m_nItemUID).ToArray();
+        Server.m_dictItem[uids[2]].m_byUpgLv = Server.m_dictItem[uids[3]].m_byUpgLv = 5;
+        Server.m_dictEvlStone[Info.m_eEvolStoneAttr] = (short)JData.Item.GetUseStoneCountByItemGrade(2);
+        AppTests.OpenLogin();
+        Start.Game.Tap("open_total_login_panel");
         Start.Game.Tap("page_open:ItemList");
         TapItem(uids[0]);
         Start.Game.Tap("popup_open:PopupItemOverlimit");
@@ -241,9 +239,6 @@ public class UnitTests : System.IDisposable
         Assert.Equal(1, Server.m_dictItem[uids[0]].m_byOverLimit);
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[1]));
 
-        foreach (long uid in new[] { uids[2], uids[3] })
-            Info.jAccountInfo.m_dictItem[uid].m_byUpgLv = Server.m_dictItem[uid].m_byUpgLv = 5;
-        Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr] = Server.m_dictEvlStone[Info.m_eEvolStoneAttr] = 10;
         Start.Game.Tap("page_open:Home");
         Start.Game.Tap("page_open:ItemList");
         TapItem(uids[2]);
@@ -252,7 +247,7 @@ public class UnitTests : System.IDisposable
         Start.Game.Tap("item_evolution");
         Assert.False(Server.m_dictItem.ContainsKey(uids[2]) || Server.m_dictItem.ContainsKey(uids[3]));
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[3]));
-        Assert.Equal(Server.m_dictEvlStone[Info.m_eEvolStoneAttr], Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr]);
+        Assert.Equal(0, Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr]);
     }
 
     // A finger on the item's slot in the item inventory of the page or popup on top, named by its path end.
