@@ -828,6 +828,13 @@ namespace Start
                     skill.AddComponent(GameType(type));
                 SetFields(skill, "UIButtonMessage", "key", "show_skill_tooltip", "cmds", new string[1], "vals", new float[] { 0f, 0f });
             }
+            // The buy box's buttons (PopupMsgBoxBuy gives them their keys).
+            foreach (string name in new string[] { "btnYES", "btnNO" })
+            {
+                GameObject button = PrefabChild(list.Find(go => go.name == "PopupMsgBoxBuy"), name);
+                button.AddComponent(typeof(BoxCollider));
+                button.AddComponent(GameType("UIButtonMessage"));
+            }
             // The large chat box's line: a label that fades in.
             GameObject line = Player.CreatePrefab("ChatLine");
             line.isPlaceholder = true;
