@@ -578,6 +578,14 @@ namespace Start
                 names.Add(init.ToLower() + "_normal");
                 names.Add(init.ToLower() + "_pain");
             }
+            // A boss (a monster ID not a multiple of 10, as UnitBattle tells them) enters with its _show clip.
+            string[] rows = File.ReadAllLines(Path.Combine(Player.DataPath, "Balance", "xls.Monster.txt"));
+            int nID = Array.IndexOf(rows[0].Split('\t'), "MonsterID"), nInit = Array.IndexOf(rows[0].Split('\t'), "ResInitial");
+            foreach (string[] cells in rows.Skip(1).Select(row => row.Split('\t')))
+            {
+                if (int.Parse(cells[nID]) % 10 > 0)
+                    names.Add(cells[nInit].ToLower() + "_show");
+            }
             names.AddRange(Column("xls.Skill", "Animation"));
             names.AddRange(Column("xls.MonSkill", "Animation"));
             // The class's list by the name's initial (ft_, hn_...), the rest in the monsters' list.
@@ -740,6 +748,13 @@ namespace Start
                     SetFields(grp.Find("btn" + toggle + "On").gameObject, "UIButtonMessage", "key", "battle_" + toggle.ToLower(), "cmds", new string[] { "true" });
                     SetFields(grp.Find("btn" + toggle + "Off").gameObject, "UIButtonMessage", "key", "battle_" + toggle.ToLower(), "cmds", new string[] { "false" });
                 }
+                // The skill's title (BattleTitle.ShowTitle): shown with its effect, then it fades out and hides itself.
+                GameObject title = Make(panel + "/BattleTitle", "UIPanel", "TweenAlpha");
+                Make(panel + "/BattleTitle/Title", "UILabel");
+                Make(panel + "/BattleTitle/Desc", "UILabel");
+                Enable(Make(panel + "/BattleTitle/Shadow", "UISprite", "EffectSys.EffGUICreator"), "EffectSys.EffGUICreator", false);
+                SetFields(title, "TweenAlpha", "from", 1f, "to", 0f, "delay", 1.5f, "duration", 0.5f, "eventReceiver", title, "callWhenFinished", "Finish");
+                Make(panel + "/BattleTitle", "BattleTitle");
             }
         }
 
@@ -786,6 +801,7 @@ namespace Start
             failed.AddComponent(typeof(UIPanel));
             failed.AddComponent(GameType("PopupPVEResult"));
             SetFields(failed, "PopupPVEResult", "m_bFailed", true);
+            FillPage(failed);
             list.Add(failed);
             // The yes/no box's buttons close the box, then run the key they were given.
             foreach (string path in new string[] { "PopupMsgBoxOK/btnYES", "PopupMsgBoxOK/btnNO" })
@@ -879,10 +895,18 @@ namespace Start
                 foreach (string type in new string[] { "BoxCollider", "UIPlaySound", "UIButtonMessageAdv", "FrameSkill" })
                     skill.AddComponent(GameType(type));
             }
-            return battle.Concat(new GameObject[] { units, items, lineup, dungeon, product,
-                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"),
-                SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked"),
-                SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked") }).ToArray();
+            // A helper of the start popups' lists: a tap picks it (its account UID, in vals).
+            GameObject helper = GuiPrefab("FriendHelperItem");
+            helper.AddComponent(typeof(BoxCollider));
+            helper.AddComponent(GameType("UIButtonMessage"));
+            SetFields(helper, "UIButtonMessage", "key", "friend_select", "vals", new float[1]);
+            // The unit and item slots play the effect their page names when it turns their EffGUICreator on.
+            GameObject unitSlot = SlotButton(GuiPrefab("FrameLineupSlot"), "FramePartySlot", "unit_slot_clicked");
+            GameObject itemSlot = SlotButton(GuiPrefab("FrameItemSlot"), "FrameItemSlot", "item_slot_clicked");
+            foreach (GameObject slot in new GameObject[] { unitSlot, itemSlot })
+                ((Behaviour)slot.AddComponent(GameType("EffectSys.EffGUICreator"))).enabled = false;
+            return battle.Concat(new GameObject[] { units, items, lineup, dungeon, product, helper,
+                SlotButton(GuiPrefab("FramePartySlot"), "FramePartySlot", "unit_slot_clicked"), unitSlot, itemSlot }).ToArray();
         }
 
         static GameObject GuiPrefab(string name)
@@ -932,6 +956,22 @@ namespace Start
                 GameObject desc = PrefabChild(frame, "desc");
                 desc.isPlaceholder = true;
                 ((UILabel)desc.AddComponent(typeof(UILabel))).width = 900;
+            }
+            // A result popup's frame: a tap on it skips the count-up. The adventure's takes taps once it has
+            // scaled in (EnableClick), the others from their OnEnable.
+            Component page = prefab.GetComponent(GameType("GUIPage"));
+            if (page.GetType().GetMethod("SkipShowing") != null)
+            {
+                GameObject frame = PrefabChild(prefab, prefab.name == "PopupBossResult" ? "Main" : "MainFrame");
+                frame.isPlaceholder = true;
+                frame.AddComponent(typeof(BoxCollider));
+                frame.AddComponent(GameType("UIButtonMessage"));
+                SetFields(frame, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)page, "SkipShowing"));
+                if (page.GetType().GetMethod("EnableClick") != null)
+                {
+                    frame.AddComponent(typeof(TweenScale));
+                    SetFields(frame, "TweenScale", "from", new Vector3(0.8f, 0.8f, 1f), "duration", 0.3f, "eventReceiver", prefab, "callWhenFinished", "EnableClick");
+                }
             }
             if (prefab.name != "PopupOption")
                 return;

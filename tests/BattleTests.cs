@@ -73,6 +73,17 @@ public class BattleTests
         UIButtonMessage button = UnityEngine.Player.SceneObjects().Select(go => go.GetComponent<UIButtonMessageAdv>()).First(b => b && b.key == "use_skill" && string.Join(",", b.cmds) == "0,1");
         button.gameObject.SendMessage("OnClick");
         Assert.True(ss.reserved || ss.started);
+        // It shows its name and its animation's make_eff makes its own effect on the unit.
+        string strEff = ss.evt.listKey.First(k => k.key == "make_eff").cmds[0];
+        bool bTitle = false, bEff = false;
+        for (int i = 0; i < 300 && !(bTitle && bEff); i++)
+        {
+            UnityEngine.Player.Step();
+            string screen = Start.Game.Screen();
+            bTitle |= screen.Contains("BattleTitle/Title: " + ss.info.m_strSkillName);
+            bEff |= screen.Contains("== effect " + strEff + " at World/Unit/" + unit.name + "/");
+        }
+        Assert.True(bTitle && bEff);
         Assert.True(RunUntil("txDamageLabel: "));
 
         Start.Game.Tap("dungeon_back_home");
@@ -161,6 +172,10 @@ public class BattleTests
         var units = Server.m_dictUnit.Keys.ToList();
         var items = Server.m_dictItem.Keys.ToList();
         WinAdventure();
+        // A tap on the popup skips its count-up: the drop shows at once, with its effect.
+        Start.Game.Tap("@PopupPVEResult/MainFrame");
+        Assert.Contains("PopupPVEResult/MainFrame/FrameResult/ExpVal: +100", Start.Game.Screen());
+        Assert.Matches("== effect reward at .*PopupPVEResult/MainFrame/FrameReward/Slot0/", Start.Game.Screen());
         // The popup shows the drop and keeps it in the account.
         Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameReward/Slot0/"));
         Assert.Subset(Info.jAccountInfo.m_dictUnit.Keys.ToHashSet(), Server.m_dictUnit.Keys.Except(units).ToHashSet());
