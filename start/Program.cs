@@ -809,6 +809,12 @@ namespace Start
             speaker.AddComponent(typeof(BoxCollider));
             speaker.AddComponent(GameType("UIButtonMessage"));
             SetFields(speaker, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)chat.GetComponent(GameType("PopupChatLargeBox")), "UseSpeaker"));
+            // Its alarm-hide toggle: a click flips it, then its key keeps the option.
+            GameObject alarmHide = PrefabChild(chat, "OptHideNormalAlarm");
+            alarmHide.AddComponent(typeof(BoxCollider));
+            alarmHide.AddComponent(typeof(UIToggle));
+            alarmHide.AddComponent(GameType("UIButtonMessage"));
+            Set(alarmHide, "UIButtonMessage", "key", "check_normal_chat_alarm_hide");
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

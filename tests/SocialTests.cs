@@ -329,6 +329,29 @@ public class SocialTests
         }
     }
 
+    // The chat box's alarm-hide toggle keeps others' messages off the top chat bar while it is on.
+    [Fact]
+    public void ChatAlarmHideKeepsOthersOffTheTicker()
+    {
+        OpenChatBox();
+        Tap("@OptHideNormalAlarm");
+        Tap("popup_close");
+        using (RawChat raw = PalOnChat(NewAccount("Hush")))
+        {
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("quiet"));
+            Start.Game.Settle();
+            Assert.Contains(Info.listChatContent, c => c.text == "Hush : quiet");
+            Assert.DoesNotContain("ChatBox_Small:", Screen());
+
+            Tap("popup_open:PopupChatLargeBox");
+            Tap("@OptHideNormalAlarm");
+            Tap("popup_close");
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("loud"));
+            Start.Game.Settle();
+            Assert.Contains("ChatBox_Small: Hush : loud", Screen());
+        }
+    }
+
     [Fact]
     public void GuildFindBoxSearchesOnEnter()
     {

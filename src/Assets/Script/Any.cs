@@ -28,7 +28,7 @@ namespace jarvis
 
 		public enum OPTION
 		{
-			bUNLOOK_SECRETSTR	= (int)OptName.UnlookSecretStr,
+			bUNLOOK_SECRETSTR	= (int)OptName.ChatAlarmHide,
 		}
 
 		// Sprite names of the costs, in the order of JClass.EMoneyType.
