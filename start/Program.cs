@@ -634,8 +634,19 @@ namespace Start
             page.SetActive(false);      // the page manager shows it (SetDefaultPage)
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
-            if (scene == "Guild")   // the guild list's find box searches on Enter
+            if (scene == "Guild")
+            {
+                // The guild list's find box searches on Enter; the intro button (shown to the master) opens the
+                // intro for editing, and Enter submits it.
                 page.transform.Find("ListRecommend/FindBox/ChatInput/Input").GetComponent<UIInput>().onSubmit.Add(new EventDelegate((MonoBehaviour)page.GetComponent(GameType(pageType)), "OnSearch"));
+                MonoBehaviour guild = (MonoBehaviour)page.GetComponent(GameType(pageType));
+                GameObject changeIntro = page.transform.Find("GroupGuildInfo/GuildInfo/InfoPanel/BtnChangeIntro").gameObject;
+                changeIntro.SetActive(false);
+                changeIntro.AddComponent(typeof(BoxCollider));
+                changeIntro.AddComponent(GameType("UIButtonMessage"));
+                SetFields(changeIntro, "UIButtonMessage", "onClickCall", new EventDelegate(guild, "ChangeGuildIntro"));
+                page.transform.Find("GroupGuildInfo/GuildInfo/InfoPanel/IntroducePanel/Input").GetComponent<UIInput>().onSubmit.Add(new EventDelegate(guild, "SubmitGuildIntro"));
+            }
             if (scene == "PVPList")
             {
                 // The entrance shows first: the mode groups are shut until a mode is picked.

@@ -352,6 +352,29 @@ public class SocialTests
         }
     }
 
+    // The master's intro button opens the intro, Enter sends it; a 31-letter intro is refused and the old one kept.
+    [Fact]
+    public void GuildMasterChangesTheIntro()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
+            Tap("breakup_guild:0");
+        Tap("create_guild_popup");
+        Tap("NameInput/Input=Scribes");
+        Tap("create_guild");
+        Tap("@BtnChangeIntro");
+        Tap("IntroducePanel/Input=We meet at dawn\n");
+        Assert.Equal("We meet at dawn", game.server.World.GuildOf(Me).Intro);
+
+        Tap("@BtnChangeIntro");
+        Tap("IntroducePanel/Input=" + new string('a', 31) + "\n");
+        Assert.Equal("We meet at dawn", game.server.World.GuildOf(Me).Intro);
+        string strScreen = Screen();
+        Assert.Contains("IntroducePanel/Input: We meet at dawn", strScreen);
+        Assert.Contains("PopupMsgBoxConfirm/label: " + Strings.GetSTR("UI0541"), strScreen);
+        Tap("popup_close");
+    }
+
     [Fact]
     public void GuildFindBoxSearchesOnEnter()
     {
