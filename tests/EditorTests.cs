@@ -137,4 +137,28 @@ public class EditorTests
         Press(KeyCode.F5);
         Assert.Equal(new[] { saved }, cloak.listDynamicVertex);
     }
+
+    // PhysicEditor's F12 on a breast: the preset keeps the breast's own settings too, and F5 reads them back.
+    [Fact]
+    public void PhysicEditorSavesABreastPresetThatReadsBack()
+    {
+        Player.Reset();
+        Player.DataPath = System.IO.Directory.CreateTempSubdirectory("physic").FullName;
+        new GameObject("Camera").AddComponent<Camera>();
+        Transform trBase = new GameObject("body").transform;
+        Transform trBone = Child(Child(trBase, "core"), "bone");
+        GameObject goBreast = Child(Child(trBone, "holder"), "breast").gameObject;
+        Sheet(trBase, new Transform[] { trBone }).sharedMesh.boneWeights = new BoneWeight[3];
+        PhysicBreast breast = goBreast.AddComponent<PhysicBreast>();
+        breast.radiusMax = 0.3f;
+        breast.spring = 0.5f;
+        goBreast.AddComponent<PhysicEditor>();
+        Player.Step();
+
+        Press(KeyCode.F12);
+        breast.radiusMax = breast.spring = 0f;
+        Press(KeyCode.F5);
+        Assert.Equal(0.3f, breast.radiusMax);
+        Assert.Equal(0.5f, breast.spring);
+    }
 }

@@ -191,4 +191,19 @@ public class PhysicBase : MonoBehaviour {
 
         return true;
     }
+
+    // save physic base setting, as Load reads it
+    public virtual void Save(BinaryWriter bw) {
+        bw.Write(version);
+        bw.Write(gravity);
+        bw.Write(listDynamicVertex.Count);
+        foreach (DynamicVertex dv in listDynamicVertex) {
+            bw.Write(dv.idx);
+            bw.Write(dv.h);
+            bw.Write(dv.v);
+            bw.Write(dv.local.x);
+            bw.Write(dv.local.y);
+            bw.Write(dv.local.z);
+        }
+    }
 }

@@ -159,4 +159,14 @@ public class PhysicBreast : PhysicBase {
 
         return true;
     }
+
+    // save physic base setting, as Load reads it
+    public override void Save(System.IO.BinaryWriter bw) {
+        base.Save(bw);
+        bw.Write(this.radiusMin);
+        bw.Write(this.radiusMax);
+        bw.Write(this.distBest);
+        bw.Write(this.stiffness);
+        bw.Write(this.spring);
+    }
 }

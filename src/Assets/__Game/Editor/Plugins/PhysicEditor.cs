@@ -409,17 +409,7 @@ public class PhysicEditor : MonoBehaviour {
 		string path = Application.dataPath + "/Resources/" + physic.preset + ".bytes";
 		System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(path));
 		using (System.IO.BinaryWriter bw = new System.IO.BinaryWriter(System.IO.File.Create(path))){
-			bw.Write(0);
-			bw.Write(physic.gravity);
-			bw.Write(physic.listDynamicVertex.Count);
-			foreach(PhysicBase.DynamicVertex dv in physic.listDynamicVertex){
-				bw.Write(dv.idx);
-				bw.Write(dv.h);
-				bw.Write(dv.v);
-				bw.Write(dv.local.x);
-				bw.Write(dv.local.y);
-				bw.Write(dv.local.z);
-			}
+			physic.Save(bw);
 		}
 		Debug.Log("Saved " + physic.listDynamicVertex.Count.ToString() + " dynamic vertices to '" + path + "'");
 	}
