@@ -652,8 +652,19 @@ namespace Start
             page.SetActive(false);      // the page manager shows it (SetDefaultPage)
             if (scene == "ItemList")
                 SetFields(page, pageType, "m_fItemWidth", 480f, "m_fItemHeight", 130f, "m_nAlignAmount", 1);
-            if (scene == "Guild")   // the guild list's find box searches on Enter
+            if (scene == "Guild")
+            {
+                // The guild list's find box searches on Enter; the intro button (shown to the master) opens the
+                // intro for editing, and Enter submits it.
                 page.transform.Find("ListRecommend/FindBox/ChatInput/Input").GetComponent<UIInput>().onSubmit.Add(new EventDelegate((MonoBehaviour)page.GetComponent(GameType(pageType)), "OnSearch"));
+                MonoBehaviour guild = (MonoBehaviour)page.GetComponent(GameType(pageType));
+                GameObject changeIntro = page.transform.Find("GroupGuildInfo/GuildInfo/InfoPanel/BtnChangeIntro").gameObject;
+                changeIntro.SetActive(false);
+                changeIntro.AddComponent(typeof(BoxCollider));
+                changeIntro.AddComponent(GameType("UIButtonMessage"));
+                SetFields(changeIntro, "UIButtonMessage", "onClickCall", new EventDelegate(guild, "ChangeGuildIntro"));
+                page.transform.Find("GroupGuildInfo/GuildInfo/InfoPanel/IntroducePanel/Input").GetComponent<UIInput>().onSubmit.Add(new EventDelegate(guild, "SubmitGuildIntro"));
+            }
             if (scene == "PVPList")
             {
                 // The entrance shows first: the mode groups are shut until a mode is picked.
@@ -863,6 +874,12 @@ namespace Start
             speaker.AddComponent(typeof(BoxCollider));
             speaker.AddComponent(GameType("UIButtonMessage"));
             SetFields(speaker, "UIButtonMessage", "onClickCall", new EventDelegate((MonoBehaviour)chat.GetComponent(GameType("PopupChatLargeBox")), "UseSpeaker"));
+            // Its alarm-hide toggle: a click flips it, then its key keeps the option.
+            GameObject alarmHide = PrefabChild(chat, "OptHideNormalAlarm");
+            alarmHide.AddComponent(typeof(BoxCollider));
+            alarmHide.AddComponent(typeof(UIToggle));
+            alarmHide.AddComponent(GameType("UIButtonMessage"));
+            Set(alarmHide, "UIButtonMessage", "key", "check_normal_chat_alarm_hide");
             list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
             s_pagePrefabs = list.ToArray();
             return s_pagePrefabs;

@@ -330,6 +330,52 @@ public class SocialTests
         }
     }
 
+    // The chat box's alarm-hide toggle keeps others' messages off the top chat bar while it is on.
+    [Fact]
+    public void ChatAlarmHideKeepsOthersOffTheTicker()
+    {
+        OpenChatBox();
+        Tap("@OptHideNormalAlarm");
+        Tap("popup_close");
+        using (RawChat raw = PalOnChat(NewAccount("Hush")))
+        {
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("quiet"));
+            Start.Game.Settle();
+            Assert.Contains(Info.listChatContent, c => c.text == "Hush : quiet");
+            Assert.DoesNotContain("ChatBox_Small:", Screen());
+
+            Tap("popup_open:PopupChatLargeBox");
+            Tap("@OptHideNormalAlarm");
+            Tap("popup_close");
+            raw.Send(EEventID.eCHS_Chat_REQ, new JEventBuff().Put("loud"));
+            Start.Game.Settle();
+            Assert.Contains("ChatBox_Small: Hush : loud", Screen());
+        }
+    }
+
+    // The master's intro button opens the intro, Enter sends it; a 31-letter intro is refused and the old one kept.
+    [Fact]
+    public void GuildMasterChangesTheIntro()
+    {
+        Tap("page_open:Guild");
+        if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
+            Tap("breakup_guild:0");
+        Tap("create_guild_popup");
+        Tap("NameInput/Input=Scribes");
+        Tap("create_guild");
+        Tap("@BtnChangeIntro");
+        Tap("IntroducePanel/Input=We meet at dawn\n");
+        Assert.Equal("We meet at dawn", game.server.World.GuildOf(Me).Intro);
+
+        Tap("@BtnChangeIntro");
+        Tap("IntroducePanel/Input=" + new string('a', 31) + "\n");
+        Assert.Equal("We meet at dawn", game.server.World.GuildOf(Me).Intro);
+        string strScreen = Screen();
+        Assert.Contains("IntroducePanel/Input: We meet at dawn", strScreen);
+        Assert.Contains("PopupMsgBoxConfirm/label: " + Strings.GetSTR("UI0541"), strScreen);
+        Tap("popup_close");
+    }
+
     [Fact]
     public void GuildFindBoxSearchesOnEnter()
     {
