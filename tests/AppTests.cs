@@ -152,7 +152,12 @@ public class AppTests
 
         Tap("LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=wrong1", "login");
         Assert.Contains(Strings.GetSTR("eFRET_ACCOUNT_INVALID_PASS"), Shown);
-        Tap("popup_close", "LoginPanel/Password/Input=abc123", "login");
+        // The box's OK goes back to the login panel, where a second refusal shows the box again.
+        Tap("open_login_panel");
+        Assert.Equal("PageLogin", JPage.obj.GetCurPageName());
+        Tap("LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=wrong2", "login");
+        Assert.Equal("PopupMsgBoxConfirm", JPage.obj.GetCurPageName());
+        Tap("open_login_panel", "LoginPanel/UserID/Input=" + GameFixture.Mail, "LoginPanel/Password/Input=abc123", "login");
         Assert.Contains("== scene: Home", Shown);
         Assert.Equal(GameFixture.Mail, UtilSys.JUtil.DecryptString(PlayerPrefs.GetString("LastLoginMail", "")));
 
@@ -378,5 +383,26 @@ public class AppTests
         Player.Run(2);
         Assert.Matches(Strings.GetSTR("TIP1") + "|" + Strings.GetSTR("TIP2") + "|" + Strings.GetSTR("TIP3"), Shown);
         JPage.obj.ClosePopup();
+    }
+
+    // The game server stopped: the next request (the home page's news) opens the shutdown box.
+    [Fact]
+    public void StoppedServerOpensTheShutdownBox()
+    {
+        Home();
+        game.server.Stop();
+        try
+        {
+            Tap("page_open:Home");
+            Assert.Equal("PopupMsgBoxShutdown", JPage.obj.GetCurPageName());
+            Assert.Contains("PopupMsgBoxShutdown/label: " + Strings.GetSTR("UI0488"), Shown);
+        }
+        finally
+        {
+            game.server.Start(9995, 9994, 9996, Player.DataPath);
+        }
+        JPage.obj.ClosePopup();
+        Player.Run(31 * 30);     // the chat logs in again (DispatcherCommon, every 30 s)
+        Start.Game.Settle();
     }
 }

@@ -94,5 +94,6 @@ public class ArenaTests
         Assert.Equal(sFloor + 1, Me.Info.m_sTowerFloor);
         Assert.Equal(sFloor + 1, Info.m_sCurTowerFloor);
         Assert.Contains("PopupTowerResult", Start.Game.Screen());
+        Assert.True(BattleTests.RunUntil("PopupTowerResult/Reward/Desc: "));     // the drop shown
     }
 }

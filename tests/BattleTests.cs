@@ -134,8 +134,31 @@ public class BattleTests
         bool bWon = Start.Game.Screen().Contains("Msg: " + Strings.GetSTR("UI0079"));
         Assert.Equal(bWon ? nStones + 2 : nStones, Server.m_dictEvlStone.Values.Sum(v => v));
         Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
+        Assert.True(!bWon || RunUntil("PopupWeeklyResult/MainFrame/FrameReward/Slot1/FrameEvlSlot/name: "));     // the drop shown
         Start.Game.Tap("dungeon_back_home");
         Assert.Contains("== scene: Home", Start.Game.Screen());
+    }
+
+    // A won dimension dungeon and tower floor: their result popups show the drop one by one and keep it in the account.
+    [Fact]
+    public void WeeklyAndTowerWinsShowTheirDrop()
+    {
+        foreach (string[] taps in new[] { new[] { "page_open:PVEList", "select_pve:weekly", "popup_open:PopupPVEStart", "weekly_start" },
+            new[] { "page_open:PVPList", "select_mode::2", "popup_open:PopupTowerReady", "tower_start" } })
+        {
+            var units = Server.m_dictUnit.Keys.ToList();
+            var items = Server.m_dictItem.Keys.ToList();
+            foreach (string tap in taps)
+                Start.Game.Tap(tap);
+            World.single.CompleteBattle(true);     // the party wins
+            // the last of the drop: the weekly's evolution stone, the tower's gold
+            Assert.True(RunUntil(taps[3] == "weekly_start" ? "PopupWeeklyResult/MainFrame/FrameReward/Slot1/FrameEvlSlot/name: " : "PopupTowerResult/Reward/Desc: "));
+            Assert.NotEmpty(Server.m_dictUnit.Keys.Except(units).Concat(Server.m_dictItem.Keys.Except(items)));
+            Assert.Subset(Info.jAccountInfo.m_dictUnit.Keys.ToHashSet(), Server.m_dictUnit.Keys.Except(units).ToHashSet());
+            Assert.Subset(Info.jAccountInfo.m_dictItem.Keys.ToHashSet(), Server.m_dictItem.Keys.Except(items).ToHashSet());
+            Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
+            Start.Game.Tap("dungeon_back_home");
+        }
     }
 
     // The first adventure of the list, started with the party as it is.

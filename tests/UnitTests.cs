@@ -164,6 +164,32 @@ public class UnitTests : System.IDisposable
         Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
     }
 
+    // After a sale (an item, units by grade, each confirmed with the box's Yes) the page is back to normal:
+    // a tap on a slot shows its info.
+    [Fact]
+    public void ASlotTappedAfterASaleShowsItsInfo()
+    {
+        Start.Game.Tap("page_open:Home");
+        game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        long nItem = Info.jAccountInfo.m_dictItem.Keys.Max();
+        Start.Game.Tap("page_open:ItemList");
+        TouchItem(nItem);
+        Start.Game.Tap("item_sell");
+        Start.Game.Tap("@btnYES");
+        Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(nItem));
+        TouchItem(Info.jAccountInfo.m_dictItem.Keys.Min());
+        Assert.Contains("> PopupItemInfo", Start.Game.Screen());
+
+        long nUnit = DrawUnit();
+        Start.Game.Tap("unit_sell_by_grade_open");
+        Info.puSellByGrade.SelectCurGrade6();
+        Start.Game.Tap("unit_sell_by_grade");
+        Start.Game.Tap("@btnYES");
+        Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nUnit));
+        TapUnit(Info.jAccountInfo.m_dictUnit.Keys.Min());
+        Assert.Contains("> PopupUnitInfo", Start.Game.Screen());
+    }
+
     [Fact]
     public void ChoosingTheRepresentativeUnit()
     {

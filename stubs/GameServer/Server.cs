@@ -30,7 +30,7 @@ namespace GameServer
         // Port 0 picks a free port (read back from GamePort/ChatPort/PatchPort).
         public void Start(int nGamePort, int nChatPort, int nPatchPort, string strDataDir)
         {
-            World = new World(strDataDir);
+            World = World ?? new World(strDataDir);     // started again after Stop: the same world, as a real server keeps its database
             Chat = new Chat(World);
             Game = new Game(World, Chat);
             Patch = new Patch(strDataDir);

@@ -29,6 +29,7 @@ namespace JNetSys
 		protected List<KeyValuePair<short, byte>> m_listAchRecv = new List<KeyValuePair<short, byte>>();
 
 		protected bool m_bLoopRun = true;
+		protected volatile bool m_bLostConnection = false;	// the server closed the connection or cannot be reached
 
 		// Account (-1 until logged in)
 		public int m_nAccountUID = -1;
@@ -967,6 +968,12 @@ namespace JNetSys
 			}
 			Info.jAccountInfo.m_dictItem.Remove(nItemUID);
 		}
+		// The popup that sent the request, if a yes/no box or its own button has not closed it already
+		protected void ClosePopup(string strName)
+		{
+			if (SceneSys.JPage.obj.GetCurPageName() == strName)
+				SceneSys.JPage.obj.ClosePopup();
+		}
 		protected void StartBattle()
 		{
 			SceneSys.SceneMgr.single.OpenScene("Battle");
@@ -1117,7 +1124,7 @@ namespace JNetSys
 		}
 		protected JError OnRecommendUser_ACK(JEvent jEvt)
 		{
-			SceneSys.JPage.obj.ClosePopup();
+			ClosePopup("PopupRecommendUser");
 			SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0341"));
 			return JError.eFRET_OK;
 		}
@@ -1468,8 +1475,9 @@ namespace JNetSys
 			foreach (long nUnitUID in listUnitUID)
 				Info.UnitRemove(nUnitUID);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
-			SceneSys.JPage.obj.ClosePopup();
+			ClosePopup("PopupSellByGrade");
 			SceneSys.JPage.obj.PageParty_Refresh();
+			SceneSys.JPage.obj.PageParty_State(FramePartySlot.EState.eNormal);
 
 			return JError.eFRET_OK;
 		}
@@ -1644,6 +1652,7 @@ namespace JNetSys
 			RemoveItem(nItemUID);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
 			Info._selectedItem = null;
+			SceneSys.JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
 			if (Info.pgItemList)
 				Info.pgItemList.RefreshAll();
 
@@ -1658,7 +1667,8 @@ namespace JNetSys
 			foreach (long nItemUID in listItemUID)
 				RemoveItem(nItemUID);
 			Info.SetMoney(EMoneyType.eGold, nLeftGold);
-			SceneSys.JPage.obj.ClosePopup();
+			ClosePopup("PopupSellByGrade");
+			SceneSys.JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
 			if (Info.pgItemList)
 				Info.pgItemList.RefreshAll();
 
@@ -2358,7 +2368,7 @@ namespace JNetSys
 			else
 				m_listReqToMeInfo.RemoveAll(jInfo => jInfo.m_nAccountUID == nAccountUID);
 
-			SceneSys.JPage.obj.ClosePopup();
+			ClosePopup("PopupMsgBoxOK");
 
 			PageFriendList pg = SceneSys.JPage.obj.GetPageComponent<PageFriendList>();
 			if (pg)
@@ -2512,8 +2522,7 @@ namespace JNetSys
 			{
 				jEvt.Read().Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
 
-				AddUnits(listUnitInfo, false);
-				AddItems(listItemInfo, false);
+				// the result popup keeps the dropped units and items as it shows them (ShowNextReward)
 				AddEvlStones(listRewardEvlStone);
 			}
 
@@ -2561,10 +2570,8 @@ namespace JNetSys
 				jEvt.Read().Get(ref byMoneyType).Get(ref nRewardVal).Get(ref nCurValue)
 					.Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
 
+				// the result popup keeps the money, units and items as it shows them (ShowReward)
 				Info.jAccountInfo.m_sTowerFloor = sFloor;
-				Info.SetMoney((EMoneyType)byMoneyType, nCurValue);
-				AddUnits(listUnitInfo, false);
-				AddItems(listItemInfo, false);
 				AddEvlStones(listRewardEvlStone);
 			}
 
@@ -3028,6 +3035,7 @@ namespace JNetSys
 						if (!SendEvt(jEvt))
 						{
 							Debug.LogError("JNetClient SendEvt Error : " + jEvt.m_eEventID.ToString());
+							m_bLostConnection = true;
 
 							// The page waiting for the answer hears of the failure
 							JEvent jFail = new JEvent(JEventAck.GetAckID(jEvt.m_eEventID));
@@ -3249,6 +3257,13 @@ namespace JNetSys
 		/// </summary>
 		public void Dispatch()
 		{
+			if (m_bLostConnection && SceneSys.JPage.obj != null)
+			{
+				m_bLostConnection = false;
+				if (SceneSys.JPage.obj.GetCurPageName() != "PopupMsgBoxShutdown")
+					SceneSys.JPage.obj.PopupShutdown(Strings.GetSTR("UI0488"));
+			}
+
 			if (m_queReceiveEvt.Count == 0)
 				return;
 
@@ -3303,10 +3318,26 @@ namespace JNetSys
 					PlayerPrefs.DeleteKey("LastLoginMail");
 					PlayerPrefs.DeleteKey("LastLoginPass");
 					SceneSys.JPage.obj.MsgBoxConfirm(strMsg, "open_login_panel");
+					{
+						GUIPage page = SceneSys.JPage.obj.GetCurPage();
+						if (page is PopupMsgBoxConfirm)
+							page.keyEscape = "open_login_panel";	// its OK closes it (DispatcherLogin.EventOpenLoginPanel)
+					}
 					break;
 				case EEventID.eDeviceConfirm_ACK:
 				case EEventID.eDynamicDataUpdate_ACK:
 				case EEventID.eHomeNewCheck_ACK:
+					break;
+				// A refused sale leaves the page's selling state too (nothing of that grade to sell)
+				case EEventID.eItemSell_ACK:
+				case EEventID.eItemSellByGrade_ACK:
+					SceneSys.JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
+					SceneSys.JPage.obj.MsgBoxConfirm(strMsg);
+					break;
+				case EEventID.eUnitSell_ACK:
+				case EEventID.eUnitSellByGrade_ACK:
+					SceneSys.JPage.obj.PageParty_State(FramePartySlot.EState.eNormal);
+					SceneSys.JPage.obj.MsgBoxConfirm(strMsg);
 					break;
 				case EEventID.eFriendNickSearch_ACK:
 					{
