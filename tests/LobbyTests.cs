@@ -82,6 +82,42 @@ public class LobbyTests
         Assert.Equal(-1, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
     }
 
+    // Replacing an equipped item and taking one off cost its grade's SellGold, the gold the box names; short of it, the server refuses.
+    [Fact]
+    public void ReplacingAndUnequippingAnItemCostTheGoldTheBoxNames()
+    {
+        System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
+        for (int n = 0; n < 30 && Info.jAccountInfo.m_dictItem.Values.Count(freeWeapon) < 2; n++)
+            game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        Start.Game.Tap("page_open:ItemList");
+        JItemInfo[] items = Info.jAccountInfo.m_dictItem.Values.Where(freeWeapon).Take(2).ToArray();
+        long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
+        System.Func<JItemInfo, string> box = i => Strings.GetSTR("UI0683", JData.ItemGrade[JData.Item.GetItemGrade((short)i.m_sItemID)].m_nSellGold.ToString());
+        int nGold = 0;
+        foreach (JItemInfo item in items)
+        {
+            nGold = Server.m_nGold;
+            Click(Find<ItemInvenList>().First().GetSlot(item.m_nItemUID));
+            Start.Game.Tap("item_equip:in");
+            Click(Find<FrameItemSlot>().First(s => s.m_bIsEquipSlot && s.GetComponent<UIButtonMessage>().vals[0] == 0 && s.GetComponent<UIButtonMessage>().vals[1] == nUnitUID));
+            if (item == items[1])
+                Assert.Contains(box(items[0]), Start.Game.Screen());
+            if (SceneSys.JPage.obj.GetCurPageName() == "PopupMsgBoxOK")
+                Start.Game.Tap("item_equip_confirm");
+        }
+        Assert.Equal(nGold - JData.ItemGrade[JData.Item.GetItemGrade((short)items[0].m_sItemID)].m_nSellGold, Server.m_nGold);
+        Assert.Contains("UpperMenu/Gold/Label: " + Server.m_nGold, Start.Game.Screen());
+
+        Click(Find<ItemInvenList>().First().GetSlot(items[1].m_nItemUID));
+        Start.Game.Tap("item_equip:out");
+        Assert.Contains(box(items[1]), Start.Game.Screen());
+        Server.m_nGold = 0;     // spent on another device
+        Start.Game.Tap("item_equip_del_confirm");
+        Server.m_nGold = Info.jAccountInfo.m_nGold;
+        Assert.Contains(Strings.GetSTR("eFRET_GOLD_NOT_ENOUGH"), Start.Game.Screen());
+        Assert.Equal(nUnitUID, Server.m_dictItem[items[1].m_nItemUID].m_nEquipUnitUID);
+    }
+
     [Fact]
     public void ShopCategoriesSellTenItemsGoldCompassesAndFastBattle()
     {
@@ -264,6 +300,21 @@ public class LobbyTests
             Start.Game.Tap(tap);
         Assert.Equal(Server.m_byItemLimitCount, Info.jAccountInfo.m_byItemLimitCount);
         Assert.Equal(Info.jAccountInfo.m_byItemLimitCount, Find<ItemInvenList>().First().GetComponentsInChildren<FrameItemSlot>().Length);
+    }
+
+    // Slots grow up to the table's limit, all that the list shows: one more is refused with the game's message.
+    [Fact]
+    public void SlotExtensionStopsAtTheTablesLimit()
+    {
+        Start.Game.Tap("page_open:UnitList");
+        byte byLimit = Server.m_byUnitLimitCount;
+        int nCubic = Server.m_nCubic;
+        Server.m_byUnitLimitCount = JData.Statics.m_byUnitMaxExtendSlot;     // extended to the limit on another device
+        Start.Game.Tap("popup_add_unit_slot");
+        Start.Game.Tap("confirm_add_unit_slot");
+        Server.m_byUnitLimitCount = byLimit;
+        Assert.Contains("PopupMsgBoxConfirm/label: " + Strings.GetSTR("eFRET_MAX_UNIT_SLOT_EXTEND"), Start.Game.Screen());
+        Assert.Equal(nCubic, Server.m_nCubic);
     }
 
     // The intro leaves with its key: entering it again registers create_nick anew.

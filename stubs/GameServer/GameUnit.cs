@@ -254,7 +254,8 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Fields: two unit UIDs of one grade. Answer: the new unit (one grade up), the two UIDs, the old grade, gold held.
+        // Fields: two unit UIDs of one grade; the grade's ReqEvolutionStone is paid in stones of the units' attribute (as the popup shows).
+        // Answer: the new unit (one grade up), the two UIDs, the old grade, those stones held.
         JError UnitEvolution(Ctx c)
         {
             long nLeft = c.L();
@@ -265,13 +266,16 @@ namespace GameServer
             int nGrade = w.UnitGrade(l);
             if (nGrade != w.UnitGrade(r))
                 return JError.eFRET_UNIT_GRADE_DIFFERENT;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, 1000 * nGrade);
+            EUnitAttr eAttr;
+            Enum.TryParse("e" + (w.Tables.Unit(l.m_sUnitID) ?? new Row()).GetValueOrDefault("Attribute"), out eAttr);
+            EMoneyType eStone = new JAttrStone(eAttr).moneyType;
+            JError eRet = Pay(c.Acc, eStone, w.Tables.UnitGrade(nGrade).Int("ReqEvolutionStone", 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             w.RemoveUnit(c.Acc, nLeft);
             w.RemoveUnit(c.Acc, nRight);
             JUnitInfo u = w.AddUnit(c.Acc, w.RandomUnitID(nGrade + 1));
-            c.Out.Put(u).Put(nLeft).Put(nRight).Put((byte)nGrade).Put(c.A.m_nGold);
+            c.Out.Put(u).Put(nLeft).Put(nRight).Put((byte)nGrade).Put(w.Money(c.Acc, eStone));
             return JError.eFRET_OK;
         }
 
@@ -329,18 +333,20 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Success chance falls with the level; a failure raises the next chance.
-        bool TryUpgrade(ref byte byUpgLv, ref float fFailBonus, out float fChance)
+        // The roll of JDictUnit.GetUnitUpgradeResult / JDictItem.GetItemUpgradeResult: the base grade's UpgradeRate_<material grade>
+        // plus the fail bonus, times 1.2 for an upgrade-only material (and 1.2 for a unit of the same attribute), at most 1.
+        // A failure adds the grade's UpgradeFailRewardRate_<material grade> to the bonus; a success clears it.
+        bool TryUpgrade(Row rGrade, int nMatGrade, float fRate, ref byte byUpgLv, ref float fFailBonus)
         {
-            fChance = Math.Min(1f, Math.Max(0.1f, 1f - byUpgLv * 0.15f) + fFailBonus);
-            bool bSuccess = w.Rand.NextDouble() < fChance;
+            float fChance = Math.Min(1f, (rGrade.Float("UpgradeRate_" + nMatGrade, 0f) + fFailBonus) * fRate);
+            bool bSuccess = fChance >= (float)w.Rand.NextDouble();
             if (bSuccess)
             {
                 byUpgLv++;
                 fFailBonus = 0f;
             }
             else
-                fFailBonus += 0.05f;
+                fFailBonus += rGrade.Float("UpgradeFailRewardRate_" + nMatGrade, 0f);
             return bSuccess;
         }
 
@@ -349,15 +355,18 @@ namespace GameServer
         {
             long nUnitUID = c.L();
             long nConsume = c.L();
-            JUnitInfo u = Unit(c, nUnitUID);
-            if (u == null || Unit(c, nConsume) == null || nUnitUID == nConsume)
+            JUnitInfo u = Unit(c, nUnitUID), m = Unit(c, nConsume);
+            if (u == null || m == null || nUnitUID == nConsume)
                 return JError.eFRET_UNIT_NOT_EXISTS;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.UnitGrade(w.UnitGrade(u)).Int("UpgradeGold_" + u.m_byUpgLv, 0));
+            Row rGrade = w.Tables.UnitGrade(w.UnitGrade(u));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, rGrade.Int("UpgradeGold_" + u.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
+            Row rUnit = w.Tables.Unit(u.m_sUnitID) ?? new Row(), rMat = w.Tables.Unit(m.m_sUnitID) ?? new Row();
+            float fRate = 1f + (rMat.GetValueOrDefault("OnlyUpg") == "O" ? 0.2f : 0f) + (rMat.GetValueOrDefault("Attribute") == rUnit.GetValueOrDefault("Attribute") ? 0.2f : 0f);
+            int nMatGrade = w.UnitGrade(m);
             w.RemoveUnit(c.Acc, nConsume);
-            float fChance;
-            bool bSuccess = TryUpgrade(ref u.m_byUpgLv, ref u.m_fUpgFailBonus, out fChance);
+            bool bSuccess = TryUpgrade(rGrade, nMatGrade, fRate, ref u.m_byUpgLv, ref u.m_fUpgFailBonus);
             c.Out.Put(bSuccess).Put(nUnitUID).Put(nConsume).Put(c.A.m_nGold).Put(u.m_fUpgFailBonus);
             return JError.eFRET_OK;
         }
@@ -366,15 +375,18 @@ namespace GameServer
         {
             long nItemUID = c.L();
             long nConsume = c.L();
-            JItemInfo i = Item(c, nItemUID);
-            if (i == null || Item(c, nConsume) == null || nItemUID == nConsume)
+            JItemInfo i = Item(c, nItemUID), m = Item(c, nConsume);
+            if (i == null || m == null || nItemUID == nConsume)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
-            JError eRet = Pay(c.Acc, EMoneyType.eGold, w.Tables.ItemGrade(w.ItemGrade(i)).Int("UpgradeGold_" + i.m_byUpgLv, 0));
+            Row rGrade = w.Tables.ItemGrade(w.ItemGrade(i));
+            JError eRet = Pay(c.Acc, EMoneyType.eGold, rGrade.Int("UpgradeGold_" + i.m_byUpgLv, 0));
             if (eRet != JError.eFRET_OK)
                 return eRet;
+            Row rMat = w.Tables.Item(m.m_sItemID) ?? new Row();
+            float fRate = rMat.GetValueOrDefault("OnlyUpg") == "O" ? 1.2f : 1f;
+            int nMatGrade = w.ItemGrade(m);
             w.RemoveItem(c.Acc, nConsume);
-            float fChance;
-            bool bSuccess = TryUpgrade(ref i.m_byUpgLv, ref i.m_fUpgFailBonus, out fChance);
+            bool bSuccess = TryUpgrade(rGrade, nMatGrade, fRate, ref i.m_byUpgLv, ref i.m_fUpgFailBonus);
             c.Out.Put(bSuccess).Put(nItemUID).Put(nConsume).Put(c.A.m_nGold).Put(i.m_fUpgFailBonus);
             return JError.eFRET_OK;
         }
@@ -403,7 +415,8 @@ namespace GameServer
         //------------------------------------------------------------------------------------
         // Equipment
 
-        // Fields: unit UID, item UID, slot (0 weapon, 1 accessory). Answer: the same, then the item taken off that slot (-1 if none).
+        // Fields: unit UID, item UID, slot (0 weapon, 1 accessory). The item taken off that slot costs its grade's SellGold,
+        // the price the client's box names. Answer: the same, then the item taken off that slot (-1 if none), gold held.
         JError ItemEquipInsert(Ctx c)
         {
             long nUnitUID = c.L();
@@ -414,31 +427,43 @@ namespace GameServer
                 return JError.eFRET_UNIT_NOT_EXISTS;
             if (i == null)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
-            if (i.m_nEquipUnitUID != -1)
-                w.Unequip(c.Acc, i);
             JItemEquipUID eq;
-            if (!c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq))
-                c.A.m_dictItemEquip[nUnitUID] = eq = new JItemEquipUID();
-            long nRemoveUID = bySlot == 0 ? eq.m_nWeaponUID : eq.m_nAccessoryUID;
+            c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq);
+            long nRemoveUID = eq == null ? -1 : bySlot == 0 ? eq.m_nWeaponUID : eq.m_nAccessoryUID;
             JItemInfo removed = Item(c, nRemoveUID);
             if (removed != null)
+            {
+                JError eRet = Pay(c.Acc, EMoneyType.eGold, w.ItemSellGold(removed));
+                if (eRet != JError.eFRET_OK)
+                    return eRet;
                 removed.m_nEquipUnitUID = -1;
+            }
+            if (i.m_nEquipUnitUID != -1)
+                w.Unequip(c.Acc, i);
+            if (!c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq))
+                c.A.m_dictItemEquip[nUnitUID] = eq = new JItemEquipUID();
             if (bySlot == 0) eq.m_nWeaponUID = nItemUID; else eq.m_nAccessoryUID = nItemUID;
             i.m_nEquipUnitUID = nUnitUID;
             i.m_byEquipIdx = bySlot;
-            c.Out.Put(nUnitUID).Put(nItemUID).Put(bySlot).Put(nRemoveUID);
+            c.Out.Put(nUnitUID).Put(nItemUID).Put(bySlot).Put(nRemoveUID).Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }
 
-        // Field: item UID. Answer: the item UID.
+        // Field: item UID; taking it off costs its grade's SellGold. Answer: the item UID, gold held.
         JError ItemEquipDelete(Ctx c)
         {
             long nItemUID = c.L();
             JItemInfo i = Item(c, nItemUID);
             if (i == null)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
+            if (i.m_nEquipUnitUID != -1)
+            {
+                JError eRet = Pay(c.Acc, EMoneyType.eGold, w.ItemSellGold(i));
+                if (eRet != JError.eFRET_OK)
+                    return eRet;
+            }
             w.Unequip(c.Acc, i);
-            c.Out.Put(nItemUID);
+            c.Out.Put(nItemUID).Put(c.A.m_nGold);
             return JError.eFRET_OK;
         }
 
@@ -542,11 +567,12 @@ namespace GameServer
             return JError.eFRET_OK;
         }
 
-        // Answer: cubic held, extra slots.
+        // Slots grow up to the table's Unit/ItemLimitExtendSlot (the client's list shows no more). Answer: cubic held, extra slots.
         JError SlotExtend(Ctx c, bool bItem)
         {
             short sExtend = bItem ? c.A.m_sItemInvenExtend : c.A.m_sUnitInvenExtend;
-            if (sExtend >= 100)
+            int nSlots = bItem ? c.A.m_byItemLimitCount : c.A.m_byUnitLimitCount;
+            if (nSlots + World.SlotExtendStep > w.Tables.Statics.Int(bItem ? "ItemLimitExtendSlot" : "UnitLimitExtendSlot", 100))
                 return JError.eFRET_MAX_UNIT_SLOT_EXTEND;
             JError eRet = Pay(c.Acc, EMoneyType.eCubic, World.SlotExtendCubic);
             if (eRet != JError.eFRET_OK)

@@ -1386,10 +1386,13 @@ namespace JNetSys
 
 			jEvt.Read().Get(ref jNewUnitInfo).Get(ref nLeftUnitUID).Get(ref nRightUnitUID).Get(ref byOldGrade).Get(ref nRet);
 
+			// the stones of the units' attribute held
+			JUnitInfo jLeftUnitInfo;
+			if (Info.UnitGetInfo(nLeftUnitUID, out jLeftUnitInfo))
+				Info.SetMoney(new JAttrStone(JData.Unit.GetAttributeByUnitID((short)jLeftUnitInfo.m_sUnitID)).moneyType, nRet);
 			Info.UnitRemove(nLeftUnitUID);
 			Info.UnitRemove(nRightUnitUID);
 			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
-			GUIMgr.single.RefreshGold(nRet);
 
 			Info.UnitEvolMat1 = -1L;
 			Info.UnitEvolMat2 = -1L;
@@ -1702,9 +1705,11 @@ namespace JNetSys
 			long nItemUID = -1;
 			byte byEquipType = 0; // 0 == Weapon, else Accessory
 			long nRemoveItemUID = -1;
+			int nLeftGold = 0;
 
-			jEvt.Read().Get(ref nUnitUID).Get(ref nItemUID).Get(ref byEquipType).Get(ref nRemoveItemUID);
+			jEvt.Read().Get(ref nUnitUID).Get(ref nItemUID).Get(ref byEquipType).Get(ref nRemoveItemUID).Get(ref nLeftGold);
 
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
 			JItemInfo jItemInfo;
 			if (nRemoveItemUID != -1 && Info.jAccountInfo.m_dictItem.TryGetValue(nRemoveItemUID, out jItemInfo))
 				jItemInfo.m_nEquipUnitUID = -1;
@@ -1743,9 +1748,11 @@ namespace JNetSys
 		protected JError OnItemEquipDelete_ACK(JEvent jEvt)
 		{
 			long nItemUID = -1;
+			int nLeftGold = 0;
 
-			jEvt.Read().Get(ref nItemUID);
+			jEvt.Read().Get(ref nItemUID).Get(ref nLeftGold);
 
+			Info.SetMoney(EMoneyType.eGold, nLeftGold);
 			foreach (KeyValuePair<long, JItemEquipUID> jEquipUID in Info.jAccountInfo.m_dictItemEquip)
 			{
 				if (jEquipUID.Value.m_nWeaponUID == nItemUID)
