@@ -90,9 +90,13 @@ public class ArenaTests
         Assert.Contains("== scene: Battle", Start.Game.Screen());
         Assert.True(Me.Info.m_sAdvCompass < sCompass);
 
-        game.Request(() => JNetClient.Obj.TowerFinish_REQ(true, sFloor));
+        // The party a new account starts with wins the first floor, for the floor's reward (xls.TowerDungeon, as its page shows it).
+        int nGold = Me.Info.m_nGold;
+        Assert.True(BattleTests.RunUntil("PopupTowerResult/frameresulttitle/Sword/Msg: "));
+        Assert.True(BattleTests.Won("PopupTowerResult"));
         Assert.Equal(sFloor + 1, Me.Info.m_sTowerFloor);
         Assert.Equal(sFloor + 1, Info.m_sCurTowerFloor);
-        Assert.Contains("PopupTowerResult", Start.Game.Screen());
+        Assert.Equal(nGold + int.Parse(JData.Dungeon.m_dictTowerDungeonInfo[sFloor].m_strRewardVal), Me.Info.m_nGold);
+        Start.Game.Tap("dungeon_back_home");
     }
 }

@@ -27,7 +27,7 @@ public class BattleTests
         return false;
     }
 
-    static bool Won(string result)
+    public static bool Won(string result)
     {
         return Start.Game.Screen().Contains(result + "/frameresulttitle/Sword/Msg: " + Strings.GetSTR("UI0079"));
     }
@@ -38,17 +38,20 @@ public class BattleTests
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         Start.Game.Tap("popup_open:PopupPVEStart");
-        int nGold = Server.m_nGold;
+        int nGold = Server.m_nGold, nExp = Server.m_nExp;
         short sCompass = Server.m_sAdvCompass;
         short sDunID = Info.m_sCurSelectedDunID;
         Start.Game.Tap("pve_start");
         Assert.Contains("== scene: Battle", Start.Game.Screen());
+        Assert.Equal(sCompass - 1, Server.m_sAdvCompass);
 
         Assert.True(RunUntil("/frameresulttitle/Sword/Msg: "));
         bool bWon = !Start.Game.Screen().Contains("PopupPVEFailed");
-        Assert.Equal(sCompass - 1, Server.m_sAdvCompass);
         Assert.Equal(Server.m_sAdvCompass, Info.jAccountInfo.m_sAdvCompass);
-        Assert.Equal(bWon, Server.m_nGold > nGold);
+        // A win pays the gold and exp of the dungeon's row at its difficulty (xls.Dungeon).
+        JDict.JDictDunLvInfo row = JData.Dungeon.GetDunLvInfo(sDunID, Info.m_eCurSelectedDunDiff);
+        Assert.Equal(bWon ? nGold + row.m_nGold : nGold, Server.m_nGold);
+        Assert.Equal(bWon ? nExp + row.m_nExp : nExp, Server.m_nExp);
         Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
         // The result counts up the gold the server gave (a guild member's bonus apart, in AddGoldVal).
         UnityEngine.Player.Run(180);
@@ -86,6 +89,11 @@ public class BattleTests
         Start.Game.Tap("select_pve:boss");
         Start.Game.Tap("boss_summon");
         long nBossUID = Info.m_dicBossList.Keys.Max();
+        // A second summon before Boss_Summon_Time (xls.StaticInfo) is refused.
+        Start.Game.Tap("boss_summon");
+        Assert.Contains("PopupMsgBoxConfirm/label: " + Strings.GetSTR("UI0192"), Start.Game.Screen());
+        Start.Game.Tap("popup_close");
+        Assert.Equal(nBossUID, Info.m_dicBossList.Keys.Max());
         GameServer.Boss boss = game.server.World.Bosses[nBossUID];
         short sCompass = Server.m_sBossCompass;
         Start.Game.Tap("boss_ready:" + nBossUID);
@@ -173,18 +181,26 @@ public class BattleTests
     }
 
     // The server raises the account's level and says so; the dungeon list opens PopupLevelUp on it (PagePVEList.Start).
+    // The level's rewards arrive: its adventure compasses on the top bar, its xls.RewardLvUp row in the mailbox.
     [Fact]
     public void AdventureWinPastTheExpNeedLevelsTheAccountUp()
     {
         int nLv = JData.Settings.GetAccountLv(Server.m_nExp);
-        Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 50;     // a win (100 exp) short of the next level
+        Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 1;     // a win short of the next level
         Start.Game.Tap("page_open:PVEList");     // the list's tutorial first: the popup waits while one runs
         for (int i = 0; i < 5 && SceneSys.JTuto.obj.onTutorial; i++)
             Start.Game.Tap(SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk" ? "tutorial_click" : "popup_close");
+        short sCompass = Server.m_sAdvCompass;
         WinAdventure();
         Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameResult/Lv: Lv." + (nLv + 1)));
         Start.Game.Tap("page_open:PVEList");
         Assert.Contains("PopupLevelUp", Start.Game.Screen().Split('\n')[1]);
+        Assert.Equal(sCompass - 1 + JData.Settings.m_jDictStaticInfo.m_sLvUp_Adv_Compass_RecValue, Server.m_sAdvCompass);
+        Assert.Contains("UpperMenu/KeyAdv/Label:  " + Server.m_sAdvCompass + " / ", Start.Game.Screen());
+        Start.Game.Tap("popup_close");
+        Start.Game.Tap("popup_open:PopupPostList");
+        JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardLvUpInfo[(byte)(nLv + 1)];
+        Assert.Contains("/PostDesc: " + Strings.GetSTR("UI0346", JData.Reward.dictRewardTypeInfo[JDict.EPostType.eLevelUp], Info.puPostList.MakePostNameVal((byte)reward.m_eMoneyType, reward.m_nValue)), Start.Game.Screen());
         Start.Game.Tap("popup_close");
     }
 

@@ -73,12 +73,13 @@ namespace GameServer
         JError PVEStart(Ctx c)
         {
             short sDunID = c.S();
-            c.B();
+            byte byDiff = c.B();
             int nHelper = c.I();
             JError eRet = Pay(c.Acc, EMoneyType.eAdvCompass, 1);
             if (eRet != JError.eFRET_OK)
                 return eRet;
             c.Acc.DunID = sDunID;
+            c.Acc.DunDiff = byDiff;
             c.Out.Put(c.A.m_sAdvCompass).Put(Helper(c, nHelper));
             return JError.eFRET_OK;
         }
@@ -97,16 +98,28 @@ namespace GameServer
                 c.A.m_sDunProgressID = (short)(sDunID + 1);
                 nWorldUp = 1;
             }
-            c.A.m_nGold += 500;
+            Row row = w.Tables.Dungeon(sDunID);
+            c.A.m_nGold += row.Int("Gold_" + c.Acc.DunDiff, 0);
             int nLevel = w.Tables.AccountLevel(c.A.m_nExp);
-            c.A.m_nExp += 100;
+            c.A.m_nExp += row.Int("Exp_" + c.Acc.DunDiff, 0);
             int nLevelUp = w.Tables.AccountLevel(c.A.m_nExp) - nLevel;
+            for (int nLv = nLevel + 1; nLv <= nLevel + nLevelUp; ++nLv)
+                LevelUp(c, nLv);
             List<JUnitInfo> listUnit = new List<JUnitInfo>();
             List<JItemInfo> listItem = new List<JItemInfo>();
             Drop(c, listUnit, listItem);
             c.Out.Put(nWorldUp).Put(nLevelUp).Put((byte)(listUnit.Count + listItem.Count)).Put(false).Put(c.A.m_sAdvCompass).Put(listUnit).Put(listItem)
                 .Put(c.A.m_nGold).Put(c.A.m_nExp).Put(c.A.m_sDunProgressID).Put(c.A.m_byDunProgressLv);
             return JError.eFRET_OK;
+        }
+
+        // A level reached pays the adventure compasses of xls.StaticInfo and posts the level's xls.RewardLvUp row (PopupLevelUp shows both).
+        void LevelUp(Ctx c, int nLv)
+        {
+            c.A.m_sAdvCompass += (short)w.Tables.Statics.Int("LvUp_Adv_Compass_RecValue", 0);
+            Row r = w.Tables.LvUpRewards.FirstOrDefault(x => x.Int("Level", 0) == nLv);
+            if (r != null)
+                c.Acc.Posts.Add(new JPostList { m_nPostUID = w.NewUID(), m_byPostType = (byte)EPostType.eLevelUp, m_byRewardType = (byte)r.Int("Reward", 0), m_nValue = r.Int("Value", 0), m_nRemainTime = 7 * 24 });
         }
 
         // Field: dungeon kind. Answer: friends first, then other accounts, as helpers.
@@ -186,7 +199,10 @@ namespace GameServer
             List<JUnitInfo> listUnit = new List<JUnitInfo>();
             List<JItemInfo> listItem = new List<JItemInfo>();
             Drop(c, listUnit, listItem);
-            c.Out.Put((byte)EMoneyType.eGold).Put(300).Put(w.AddMoney(c.Acc, EMoneyType.eGold, 300)).Put(listUnit).Put(listItem).Put(new List<JRewardEvlStone>());
+            Row row = w.Tables.TowerFloor(sFloor);
+            EMoneyType eType = (EMoneyType)row.Int("RewardType", 0);
+            int nValue = row.Int("RewardVal", 0);
+            c.Out.Put((byte)eType).Put(nValue).Put(w.AddMoney(c.Acc, eType, nValue)).Put(listUnit).Put(listItem).Put(new List<JRewardEvlStone>());
             return JError.eFRET_OK;
         }
 
@@ -228,13 +244,16 @@ namespace GameServer
                 if (b.Info.m_byState == (byte)EBossState.eBOSS_PLAY || c.Acc.BossRewards.Contains(b.Info.m_nBossUID))
                     dict[b.Info.m_nBossUID] = b.Info;
             }
-            c.Out.Put(dict).Put(c.Acc.BossRewards).Put(c.A.m_sBossCompass).Put(0).Put(c.A.m_nBossRemainTime);
+            c.Out.Put(dict).Put(c.Acc.BossRewards).Put(c.A.m_sBossCompass).Put(Math.Max(0, (int)Math.Ceiling((c.Acc.NextSummon - DateTime.Now).TotalSeconds))).Put(c.A.m_nBossRemainTime);
             return JError.eFRET_OK;
         }
 
-        // Answer: the new boss, bosses with a reward waiting.
+        // Answer: the new boss, bosses with a reward waiting. An account summons once every Boss_Summon_Time minutes (xls.StaticInfo).
         JError BossSummon(Ctx c)
         {
+            if (DateTime.Now < c.Acc.NextSummon)
+                return JError.eFRET_BOSS_SUMMON_NOT_TIME;
+            c.Acc.NextSummon = DateTime.Now.AddMinutes(w.Tables.Statics.Int("Boss_Summon_Time", 0));
             Boss b = new Boss();
             b.Info.m_nBossUID = w.NewUID();
             b.Info.m_sMonsterID = w.Tables.BossIDs[w.Rand.Next(w.Tables.BossIDs.Count)];

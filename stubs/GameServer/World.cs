@@ -47,6 +47,9 @@ namespace GameServer
         public List<short> WorldBossIDs = new List<short>();
         public List<Row> PVPGrades = new List<Row>();
         public List<Row> AttendRewards = new List<Row>();
+        public List<Row> LvUpRewards = new List<Row>();
+        public List<Row> Dungeons = new List<Row>();
+        public List<Row> TowerFloors = new List<Row>();
         public Row Statics = new Row();
 
         public Tables(string strDataDir)
@@ -80,6 +83,9 @@ namespace GameServer
             PVPGrades = Read(strDir, "xls.PVP").OrderBy(r => r.Int("MinPoint", 0)).ToList();
             Statics = Read(strDir, "xls.StaticInfo").FirstOrDefault() ?? Statics;
             AttendRewards = Read(strDir, "xls.RewardAttend");
+            LvUpRewards = Read(strDir, "xls.RewardLvUp");
+            Dungeons = Read(strDir, "xls.Dungeon");
+            TowerFloors = Read(strDir, "xls.TowerDungeon");
 
             if (Units.Count == 0)
                 Units.Add(new Row { { "UnitID", "1" }, { "Grade", "1" }, { "SellGold", "100" } });
@@ -144,6 +150,16 @@ namespace GameServer
             return Items.FirstOrDefault(r => r.Int("ItemID", -1) == sItemID);
         }
 
+        public Row Dungeon(short sDunID)
+        {
+            return Dungeons.FirstOrDefault(r => r.Int("DungeonID", -1) == sDunID) ?? new Row();
+        }
+
+        public Row TowerFloor(short sFloor)
+        {
+            return TowerFloors.FirstOrDefault(r => r.Int("Floor", -1) == sFloor) ?? new Row();
+        }
+
         public Row UnitGrade(int nGrade)
         {
             return UnitGrades.FirstOrDefault(r => r.Int("Grade", -1) == nGrade) ?? new Row();
@@ -196,6 +212,8 @@ namespace GameServer
         public short PVPSeenPoint = 1000;
         public int PVPRival = -1;
         public short DunID = -1;
+        public byte DunDiff;
+        public DateTime NextSummon = DateTime.MinValue;
         public byte RaidPlayCount;
         public float RaidPoint;
         public float WorldBossPoint;
