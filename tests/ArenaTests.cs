@@ -92,11 +92,14 @@ public class ArenaTests
 
         // The party a new account starts with wins the first floor, for the floor's reward (xls.TowerDungeon, as its page shows it).
         int nGold = Me.Info.m_nGold;
+        string strReward = JData.Dungeon.m_dictTowerDungeonInfo[sFloor].m_strRewardVal;
         Assert.True(BattleTests.RunUntil("PopupTowerResult/frameresulttitle/Sword/Msg: "));
         Assert.True(BattleTests.Won("PopupTowerResult"));
         Assert.Equal(sFloor + 1, Me.Info.m_sTowerFloor);
         Assert.Equal(sFloor + 1, Info.m_sCurTowerFloor);
-        Assert.Equal(nGold + int.Parse(JData.Dungeon.m_dictTowerDungeonInfo[sFloor].m_strRewardVal), Me.Info.m_nGold);
+        Assert.Equal(nGold + int.Parse(strReward), Me.Info.m_nGold);
+        Assert.True(BattleTests.RunUntil("PopupTowerResult/Reward/Material/Amount: x" + strReward));
+        Assert.Equal(Me.Info.m_nGold, Info.jAccountInfo.m_nGold);
         Start.Game.Tap("dungeon_back_home");
     }
 }

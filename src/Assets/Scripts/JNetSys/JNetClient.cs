@@ -2561,10 +2561,8 @@ namespace JNetSys
 				jEvt.Read().Get(ref byMoneyType).Get(ref nRewardVal).Get(ref nCurValue)
 					.Get(ref listUnitInfo).Get(ref listItemInfo).Get(ref listRewardEvlStone);
 
+				// the result popup keeps the dropped units and items and the reward as it shows them (PopupTowerResult.ShowReward)
 				Info.jAccountInfo.m_sTowerFloor = sFloor;
-				Info.SetMoney((EMoneyType)byMoneyType, nCurValue);
-				AddUnits(listUnitInfo, false);
-				AddItems(listItemInfo, false);
 				AddEvlStones(listRewardEvlStone);
 			}
 
