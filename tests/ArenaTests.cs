@@ -90,10 +90,16 @@ public class ArenaTests
         Assert.Contains("== scene: Battle", Start.Game.Screen());
         Assert.True(Me.Info.m_sAdvCompass < sCompass);
 
-        game.Request(() => JNetClient.Obj.TowerFinish_REQ(true, sFloor));
+        // The party a new account starts with wins the first floor, for the floor's reward (xls.TowerDungeon, as its page shows it).
+        int nGold = Me.Info.m_nGold;
+        string strReward = JData.Dungeon.m_dictTowerDungeonInfo[sFloor].m_strRewardVal;
+        Assert.True(BattleTests.RunUntil("PopupTowerResult/frameresulttitle/Sword/Msg: "));
+        Assert.True(BattleTests.Won("PopupTowerResult"));
         Assert.Equal(sFloor + 1, Me.Info.m_sTowerFloor);
         Assert.Equal(sFloor + 1, Info.m_sCurTowerFloor);
-        Assert.Contains("PopupTowerResult", Start.Game.Screen());
-        Assert.True(BattleTests.RunUntil("PopupTowerResult/Reward/Desc: "));     // the drop shown
+        Assert.Equal(nGold + int.Parse(strReward), Me.Info.m_nGold);
+        Assert.True(BattleTests.RunUntil("PopupTowerResult/Reward/Material/Amount: x" + strReward));
+        Assert.Equal(Me.Info.m_nGold, Info.jAccountInfo.m_nGold);
+        Start.Game.Tap("dungeon_back_home");
     }
 }
