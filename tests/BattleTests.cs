@@ -205,7 +205,7 @@ public class BattleTests
         WinAdventure();
         // A tap on the popup skips its count-up: the drop shows at once, with its effect.
         Start.Game.Tap("@PopupPVEResult/MainFrame");
-        Assert.Contains("PopupPVEResult/MainFrame/FrameResult/ExpVal: +100", Start.Game.Screen());
+        Assert.Contains("PopupPVEResult/MainFrame/FrameResult/ExpVal: +" + JData.Dungeon.GetDunLvInfo(Info.m_sCurSelectedDunID, Info.m_eCurSelectedDunDiff).m_nExp, Start.Game.Screen());
         Assert.Matches("== effect reward at .*PopupPVEResult/MainFrame/FrameReward/Slot0/", Start.Game.Screen());
         // The popup shows the drop and keeps it in the account.
         Assert.True(RunUntil("PopupPVEResult/MainFrame/FrameReward/Slot0/"));
