@@ -305,7 +305,7 @@ public class AppTests
     }
 
     [Fact]
-    public void DailyRewardsAttendanceLevelUpReviewAndDailyCubic()
+    public void DailyRewardsAttendanceAndDailyCubic()
     {
         // The day's first login attends the next day and pays its reward (the calendar shows it once a run of the app).
         Me.LastLogin = System.DateTime.Today.AddDays(-1);
@@ -319,19 +319,7 @@ public class AppTests
         Assert.Equal(3, Info.jAccountInfo.m_byAttendDay);
         Home();
 
-        PlayerPrefs.SetInt("check_review", 1);
-        JPage.obj.PopupLevelup();
-        Assert.Contains(Strings.GetSTR("UI0605", JData.Settings.GetAccountLv(Info.jAccountInfo.m_nExp).ToString()), Shown);
-        Tap("popup_close", "page_open:Home");
-        int cubic = Info.jAccountInfo.m_nCubic;
-        Assert.Contains(Strings.GetSTR("UI0645"), Shown);
-        Tap("write_review");
-        Player.Run(60);
-        Start.Game.Settle();
-        Assert.True(Me.Info.m_nCubic > cubic);
-        Assert.Equal(Me.Info.m_nCubic, Info.jAccountInfo.m_nCubic);
-
-        cubic = Me.Info.m_nCubic;
+        int cubic = Me.Info.m_nCubic;
         Tap("popup_open:PopupDailyCubicInfo", "daily_cubic_receive");
         Assert.True(Me.Info.m_nCubic > cubic);
         Assert.Contains("UpperMenu/Cubic/Label: " + Me.Info.m_nCubic, Shown);
@@ -409,7 +397,8 @@ public class AppTests
         {
             game.server.Start(9995, 9994, 9996, Player.DataPath);
         }
-        JPage.obj.ClosePopup();
+        Tap("!Escape");     // the box has no button of its own: the back button closes it
+        Assert.Equal("PageHome", JPage.obj.GetCurPageName());
         Player.Run(31 * 30);     // the chat logs in again (DispatcherCommon, every 30 s)
         Start.Game.Settle();
     }

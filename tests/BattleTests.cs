@@ -220,11 +220,12 @@ public class BattleTests
 
     // The server raises the account's level and says so; the dungeon list opens PopupLevelUp on it (PagePVEList.Start).
     // The level's rewards arrive: its adventure compasses on the top bar, its xls.RewardLvUp row in the mailbox.
+    // Level 4 is one where the home page then asks for a review (PopupLevelUp, PageHome); writing it pays cubic.
     [Fact]
     public void AdventureWinPastTheExpNeedLevelsTheAccountUp()
     {
-        int nLv = JData.Settings.GetAccountLv(Server.m_nExp);
-        Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 1;     // a win short of the next level
+        int nLv = 3;
+        Server.m_nExp = JData.Settings.GetAccountMaxExp(nLv) - 1;     // a win short of level 4
         Start.Game.Tap("page_open:PVEList");     // the list's tutorial first: the popup waits while one runs
         for (int i = 0; i < 5 && SceneSys.JTuto.obj.onTutorial; i++)
             Start.Game.Tap(SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk" ? "tutorial_click" : "popup_close");
@@ -240,6 +241,15 @@ public class BattleTests
         JDict.JDictRewardBaseInfo reward = JData.Reward.dictRewardLvUpInfo[(byte)(nLv + 1)];
         Assert.Contains("/PostDesc: " + Strings.GetSTR("UI0346", JData.Reward.dictRewardTypeInfo[JDict.EPostType.eLevelUp], Info.puPostList.MakePostNameVal((byte)reward.m_eMoneyType, reward.m_nValue)), Start.Game.Screen());
         Start.Game.Tap("popup_close");
+
+        Start.Game.Tap("page_open:Home");
+        Assert.Contains(Strings.GetSTR("UI0645"), Start.Game.Screen());
+        int nCubic = Server.m_nCubic;
+        Start.Game.Tap("write_review");
+        UnityEngine.Player.Run(60);     // the reward is asked 1.5 s after the store's page opens (PageHome.CheckReview)
+        Start.Game.Settle();
+        Assert.True(Server.m_nCubic > nCubic);
+        Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
     }
 
     [Fact]

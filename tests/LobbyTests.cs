@@ -25,10 +25,19 @@ public class LobbyTests
         return Player.SceneObjects().ToArray().Where(go => go && go.activeInHierarchy).SelectMany(go => go.GetComponents<T>());
     }
 
+    // A shop product's button, then the yes of the box that asks to buy it.
+    static void Buy(string strProductID)
+    {
+        Start.Game.Tap("shop_buy_product:" + strProductID);
+        Start.Game.Tap("@PopupMsgBoxBuy/btnYES");
+    }
+
     [Fact]
     public void UnitPagePutsAUnitInThePartyMakesItLeaderAndExtendsSlots()
     {
-        game.Request(() => JNetClient.Obj.UnitRandomBuy_REQ("CubicBox_Unit1X"));
+        Start.Game.Tap("shop_open::1");
+        Buy("CubicBox_Unit1X");
+        Start.Game.Tap("show_next_unit");
         long nUID = Info.jAccountInfo.m_dictUnit.Keys.Max();
         Start.Game.Tap("page_open:UnitList");
         PageUnit page = Info.pgUnitList;
@@ -64,8 +73,12 @@ public class LobbyTests
     public void ItemPageEquipsAndUnequipsAnItem()
     {
         System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
+        Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && !Info.jAccountInfo.m_dictItem.Values.Any(freeWeapon); n++)     // other tests sell and use up items
-            game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        {
+            Buy("CubicBox_Weapon1X");
+            Start.Game.Tap("shop_item_confirm");
+        }
         Start.Game.Tap("page_open:ItemList");
         Assert.Contains("== scene: ItemList", Start.Game.Screen());
         JItemInfo item = Info.jAccountInfo.m_dictItem.Values.First(freeWeapon);
@@ -77,7 +90,9 @@ public class LobbyTests
         Assert.Equal(item.m_nItemUID, Info.jAccountInfo.m_dictItemEquip[nUnitUID].m_nWeaponUID);
         Assert.Equal(nUnitUID, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
 
-        game.Request(() => JNetSys.JNetClient.Obj.ItemEquipDelete_REQ(item.m_nItemUID));     // as item_equip_del_confirm sends it
+        Click(Find<ItemInvenList>().First().GetSlot(item.m_nItemUID));
+        Start.Game.Tap("item_equip:out");
+        Start.Game.Tap("item_equip_del_confirm");
         Assert.Equal(-1, Info.jAccountInfo.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
         Assert.Equal(-1, Server.m_dictItem[item.m_nItemUID].m_nEquipUnitUID);
     }
@@ -87,8 +102,12 @@ public class LobbyTests
     public void ReplacingAndUnequippingAnItemCostTheGoldTheBoxNames()
     {
         System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
+        Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && Info.jAccountInfo.m_dictItem.Values.Count(freeWeapon) < 2; n++)
-            game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        {
+            Buy("CubicBox_Weapon1X");
+            Start.Game.Tap("shop_item_confirm");
+        }
         Start.Game.Tap("page_open:ItemList");
         JItemInfo[] items = Info.jAccountInfo.m_dictItem.Values.Where(freeWeapon).Take(2).ToArray();
         long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
@@ -254,7 +273,8 @@ public class LobbyTests
             rival = game.server.World.Create("asker@example.com", "pw");
             acc.ReqToMe.Add(rival.Info.m_nAccountUID);
         }
-        game.Request(() => JNetClient.Obj.FastBattleCharge_REQ("FastBattle_1"));
+        Start.Game.Tap("shop_open::3");
+        Buy("FastBattle_1");
         Start.Game.Tap("page_open:Home");
         Transform page = Info.pgHome.transform;
         Assert.True(page.Find("MenuTopRight/BtnPost/New").gameObject.activeSelf);

@@ -149,7 +149,8 @@ public class MiscTests
     {
         JClass.JAccountInfo server = game.server.World.FindByMail(GameFixture.Mail).Info;
         server.m_nStoryHistory = 0;      // the story shows once per account: as before it was seen, from the next login
-        game.Request(() => JNetClient.Obj.AccountLogin_REQ(GameFixture.Mail, "abc123", string.Empty, 0));
+        AppTests.OpenLogin();
+        Start.Game.Tap("open_total_login_panel");
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:adventure");
         if (SceneSys.JPage.obj.GetCurPageName() == "PopupSceneGUITalk")

@@ -316,7 +316,7 @@ public class SocialTests
         Assert.Contains("/UIDraggablePanel/chat index:1: Hello channel", strScreen);
 
         short sSpeakers = Info.jAccountInfo.m_sSpeakerItemNum;
-        Info.puChatLargeBox.UseSpeaker();    // BtnSpeaker's click
+        Tap("@BtnSpeaker");
         Tap("ChatInput/Input=Big news\n");
         Assert.Equal(sSpeakers - 1, Info.jAccountInfo.m_sSpeakerItemNum);
         Assert.Contains(Info.listChatContent, c => c.text == Strings.GetSTR("UI0106") + " : Big news");

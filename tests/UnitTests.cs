@@ -37,11 +37,19 @@ public class UnitTests : System.IDisposable
         Start.Game.Settle();
     }
 
-    // A unit drawn in the shop (as the shop's button buys it), then the unit list.
+    // The shop product's button, then the yes of the box that asks to buy it.
+    static void Buy(string strProductID)
+    {
+        Start.Game.Tap("shop_buy_product:" + strProductID);
+        Start.Game.Tap("@PopupMsgBoxBuy/btnYES");
+    }
+
+    // A unit drawn in the shop, then the unit list.
     long DrawUnit()
     {
-        Start.Game.Tap("page_open:Home");
-        game.Request(() => JNetSys.JNetClient.Obj.UnitRandomBuy_REQ("CubicBox_Unit1X"));
+        Start.Game.Tap("shop_open::1");
+        Buy("CubicBox_Unit1X");
+        Start.Game.Tap("show_next_unit");
         OpenUnitList();
         return Info.jAccountInfo.m_dictUnit.Keys.Max();
     }
@@ -190,8 +198,9 @@ public class UnitTests : System.IDisposable
     [Fact]
     public void ASlotTappedAfterASaleShowsItsInfo()
     {
-        Start.Game.Tap("page_open:Home");
-        game.Request(() => JNetSys.JNetClient.Obj.ItemRandomBuy_REQ("CubicBox_Weapon1X"));
+        Start.Game.Tap("shop_open::1");
+        Buy("CubicBox_Weapon1X");
+        Start.Game.Tap("shop_item_confirm");
         long nItem = Info.jAccountInfo.m_dictItem.Keys.Max();
         Start.Game.Tap("page_open:ItemList");
         TouchItem(nItem);
@@ -230,7 +239,7 @@ public class UnitTests : System.IDisposable
     {
         Start.Game.Tap("shop_open::1");
         int nUnits = Info.jAccountInfo.m_dictUnit.Count;
-        Start.Game.Tap("shop_buy_product_final:CubicBox_Unit10X");
+        Buy("CubicBox_Unit10X");
         Assert.Equal(nUnits + 10, Info.jAccountInfo.m_dictUnit.Count);
         for (int i = 0; i < 10; ++i)
         {
@@ -240,7 +249,7 @@ public class UnitTests : System.IDisposable
         }
         Assert.DoesNotContain("PopupBuyUnit", Start.Game.Screen());
 
-        Start.Game.Tap("shop_buy_product_final:CubicBox_Weapon1X");
+        Buy("CubicBox_Weapon1X");
         JClass.JItemInfo jItem = Info.jAccountInfo.m_dictItem.Values.OrderBy(i => i.m_nItemUID).Last();
         Assert.Contains("Title/Name: " + JData.Item.GetItemInfo(jItem.m_sItemID).m_strName, Start.Game.Screen());
         Start.Game.Tap("shop_item_confirm");
