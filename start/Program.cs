@@ -862,6 +862,22 @@ namespace Start
                 button.AddComponent(typeof(BoxCollider));
                 button.AddComponent(GameType("UIButtonMessage"));
             }
+            // The sell-by-grade box's grade button opens its grade panel, whose grades pick the grade to sell.
+            GameObject sell = list.Find(go => go.name == "PopupSellByGrade");
+            MonoBehaviour sellBox = (MonoBehaviour)sell.GetComponent(GameType("PopupSellByGrade"));
+            GameObject gradeSelect = PrefabChild(sell, "btnGradeSelect");
+            gradeSelect.isPlaceholder = true;
+            gradeSelect.AddComponent(typeof(BoxCollider));
+            SetFields(gradeSelect, "UIButtonMessage", "onClickCall", new EventDelegate(sellBox, "ShowGradePanel"));
+            GameObject gradePanel = PrefabChild(sell, "panelGrade");
+            gradePanel.isPlaceholder = true;
+            for (int i = 1; i <= 6; i++)
+            {
+                GameObject grade = PrefabChild(gradePanel, "grade" + i);
+                grade.isPlaceholder = true;
+                grade.AddComponent(typeof(BoxCollider));
+                SetFields(grade, "UIButtonMessage", "onClickCall", new EventDelegate(sellBox, "SelectCurGrade" + i));
+            }
             // The large chat box's line: a label that fades in.
             GameObject line = Player.CreatePrefab("ChatLine");
             line.isPlaceholder = true;

@@ -183,7 +183,8 @@ public class UnitTests : System.IDisposable
         OpenUnitList();
         int nGold = Info.jAccountInfo.m_nGold;
         Start.Game.Tap("unit_sell_by_grade_open");
-        Info.puSellByGrade.SelectCurGrade3();
+        Start.Game.Tap("@btnGradeSelect");
+        Start.Game.Tap("@panelGrade/grade3");
         Start.Game.Tap("unit_sell_by_grade");
         Start.Game.Tap("unit_sell_by_grade_confirm");
         Assert.DoesNotContain(Info.jAccountInfo.m_dictUnit.Values, u => JData.Unit.GetUnitGrade(u.m_sUnitID) <= 3
@@ -212,7 +213,8 @@ public class UnitTests : System.IDisposable
 
         long nUnit = DrawUnit();
         Start.Game.Tap("unit_sell_by_grade_open");
-        Info.puSellByGrade.SelectCurGrade6();
+        Start.Game.Tap("@btnGradeSelect");
+        Start.Game.Tap("@panelGrade/grade6");
         Start.Game.Tap("unit_sell_by_grade");
         Start.Game.Tap("@btnYES");
         Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nUnit));
