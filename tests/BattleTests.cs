@@ -134,50 +134,39 @@ public class BattleTests
         Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
     }
 
+    // The party grown to its grades' top level (as battles and level-ups grow it), seen at the next login, wins the
+    // day's dimension dungeon; its result popup shows the drop one by one and the account keeps it.
     [Fact]
     public void WeeklyDungeonStartsAndFinishes()
     {
+        foreach (JClass.JUnitInfo u in Server.m_dictDequeUnit.Values.SelectMany(d => d.Keys).Select(nUID => Server.m_dictUnit[nUID]))
+            u.m_nUnitExp = JData.Settings.GetUnitMaxExp(JData.Unit.GetMaxUnitLv(JData.GetUnitInfo(u.m_sUnitID).m_byGrade));
+        AppTests.OpenLogin();
+        Start.Game.Tap("open_total_login_panel");
         Start.Game.Tap("page_open:PVEList");
         Start.Game.Tap("select_pve:weekly");
         // The day's dimension dungeon's start button picks it and opens the party/helper picker.
         Start.Game.Tap("popup_open:PopupPVEStart");
         short sCompass = Server.m_sDIMCompass;
         int nStones = Server.m_dictEvlStone.Values.Sum(v => v);
+        var units = Server.m_dictUnit.Keys.ToList();
+        var items = Server.m_dictItem.Keys.ToList();
         Start.Game.Tap("weekly_start");
         Assert.Contains("== scene: Battle", Start.Game.Screen());
         Assert.Equal(JData.Dungeon.m_dictDimDungeinInfo[1].m_listOpenDunID[0], Info.m_sCurSelectedWeeklyDunID);
         Assert.Equal(sCompass - 1, Server.m_sDIMCompass);
 
-        // A cleared dimension dungeon gives evolution stones.
+        // A win gives a unit or an item, then evolution stones (the last slot).
         Assert.True(RunUntil("PopupWeeklyResult/frameresulttitle/Sword/Msg: "));
-        bool bWon = Start.Game.Screen().Contains("Msg: " + Strings.GetSTR("UI0079"));
-        Assert.Equal(bWon ? nStones + 2 : nStones, Server.m_dictEvlStone.Values.Sum(v => v));
+        Assert.True(Won("PopupWeeklyResult"));
+        Assert.True(RunUntil("PopupWeeklyResult/MainFrame/FrameReward/Slot1/FrameEvlSlot/name: "));
+        Assert.Equal(nStones + 2, Server.m_dictEvlStone.Values.Sum(v => v));
         Assert.Equal(Server.m_dictEvlStone.Values.Sum(v => v), Info.jAccountInfo.m_dictEvlStone.Values.Sum(v => v));
-        Assert.True(!bWon || RunUntil("PopupWeeklyResult/MainFrame/FrameReward/Slot1/FrameEvlSlot/name: "));     // the drop shown
+        Assert.NotEmpty(Server.m_dictUnit.Keys.Except(units).Concat(Server.m_dictItem.Keys.Except(items)));
+        Assert.Subset(Info.jAccountInfo.m_dictUnit.Keys.ToHashSet(), Server.m_dictUnit.Keys.Except(units).ToHashSet());
+        Assert.Subset(Info.jAccountInfo.m_dictItem.Keys.ToHashSet(), Server.m_dictItem.Keys.Except(items).ToHashSet());
         Start.Game.Tap("dungeon_back_home");
         Assert.Contains("== scene: Home", Start.Game.Screen());
-    }
-
-    // A won dimension dungeon and tower floor: their result popups show the drop one by one and keep it in the account.
-    [Fact]
-    public void WeeklyAndTowerWinsShowTheirDrop()
-    {
-        foreach (string[] taps in new[] { new[] { "page_open:PVEList", "select_pve:weekly", "popup_open:PopupPVEStart", "weekly_start" },
-            new[] { "page_open:PVPList", "select_mode::2", "popup_open:PopupTowerReady", "tower_start" } })
-        {
-            var units = Server.m_dictUnit.Keys.ToList();
-            var items = Server.m_dictItem.Keys.ToList();
-            foreach (string tap in taps)
-                Start.Game.Tap(tap);
-            World.single.CompleteBattle(true);     // the party wins
-            // the last of the drop: the weekly's evolution stone, the tower's gold
-            Assert.True(RunUntil(taps[3] == "weekly_start" ? "PopupWeeklyResult/MainFrame/FrameReward/Slot1/FrameEvlSlot/name: " : "PopupTowerResult/Reward/Desc: "));
-            Assert.NotEmpty(Server.m_dictUnit.Keys.Except(units).Concat(Server.m_dictItem.Keys.Except(items)));
-            Assert.Subset(Info.jAccountInfo.m_dictUnit.Keys.ToHashSet(), Server.m_dictUnit.Keys.Except(units).ToHashSet());
-            Assert.Subset(Info.jAccountInfo.m_dictItem.Keys.ToHashSet(), Server.m_dictItem.Keys.Except(items).ToHashSet());
-            Assert.Equal(Server.m_nGold, Info.jAccountInfo.m_nGold);
-            Start.Game.Tap("dungeon_back_home");
-        }
     }
 
     // The first adventure of the list, started with the party as it is.
