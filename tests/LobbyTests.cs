@@ -25,18 +25,11 @@ public class LobbyTests
         return Player.SceneObjects().ToArray().Where(go => go && go.activeInHierarchy).SelectMany(go => go.GetComponents<T>());
     }
 
-    // A shop product's button, then the yes of the box that asks to buy it.
-    static void Buy(string strProductID)
-    {
-        Start.Game.Tap("shop_buy_product:" + strProductID);
-        Start.Game.Tap("@PopupMsgBoxBuy/btnYES");
-    }
-
     [Fact]
     public void UnitPagePutsAUnitInThePartyMakesItLeaderAndExtendsSlots()
     {
         Start.Game.Tap("shop_open::1");
-        Buy("CubicBox_Unit1X");
+        ShopTests.Buy("CubicBox_Unit1X");
         Start.Game.Tap("show_next_unit");
         long nUID = Info.jAccountInfo.m_dictUnit.Keys.Max();
         Start.Game.Tap("page_open:UnitList");
@@ -76,7 +69,7 @@ public class LobbyTests
         Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && !Info.jAccountInfo.m_dictItem.Values.Any(freeWeapon); n++)     // other tests sell and use up items
         {
-            Buy("CubicBox_Weapon1X");
+            ShopTests.Buy("CubicBox_Weapon1X");
             Start.Game.Tap("shop_item_confirm");
         }
         Start.Game.Tap("page_open:ItemList");
@@ -105,7 +98,7 @@ public class LobbyTests
         Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && Info.jAccountInfo.m_dictItem.Values.Count(freeWeapon) < 2; n++)
         {
-            Buy("CubicBox_Weapon1X");
+            ShopTests.Buy("CubicBox_Weapon1X");
             Start.Game.Tap("shop_item_confirm");
         }
         Start.Game.Tap("page_open:ItemList");
@@ -274,7 +267,7 @@ public class LobbyTests
             acc.ReqToMe.Add(rival.Info.m_nAccountUID);
         }
         Start.Game.Tap("shop_open::3");
-        Buy("FastBattle_1");
+        ShopTests.Buy("FastBattle_1");
         Start.Game.Tap("page_open:Home");
         Transform page = Info.pgHome.transform;
         Assert.True(page.Find("MenuTopRight/BtnPost/New").gameObject.activeSelf);

@@ -11,7 +11,7 @@ public class ShopTests
     JClass.JAccountInfo Server { get { return game.server.World.FindByMail(GameFixture.Mail).Info; } }
 
     // The product's button, then the yes of the box that asks to buy it.
-    static void Buy(string strProductID)
+    public static void Buy(string strProductID)
     {
         Start.Game.Tap("shop_buy_product:" + strProductID);
         Start.Game.Tap("@PopupMsgBoxBuy/btnYES");

@@ -37,18 +37,11 @@ public class UnitTests : System.IDisposable
         Start.Game.Settle();
     }
 
-    // The shop product's button, then the yes of the box that asks to buy it.
-    static void Buy(string strProductID)
-    {
-        Start.Game.Tap("shop_buy_product:" + strProductID);
-        Start.Game.Tap("@PopupMsgBoxBuy/btnYES");
-    }
-
     // A unit drawn in the shop, then the unit list.
     long DrawUnit()
     {
         Start.Game.Tap("shop_open::1");
-        Buy("CubicBox_Unit1X");
+        ShopTests.Buy("CubicBox_Unit1X");
         Start.Game.Tap("show_next_unit");
         OpenUnitList();
         return Info.jAccountInfo.m_dictUnit.Keys.Max();
@@ -200,7 +193,7 @@ public class UnitTests : System.IDisposable
     public void ASlotTappedAfterASaleShowsItsInfo()
     {
         Start.Game.Tap("shop_open::1");
-        Buy("CubicBox_Weapon1X");
+        ShopTests.Buy("CubicBox_Weapon1X");
         Start.Game.Tap("shop_item_confirm");
         long nItem = Info.jAccountInfo.m_dictItem.Keys.Max();
         Start.Game.Tap("page_open:ItemList");
@@ -241,7 +234,7 @@ public class UnitTests : System.IDisposable
     {
         Start.Game.Tap("shop_open::1");
         int nUnits = Info.jAccountInfo.m_dictUnit.Count;
-        Buy("CubicBox_Unit10X");
+        ShopTests.Buy("CubicBox_Unit10X");
         Assert.Equal(nUnits + 10, Info.jAccountInfo.m_dictUnit.Count);
         for (int i = 0; i < 10; ++i)
         {
@@ -251,7 +244,7 @@ public class UnitTests : System.IDisposable
         }
         Assert.DoesNotContain("PopupBuyUnit", Start.Game.Screen());
 
-        Buy("CubicBox_Weapon1X");
+        ShopTests.Buy("CubicBox_Weapon1X");
         JClass.JItemInfo jItem = Info.jAccountInfo.m_dictItem.Values.OrderBy(i => i.m_nItemUID).Last();
         Assert.Contains("Title/Name: " + JData.Item.GetItemInfo(jItem.m_sItemID).m_strName, Start.Game.Screen());
         Start.Game.Tap("shop_item_confirm");
