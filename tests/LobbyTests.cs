@@ -28,11 +28,7 @@ public class LobbyTests
     [Fact]
     public void UnitPagePutsAUnitInThePartyMakesItLeaderAndExtendsSlots()
     {
-        Start.Game.Tap("shop_open::1");
-        ShopTests.Buy("CubicBox_Unit1X");
-        Start.Game.Tap("show_next_unit");
-        long nUID = Info.jAccountInfo.m_dictUnit.Keys.Max();
-        Start.Game.Tap("page_open:UnitList");
+        long nUID = UnitTests.DrawUnit();
         PageUnit page = Info.pgUnitList;
         Assert.Contains("== scene: UnitList", Start.Game.Screen());
 

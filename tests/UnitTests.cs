@@ -38,7 +38,7 @@ public class UnitTests : System.IDisposable
     }
 
     // A unit drawn in the shop, then the unit list.
-    long DrawUnit()
+    public static long DrawUnit()
     {
         Start.Game.Tap("shop_open::1");
         ShopTests.Buy("CubicBox_Unit1X");
