@@ -721,7 +721,11 @@ namespace Start
                 Make("World/Gyro/Gyro0/Gyro1/Gyro2/Gyro3");
                 GameObject world = Make("World", "Opening");
                 Set(world, "Opening", "XML", Asset("Resources/Opening.xml"));
-                Set(world, "Opening", "fx", new GameObject[0]);
+                // Its art: the particle prefabs of its fx events, the link effect under each unit, skyboxes, eye textures.
+                Set(world, "Opening", "fx", new GameObject[] { Player.CreatePrefab("Glow") });
+                Set(world, "Opening", "prefab_link_effect", Player.CreatePrefab("LinkEffect"));
+                Set(world, "Opening", "sky_box", new Material[] { new Material(Shader.Find("Skybox/Cubemap")) { name = "SkyDawn" } });
+                Set(world, "Opening", "eye_tex", new Texture[] { new Texture2D(2, 2) { name = "EyeOpen" }, new Texture2D(2, 2) { name = "EyeShut" } });
                 GameObject presents = Make(pagePath + "/Presents", "UISprite", "TweenAlpha");
                 Set(presents, "TweenAlpha", "from", 1f);
                 Set(presents, "TweenAlpha", "to", 0f);

@@ -198,6 +198,9 @@ public class AppTests
         Player.Run(30 * 4);
         float at4 = ContainerSys.MusicContainer.single.GetPos();
         Assert.InRange(cam.localPosition.z, -10f + 4f * (at4 - 0.2f) / 6f, -10f + 4f * (at4 + 0.2f) / 6f);
+        // A unit it loaded (Load) is on by now and plays the motion its play event started.
+        UnitSys.UnitBuilder mage = GameObject.Find("World").transform.Find("Mage").GetComponent<UnitSys.UnitBuilder>();
+        Assert.True(mage.gameObject.activeSelf && mage.animation.IsPlaying("mg_mage_victory"));
         Start.Game.Settle();
         Assert.False(Info.lockAllBtn);
         Assert.Equal(-6f, cam.localPosition.z, 3);
