@@ -1032,6 +1032,14 @@ namespace Start
                 desc.isPlaceholder = true;
                 ((UILabel)desc.AddComponent(typeof(UILabel))).width = 900;
             }
+            if (prefab.name == "PopupPVEStart")
+            {
+                // The start button of the party and helper picker: the tutorial's curtain can point at it.
+                GameObject friends = PrefabChild(prefab, "FriendList");
+                friends.isPlaceholder = true;
+                PrefabButton(friends, "PVEStart", "pve_start");
+                Set(friends.transform.Find("PVEStart").gameObject, "UIButtonMessage", "useTutorial", true);
+            }
             // A result popup's frame: a tap on it skips the count-up. The adventure's takes taps once it has
             // scaled in (EnableClick), the others from their OnEnable.
             Component page = prefab.GetComponent(GameType("GUIPage"));

@@ -349,6 +349,24 @@ public class AppTests
     }
 
     [Fact]
+    public void TutorialCurtainPointsAtTheAdventuresStartButtonWhoseTapGoesOn()
+    {
+        Me.Info.m_nTutoHistory = (Me.Info.m_nTutoHistory | 1) & ~2;     // the list's talk seen, the curtain not yet
+        OpenLogin();
+        Tap("open_total_login_panel");
+        Home();
+        Tap("page_open:PVEList");
+        if (JPage.obj.GetCurPageName() != "PopupClickCurtain")     // else the list has reopened the start of the dungeon picked last
+            Tap("select_pve:adventure", "popup_open:PopupPVEStart");
+        Assert.Equal("PopupClickCurtain", JPage.obj.GetCurPageName());
+        Assert.Equal("PVEStart", Info.trCurtainObj.name);
+        Tap("pve_start");
+        Assert.Contains("== scene: Battle", Shown);
+        Assert.NotEqual(0, Me.Info.m_nTutoHistory & 2);
+        Tap("dungeon_back_home");
+    }
+
+    [Fact]
     public void MessageBoxesConfirmAskAndShutDown()
     {
         Home();
