@@ -163,7 +163,7 @@ public class MiscTests
         Start.Game.Settle();
         Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST1"), Start.Game.Screen());
         Start.Game.Tap("story_talk_click");
-        Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST2"), Start.Game.Screen());
+        Assert.Contains("PopupSceneGUITalk/frame/desc: " + Strings.GetSTR("ST2", GameFixture.Nick), Start.Game.Screen());
         Start.Game.Tap("story_talk_click");
         Assert.False(SceneSys.JStory.obj.onStory);
         Assert.Equal(1, server.m_nStoryHistory);

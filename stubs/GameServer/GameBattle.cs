@@ -486,13 +486,27 @@ namespace GameServer
             return r == null ? 0 : r.m_nRank;
         }
 
-        // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid up (always).
+        // The guild's raid boss is up GuildRaidMaintainTime minutes from the guild's founding, then away
+        // GuildRaidNextGenerateTime minutes, and so on (xls.StaticInfo, in minutes as the raid page reads them).
+        // Minutes left until it leaves (up) or comes (away).
+        short RaidMinutesLeft(Guild g, out bool bUp)
+        {
+            int nUp = w.Tables.Statics.Int("GuildRaidMaintainTime", 120);
+            int nCycle = nUp + w.Tables.Statics.Int("GuildRaidNextGenerateTime", 10080);
+            int nAt = (int)(DateTime.Now - g.Founded).TotalMinutes % nCycle;
+            bUp = nAt < nUp;
+            return (short)((bUp ? nUp : nCycle) - nAt);
+        }
+
+        // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid up.
         JError GuildRaidGetList(Ctx c)
         {
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
-            c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put((short)(24 * 60)).Put(true);
+            bool bUp;
+            short sLeft = RaidMinutesLeft(g, out bUp);
+            c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put(sLeft).Put(bUp);
             return JError.eFRET_OK;
         }
 
@@ -503,6 +517,10 @@ namespace GameServer
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
+            bool bUp;
+            RaidMinutesLeft(g, out bUp);
+            if (!bUp)
+                return JError.eFRET_GUILD_RAID_NOT_GENERATE;
             if (c.Acc.RaidPlayCount >= w.Tables.Statics.Int("GuildRaidMaxJoinCount", 3))
                 return JError.eFRTE_START_COUNT_MAX;
             c.Out.Put(listHelper.Select(n => Helper(c, n)).ToList());

@@ -245,6 +245,7 @@ namespace GameServer
         public HashSet<int> JoinReqs = new HashSet<int>();
         public List<JChatGuildMsg> Chat = new List<JChatGuildMsg>();
         public float RaidPoint;
+        public DateTime Founded = DateTime.Now;
     }
 
     public class Boss
