@@ -217,6 +217,15 @@ namespace Start
                 }
                 sb.AppendLine("== effect " + Get(template, "name") + " at " + PathOf(go.transform) + ": " + string.Join(", ", parts));
             }
+            // The web views shown over the screen, each with its address.
+            foreach (GameObject go in Player.SceneObjects().ToArray())
+            {
+                foreach (UniWebView view in go ? go.GetComponents<UniWebView>() : new UniWebView[0])
+                {
+                    if ((bool)Get(view, "m_bShown"))
+                        sb.AppendLine("== web view at " + PathOf(go.transform) + ": " + view.url);
+                }
+            }
             return sb.ToString();
         }
 

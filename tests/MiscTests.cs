@@ -258,6 +258,7 @@ public class MiscTests
         Assert.True(RunUntil(() => loaded != null, 30));
         Assert.True(loaded);
         Assert.True(back.activeSelf);
+        Assert.Contains("== web view at UI Root/Camera/Panel/PageHome: " + view.url, Start.Game.Screen());
         Start.Game.Tap("show_coupon_web_view:false");
         Assert.False(back.activeSelf);
         UnityEngine.Object.DestroyImmediate(button.gameObject);

@@ -16,6 +16,8 @@ public class UniWebView : MonoBehaviour
 
     // The load in progress.
     WWW m_www;
+    // Shown over the screen (between Show and Hide).
+    bool m_bShown;
 
     public void Load()
     {
@@ -24,10 +26,12 @@ public class UniWebView : MonoBehaviour
 
     public void Show()
     {
+        m_bShown = true;
     }
 
     public void Hide()
     {
+        m_bShown = false;
     }
 
     void Update()
