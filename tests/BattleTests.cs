@@ -193,6 +193,7 @@ public class BattleTests
         var items = Server.m_dictItem.Keys.ToList();
         WinAdventure();
         // A tap on the popup skips its count-up: the drop shows at once, with its effect.
+        UnityEngine.Player.Run(10);     // MainFrame scales in (0.3 s), then takes a tap (EnableClick)
         Start.Game.Tap("@PopupPVEResult/MainFrame");
         Assert.Contains("PopupPVEResult/MainFrame/FrameResult/ExpVal: +" + JData.Dungeon.GetDunLvInfo(Info.m_sCurSelectedDunID, Info.m_eCurSelectedDunDiff).m_nExp, Start.Game.Screen());
         Assert.Matches("== effect reward at .*PopupPVEResult/MainFrame/FrameReward/Slot0/", Start.Game.Screen());
