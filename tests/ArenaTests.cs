@@ -18,6 +18,7 @@ public class ArenaTests
         Start.Game.Tap("page_open_world_boss");
         byte byPlayed = Me.WorldBossPlayCount;
         Assert.Contains("GrpBossInfo/MyPlayCnt/Val: " + byPlayed + " / ", Start.Game.Screen());
+        Assert.Contains("GuideDesc/Desc_1: The world boss comes every 7 days and stays 2 hours.", Start.Game.Screen());
 
         Start.Game.Tap("ready_world_boss");
         Start.Game.Tap("start_world_boss");

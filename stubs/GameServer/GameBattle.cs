@@ -346,10 +346,24 @@ namespace GameServer
             return mine == null ? 0 : mine.m_nRank;
         }
 
+        // The world boss is up WorldBossMaintainTime minutes from the server's start, then away
+        // WorldBossNextGenerateTime minutes, and so on (xls.StaticInfo, in minutes as the world boss page reads them).
+        // Minutes left until it leaves (up) or comes (away).
+        short WorldBossMinutesLeft(out bool bUp)
+        {
+            int nUp = w.Tables.Statics.Int("WorldBossMaintainTime", 120);
+            int nCycle = nUp + w.Tables.Statics.Int("WorldBossNextGenerateTime", 10080);
+            int nAt = (int)(DateTime.Now - w.Started).TotalMinutes % nCycle;
+            bUp = nAt < nUp;
+            return (short)((bUp ? nUp : nCycle) - nAt);
+        }
+
         // Answer: boss up, its monster ID, minutes left, own play count, own rank, ranked count, own damage.
         JError WorldBossList(Ctx c)
         {
-            c.Out.Put(true).Put(w.Tables.WorldBossIDs[0]).Put((short)(24 * 60)).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
+            bool bUp;
+            short sLeft = WorldBossMinutesLeft(out bUp);
+            c.Out.Put(bUp).Put(w.Tables.WorldBossIDs[0]).Put(sLeft).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
             return JError.eFRET_OK;
         }
 
@@ -364,6 +378,10 @@ namespace GameServer
         JError WorldBossStart(Ctx c)
         {
             List<int> listHelper = c.ListI();
+            bool bUp;
+            WorldBossMinutesLeft(out bUp);
+            if (!bUp)
+                return JError.eFRET_WORLD_BOSS_NOT_GENERATE;
             if (c.Acc.WorldBossPlayCount >= w.Tables.Statics.Int("WorldBossMaxJoinCount", 3))
                 return JError.eFRTE_START_COUNT_MAX;
             c.Acc.WorldBossPlayCount++;

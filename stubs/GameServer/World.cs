@@ -273,6 +273,7 @@ namespace GameServer
         public Dictionary<int, Account> Accounts = new Dictionary<int, Account>();
         public Dictionary<int, Guild> Guilds = new Dictionary<int, Guild>();
         public Dictionary<long, Boss> Bosses = new Dictionary<long, Boss>();
+        public DateTime Started = DateTime.Now;
 
         int m_nNextAccountUID = 1000;
         int m_nNextGuildUID = 1;
