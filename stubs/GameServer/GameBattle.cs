@@ -346,14 +346,14 @@ namespace GameServer
             return mine == null ? 0 : mine.m_nRank;
         }
 
-        // The world boss is up WorldBossMaintainTime minutes from the server's start, then away
-        // WorldBossNextGenerateTime minutes, and so on (xls.StaticInfo, in minutes as the world boss page reads them).
-        // Minutes left until it leaves (up) or comes (away).
-        short WorldBossMinutesLeft(out bool bUp)
+        // A boss is up <prefix>MaintainTime minutes from its origin, then away <prefix>NextGenerateTime minutes,
+        // and so on (xls.StaticInfo, in minutes as the world boss and raid pages read them): the world boss from the
+        // server's start, a guild's raid boss from the guild's founding. Minutes left until it leaves (up) or comes (away).
+        short BossMinutesLeft(string strPrefix, DateTime origin, out bool bUp)
         {
-            int nUp = w.Tables.Statics.Int("WorldBossMaintainTime", 120);
-            int nCycle = nUp + w.Tables.Statics.Int("WorldBossNextGenerateTime", 10080);
-            int nAt = (int)(DateTime.Now - w.Started).TotalMinutes % nCycle;
+            int nUp = w.Tables.Statics.Int(strPrefix + "MaintainTime", 120);
+            int nCycle = nUp + w.Tables.Statics.Int(strPrefix + "NextGenerateTime", 10080);
+            int nAt = (int)(DateTime.Now - origin).TotalMinutes % nCycle;
             bUp = nAt < nUp;
             return (short)((bUp ? nUp : nCycle) - nAt);
         }
@@ -362,7 +362,7 @@ namespace GameServer
         JError WorldBossList(Ctx c)
         {
             bool bUp;
-            short sLeft = WorldBossMinutesLeft(out bUp);
+            short sLeft = BossMinutesLeft("WorldBoss", w.Started, out bUp);
             c.Out.Put(bUp).Put(w.Tables.WorldBossIDs[0]).Put(sLeft).Put(c.Acc.WorldBossPlayCount).Put(WorldBossRank(c)).Put(WorldBossRanks().Count).Put(c.Acc.WorldBossPoint);
             return JError.eFRET_OK;
         }
@@ -379,7 +379,7 @@ namespace GameServer
         {
             List<int> listHelper = c.ListI();
             bool bUp;
-            WorldBossMinutesLeft(out bUp);
+            BossMinutesLeft("WorldBoss", w.Started, out bUp);
             if (!bUp)
                 return JError.eFRET_WORLD_BOSS_NOT_GENERATE;
             if (c.Acc.WorldBossPlayCount >= w.Tables.Statics.Int("WorldBossMaxJoinCount", 3))
@@ -504,18 +504,6 @@ namespace GameServer
             return r == null ? 0 : r.m_nRank;
         }
 
-        // The guild's raid boss is up GuildRaidMaintainTime minutes from the guild's founding, then away
-        // GuildRaidNextGenerateTime minutes, and so on (xls.StaticInfo, in minutes as the raid page reads them).
-        // Minutes left until it leaves (up) or comes (away).
-        short RaidMinutesLeft(Guild g, out bool bUp)
-        {
-            int nUp = w.Tables.Statics.Int("GuildRaidMaintainTime", 120);
-            int nCycle = nUp + w.Tables.Statics.Int("GuildRaidNextGenerateTime", 10080);
-            int nAt = (int)(DateTime.Now - g.Founded).TotalMinutes % nCycle;
-            bUp = nAt < nUp;
-            return (short)((bUp ? nUp : nCycle) - nAt);
-        }
-
         // Answer: members' ranking, raid monster ID, own play count, own guild's rank, guild count, minutes left, raid up.
         JError GuildRaidGetList(Ctx c)
         {
@@ -523,7 +511,7 @@ namespace GameServer
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
             bool bUp;
-            short sLeft = RaidMinutesLeft(g, out bUp);
+            short sLeft = BossMinutesLeft("GuildRaid", g.Founded, out bUp);
             c.Out.Put(RaidUsers(g)).Put(w.Tables.RaidMonIDs[0]).Put(c.Acc.RaidPlayCount).Put(RaidRank(g)).Put(w.Guilds.Count).Put(sLeft).Put(bUp);
             return JError.eFRET_OK;
         }
@@ -536,7 +524,7 @@ namespace GameServer
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
             bool bUp;
-            RaidMinutesLeft(g, out bUp);
+            BossMinutesLeft("GuildRaid", g.Founded, out bUp);
             if (!bUp)
                 return JError.eFRET_GUILD_RAID_NOT_GENERATE;
             if (c.Acc.RaidPlayCount >= w.Tables.Statics.Int("GuildRaidMaxJoinCount", 3))
