@@ -75,7 +75,7 @@ namespace GameServer
             short sDunID = c.S();
             byte byDiff = c.B();
             int nHelper = c.I();
-            JError eRet = Pay(c.Acc, EMoneyType.eAdvCompass, 1);
+            JError eRet = Pay(c.Acc, EMoneyType.eAdvCompass, w.Tables.Dungeon(sDunID).Int("Cost_" + byDiff, 1));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             c.Acc.DunID = sDunID;
@@ -148,9 +148,9 @@ namespace GameServer
         JError DIMStart(Ctx c)
         {
             short sDunID = c.S();
-            c.B();
+            byte byDiff = c.B();
             int nHelper = c.I();
-            JError eRet = Pay(c.Acc, EMoneyType.eDimCompass, 1);
+            JError eRet = Pay(c.Acc, EMoneyType.eDimCompass, w.Tables.Dungeon(sDunID).Int("Cost_" + byDiff, 1));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             c.Acc.DunID = sDunID;
