@@ -282,23 +282,25 @@ public class UnitTests : System.IDisposable
         Server.m_dictEvlStone[Info.m_eEvolStoneAttr] = (short)JData.Item.GetUseStoneCountByItemGrade(2);
         AppTests.OpenLogin();
         Start.Game.Tap("open_total_login_panel");
-        Start.Game.Tap("page_open:ItemList");
-        TapItem(uids[0]);
-        Start.Game.Tap("popup_open:PopupItemOverlimit");
-        TouchItem(uids[1]);
-        Start.Game.Tap("item_overlimit");
+        UseWithMaterial(uids[0], "PopupItemOverlimit", uids[1], "item_overlimit");
         Assert.Equal(1, Server.m_dictItem[uids[0]].m_byOverLimit);
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[1]));
 
         Start.Game.Tap("page_open:Home");
-        Start.Game.Tap("page_open:ItemList");
-        TapItem(uids[2]);
-        Start.Game.Tap("popup_open:PopupItemEvolution");
-        TouchItem(uids[3]);
-        Start.Game.Tap("item_evolution");
+        UseWithMaterial(uids[2], "PopupItemEvolution", uids[3], "item_evolution");
         Assert.False(Server.m_dictItem.ContainsKey(uids[2]) || Server.m_dictItem.ContainsKey(uids[3]));
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[3]));
         Assert.Equal(0, Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr]);
+    }
+
+    // From the item list: the item's popup, its material chosen by a finger, then the popup's key.
+    static void UseWithMaterial(long nItemUID, string strPopup, long nMaterialUID, string strKey)
+    {
+        Start.Game.Tap("page_open:ItemList");
+        TapItem(nItemUID);
+        Start.Game.Tap("popup_open:" + strPopup);
+        TouchItem(nMaterialUID);
+        Start.Game.Tap(strKey);
     }
 
     // A finger on the item's slot in the item inventory of the page or popup on top, named by its path end.
