@@ -34,8 +34,15 @@ public class ArenaTests
     [Fact]
     public void GuildRaidIsFoughtAndItsPointsGoToTheGuild()
     {
-        if (!Info.bJoinGuild)
-            game.Request(() => JNetClient.Obj.GuildCreate_REQ("Raiders", "hi"));
+        // A guild member's next start knows the guild from its login (the raid's button asks for one).
+        if (game.server.World.GuildOf(Me) == null)
+        {
+            Guild gNew = new Guild { UID = game.server.World.NewGuildUID(), Name = "Raiders" };
+            game.server.World.Guilds[gNew.UID] = gNew;
+            game.server.World.SetGuild(Me, gNew, 0);
+        }
+        AppTests.OpenLogin();
+        Start.Game.Tap("open_total_login_panel");
         Start.Game.Tap("page_open:Home");
         Start.Game.Tap("page_open_guild_raid");
         Assert.Contains("== scene: GuildRaid", Start.Game.Screen());

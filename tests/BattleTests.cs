@@ -100,6 +100,8 @@ public class BattleTests
         Start.Game.Tap("select_pve:boss");
         Start.Game.Tap("boss_summon");
         long nBossUID = Info.m_dicBossList.Keys.Max();
+        // The next summon waits Boss_Summon_Time (60 minutes): the page counts it down.
+        Assert.Contains("SummonInfo/SummonTime: 0:59", Start.Game.Screen());
         // A second summon before Boss_Summon_Time (xls.StaticInfo) is refused.
         Start.Game.Tap("boss_summon");
         Assert.Contains("PopupMsgBoxConfirm/label: " + Strings.GetSTR("UI0192"), Start.Game.Screen());
@@ -167,6 +169,9 @@ public class BattleTests
         Assert.Subset(Info.jAccountInfo.m_dictItem.Keys.ToHashSet(), Server.m_dictItem.Keys.Except(items).ToHashSet());
         Start.Game.Tap("dungeon_back_home");
         Assert.Contains("== scene: Home", Start.Game.Screen());
+        Start.Game.Tap("page_open:PVEList");
+        Start.Game.Tap("select_pve:weekly");
+        Assert.Equal(Server.m_sDIMCompass, Info.jAccountInfo.m_sDIMCompass);
     }
 
     // The first adventure of the list, started with the party as it is.

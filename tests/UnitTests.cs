@@ -291,6 +291,9 @@ public class UnitTests : System.IDisposable
         Assert.False(Server.m_dictItem.ContainsKey(uids[2]) || Server.m_dictItem.ContainsKey(uids[3]));
         Assert.False(Info.jAccountInfo.m_dictItem.ContainsKey(uids[3]));
         Assert.Equal(0, Info.jAccountInfo.m_dictEvlStone[Info.m_eEvolStoneAttr]);
+        // The won item's popup closes onto the item page: the popups of the used items close themselves.
+        Start.Game.Tap("shop_item_confirm");
+        Assert.Equal("PageItem", SceneSys.JPage.obj.GetCurPageName());
     }
 
     // From the item list: the item's popup, its material chosen by a finger, then the popup's key.

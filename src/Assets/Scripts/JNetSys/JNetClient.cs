@@ -996,6 +996,7 @@ namespace JNetSys
 			m_nAccountUID = jAccountInfo.m_nAccountUID;
 			m_sAuthCode = (short)jAccountInfo.m_sAuthCode;
 			Info.jAccountInfo = jAccountInfo;
+			Info.bJoinGuild = jAccountInfo.m_jGuildInfo.m_nGuildUID != -1;
 
 			Info.m_nAdvRemainSec = jAccountInfo.m_nAdvRemainTime;
 			Info.m_nBossRemainSec = jAccountInfo.m_nBossRemainTime;
@@ -1399,8 +1400,10 @@ namespace JNetSys
 				Info.SetMoney(new JAttrStone(JData.Unit.GetAttributeByUnitID((short)jLeftUnitInfo.m_sUnitID)).moneyType, nRet);
 			Info.UnitRemove(nLeftUnitUID);
 			Info.UnitRemove(nRightUnitUID);
-			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, true);
+			// the animation, when it runs, tells the won unit itself
+			AddUnits(new List<JUnitInfo>() { jNewUnitInfo }, !Info.frmWaitAbtUp);
 
+			Info._selectedUnit = null;
 			Info.UnitEvolMat1 = -1L;
 			Info.UnitEvolMat2 = -1L;
 			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
@@ -1637,12 +1640,15 @@ namespace JNetSys
 			AddItems(new List<JItemInfo>() { jItemInfo }, true);
 			Info.SetMoney(new JAttrStone(Info.m_eEvolStoneAttr).moneyType, nRet);
 
+			Info._selectedItem = null;
 			Info.ItemEvolMat1 = -1L;
 			Info.ItemEvolMat2 = -1L;
 			Info.ItemEvolResult = jItemInfo.m_nItemUID;
 			SetAbilityUpResult(true);
 			SceneSys.JPage.obj.PageItemEvolutionRefresh();
-			ShowWonUnitsAndItems();
+			// the animation, when it runs, opens the won item's popup itself
+			if (!Info.frmWaitAbtUp)
+				ShowWonUnitsAndItems();
 
 			return JError.eFRET_OK;
 		}
@@ -1822,7 +1828,10 @@ namespace JNetSys
 			Info.m_dicBossList[jBossInfo.m_nBossUID] = jBossInfo;
 			Info.m_dicBossRemainTime[jBossInfo.m_nBossUID] = Time.realtimeSinceStartup + jBossInfo.m_nRemainTime;
 			if (Info.pgPVEList)
+			{
 				Info.pgPVEList.AddBossList(jBossInfo, listRewardUID);
+				Info.pgPVEList.SetSummonTime(JData.Settings.m_jDictStaticInfo.m_sBossSummonTime * 60);
+			}
 
 			return JError.eFRET_OK;
 		}
@@ -2496,6 +2505,7 @@ namespace JNetSys
 
 			jEvt.Read().Get(ref listDunID).Get(ref sRemainCount).Get(ref sMissionID);
 
+			Info.SetMoney(EMoneyType.eDimCompass, sRemainCount);
 			if (Info.pgPVEList)
 				Info.pgPVEList.SetCurList(listDunID, sMissionID);
 
@@ -3038,7 +3048,7 @@ namespace JNetSys
 					}
 					while (m_queProcess.Count > 0)
 					{
-						// The request stays queued until its answer (or failure) is received
+						// The request stays queued while SendEvt sends it and reads its answer, and leaves the queue after that (or its failure)
 						JEvent jEvt = m_queProcess.Peek();
 						if (!SendEvt(jEvt))
 						{
