@@ -24,6 +24,7 @@ public class EditorTests
         GameObject pt = GameObject.Find("Vertex_00001");
         Assert.NotNull(GameObject.Find("Vertex_00000"));
         Assert.Null(GameObject.Find("Vertex_00002"));
+        Assert.Equal(new Color(0f, 0.5f, 0f), pt.renderer.material.GetColor("_SolidColor"));
 
         Click(cam, pt);
         Assert.Equal(new Color(0f, 1f, 0f), pt.renderer.material.GetColor("_SolidColor"));
@@ -110,7 +111,7 @@ public class EditorTests
     }
 
     // PhysicEditor's F12: the points left on the dynamic list become the cloak's dynamic vertices, saved to its
-    // preset, which F5 reads back.
+    // preset, which F5 reads back, and Return then F12 on it saves it as it was.
     [Fact]
     public void PhysicEditorFinalizesTheDynamicListToItsPreset()
     {
@@ -136,6 +137,9 @@ public class EditorTests
         cloak.listDynamicVertex.Clear();
         Press(KeyCode.F5);
         Assert.Equal(new[] { saved }, cloak.listDynamicVertex);
+        Press(KeyCode.Return);
+        Press(KeyCode.F12);
+        Assert.Equal(new[] { 0 }, cloak.listDynamicVertex.ConvertAll(dv => dv.idx));
     }
 
     // PhysicEditor's F12 on a breast: the preset keeps the breast's own settings too, and F5 reads them back.

@@ -353,6 +353,7 @@ public class PhysicEditor : MonoBehaviour {
 			foreach(PhysicBase.DynamicVertex dv in physic.listDynamicVertex){
 				listActivated.Add(dv.idx);
 			}
+			bool all = listActivated.Count == 0;
 
 			foreach(int idx in listLinkedBone){
 				Vector3 pos = physic.physic_mesh.qLocal2World * physic.physic_mesh.meshOrigin.vertices[idx];
@@ -367,7 +368,7 @@ public class PhysicEditor : MonoBehaviour {
 				objPt.transform.localRotation = Quaternion.FromToRotation(Vector3.forward, normal);
 
 				objPt.renderer.material = new Material(Shader.Find("DRARALIO/Solid"));
-				if (listActivated.Contains(idx) || listActivated.Count == 0){
+				if (all || listActivated.Contains(idx)){
 					objPt.renderer.material.SetColor("_SolidColor", new Color(0f, 0.5f, 0f));	
 				}else{
 					objPt.renderer.material.SetColor("_SolidColor", new Color(0.5f, 0f, 0f));	
@@ -378,7 +379,9 @@ public class PhysicEditor : MonoBehaviour {
 				physicPoint.editor = this;
 
 				listValide.Add(idx);
-				listActivated.Add(idx);
+				if (all){
+					listActivated.Add(idx);
+				}
 			}
 			foreach(int idx in listInvalide){
 				Vector3 pos = physic.physic_mesh.qLocal2World * physic.physic_mesh.meshOrigin.vertices[idx];
