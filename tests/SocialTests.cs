@@ -319,6 +319,7 @@ public class SocialTests
         Tap("@BtnSpeaker");
         Tap("ChatInput/Input=Big news\n");
         Assert.Equal(sSpeakers - 1, Info.jAccountInfo.m_sSpeakerItemNum);
+        Assert.Equal(sSpeakers - 1, Me.Info.m_sSpeakerItemNum);
         Assert.Contains(Info.listChatContent, c => c.text == Strings.GetSTR("UI0106") + " : Big news");
 
         Tap("popup_close");
@@ -403,21 +404,5 @@ public class SocialTests
         Tap("withdrawal_guild:0");
         Assert.DoesNotContain("GuildName: Leavers", Screen());
         Assert.Contains("ListRequest/InfoBox/Title: ", Screen());
-    }
-
-    // The chat box's speaker button, tapped as a finger does, makes the next message a speaker's.
-    [Fact]
-    public void SpeakerButtonSendsTheNextMessageBySpeaker()
-    {
-        Tap("shop_open::3");
-        Tap("shop_buy_product:Speaker_1");
-        Tap("@PopupMsgBoxBuy/btnYES");
-        OpenChatBox();
-        Tap("chat_mode_change:normal");
-        short sSpeakers = Info.jAccountInfo.m_sSpeakerItemNum;
-        Tap("@BtnSpeaker");
-        Tap("ChatInput/Input=Hear ye\n");
-        Assert.Equal(sSpeakers - 1, Info.jAccountInfo.m_sSpeakerItemNum);
-        Assert.Equal(sSpeakers - 1, Me.Info.m_sSpeakerItemNum);
     }
 }

@@ -109,6 +109,7 @@ public class UnitTests : System.IDisposable
         TapUnit(nTarget);
         Start.Game.Tap("popup_open:PopupUnitUpgrade");
         TapUnit(nMat);
+        Assert.Contains("InfoLabel: [ffff00]" + Strings.GetSTR("UI0059") + " 100%", Start.Game.Screen());
         Start.Game.Tap("unit_upgrade");
 
         Assert.False(Info.jAccountInfo.m_dictUnit.ContainsKey(nMat));
@@ -138,27 +139,6 @@ public class UnitTests : System.IDisposable
         Assert.Equal(1006, Info.jAccountInfo.m_dictUnit[nNew].m_sUnitID);
         Assert.Equal(0, Server.m_dictUnit[nNew].m_byUpgLv);
         Assert.Contains("> PopupBuyUnit", Start.Game.Screen());
-    }
-
-    // The chance shown is the one rolled: grade 2's UpgradeRate is 1 for materials of grade 2 or more (the shop's draws),
-    // so the mage surely reaches +5.
-    [Fact]
-    public void AGradeTwoUnitUpgradesSurelyToPlusFive()
-    {
-        long nTarget = Info.jAccountInfo.m_dictUnit.Values.First(u => u.m_sUnitID == 1003).m_nUnitUID;
-        for (int n = 0; n < 5 && Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv < 5; n++)
-        {
-            int nUpg = Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv;
-            long nMat = DrawUnit();
-            TapUnit(nTarget);
-            Start.Game.Tap("popup_open:PopupUnitUpgrade");
-            TapUnit(nMat);
-            Assert.Contains("InfoLabel: [ffff00]" + Strings.GetSTR("UI0059") + " 100%", Start.Game.Screen());
-            Start.Game.Tap("unit_upgrade");
-            Assert.Equal(nUpg + 1, Server.m_dictUnit[nTarget].m_byUpgLv);
-            OpenUnitList();
-        }
-        Assert.Equal(5, Info.jAccountInfo.m_dictUnit[nTarget].m_byUpgLv);
     }
 
     [Fact]
