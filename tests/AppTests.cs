@@ -295,6 +295,7 @@ public class AppTests
         Home();
         Tap("popup_open:PopupOption", "change_option_tab:notice", "view_detail_notice:0");
         Assert.Contains("Welcome to the local test server.", Shown);
+        Assert.NotNull(Info._listBanner[0].img);
         Tap("view_notice_list", "change_option_tab:option");
         bool alarm = Me.Info.m_bPushMsg;
         Tap("check_option::3");
