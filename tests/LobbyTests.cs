@@ -50,12 +50,13 @@ public class LobbyTests
         Start.Game.Tap("change_party_idx:left");
         Assert.Equal(byParty, Info.m_byteSelectedParty);
 
-        int nLimit = Info.jAccountInfo.m_byUnitLimitCount;
+        int nLimit = Info.jAccountInfo.m_byUnitLimitCount, nCubic = Server.m_nCubic;
         Start.Game.Tap("popup_add_unit_slot");
         Start.Game.Tap("confirm_add_unit_slot");
         Assert.True(Info.jAccountInfo.m_byUnitLimitCount > nLimit);
         Assert.Equal(Server.m_byUnitLimitCount, Info.jAccountInfo.m_byUnitLimitCount);
         Assert.Equal(Server.m_nCubic, Info.jAccountInfo.m_nCubic);
+        Assert.Equal(nCubic - JData.Statics.m_nUnitLimitExtendCubic, Server.m_nCubic);
     }
 
     [Fact]

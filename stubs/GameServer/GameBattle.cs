@@ -28,7 +28,7 @@ namespace GameServer
             On(EEventID.eBossStart_REQ, BossStart);
             On(EEventID.eBossDamageUpdate_REQ, BossDamageUpdate);
             On(EEventID.eBossRank_REQ, c => { Boss b = FindBoss(c.L()); if (b == null) return JError.eFRET_BOSS_TIME_OUT; c.Out.Put(Rank(b)); return JError.eFRET_OK; });
-            On(EEventID.eBossListRenew_REQ, c => { JError e = Pay(c.Acc, EMoneyType.eGold, 100); if (e == JError.eFRET_OK) c.Out.Put(c.A.m_nGold); return e; });
+            On(EEventID.eBossListRenew_REQ, c => { JError e = Pay(c.Acc, EMoneyType.eGold, w.Tables.Statics.Int("Boss_Renew_Gold", 500)); if (e == JError.eFRET_OK) c.Out.Put(c.A.m_nGold); return e; });
             On(EEventID.eBossGetReward_REQ, BossGetReward);
 
             On(EEventID.eWorldBossList_REQ, WorldBossList);

@@ -280,7 +280,7 @@ namespace GameServer
         }
 
         // Fields: two item UIDs of one grade, stone money type (the grade's ReqEvolutionStone is paid in it).
-        // Answer: the two UIDs, the new item (one grade up), the old grade, stones held.
+        // Answer: the two UIDs, the new item (of the grade's EvolReward_<equip type>: an EReward eWEAPON_1..eACCESSORY_6), the old grade, stones held.
         JError ItemEvolution(Ctx c)
         {
             long nLeft = c.L();
@@ -297,7 +297,9 @@ namespace GameServer
                 return eRet;
             w.RemoveItem(c.Acc, nLeft);
             w.RemoveItem(c.Acc, nRight);
-            JItemInfo i = w.AddItem(c.Acc, w.RandomItemID(nGrade + 1));
+            bool bWeapon = (w.Tables.Item(l.m_sItemID) ?? new Row()).GetValueOrDefault("Type") == "W";
+            int nReward = w.Tables.ItemGrade(nGrade).Int("EvolReward_" + (bWeapon ? 0 : 1), 0) - (int)EReward.eWEAPON_1;
+            JItemInfo i = w.AddItem(c.Acc, w.RandomItemID(nReward % 6 + 1, true, nReward < 6 ? "W" : "A"));
             c.Out.Put(nLeft).Put(nRight).Put(i).Put((byte)nGrade).Put(w.Money(c.Acc, eStone));
             return JError.eFRET_OK;
         }
@@ -574,7 +576,7 @@ namespace GameServer
             int nSlots = bItem ? c.A.m_byItemLimitCount : c.A.m_byUnitLimitCount;
             if (nSlots + World.SlotExtendStep > w.Tables.Statics.Int(bItem ? "ItemLimitExtendSlot" : "UnitLimitExtendSlot", 100))
                 return JError.eFRET_MAX_UNIT_SLOT_EXTEND;
-            JError eRet = Pay(c.Acc, EMoneyType.eCubic, World.SlotExtendCubic);
+            JError eRet = Pay(c.Acc, EMoneyType.eCubic, w.Tables.Statics.Int(bItem ? "ItemLimitExtendCubic" : "UnitLimitExtendCubic", 10));
             if (eRet != JError.eFRET_OK)
                 return eRet;
             sExtend += World.SlotExtendStep;

@@ -261,10 +261,7 @@ namespace GameServer
         public const int StartGold = 100000;
         public const int StartCubic = 1000;
         public const short StartCompass = 20;
-        public const byte BaseUnitSlots = 50;
-        public const byte BaseItemSlots = 50;
         public const int SlotExtendStep = 5;
-        public const int SlotExtendCubic = 10;
         public const int ChatChannels = 10;
 
         public readonly object Lock = new object();
@@ -327,8 +324,8 @@ namespace GameServer
             acc.Password = strPassword;
             a.m_nGold = StartGold;
             a.m_nCubic = StartCubic;
-            a.m_byUnitLimitCount = BaseUnitSlots;
-            a.m_byItemLimitCount = BaseItemSlots;
+            a.m_byUnitLimitCount = (byte)Tables.Statics.Int("UnitLimitCount", 50);
+            a.m_byItemLimitCount = (byte)Tables.Statics.Int("ItemLimitCount", 50);
             a.m_sAdvCompass = (short)Tables.Statics.Int("Adv_Compass_Max", StartCompass);
             a.m_sBossCompass = (short)Tables.Statics.Int("Boss_Compass_Max", StartCompass);
             a.m_sPVPCompass = (short)Tables.Statics.Int("PVP_Compass_Max", StartCompass);
@@ -421,11 +418,13 @@ namespace GameServer
             return (short)rows[Rand.Next(rows.Count)].Int("UnitID", 1);
         }
 
-        public short RandomItemID(int nGrade, bool bExact = false)
+        // With a type (W or A): of that type and not upgrade-only, as JDictItem.GetRandomReward's lists; of its highest grade when the table has none of the grade.
+        public short RandomItemID(int nGrade, bool bExact = false, string strType = null)
         {
-            List<Row> rows = Tables.Items.Where(r => bExact ? r.Int("Grade", 1) == nGrade : r.Int("Grade", 1) >= nGrade).ToList();
+            List<Row> kind = Tables.Items.Where(r => strType == null || r.GetValueOrDefault("Type") == strType && r.GetValueOrDefault("OnlyUpg") != "O").ToList();
+            List<Row> rows = kind.Where(r => bExact ? r.Int("Grade", 1) == nGrade : r.Int("Grade", 1) >= nGrade).ToList();
             if (rows.Count == 0)
-                rows = Tables.Items;
+                rows = strType == null || kind.Count == 0 ? Tables.Items : kind.Where(r => r.Int("Grade", 1) == kind.Max(k => k.Int("Grade", 1))).ToList();
             return (short)rows[Rand.Next(rows.Count)].Int("ItemID", 1);
         }
 
