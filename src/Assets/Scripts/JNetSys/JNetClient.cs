@@ -1408,7 +1408,9 @@ namespace JNetSys
 			Info.UnitEvolMat2 = -1L;
 			Info.UnitEvolResult = jNewUnitInfo.m_nUnitUID;
 			SetAbilityUpResult(true);
-			SceneSys.JPage.obj.PageUnitEvolutionRefresh();
+			// a refresh now would close the popup and stop its animation: it closes itself once the animation's box is closed
+			if (!Info.frmWaitAbtUp)
+				SceneSys.JPage.obj.PageUnitEvolutionRefresh();
 			ShowWonUnitsAndItems();
 
 			return JError.eFRET_OK;
