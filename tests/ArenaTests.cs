@@ -36,11 +36,7 @@ public class ArenaTests
     {
         // A guild member's next start knows the guild from its login (the raid's button asks for one).
         if (game.server.World.GuildOf(Me) == null)
-        {
-            Guild gNew = new Guild { UID = game.server.World.NewGuildUID(), Name = "Raiders" };
-            game.server.World.Guilds[gNew.UID] = gNew;
-            game.server.World.SetGuild(Me, gNew, 0);
-        }
+            game.NewGuild("Raiders", Me);
         AppTests.OpenLogin();
         Start.Game.Tap("open_total_login_panel");
         Start.Game.Tap("page_open:Home");

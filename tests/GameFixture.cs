@@ -28,6 +28,16 @@ public class GameFixture : IDisposable
         Start.Game.Settle();
     }
 
+    // A guild of the server's world with its master.
+    public GameServer.Guild NewGuild(string strName, GameServer.Account master)
+    {
+        GameServer.World w = server.World;
+        GameServer.Guild g = new GameServer.Guild { UID = w.NewGuildUID(), Name = strName };
+        w.Guilds[g.UID] = g;
+        w.SetGuild(master, g, 0);
+        return g;
+    }
+
     public void Dispose()
     {
         JNetSys.JNetClient.Obj.Shutdown();

@@ -70,22 +70,13 @@ public class SocialTests
         Assert.Contains("== scene: VisitHome", Screen());
     }
 
-    Guild NewGuild(string strName, Account master)
-    {
-        World w = game.server.World;
-        Guild g = new Guild { UID = w.NewGuildUID(), Name = strName };
-        w.Guilds[g.UID] = g;
-        w.SetGuild(master, g, 0);
-        return g;
-    }
-
     [Fact]
     public void GuildPage()
     {
         Tap("page_open:Guild");
         if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
             Tap("breakup_guild:0");
-        Guild rivals = NewGuild("Rivals", NewAccount("Boss"));
+        Guild rivals = game.NewGuild("Rivals", NewAccount("Boss"));
         string strRivals = rivals.UID.ToString();
 
         Tap("FindBox/ChatInput/Input=Riv");
@@ -267,7 +258,7 @@ public class SocialTests
     [Fact]
     public void ChatRelaysBetweenTwoClients()
     {
-        Guild g = game.server.World.GuildOf(Me) ?? NewGuild("Talkers", Me);
+        Guild g = game.server.World.GuildOf(Me) ?? game.NewGuild("Talkers", Me);
         Account pal = NewAccount("Pal");
         game.server.World.SetGuild(pal, g, 2);
         OpenChatBox();
@@ -383,7 +374,7 @@ public class SocialTests
         Tap("page_open:Guild");
         if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
             Tap("breakup_guild:0");
-        NewGuild("Seekers", NewAccount("Seeker"));
+        game.NewGuild("Seekers", NewAccount("Seeker"));
         Tap("FindBox/ChatInput/Input=Seek\n");
         Assert.Contains("ListRecommend/DraggablePanel/UIDraggablePanel/{index:0}/Title: Seekers", Screen());
         Assert.False(Info.pgGuild.transform.Find("ListRecommend/DraggablePanel/Empty").gameObject.activeInHierarchy);
@@ -398,7 +389,7 @@ public class SocialTests
         Tap("page_open:Guild");
         if (Info.jAccountInfo.m_jGuildInfo.m_nGuildUID != -1)
             Tap("breakup_guild:0");
-        game.server.World.SetGuild(Me, NewGuild("Leavers", NewAccount("Stayer")), 2);
+        game.server.World.SetGuild(Me, game.NewGuild("Leavers", NewAccount("Stayer")), 2);
         Tap("refresh_recommend");
         Assert.Contains("TitlePanel/GuildName: Leavers", Screen());
         Tap("withdrawal_guild:0");

@@ -336,7 +336,7 @@ namespace GameServer
         }
 
         // The roll of JDictUnit.GetUnitUpgradeResult / JDictItem.GetItemUpgradeResult: the base grade's UpgradeRate_<material grade>
-        // plus the fail bonus, times 1.2 for an upgrade-only material (and 1.2 for a unit of the same attribute), at most 1.
+        // plus the fail bonus, times 1 + 0.2 for an upgrade-only material + 0.2 for a unit of the same attribute, at most 1.
         // A failure adds the grade's UpgradeFailRewardRate_<material grade> to the bonus; a success clears it.
         bool TryUpgrade(Row rGrade, int nMatGrade, float fRate, ref byte byUpgLv, ref float fFailBonus)
         {

@@ -423,8 +423,13 @@ namespace GameServer
         {
             List<Row> kind = Tables.Items.Where(r => strType == null || r.GetValueOrDefault("Type") == strType && r.GetValueOrDefault("OnlyUpg") != "O").ToList();
             List<Row> rows = kind.Where(r => bExact ? r.Int("Grade", 1) == nGrade : r.Int("Grade", 1) >= nGrade).ToList();
+            if (rows.Count == 0 && strType != null && kind.Count > 0)
+            {
+                int nTop = kind.Max(k => k.Int("Grade", 1));
+                rows = kind.Where(r => r.Int("Grade", 1) == nTop).ToList();
+            }
             if (rows.Count == 0)
-                rows = strType == null || kind.Count == 0 ? Tables.Items : kind.Where(r => r.Int("Grade", 1) == kind.Max(k => k.Int("Grade", 1))).ToList();
+                rows = Tables.Items;
             return (short)rows[Rand.Next(rows.Count)].Int("ItemID", 1);
         }
 
