@@ -258,7 +258,7 @@ namespace EventSys
 				return;
 			}
 			
-			if( b.link.ToLower().IndexOf("http://") > -1) 
+			if( b.link.ToLower().IndexOf("http://") > -1 || b.link.ToLower().IndexOf("https://") > -1) 
 			{
 				Application.OpenURL(b.link);
 				return;
