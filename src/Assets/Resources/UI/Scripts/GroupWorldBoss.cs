@@ -195,12 +195,12 @@ public class GroupWorldBoss : MonoBehaviour
 			{
 				if(m_bGenerate)
 				{
-					m_fRemainTime += JData.Statics.m_sWorldBossNextGeneratetime * 60;
+					m_fRemainTime = JData.Statics.m_sWorldBossNextGeneratetime * 60;
 					m_bGenerate = false;
 				}
 				else
 				{
-					m_fRemainTime += JData.Statics.m_sWorldBossMaintainTime * 60;
+					m_fRemainTime = JData.Statics.m_sWorldBossMaintainTime * 60;
 					m_bGenerate = true;
 				}
 
@@ -326,7 +326,7 @@ public class GroupWorldBoss : MonoBehaviour
 				m_listSkill[i].gameObject.SetActive(false);
 				
 				
-				break;
+				continue;
 			}
 			
 			m_listSkill[i].Refresh(JData.GetSkillInfo(jMonInfo.listSkillID[i]), jMonInfo);
