@@ -2,6 +2,7 @@ namespace JDict {
 	using System.Collections.Generic;
 	using UtilSys;
 	using System;
+	using System.Globalization;
 	
 	public class JDictBuffEffect {
 		public Dictionary<string, JDictBuffEffectInfo>	m_dicBuffEffect	= new Dictionary<string, JDictBuffEffectInfo>();
@@ -25,7 +26,7 @@ namespace JDict {
 				JDictBuffEffectInfo info = new JDictBuffEffectInfo();
 				
 				info.m_strID			= D["ID"];
-				info.m_fTimeLength	= float.Parse( D["Time"] );
+				info.m_fTimeLength	= float.Parse( D["Time"], CultureInfo.InvariantCulture );
 				info.m_strEffectName	= D["Effect"];
 				
 				for( int i=0; i<3; ++i ) {
@@ -35,7 +36,7 @@ namespace JDict {
 					
 					if( ect.m_nType < 0 ) break;
 					
-					ect.m_fValue	= float.Parse( D["Value"+ i] );
+					ect.m_fValue	= float.Parse( D["Value"+ i], CultureInfo.InvariantCulture );
 					
 					info.listEffectiveness.Add( ect );
 				}
