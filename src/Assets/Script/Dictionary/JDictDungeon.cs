@@ -2,6 +2,7 @@ namespace JDict
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using UtilSys;
 
     public class JDictMonPatternBase
@@ -289,9 +290,9 @@ namespace JDict
                         info.m_listRewardBoxID.Add(anValue);
                     }
 
-                    info.m_fAtkRate = Convert.ToSingle(D["AtkRate_" + i]);
+                    info.m_fAtkRate = Convert.ToSingle(D["AtkRate_" + i], CultureInfo.InvariantCulture);
 
-                    info.m_fHPRate = Convert.ToSingle(D["HPRate_" + i]);
+                    info.m_fHPRate = Convert.ToSingle(D["HPRate_" + i], CultureInfo.InvariantCulture);
 
                     info.m_nGold = Convert.ToInt32(D["Gold_" + i]);
                     info.m_nExp = Convert.ToInt32(D["Exp_" + i]);
@@ -468,9 +469,9 @@ namespace JDict
                 // 보상 값
                 info.m_strRewardVal = D["RewardVal"];
                 // 공격력
-                info.m_fAtkRate = Convert.ToSingle(D["AtkRate"]);
+                info.m_fAtkRate = Convert.ToSingle(D["AtkRate"], CultureInfo.InvariantCulture);
                 // 체력
-                info.m_fHPRate = Convert.ToSingle(D["HPRate"]);
+                info.m_fHPRate = Convert.ToSingle(D["HPRate"], CultureInfo.InvariantCulture);
 
                 ++n;
 
@@ -727,7 +728,7 @@ namespace JDict
                         if (GetDungeon(chapInfo.m_listDunID[i], out dunInfo) == false)
                             continue;
 
-                        if (eDunLv >= dunInfo.m_eAppearDunDiff)
+                        if (eDunLv - 1 >= dunInfo.m_eAppearDunDiff)
                         {
                             eBeforeDunLv = eDunLv - 1;
                             sBeforeDunID = dunInfo.m_sDungeonID;
