@@ -17,7 +17,7 @@ namespace UtilSys
         private static System.Random cRan = new System.Random();
         private static int m_nKey = cRan.Next();
         
-        public override string ToString(){ return GetOriExValue().ToString(); }
+        public override string ToString(){ return get().ToString(); }
         public override bool Equals(object obj){ return (this == (JInt) obj); }
         public override int GetHashCode(){ return get().GetHashCode(); }
         public int get()
@@ -81,7 +81,7 @@ namespace UtilSys
         private static System.Random cRan = new System.Random();
         private static int m_nKey = cRan.Next();
 
-        public override string ToString(){ return GetOriExValue().ToString(); }
+        public override string ToString(){ return get().ToString(); }
         public override bool Equals(object obj){ return (this == (JShort)obj); }
         public override int GetHashCode(){ return get().GetHashCode(); }
         public short get()
@@ -142,8 +142,8 @@ namespace UtilSys
         private static System.Random cRan = new System.Random();
         private static int m_nKey = cRan.Next();
 
-        public override string ToString(){ return GetOriExValue().ToString(); }
-        public string ToString (string format) { return GetOriExValue().ToString(format); }
+        public override string ToString(){ return get().ToString(); }
+        public string ToString (string format) { return get().ToString(format); }
         public override bool Equals(object obj){ return (this == (JFloat)obj); }
         public override int GetHashCode(){ return get().GetHashCode(); }
         public float get()
@@ -213,7 +213,7 @@ namespace UtilSys
         }
         private static System.Random cRan = new System.Random();
         private static int m_nKey = cRan.Next();
-        public override string ToString(){ return GetOriExValue().ToString(); }
+        public override string ToString(){ return get().ToString(); }
         public override bool Equals(object obj){ return (this == (JByte)obj); }
         public override int GetHashCode(){ return get().GetHashCode(); }
         public byte get()
