@@ -3088,6 +3088,11 @@ namespace JNetSys
         // DimStart
         public void DIMStart_REQ()
         {
+            if (m_listDim.Count <= 0)
+            {
+                waiting = false;
+                return;
+            }
             int rnd = UnityEngine.Random.Range(0, m_listDim.Count);
             short sDunID = m_listDim[rnd];
             byte byCompassType = 0;
@@ -4376,6 +4381,7 @@ namespace JNetSys
                         if (!bSend)
                         {
                             Debug.LogError("JNetClient SendEvt Error : " + jEvt.m_eEventID.ToString());
+                            waiting = false;
                         }
                     }
                 }
@@ -4502,11 +4508,13 @@ namespace JNetSys
                 else if (rcvCount == 0)
                 {
                     Debug.Log("Disconnected by Server");
+                    return false;
                 }
             }
             catch (System.Exception exc)
             {
                 Debug.LogError("Receive Ex : " + exc.ToString());
+                return false;
             }
 
             return true;
