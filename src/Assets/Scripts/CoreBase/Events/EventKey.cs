@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace EventSys
 {
@@ -53,7 +54,7 @@ namespace EventSys
 					if( key == "dash" )
 						alg = Alg.Dec;
 				} else if( ss == "time" ) {
-					time = float.Parse(elt.Attributes[ii].Value);
+					time = float.Parse(elt.Attributes[ii].Value, CultureInfo.InvariantCulture);
 				} else if( ss == "alg" ) {
 					string v = elt.Attributes[ii].Value;
 					if( v == "inc" ) alg = Alg.Inc;
@@ -66,7 +67,7 @@ namespace EventSys
 					if( ss.IndexOf("cmd") == 0 ) {
 						cmds[vvv] = elt.Attributes[ii].Value;
 					} else if( ss.IndexOf("val") == 0 ) {
-						values[vvv] = float.Parse(elt.Attributes[ii].Value);
+						values[vvv] = float.Parse(elt.Attributes[ii].Value, CultureInfo.InvariantCulture);
 					}
 				}
 			} //~ ii
@@ -86,7 +87,7 @@ namespace EventSys
 		}
 		public void ReadFilter_Scale( string value )
 		{
-			minScale = float.Parse(value);
+			minScale = float.Parse(value, CultureInfo.InvariantCulture);
 		}
 		public void ReadFilter_Attr( string value )
 		{
