@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 using UnityEngine;
@@ -86,9 +87,9 @@ namespace JDict
 				jDictUnitInfo.m_strName 			= Strings.GetSTR(line["Name"]);
 				jDictUnitInfo.m_nMaxHP 				= Convert.ToInt32(line["MaxHP"]);
 				jDictUnitInfo.m_nAtkPow 			= Convert.ToInt32(line["AttackPower"]);
-				jDictUnitInfo.m_fAtkSpeed 			= Convert.ToSingle(line["AttackSpeed"]);
-				jDictUnitInfo.m_fCriRate 			= Convert.ToSingle(line["CriRate"]);
-				jDictUnitInfo.m_fCriPower 			= Convert.ToSingle(line["CriPower"]);
+				jDictUnitInfo.m_fAtkSpeed 			= Convert.ToSingle(line["AttackSpeed"], CultureInfo.InvariantCulture);
+				jDictUnitInfo.m_fCriRate 			= Convert.ToSingle(line["CriRate"], CultureInfo.InvariantCulture);
+				jDictUnitInfo.m_fCriPower 			= Convert.ToSingle(line["CriPower"], CultureInfo.InvariantCulture);
 				jDictUnitInfo.m_strSkillID1 		= line["SkillID1"];
 
 				jDictUnitInfo.m_strSkillID2 		= line["SkillID2"];
@@ -97,7 +98,7 @@ namespace JDict
 				jDictUnitInfo.m_strEffect 			= line["Effect"];
 				jDictUnitInfo.m_strAtkNorAni        = line["NorAtkAni"].ToLower();
 				jDictUnitInfo.m_strAtkNorEvent      = line["NorAtkEvt"].ToLower();
-				jDictUnitInfo.m_fHeight             = Convert.ToSingle(line["Height"]);
+				jDictUnitInfo.m_fHeight             = Convert.ToSingle(line["Height"], CultureInfo.InvariantCulture);
                 jDictUnitInfo.fillWidth             = int.Parse(line["Horizon"]);
                 jDictUnitInfo.fillVertical          = int.Parse(line["Vertical"]);
 				jDictUnitInfo.m_strStory 			= line["Story"];
@@ -160,15 +161,15 @@ namespace JDict
 				jDictUnitGradeInfo.m_byOverLimitCount			= Convert.ToByte(line["OverLimitCount"]);
 				jDictUnitGradeInfo.m_nReqEvolutionStone 		= Convert.ToInt32(line["ReqEvolutionStone"]);
 				jDictUnitGradeInfo.m_nUnitBookCubic 			= Convert.ToInt32(line["UnitBookCubic"]);
-				jDictUnitGradeInfo.m_fMaxLvAbility 				= Convert.ToSingle(line["MaxLvAbility"]);
-				jDictUnitGradeInfo.m_fUpgradeStep1Ability 		= Convert.ToSingle(line["UpgradeStep1Ability"]);
+				jDictUnitGradeInfo.m_fMaxLvAbility 				= Convert.ToSingle(line["MaxLvAbility"], CultureInfo.InvariantCulture);
+				jDictUnitGradeInfo.m_fUpgradeStep1Ability 		= Convert.ToSingle(line["UpgradeStep1Ability"], CultureInfo.InvariantCulture);
 				jDictUnitGradeInfo.m_nMaxLvCubic 				= Convert.ToInt32(line["MaxLvCubic"]);
 				jDictUnitGradeInfo.m_nMaterialExp 				= Convert.ToInt32(line["MaterialExp"]);
 				jDictUnitGradeInfo.m_nSellGold 					= Convert.ToInt32(line["SellGold"]);
 
 				for (byte by=1; by<=6; by++) {
-					float fUpgradeRate = Convert.ToSingle(line["UpgradeRate_" + by]);
-					float fUpgradeFailRewardRate = Convert.ToSingle(line["UpgradeFailRewardRate_" + by]);
+					float fUpgradeRate = Convert.ToSingle(line["UpgradeRate_" + by], CultureInfo.InvariantCulture);
+					float fUpgradeFailRewardRate = Convert.ToSingle(line["UpgradeFailRewardRate_" + by], CultureInfo.InvariantCulture);
 					jDictUnitGradeInfo.m_dictUpgProb.Add(by, fUpgradeRate);
 					jDictUnitGradeInfo.m_dictUpgFailBonusProb.Add(by, fUpgradeFailRewardRate);
 				}
@@ -195,7 +196,7 @@ namespace JDict
 				jDictLeaderSkillInfo.m_sLeaderSkillID					= Convert.ToInt16(line["LeaderSkillID"]);
 				jDictLeaderSkillInfo.m_byGrade							= Convert.ToByte(line["Grade"]);
 				jDictLeaderSkillInfo.m_jEffective.m_nType				= Convert.ToInt32(line["EffectType"]);
-				jDictLeaderSkillInfo.m_jEffective.m_fValue				= Convert.ToSingle(line["EffectValue"]);
+				jDictLeaderSkillInfo.m_jEffective.m_fValue				= Convert.ToSingle(line["EffectValue"], CultureInfo.InvariantCulture);
 				jDictLeaderSkillInfo.m_byteLeaderCondition				= Convert.ToByte(line["LeaderCondition"]);
                 i++;
 				m_dictUnitLeaderSkill.Add(jDictLeaderSkillInfo.m_sLeaderSkillID, jDictLeaderSkillInfo);
@@ -555,7 +556,7 @@ namespace JDict
 
 			if (bOnlyUpg) {
 				if (m_dictDecomposeReward.ContainsKey(byGrade)) {
-					m_dictDecomposeReward[byGrade].Add(eUnitAttr, eReward);
+					m_dictDecomposeReward[byGrade][eUnitAttr] = eReward;
 				}
 				else {
 					Dictionary<EUnitAttr, EReward> dict = new Dictionary<EUnitAttr, EReward>();
