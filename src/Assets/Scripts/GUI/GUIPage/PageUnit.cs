@@ -279,6 +279,8 @@ public class PageUnit : GUIPage
 			m_uiLeaderCondition.text = "[ff0000]" + Strings.GetSTR("UI0264");
 			return;
 		}
+		m_uiLeaderEffect.text = string.Empty;
+		m_uiLeaderCondition.text = string.Empty;
 		if (jUnit.m_sLeaderSkillID == -1)
 			return;
 
