@@ -106,7 +106,11 @@ namespace EventSys
 
                 if(strValue.Length > 0)
                 {
-                    nRequestChannelNum = short.Parse(strValue);
+                    if (!short.TryParse(strValue, out nRequestChannelNum))
+                    {
+                        SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0105"));
+                        return;
+                    }
                 }
 
                 if (strValue.Length == 0)
