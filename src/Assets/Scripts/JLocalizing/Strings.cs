@@ -234,6 +234,8 @@ public class StringsData
 			if( strRcds[i][strRcds[i].Length - 1] == '\r' )
 				JUtil.RemoveLast( ref strRcds[i] );
 
+			if (strRcds[i] == string.Empty)		break;
+
 			if( bIsChat )
 			{
 				m_listBanChat.Add( strRcds[i] );	
