@@ -721,7 +721,8 @@ namespace JNetSys
 			}
 			lock (m_queSend)
 			{
-				m_queSend.Dequeue();
+				if (m_queSend.Count > 0)
+					m_queSend.Dequeue();
 				if (nSize <= 0)
 				{
 					SocketClose();
@@ -753,6 +754,11 @@ namespace JNetSys
 			}
 
 			m_bConnect = false;
+
+			lock (m_queSend)
+			{
+				m_queSend.Clear();
+			}
 
 			m_sJoinChannel = -1;
 		}
