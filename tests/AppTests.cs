@@ -423,5 +423,16 @@ public class AppTests
         Assert.Equal("PageHome", JPage.obj.GetCurPageName());
         Player.Run(31 * 30);     // the chat logs in again (DispatcherCommon, every 30 s)
         Start.Game.Settle();
+
+        // A server name that does not resolve fails that request alone: the next one gets through.
+        Info.ServerInfo server = Info._listServers[0];
+        Info._listServers[0] = new Info.ServerInfo(server.name, "no-such-host.invalid", server.port);
+        Tap("page_open:Home");
+        Info._listServers[0] = server;
+        Assert.Equal("PopupMsgBoxShutdown", JPage.obj.GetCurPageName());
+        Tap("!Escape");
+        System.DateTime before = Me.LastConnect;
+        Tap("page_open:Home");
+        Assert.True(Me.LastConnect > before);
     }
 }

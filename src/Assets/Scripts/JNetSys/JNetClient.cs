@@ -3191,7 +3191,17 @@ namespace JNetSys
 			Info.ServerInfo server = Info._listServers[Mathf.Clamp(Info._nSelServer, 0, Info._listServers.Count - 1)];
 			IPAddress ipAddress;
 			if (!IPAddress.TryParse(server.ip, out ipAddress))
-				ipAddress = Dns.GetHostAddresses(server.ip)[0];
+			{
+				try
+				{
+					ipAddress = Dns.GetHostAddresses(server.ip)[0];
+				}
+				catch (Exception e)
+				{
+					Debug.LogError("JNetClient server address Exception : " + e.ToString());
+					return null;
+				}
+			}
 			return new IPEndPoint(ipAddress, server.port);
 		}
 
