@@ -155,12 +155,12 @@ namespace JDict
                     info.m_eAttr = (EUnitAttr)int.Parse(dic["Attribute"]);
                     for (int i = 0; i < 4; i++)
                     {
-                        info.m_fBonusRate[i, 0] = float.Parse(dic["RED_" + i.ToString()]);
-                        info.m_fBonusRate[i, 1] = float.Parse(dic["BLUE_" + i.ToString()]);
-                        info.m_fBonusRate[i, 2] = float.Parse(dic["GREEN_" + i.ToString()]);
-                        info.m_fBonusRate[i, 3] = float.Parse(dic["WHITE_" + i.ToString()]);
-                        info.m_fBonusRate[i, 4] = float.Parse(dic["BLACK_" + i.ToString()]);
-                        info.m_fBonusRate[i, 5] = float.Parse(dic["NONE_" + i.ToString()]);
+                        info.m_fBonusRate[i, 0] = float.Parse(dic["RED_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        info.m_fBonusRate[i, 1] = float.Parse(dic["BLUE_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        info.m_fBonusRate[i, 2] = float.Parse(dic["GREEN_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        info.m_fBonusRate[i, 3] = float.Parse(dic["WHITE_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        info.m_fBonusRate[i, 4] = float.Parse(dic["BLACK_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
+                        info.m_fBonusRate[i, 5] = float.Parse(dic["NONE_" + i.ToString()], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                     m_dicAttrBonueList[nIsLeft].Add(info.m_eAttr, info);
@@ -225,7 +225,7 @@ namespace JDict
                 m_jDictStaticInfo.m_byGuildRaidJoinMaxUser = Convert.ToByte(dic["GuildRaidJoinMaxUser"]);
 
                 m_jDictStaticInfo.m_sGuildRaidBossAtkUpTimeSection = Convert.ToInt16(dic["GuildRaidBossAtkUpTimeSection"]);
-                m_jDictStaticInfo.m_fGuildRaidBossAtkUpRate = Convert.ToSingle(dic["GuildRaidBossAtkUpRate"]);
+                m_jDictStaticInfo.m_fGuildRaidBossAtkUpRate = Convert.ToSingle(dic["GuildRaidBossAtkUpRate"], System.Globalization.CultureInfo.InvariantCulture);
 
                 m_jDictStaticInfo.m_byRecommendMaxCount = Convert.ToByte(dic["RecommendMaxCount"]);
 
@@ -242,7 +242,7 @@ namespace JDict
                 m_jDictStaticInfo.m_byWorldBossMaxJoinCount = Convert.ToByte(dic["WorldBossMaxJoinCount"]);
                 m_jDictStaticInfo.m_byWorldBossJoinMaxUser = Convert.ToByte(dic["WorldBossJoinMaxUser"]);
                 m_jDictStaticInfo.m_sWorldBossAtkUpTimeSection = Convert.ToInt16(dic["WorldBossAtkUpTimeSection"]);
-                m_jDictStaticInfo.m_fWorldBossAtkUpRate = Convert.ToSingle(dic["WorldBossAtkUpRate"]);
+                m_jDictStaticInfo.m_fWorldBossAtkUpRate = Convert.ToSingle(dic["WorldBossAtkUpRate"], System.Globalization.CultureInfo.InvariantCulture);
 
                 m_jDictStaticInfo.m_sTowerAdvCompassConsume = Convert.ToInt16(dic["TowerAdvCompass_Consume"]);
                 m_jDictStaticInfo.m_nDailyCubicCharge = Convert.ToInt32(dic["DailyCubicPack"]);
