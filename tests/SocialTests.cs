@@ -151,10 +151,20 @@ public class SocialTests
         }
         Guild mine = game.server.World.GuildOf(Me);
         int nGold = Info.jAccountInfo.m_nGold, nPoint = mine.DonatePoint;
+        // A donation made on the join request tab leaves the requests listed there.
+        Account asker = NewAccount("Asker");
+        mine.JoinReqs.Add(asker.Info.m_nAccountUID);
+        asker.GuildReqs.Add(mine.UID);
+        Tap("refresh_recommend");
+        Tap("select_guild_user_list_tab:requser");
 
         Tap("show_popup_donate_gold");
         Tap("select_donate_gold::2");
         Tap("donate_gold");
+        Assert.Contains("Nick: Asker", Screen());
+        Tap("select_guild_user_list_tab:user");
+        Tap("select_guild_user_list_tab:requser");
+        Assert.Contains("Nick: Asker", Screen());
         Assert.Equal(nGold - 10000, Info.jAccountInfo.m_nGold);
         Assert.Equal(nPoint + 120, mine.DonatePoint);
         Assert.Contains("TitlePoint/Point: " + mine.DonatePoint.ToString("N0") + " pt", Screen());

@@ -689,12 +689,13 @@ public class PageGuild : GUIPage {
 		string strLimitCnt = "(" + listInfo.Count + "/" + JData.Settings.GetGuildUserListMaxCount() + ")";
 		m_uiUserCnt.text = Strings.GetSTR("UI0477") + ((m_eCurUserListTabType == EUserListTabType.eUser) ? strLimitCnt : string.Empty);
 
-		switch(m_eCurUserListTabType)
+		switch(eType)
 		{
-		case EUserListTabType.eUser:
+		case EListType.eGuildUser:
+		case EListType.eGuildChangeUserGrade:
 			m_listUserInfo = listInfo;
 			break;
-		case EUserListTabType.eReqUser:
+		case EListType.eGuildReqUser:
 			m_listReqUserInfo = listInfo;
 			break;
 		}
@@ -780,13 +781,17 @@ public class PageGuild : GUIPage {
 		}
 		
 		int nId = -1;
+		bool bShown = (eType == EListType.eGuildReqUser) == (m_eCurUserListTabType == EUserListTabType.eReqUser);
 		for(int i = 0; i < listInfo.Count; i++)
 		{
 			if(listInfo[i].m_nAccountUID == nAccountUID)
 			{
 				listInfo.RemoveAt(i);
-				m_listUserItem.RemoveAt(i);
-				nId = i;
+				if(bShown)
+				{
+					m_listUserItem.RemoveAt(i);
+					nId = i;
+				}
 				break;
 			}
 		}
@@ -801,7 +806,8 @@ public class PageGuild : GUIPage {
 			}
 		}
 		
-		RefreshGuildUserList(listInfo, eType);
+		if(bShown)
+			RefreshGuildUserList(listInfo, eType);
 	}
 
 	public void ChangeUserGrade(int nAccountUID, byte byChangeGrade)
@@ -815,7 +821,8 @@ public class PageGuild : GUIPage {
 			}
 		}
 
-		RefreshGuildUserList(m_listUserInfo, EListType.eGuildUser);
+		if(m_eCurUserListTabType != EUserListTabType.eReqUser)
+			RefreshGuildUserList(m_listUserInfo, EListType.eGuildUser);
 	}
 
 	public void SortConnectTime()
@@ -941,7 +948,8 @@ public class PageGuild : GUIPage {
 			}
 		}
 
-		RefreshGuildUserList(m_listUserInfo, EListType.eGuildUser);
+		if(m_eCurUserListTabType != EUserListTabType.eReqUser)
+			RefreshGuildUserList(m_listUserInfo, EListType.eGuildUser);
 	}
 	
 	public EInfoTabType GetCurGuildInfoTabType()
