@@ -861,7 +861,7 @@ namespace UnitSys
 								target = i;
 								continue;
 							}
-							if ( unit.infoDicUnit.m_eClass == EUnitClass.ePR ){
+							if ( unit.infoDicUnit != null && unit.infoDicUnit.m_eClass == EUnitClass.ePR ){
 								target = i;
 								break;
 							}
