@@ -3092,7 +3092,7 @@ namespace WorldSys
             {
                 //////////////////////////////////////////////////////////////////////////
                 // 스킬
-                if (charge > 1)
+                if (charge_real > 1)
                 {
                     bSub = true;
                     lbSplitMsgSub.text = text_charge[charge_real - 2];
