@@ -244,11 +244,11 @@ public class Opening : MonoBehaviour
             {
                 if (att.Name == "time")
                 {
-                    time = float.Parse(att.Value);
+                    time = float.Parse(att.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (att.Name == "for")
                 {
-                    timeFor = float.Parse(att.Value);
+                    timeFor = float.Parse(att.Value, System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (att.Name=="cmd")
                 {
@@ -284,21 +284,21 @@ public class Opening : MonoBehaviour
                     }
                     else if (str[0] == "v")
                     {
-                        dicVector.Add(att.Name, new Vector3(float.Parse(str[1]),
-                                                           float.Parse(str[2]),
-                                                           float.Parse(str[3])));
+                        dicVector.Add(att.Name, new Vector3(float.Parse(str[1], System.Globalization.CultureInfo.InvariantCulture),
+                                                           float.Parse(str[2], System.Globalization.CultureInfo.InvariantCulture),
+                                                           float.Parse(str[3], System.Globalization.CultureInfo.InvariantCulture)));
                     }
                     else if (str[0] == "q")
                     {
-                        Vector3 axis = new Vector3(float.Parse(str[1]),
-                                                float.Parse(str[2]),
-                                                float.Parse(str[3]));
-                        float angle=float.Parse(str[4]);
+                        Vector3 axis = new Vector3(float.Parse(str[1], System.Globalization.CultureInfo.InvariantCulture),
+                                                float.Parse(str[2], System.Globalization.CultureInfo.InvariantCulture),
+                                                float.Parse(str[3], System.Globalization.CultureInfo.InvariantCulture));
+                        float angle=float.Parse(str[4], System.Globalization.CultureInfo.InvariantCulture);
                         dicQuaternion.Add(att.Name, Quaternion.AngleAxis(angle, axis));
                     }
                     else if (str[0] == "f")
                     {
-                        dicFloat.Add(att.Name, float.Parse(str[1]));
+                        dicFloat.Add(att.Name, float.Parse(str[1], System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
@@ -541,7 +541,7 @@ public class Opening : MonoBehaviour
             else if (x.time < y.time)
                 return -1;
             else
-                return -1;
+                return 0;
         }
     }
 }
