@@ -51,7 +51,7 @@ public class WorldCostume : MonoBehaviour
         if (Info._selectedCosUnitUID != -1)
         {
             JClass.JUnitInfo cUnitInfo = new JClass.JUnitInfo();
-            if (Info.jAccountInfo.m_dictUnit.TryGetValue(Info._selectedUnitUID, out cUnitInfo))
+            if (Info.jAccountInfo.m_dictUnit.TryGetValue(Info._selectedCosUnitUID, out cUnitInfo))
             {
                 Info._selectedCosUnitID = cUnitInfo.m_sUnitID;
             }
