@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 using EventSys;
@@ -208,7 +209,7 @@ namespace EffectSys
                     EventKey key = new EventKey();
 
                     key.time = 0;
-                    if (!float.TryParse(childElem.GetAttribute("time"), out key.time))
+                    if (!float.TryParse(childElem.GetAttribute("time"), NumberStyles.Float, CultureInfo.InvariantCulture, out key.time))
                         Debug.LogError("can not read ani time");
                     key.time += timeOffset;
 
@@ -244,7 +245,7 @@ namespace EffectSys
                         for (int i = 0; i < childElem.Attributes.Count; ++i)
                         {
                             string name2 = childElem.Attributes[i].Name;
-                            if (name2 == "key" || name2 == "time")
+                            if (name2 == "key" || name2 == "time" || name2 == "alg")
                                 continue;
 
                             if (name2 == "attr")
@@ -269,7 +270,7 @@ namespace EffectSys
                             }
                             else if (name2.IndexOf("val") == 0)
                             {
-                                key.values[idx] = float.Parse(childElem.Attributes[i].Value);
+                                key.values[idx] = float.Parse(childElem.Attributes[i].Value, CultureInfo.InvariantCulture);
                             }
                         }
                     }
@@ -280,7 +281,7 @@ namespace EffectSys
                         foreach (string e in inter.values)
                         {
                             key.values[idx] = 0;
-                            if (!float.TryParse(childElem.GetAttribute(e), out key.values[idx]) )
+                            if (!float.TryParse(childElem.GetAttribute(e), NumberStyles.Float, CultureInfo.InvariantCulture, out key.values[idx]) )
                             {
                                 Debug.LogError("can not read ani value(" + e + ":" + idx + ")");
                                 Debug.LogError("type = " + type);
