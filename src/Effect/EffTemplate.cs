@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Xml;
 using UnityEngine;
 using UnitAttr = Stat.UnitAttr;
@@ -25,7 +26,7 @@ namespace EffectSys
             xml.LoadXml(strEff);
             XmlElement xmlElem = xml.DocumentElement;
 
-            XmlNodeList createList = xmlElem.ChildNodes;
+            XmlNodeList createList = xmlElem.SelectNodes("*");
             dicVirtual.Clear();
             dicTimeOffset.Clear();
             foreach (XmlElement elem in createList)
@@ -54,11 +55,11 @@ namespace EffectSys
                     {
                         Vector3 v = Vector3.one;
                         if (elem.HasAttribute("r"))
-                            v.x = float.Parse(elem.GetAttribute("r"));
+                            v.x = float.Parse(elem.GetAttribute("r"), CultureInfo.InvariantCulture);
                         if (elem.HasAttribute("g"))
-                            v.y = float.Parse(elem.GetAttribute("g"));
+                            v.y = float.Parse(elem.GetAttribute("g"), CultureInfo.InvariantCulture);
                         if (elem.HasAttribute("b"))
-                            v.z = float.Parse(elem.GetAttribute("b"));
+                            v.z = float.Parse(elem.GetAttribute("b"), CultureInfo.InvariantCulture);
                         dicColor.Add(elemName, v);
                     }
                     continue;
@@ -71,7 +72,7 @@ namespace EffectSys
                     if (dicFloat.ContainsKey(elemName))
                         Debug.LogError("already exist float '" + elemName + "'");
                     else
-                        dicFloat.Add(elemName, float.Parse(elem.GetAttribute("value")));
+                        dicFloat.Add(elemName, float.Parse(elem.GetAttribute("value"), CultureInfo.InvariantCulture));
 
                     continue;
                 }

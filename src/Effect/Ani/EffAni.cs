@@ -167,7 +167,7 @@ namespace EffectSys
             }
             type = inter.type;
 
-            XmlNodeList childList = elt.ChildNodes;
+            XmlNodeList childList = elt.SelectNodes("*");
             float timeOffset = 0;
 
             foreach (XmlElement childElem in childList)
