@@ -20,6 +20,7 @@ namespace EffectSys
 		private float length = 0f;
 		private List<EffAni> listAni = new List<EffAni>();
 		private int[] idxEvt;
+		private int[] loopEvt;
 		private List<EffChild> listPart = new List<EffChild>();
 
 		private float now
@@ -55,6 +56,7 @@ namespace EffectSys
 		{
 			listAni = listAniTo;
 			idxEvt = new int[listAni.Count];
+			loopEvt = new int[listAni.Count];
 
 			foreach (EffChild part in listPart)
 				length = Mathf.Max(length, part.info.time + part.info.life);
@@ -126,7 +128,7 @@ namespace EffectSys
 
 			if (ani.type == AniType.Event)
 			{
-				while (idxEvt[idx] < keys.Count && keys[idxEvt[idx]].time <= t)
+				while (idxEvt[idx] < keys.Count && keys[idxEvt[idx]].time + loopEvt[idx] * ani.loopLength <= t)
 				{
 					EventKey key = keys[idxEvt[idx]++];
 					int targetSaved = key.target;
@@ -135,6 +137,12 @@ namespace EffectSys
 					key.ani = catOwner;
 					key.Run(transUnit);
 					key.target = targetSaved;
+				}
+				if (ani.loop && ani.loopLength > 0f && idxEvt[idx] == keys.Count)
+				{
+					idxEvt[idx] = 0;
+					loopEvt[idx]++;
+					_update_ani(idx, t);
 				}
 				return;
 			}
