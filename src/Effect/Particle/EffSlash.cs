@@ -1,12 +1,13 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 namespace EffectSys
 {// object of slasher
     public class EffSlash : EffObj
     {
-        public float angleStart = -90;
-        public float angleEnd = 90;
+        public float angleStart = -Mathf.PI / 2f;
+        public float angleEnd = Mathf.PI / 2f;
         public float inner = 0.5f;
 
         public EffSlash(EffTemplate ownerTo, XmlElement elt)
@@ -21,16 +22,16 @@ namespace EffectSys
             base._ReadFrom(elt);
             if(elt.HasAttribute("angleStart"))
             {
-                angleStart = float.Parse(elt.GetAttribute("angleStart"));
+                angleStart = float.Parse(elt.GetAttribute("angleStart"), CultureInfo.InvariantCulture);
                 angleStart = angleStart/180f * Mathf.PI;
             }
             if(elt.HasAttribute("angleEnd"))
             {
-                angleEnd = float.Parse(elt.GetAttribute("angleEnd"));
+                angleEnd = float.Parse(elt.GetAttribute("angleEnd"), CultureInfo.InvariantCulture);
                 angleEnd = angleEnd/180 * Mathf.PI;
             }
             if(elt.HasAttribute("inner"))
-                inner = float.Parse(elt.GetAttribute("inner"));
+                inner = float.Parse(elt.GetAttribute("inner"), CultureInfo.InvariantCulture);
             if (inner <= 0)
                 inner = 0.1f;
         }
