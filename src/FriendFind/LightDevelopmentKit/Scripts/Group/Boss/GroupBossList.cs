@@ -151,9 +151,13 @@ public class GroupBossList : MonoBehaviour
                       {
 	                      if (x.m_byState < y.m_byState)
 		                      return -1;
+	                      if (x.m_byState > y.m_byState)
+		                      return 1;
 
 	                      if (x.m_nRemainTime > y.m_nRemainTime)
 		                      return -1;
+	                      if (x.m_nRemainTime < y.m_nRemainTime)
+		                      return 1;
 						  
 	                      return 0;
                       });
@@ -162,11 +166,10 @@ public class GroupBossList : MonoBehaviour
         {
             listInfo.Sort((x, y) =>
                           {
-	                          if (x.m_strCreatorNick == Info.jAccountInfo.m_strNick)
-	                          {
-		                          if (x.m_byState == (Byte)EBossState.eOpenWait)
-			                          return -1;
-	                          }
+	                          bool bOwnX = x.m_strCreatorNick == Info.jAccountInfo.m_strNick && x.m_byState == (Byte)EBossState.eOpenWait;
+	                          bool bOwnY = y.m_strCreatorNick == Info.jAccountInfo.m_strNick && y.m_byState == (Byte)EBossState.eOpenWait;
+	                          if (bOwnX != bOwnY)
+		                          return bOwnX ? -1 : 1;
 							  
 	                          return 0;
                           });
