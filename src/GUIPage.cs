@@ -24,6 +24,7 @@ public class GUIPage : Frame
                     m_BC.enabled = true;
                 }
             }
+            m_colliderState.Clear();
         }
 
         GUILocker[] lockers = transform.GetComponentsInChildren<GUILocker>();
