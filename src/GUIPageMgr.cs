@@ -250,7 +250,7 @@ namespace SceneSys
             m_nCurPageID = m_stackPageHistory.Pop();
 
             // 예약되어 대기중인 팝업 OPEN!
-            for (int i = 0; m_queReserve.Count > 0 && i < m_queReserve.Count; )
+            for (int i = 0; m_queReserve.Count > 0 && i < m_queReserve.Count && !isTopPriorty; )
             {
                 PopupDesc sDesc = m_queReserve[i];
                 if (sDesc.m_prefName == "Tutorial")
@@ -489,6 +489,11 @@ namespace SceneSys
         }
         public void MsgBoxYesorNo(string strDesc, string key)
         {
+            if (isTopPriorty)
+            {
+                PopupReserve(GetPageID("PopupMsgBoxOK"), "PopupMsgBoxOK", strDesc, 0f, key, null, null);
+                return;
+            }
             GUIPage m_getPage = OpenPopup("PopupMsgBoxOK");
             if (m_getPage != null && m_getPage.GetComponent<PopupMsgBoxOK>() != null)
                 m_getPage.GetComponent<PopupMsgBoxOK>().setInfo(strDesc, key);
@@ -501,6 +506,11 @@ namespace SceneSys
         }
         public void MsgBoxYesorNo(string strDesc, string key, string[] cmds, float[] vals = null)
         {
+            if (isTopPriorty)
+            {
+                PopupReserve(GetPageID("PopupMsgBoxOK"), "PopupMsgBoxOK", strDesc, 0f, key, cmds, vals);
+                return;
+            }
             GUIPage m_getPage = OpenPopup("PopupMsgBoxOK");
             if (m_getPage != null && m_getPage.GetComponent<PopupMsgBoxOK>() != null)
                 m_getPage.GetComponent<PopupMsgBoxOK>().setInfo(strDesc, key, cmds, vals);

@@ -389,6 +389,18 @@ public class AppTests
         Player.Run(2);
         Assert.Matches(Strings.GetSTR("TIP1") + "|" + Strings.GetSTR("TIP2") + "|" + Strings.GetSTR("TIP3"), Shown);
         JPage.obj.ClosePopup();
+
+        // Boxes asked for while the shutdown box stands over the spinner wait for the spinner, then show.
+        JPage.obj.PopupWait();
+        JPage.obj.PopupShutdown("Server closed");
+        JPage.obj.MsgBoxConfirm("Hello there");
+        JPage.obj.MsgBoxYesorNo("Sure?", "popup_close", new[] { "Yes said" });
+        JPage.obj.ClosePopup();
+        Assert.Equal("PopupWaiting", JPage.obj.GetCurPageName());
+        JPage.obj.CloseWait();
+        Assert.Contains("PopupMsgBoxConfirm/label: Hello there", Shown);
+        Assert.Contains("Sure?", Shown);
+        Tap("popup_close", "popup_close");
     }
 
     [Fact]
