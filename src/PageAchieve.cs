@@ -197,7 +197,7 @@ public class PageAchieve : GUIPage
                 if (nRatioX > nRatioY)
                     return -1;
 
-                return 1;
+                return nRatioY.CompareTo(nRatioX);
             });
             break;
         case EListType.eNormal:
@@ -209,7 +209,7 @@ public class PageAchieve : GUIPage
                 if (nRatioX > nRatioY)
                     return -1;
 
-                return 1;
+                return nRatioY.CompareTo(nRatioX);
             });
             break;
         }
