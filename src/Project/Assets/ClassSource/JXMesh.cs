@@ -200,7 +200,7 @@ public class JXMesh : MonoBehaviour
 		//=====
 		if(Input.GetKeyDown(KeyCode.F12))
 		{
-			if(pointToEdit.rig_method == JXPoint.Rigging.None)
+			if(pointToEdit == null || pointToEdit.rig_method == JXPoint.Rigging.None)
 			{
 				return;
 			}
@@ -216,7 +216,7 @@ public class JXMesh : MonoBehaviour
 				JXPoint.PresetWeight obj;
 				obj = new JXPoint.PresetWeight();
 				Vector3 verPoint = verticesOrigin[idxVer];
-				Vector3 vizPoint = transform.localToWorldMatrix * verPoint;
+				Vector3 vizPoint = transform.localToWorldMatrix.MultiplyPoint(verPoint);
 				float verDist = Vector3.Dot(grndNormal, vizPoint - grndOrigin);
 
 				float w = Mathf.Clamp(verDist / tall, 0,1);
@@ -583,7 +583,7 @@ public class JXMesh : MonoBehaviour
 			Vector3 verNormal = normals[i];
 			verPoint += verNormal * 0.01f;
 
-			Vector3 vizPoint = transform.localToWorldMatrix * verPoint;
+			Vector3 vizPoint = transform.localToWorldMatrix.MultiplyPoint(verPoint);
 			float verDist = Vector3.Dot(grndNormal, vizPoint - grndOrigin);
 			if(verDist < 0)
 			{
