@@ -113,12 +113,12 @@ namespace UnitSys
 				if(reserved || started)
 					return 1f;
 
-				coolStart += info.m_fCoolTime;
+				coolStart += coolMax;
 				t = Time.timeSinceLevelLoad - coolStart;
 				charged++;
 			}
 			
-			return t / info.m_fCoolTime;
+			return t / coolMax;
 		}
 
 		public void Push()
