@@ -148,12 +148,12 @@ public class PageGuildRaid : GUIPage
             {
                 if (m_bGenerate)
                 {
-                    m_fRemainTime += (JData.Settings.m_jDictStaticInfo.m_sGuildRaidNextGeneratetime * 60);
+                    m_fRemainTime = (JData.Settings.m_jDictStaticInfo.m_sGuildRaidNextGeneratetime * 60);
                     m_bGenerate = false;
                 }
                 else
                 {
-                    m_fRemainTime += (JData.Settings.m_jDictStaticInfo.m_sGuildRaidMaintainTime * 60);
+                    m_fRemainTime = (JData.Settings.m_jDictStaticInfo.m_sGuildRaidMaintainTime * 60);
                     m_bGenerate = true;
                 }
 
@@ -208,6 +208,8 @@ public class PageGuildRaid : GUIPage
             {
                 if (x.m_nRank < y.m_nRank)
                     return -1;
+                else if (x.m_nRank > y.m_nRank)
+                    return 1;
                 else
                     return 0;
             }
@@ -233,6 +235,8 @@ public class PageGuildRaid : GUIPage
             {
                 if (x.m_nRank < y.m_nRank)
                     return -1;
+                else if (x.m_nRank > y.m_nRank)
+                    return 1;
                 else
                     return 0;
             }
