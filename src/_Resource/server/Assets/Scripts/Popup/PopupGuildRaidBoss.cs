@@ -103,7 +103,7 @@ public class PopupGuildRaidBoss : GUIPage
 				if (jMon.listSkillID.Count <= i)
 				{
 					m_listSkill[i].gameObject.SetActive(false);
-					break;
+					continue;
 				}
 				JDict.JDictSkillInfo jSkill = JData.GetSkillInfo(jMon.listSkillID[i]);
 				if (jSkill.m_strIconName.Length == 0)
