@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 namespace EffectSys
@@ -27,16 +28,16 @@ namespace EffectSys
             end_parent = elt.GetAttribute("end_parent");
             
             if(elt.HasAttribute("big_radian"))
-                big_radian = 1 / float.Parse(elt.GetAttribute("big_radian"));
+                big_radian = 1 / float.Parse(elt.GetAttribute("big_radian"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("small_radian"))
-                small_radian = 1 / float.Parse(elt.GetAttribute("small_radian"));
+                small_radian = 1 / float.Parse(elt.GetAttribute("small_radian"), CultureInfo.InvariantCulture);
             
             if (elt.HasAttribute("tile_x"))
                 tile_x = int.Parse(elt.GetAttribute("tile_x"));
             if (elt.HasAttribute("tile_y"))
                 tile_y = int.Parse(elt.GetAttribute("tile_y"));
             if (elt.HasAttribute("sec_tile_change"))
-                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"));
+                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"), CultureInfo.InvariantCulture);
         }
         
         public override bool CreateChild(Effect owner)

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 namespace EffectSys
@@ -49,35 +50,35 @@ namespace EffectSys
 			if (elt.HasAttribute("parent"))
 				parent = elt.GetAttribute("parent");
 			if (elt.HasAttribute("time"))
-				time = float.Parse(elt.GetAttribute("time"));
+				time = float.Parse(elt.GetAttribute("time"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("life"))
-				life = float.Parse(elt.GetAttribute("life"));
+				life = float.Parse(elt.GetAttribute("life"), CultureInfo.InvariantCulture);
 
 			if (elt.HasAttribute("x"))
-				pos.x = float.Parse(elt.GetAttribute("x"));
+				pos.x = float.Parse(elt.GetAttribute("x"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("y"))
-				pos.y = float.Parse(elt.GetAttribute("y"));
+				pos.y = float.Parse(elt.GetAttribute("y"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("z"))
-				pos.z = float.Parse(elt.GetAttribute("z"));
+				pos.z = float.Parse(elt.GetAttribute("z"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("rot_x"))
-				rot.x = float.Parse(elt.GetAttribute("rot_x"));
+				rot.x = float.Parse(elt.GetAttribute("rot_x"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("rot_y"))
-				rot.y = float.Parse(elt.GetAttribute("rot_y"));
+				rot.y = float.Parse(elt.GetAttribute("rot_y"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("rot_z"))
-				rot.z = float.Parse(elt.GetAttribute("rot_z"));
+				rot.z = float.Parse(elt.GetAttribute("rot_z"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("scale"))
-				scale = Vector3.one * float.Parse(elt.GetAttribute("scale"));
+				scale = Vector3.one * float.Parse(elt.GetAttribute("scale"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("scale_x"))
-				scale.x = float.Parse(elt.GetAttribute("scale_x"));
+				scale.x = float.Parse(elt.GetAttribute("scale_x"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("scale_y"))
-				scale.y = float.Parse(elt.GetAttribute("scale_y"));
+				scale.y = float.Parse(elt.GetAttribute("scale_y"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("scale_z"))
-				scale.z = float.Parse(elt.GetAttribute("scale_z"));
+				scale.z = float.Parse(elt.GetAttribute("scale_z"), CultureInfo.InvariantCulture);
 
 			if (elt.HasAttribute("texture"))
 				texture = elt.GetAttribute("texture");
 			if (elt.HasAttribute("alpha"))
-				alpha = float.Parse(elt.GetAttribute("alpha"));
+				alpha = float.Parse(elt.GetAttribute("alpha"), CultureInfo.InvariantCulture);
 			if (elt.HasAttribute("color"))
 			{
 				Vector3 col;

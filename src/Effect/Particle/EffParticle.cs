@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 namespace EffectSys
@@ -39,32 +40,32 @@ namespace EffectSys
             if (elt.HasAttribute("amount"))
                 amount = int.Parse(elt.GetAttribute("amount"));
             if (elt.HasAttribute("duration"))
-                duration = float.Parse(elt.GetAttribute("duration"));
+                duration = float.Parse(elt.GetAttribute("duration"), CultureInfo.InvariantCulture);
             if (elt.HasAttribute("duration_chaos"))
                 duration_chaos = bool.Parse(elt.GetAttribute("duration_chaos"));
             if(elt.HasAttribute("grow"))
-                grow = float.Parse(elt.GetAttribute("grow"));
+                grow = float.Parse(elt.GetAttribute("grow"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("speed"))
-                speed = float.Parse(elt.GetAttribute("speed"));
+                speed = float.Parse(elt.GetAttribute("speed"), CultureInfo.InvariantCulture);
             if (elt.HasAttribute("damping"))
-                damping = float.Parse(elt.GetAttribute("damping"));
+                damping = float.Parse(elt.GetAttribute("damping"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("life"))
-                life = float.Parse(elt.GetAttribute("life"));
+                life = float.Parse(elt.GetAttribute("life"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("range"))
-                emitRange = float.Parse(elt.GetAttribute("range"));
+                emitRange = float.Parse(elt.GetAttribute("range"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("fadeout"))
-                fadeout = float.Parse(elt.GetAttribute("fadeout"));
+                fadeout = float.Parse(elt.GetAttribute("fadeout"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("stretch"))
-                stretch = float.Parse(elt.GetAttribute("stretch"));
+                stretch = float.Parse(elt.GetAttribute("stretch"), CultureInfo.InvariantCulture);
             
             if(elt.HasAttribute("velocity_x"))
-                velocity.x = float.Parse(elt.GetAttribute("velocity_x"));
+                velocity.x = float.Parse(elt.GetAttribute("velocity_x"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("velocity_y"))
-                velocity.y = float.Parse(elt.GetAttribute("velocity_y"));
+                velocity.y = float.Parse(elt.GetAttribute("velocity_y"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("velocity_z"))
-                velocity.z = float.Parse(elt.GetAttribute("velocity_z"));
+                velocity.z = float.Parse(elt.GetAttribute("velocity_z"), CultureInfo.InvariantCulture);
             if(elt.HasAttribute("velocity_angle"))
-                velocity_angle = float.Parse(elt.GetAttribute("velocity_angle"));
+                velocity_angle = float.Parse(elt.GetAttribute("velocity_angle"), CultureInfo.InvariantCulture);
             if (elt.HasAttribute("end_parent"))
                 end_parent = elt.GetAttribute("end_parent");
             if (elt.HasAttribute("free"))

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -28,11 +29,11 @@ namespace EffectSys
             if (elt.HasAttribute("tile_y"))
                 tile_y = int.Parse(elt.GetAttribute("tile_y"));
             if (elt.HasAttribute("sec_tile_change"))
-                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"));
+                sec_tile_change = float.Parse(elt.GetAttribute("sec_tile_change"), CultureInfo.InvariantCulture);
             if (elt.HasAttribute("width"))
-                width = float.Parse(elt.GetAttribute("width"));
+                width = float.Parse(elt.GetAttribute("width"), CultureInfo.InvariantCulture);
             if (elt.HasAttribute("end_radius"))
-                end_radius = float.Parse(elt.GetAttribute("end_radius"));
+                end_radius = float.Parse(elt.GetAttribute("end_radius"), CultureInfo.InvariantCulture);
         }
 
         public override bool CreateChild(Effect owner)

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 namespace EffectSys
@@ -17,7 +18,7 @@ namespace EffectSys
         {
             base._ReadFrom(elt);
             if(elt.HasAttribute("trace_sec"))
-                trace_sec = float.Parse(elt.GetAttribute("trace_sec"));
+                trace_sec = float.Parse(elt.GetAttribute("trace_sec"), CultureInfo.InvariantCulture);
         }
 
         public override bool CreateChild(Effect owner)

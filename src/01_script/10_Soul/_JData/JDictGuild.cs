@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using JDefine;
 
 namespace JDict
@@ -46,7 +47,7 @@ namespace JDict
                     jInfo.m_bPercent = true;
 
                 jInfo.m_nRewardCubic = Convert.ToInt32(rec["RewardCubic"]);
-                jInfo.m_fAdvGoldRate = Convert.ToSingle(rec["AdvGoldRate"]);
+                jInfo.m_fAdvGoldRate = Convert.ToSingle(rec["AdvGoldRate"], CultureInfo.InvariantCulture);
                 jInfo.m_strIconName = rec["Icon"];
 
                 m_dictGuildInfo.Add(jInfo.m_byGradeType, jInfo);
@@ -79,7 +80,7 @@ namespace JDict
             {
                 JDictGuildRaidRewardUserInfo jInfo = new JDictGuildRaidRewardUserInfo();
                 jInfo.m_nRank = Convert.ToInt32(rec["Rank"]);
-                jInfo.m_fRewardRate = Convert.ToSingle(rec["RewardRate"]);
+                jInfo.m_fRewardRate = Convert.ToSingle(rec["RewardRate"], CultureInfo.InvariantCulture);
 
                 m_listGuildRaidUserRewardInfo.Add(jInfo);
                 iCount++;

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
+using System.Globalization;
 using JDefine;
 
 namespace JDict
@@ -143,12 +144,12 @@ namespace JDict
                 jInfo.m_strName = Strings.GetSTR(rec["Name"]);
 
                 jInfo.m_jEffect1.m_nType = Convert.ToInt32(rec["EffectIdx_1"]);
-                jInfo.m_jEffect1.m_fMinValue = Convert.ToSingle(rec["MinValue_1"]);
-                jInfo.m_jEffect1.m_fMaxValue = Convert.ToSingle(rec["MaxValue_1"]);
+                jInfo.m_jEffect1.m_fMinValue = Convert.ToSingle(rec["MinValue_1"], CultureInfo.InvariantCulture);
+                jInfo.m_jEffect1.m_fMaxValue = Convert.ToSingle(rec["MaxValue_1"], CultureInfo.InvariantCulture);
 
                 jInfo.m_jEffect2.m_nType = Convert.ToInt32(rec["EffectIdx_2"]);
-                jInfo.m_jEffect2.m_fMinValue = Convert.ToSingle(rec["MinValue_2"]);
-                jInfo.m_jEffect2.m_fMaxValue = Convert.ToSingle(rec["MaxValue_2"]);
+                jInfo.m_jEffect2.m_fMinValue = Convert.ToSingle(rec["MinValue_2"], CultureInfo.InvariantCulture);
+                jInfo.m_jEffect2.m_fMaxValue = Convert.ToSingle(rec["MaxValue_2"], CultureInfo.InvariantCulture);
 
                 char cOnlyUpg = Convert.ToChar(rec["OnlyUpg"]);
                 if (cOnlyUpg == 'O')
@@ -173,12 +174,12 @@ namespace JDict
                 jInfo.m_byGrade = Convert.ToByte(rec["Grade"]);
 
                 jInfo.m_nUpgPerAttackPower = Convert.ToInt32(rec["AttackPower"]);
-                jInfo.m_fUpgPerCriRate = Convert.ToSingle(rec["CriRate"]);
-                jInfo.m_fUpgPerCriPower = Convert.ToSingle(rec["CriPower"]);
-                jInfo.m_fUpgPerAttackSpeed = Convert.ToSingle(rec["AttackSpeed"]);
-                jInfo.m_fUpgPerBloodsuckingRate = Convert.ToSingle(rec["bloodsuckingRate"]);
+                jInfo.m_fUpgPerCriRate = Convert.ToSingle(rec["CriRate"], CultureInfo.InvariantCulture);
+                jInfo.m_fUpgPerCriPower = Convert.ToSingle(rec["CriPower"], CultureInfo.InvariantCulture);
+                jInfo.m_fUpgPerAttackSpeed = Convert.ToSingle(rec["AttackSpeed"], CultureInfo.InvariantCulture);
+                jInfo.m_fUpgPerBloodsuckingRate = Convert.ToSingle(rec["bloodsuckingRate"], CultureInfo.InvariantCulture);
                 jInfo.m_nUpgPerHP = Convert.ToInt32(rec["HP"]);
-                jInfo.m_fUpgPerMissProb = Convert.ToSingle(rec["MissProb"]);
+                jInfo.m_fUpgPerMissProb = Convert.ToSingle(rec["MissProb"], CultureInfo.InvariantCulture);
                 jInfo.m_nUpgPerRecHP = Convert.ToInt32(rec["RecHP"]);
 
                 jInfo.m_byOverLimitCount = Convert.ToByte(rec["OverLimitCount"]);
@@ -189,8 +190,8 @@ namespace JDict
 
                 for (byte i = 1; i <= 6; i++)
                 {
-                    float fUpgProb = Convert.ToSingle(rec["UpgradeRate_" + i]);
-                    float fUpgFailRewardRate = Convert.ToSingle(rec["UpgradeFailRewardRate_" + i]);
+                    float fUpgProb = Convert.ToSingle(rec["UpgradeRate_" + i], CultureInfo.InvariantCulture);
+                    float fUpgFailRewardRate = Convert.ToSingle(rec["UpgradeFailRewardRate_" + i], CultureInfo.InvariantCulture);
                     jInfo.m_dictUpgProb.Add(i, fUpgProb);
                     jInfo.m_dictUpgFailBonusProb.Add(i, fUpgFailRewardRate);
                 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -142,7 +143,7 @@ public class JDictTuto
 			switch ( (ETutoType)byTutoType )
 			{
 			case ETutoType.eCurtainClick:		//--- 커튼 클릭 타입
-				info2.AddCurtainClick( sSortIdx, info["ObjectName"], Convert.ToSingle( info["ClickX"] ), Convert.ToSingle( info["ClickY"] ) );
+				info2.AddCurtainClick( sSortIdx, info["ObjectName"], Convert.ToSingle( info["ClickX"], CultureInfo.InvariantCulture ), Convert.ToSingle( info["ClickY"], CultureInfo.InvariantCulture ) );
 				break;
 
 			case ETutoType.eHelpInfo:			//--- 도움말 타입

@@ -1,6 +1,7 @@
 using DictSys;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UtilSys;
 
 namespace JDict
@@ -98,11 +99,11 @@ namespace JDict
                     nNode.m_dictAwakeningMonID.Add(BossAttr, AwakeBossMonID);
                 }
 
-                nNode.m_fAtkRate = Convert.ToSingle(item["AtkRate_0"]);               
-                nNode.m_fHPRate = Convert.ToSingle(item["HPRate_0"]);                
+                nNode.m_fAtkRate = Convert.ToSingle(item["AtkRate_0"], CultureInfo.InvariantCulture);               
+                nNode.m_fHPRate = Convert.ToSingle(item["HPRate_0"], CultureInfo.InvariantCulture);                
 
-                nNode.m_fAwaAtkRate = Convert.ToSingle(item["AtkRate_1"]);            
-                nNode.m_fAwaHPRate = Convert.ToSingle(item["HPRate_1"]);                
+                nNode.m_fAwaAtkRate = Convert.ToSingle(item["AtkRate_1"], CultureInfo.InvariantCulture);            
+                nNode.m_fAwaHPRate = Convert.ToSingle(item["HPRate_1"], CultureInfo.InvariantCulture);                
                 nKey++;
                 m_dictBossInfo.Add(nNode.m_byBossLv, nNode);
             }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UtilSys;
 
@@ -46,17 +47,17 @@ namespace JDict
                 jInfo.m_cMonType = Convert.ToChar(dicTemp["MonType"]);
                 jInfo.m_strName = Strings.GetSTR(dicTemp["Name"]);
                 jInfo.m_nMaxHP = Convert.ToInt32(dicTemp["HP"]);
-                jInfo.m_fAtkPow = Convert.ToSingle(dicTemp["Atk"]);
-                jInfo.m_fAtkSpeed = Convert.ToSingle(dicTemp["AtkSpeed"]);
-                jInfo.m_fCriRate = Convert.ToSingle(dicTemp["CritRate"]);
-                jInfo.m_fCriPower = Convert.ToSingle(dicTemp["CritPow"]);
+                jInfo.m_fAtkPow = Convert.ToSingle(dicTemp["Atk"], CultureInfo.InvariantCulture);
+                jInfo.m_fAtkSpeed = Convert.ToSingle(dicTemp["AtkSpeed"], CultureInfo.InvariantCulture);
+                jInfo.m_fCriRate = Convert.ToSingle(dicTemp["CritRate"], CultureInfo.InvariantCulture);
+                jInfo.m_fCriPower = Convert.ToSingle(dicTemp["CritPow"], CultureInfo.InvariantCulture);
                 jInfo.m_strAttribute = dicTemp["Attribute"];
                 jInfo.m_strBoneType = dicTemp["BoneType"];
                 jInfo.m_strEffect = dicTemp["Effect"];
                 jInfo.fillWidth = int.Parse(dicTemp["Horizon"]);
                 jInfo.fillVertical = int.Parse(dicTemp["Vertical"]);
-                jInfo.m_fScale = float.Parse(dicTemp["Scale"]);
-                jInfo.m_fHeight = Convert.ToSingle(dicTemp["Height"]);
+                jInfo.m_fScale = float.Parse(dicTemp["Scale"], CultureInfo.InvariantCulture);
+                jInfo.m_fHeight = Convert.ToSingle(dicTemp["Height"], CultureInfo.InvariantCulture);
 
                 int nSkillCount = int.Parse(dicTemp["NumSkill"]);
                 for (int i = 0; i < nSkillCount; i++)

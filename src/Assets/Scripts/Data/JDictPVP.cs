@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UtilSys;
 
@@ -60,8 +61,8 @@ namespace JDict
                 jInfo.m_byGrade		= Convert.ToByte(dicTemp["Grade"]);
 				jInfo.m_strGradeName = Strings.GetSTR(dicTemp["GradeName"]);
                 jInfo.m_sMinPoint	= Convert.ToInt16(dicTemp["MinPoint"]);
-                jInfo.m_fWinGoldRate= Convert.ToSingle(dicTemp["WinGoldRate"]);
-                jInfo.m_fLoseGoldRate = Convert.ToSingle(dicTemp["LoseGoldRate"]);
+                jInfo.m_fWinGoldRate= Convert.ToSingle(dicTemp["WinGoldRate"], CultureInfo.InvariantCulture);
+                jInfo.m_fLoseGoldRate = Convert.ToSingle(dicTemp["LoseGoldRate"], CultureInfo.InvariantCulture);
                 jInfo.m_sWinPoint	= Convert.ToInt16(dicTemp["WinPoint"]);
                 jInfo.m_sLosePoint	= Convert.ToInt16(dicTemp["LosePoint"]);
                 jInfo.m_sAIWinPoint = Convert.ToInt16(dicTemp["AIWinPoint"]);

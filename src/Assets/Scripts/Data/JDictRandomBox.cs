@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UtilSys;
 
@@ -54,7 +55,7 @@ namespace JDict
 				for (int i = 1, nMin = 15; i < nMin + 1; ++i)
                 {
 				    sReward = Convert.ToInt16(dicTemp["RewardType_" + i]);
-                    fReward = Convert.ToSingle(dicTemp["RewardRate_" + i]);
+                    fReward = Convert.ToSingle(dicTemp["RewardRate_" + i], CultureInfo.InvariantCulture);
                     if (sReward == -1)
                     {
                         break;

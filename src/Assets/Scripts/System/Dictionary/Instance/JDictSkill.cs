@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace JDict
 {
@@ -88,8 +89,8 @@ namespace JDict
 
 					int.TryParse (info.m_strSkillID, out info.m_iSkillID);
 
-                    info.m_fCoolTime = Convert.ToSingle(dic["Cooltime"]);
-                    info.m_fAtkPower = Convert.ToSingle(dic["AtkPower"]);
+                    info.m_fCoolTime = Convert.ToSingle(dic["Cooltime"], CultureInfo.InvariantCulture);
+                    info.m_fAtkPower = Convert.ToSingle(dic["AtkPower"], CultureInfo.InvariantCulture);
                     info.m_strSkillName = Strings.GetSTR(dic["Skillname"]);
                     info.m_strBuffID = dic["BuffID"];
                     if (dic["ActionTooltip"].Length > 0)
