@@ -159,7 +159,7 @@ public class PopupBossReady : GUIPage
 		SetRemainTime(bossList.m_nBossUID);
 		
 		JDict.JDictMonsterInfo monInfo;
-		monInfo = JData.GetMonster((short)bossList.m_sMonsterID);
+		monInfo = JData.GetMonster(bossList.m_sMonsterID);
 		{
 			if(monInfo != null)
 			{

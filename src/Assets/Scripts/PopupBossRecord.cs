@@ -60,7 +60,7 @@ public class PopupBossRecord : GUIPage
 		JDict.EUnitAttr attr = JDict.EUnitAttr.eNONE;
 		if(bossList.m_bAwakening)
 		{
-			JDict.JDictMonsterInfo monInfo = JData.GetMonster((short)bossList.m_sMonsterID);
+			JDict.JDictMonsterInfo monInfo = JData.GetMonster(bossList.m_sMonsterID);
 			if(monInfo != null)
 			{
 				attr = monInfo.m_eMonAttribute;

@@ -242,7 +242,7 @@ public class PopupBossResult : GUIPage
 			}
 
 			// 본인 데미지로 폰트 길이가 살짝 달라져서.. float는 버리고 int 체크
-			int intDamage = (int)((float)winner.m_fDamage);
+			int intDamage = (int)winner.m_fDamage;
 			
 			// 데미지 칸
 			m_listUser[i].uiDamage.text = intDamage.ToString();

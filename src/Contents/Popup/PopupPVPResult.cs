@@ -98,7 +98,7 @@ public class PopupPVPResult : GUIPage
     {
         m_nCurGold = nCurGoldTo;
         this.m_sPointTo = m_sPointTo;
-        m_nGainGold = m_nCurGold - (int)Info.jAccountInfo.m_nGold;
+        m_nGainGold = m_nCurGold - Info.jAccountInfo.m_nGold;
         m_sGainPoint = sGetPoint;
 
         if (sGetPoint > 0)

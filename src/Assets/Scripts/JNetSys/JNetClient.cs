@@ -924,7 +924,7 @@ namespace JNetSys
 			foreach (JUnitInfo jInfo in listUnitInfo)
 			{
 				Info.jAccountInfo.m_dictUnit[jInfo.m_nUnitUID] = jInfo;
-				short sID = (short)jInfo.m_sUnitID;
+				short sID = jInfo.m_sUnitID;
 				if (Info.jAccountInfo.m_dictUnitBook.ContainsKey(sID) == false)
 					Info.jAccountInfo.m_dictUnitBook.Add(sID, false);
 				if (bShow)
@@ -944,7 +944,7 @@ namespace JNetSys
 		{
 			foreach (JRewardEvlStone jStone in listRewardEvlStone)
 			{
-				Info.SetStone(jStone.m_eAttr, (short)jStone.m_sCurValue);
+				Info.SetStone(jStone.m_eAttr, jStone.m_sCurValue);
 			}
 		}
 		protected void ShowWonUnitsAndItems()
@@ -994,7 +994,7 @@ namespace JNetSys
 			jEvt.Read().Get(ref jAccountInfo).Get(ref bNewAccount);
 
 			m_nAccountUID = jAccountInfo.m_nAccountUID;
-			m_sAuthCode = (short)jAccountInfo.m_sAuthCode;
+			m_sAuthCode = jAccountInfo.m_sAuthCode;
 			Info.jAccountInfo = jAccountInfo;
 			Info.bJoinGuild = jAccountInfo.m_jGuildInfo.m_nGuildUID != -1;
 
@@ -1397,7 +1397,7 @@ namespace JNetSys
 			// the stones of the units' attribute held
 			JUnitInfo jLeftUnitInfo;
 			if (Info.UnitGetInfo(nLeftUnitUID, out jLeftUnitInfo))
-				Info.SetMoney(new JAttrStone(JData.Unit.GetAttributeByUnitID((short)jLeftUnitInfo.m_sUnitID)).moneyType, nRet);
+				Info.SetMoney(new JAttrStone(JData.Unit.GetAttributeByUnitID(jLeftUnitInfo.m_sUnitID)).moneyType, nRet);
 			Info.UnitRemove(nLeftUnitUID);
 			Info.UnitRemove(nRightUnitUID);
 			// the animation, when it runs, tells the won unit itself
@@ -1982,20 +1982,20 @@ namespace JNetSys
 				AddItems(listItemInfo, false);
 				foreach (JUnitInfo jInfo in listUnitInfo)
 				{
-					JDictUnitInfo jDictInfo = JData.GetUnitInfo((short)jInfo.m_sUnitID);
+					JDictUnitInfo jDictInfo = JData.GetUnitInfo(jInfo.m_sUnitID);
 					if (jDictInfo != null)
 						rewards += jDictInfo.m_strName + ", ";
 				}
 				foreach (JItemInfo jInfo in listItemInfo)
 				{
-					JDictItemInfo jDictInfo = JData.Item.GetItemInfo((short)jInfo.m_sItemID);
+					JDictItemInfo jDictInfo = JData.Item.GetItemInfo(jInfo.m_sItemID);
 					if (jDictInfo != null)
 						rewards += jDictInfo.m_strName + ", ";
 				}
 				foreach (JRewardEvlStone jStone in listRewardEvlStone)
 				{
 					EMoneyType type = new JAttrStone(jStone.m_eAttr).moneyType;
-					short value = (short)jStone.m_sCurValue;
+					short value = jStone.m_sCurValue;
 					Info.SetMoney(type, value);
 					rewards += JData.GetMoneyTypeText(type) + " x " + value.ToString() + ", ";
 				}

@@ -663,7 +663,7 @@ namespace UnitSys
 
                 if ( totalHP == 0 ) return true;
 
-                if ( (float)hp / (float)totalHP < 0.5f )
+                if ( hp / totalHP < 0.5f )
                     return true;
 
 				return false;
@@ -1196,9 +1196,9 @@ namespace UnitSys
 
 			float monHPset = 0f;
 			if ( infoUnit != null ){ // living unit
-				int lv = JData.UnitGetLevel( infoDicUnit.m_byGrade, (int)infoUnit.m_nUnitExp );
-				atk = (UtilSys.JFloat)JData.Unit.GetUnitAtkPow( (short)infoUnit.m_sUnitID, (byte)infoUnit.m_byUpgLv, (byte)lv );
-				hpMax = (UtilSys.JFloat)JData.Unit.GetUnitHP( (short)infoUnit.m_sUnitID, (byte)infoUnit.m_byUpgLv, (byte)lv );
+				int lv = JData.UnitGetLevel( infoDicUnit.m_byGrade, infoUnit.m_nUnitExp );
+				atk = (UtilSys.JFloat)JData.Unit.GetUnitAtkPow( infoUnit.m_sUnitID, infoUnit.m_byUpgLv, (byte)lv );
+				hpMax = (UtilSys.JFloat)JData.Unit.GetUnitHP( infoUnit.m_sUnitID, infoUnit.m_byUpgLv, (byte)lv );
 				rateNorCool = (UtilSys.JFloat)(60f / infoDicUnit.m_fAtkSpeed);
 				criProb = infoDicUnit.m_fCriRate;
 				criPwr = infoDicUnit.m_fCriPower;
@@ -1305,17 +1305,17 @@ namespace UnitSys
 		{
 			if ( infoItem == null ) return;
 
-			JDict.JDictItemInfo dictinfo = JData.Item.GetItemInfo( (short)infoItem.m_sItemID );
+			JDict.JDictItemInfo dictinfo = JData.Item.GetItemInfo( infoItem.m_sItemID );
 			if ( dictinfo == null ) return;
 
 			float ability1 = JData.Item.CalcItemAbility( dictinfo.m_jEffect1.m_nType
-													, (float)infoItem.m_fValue1
+													, infoItem.m_fValue1
 													, dictinfo.m_byGrade
-													, (byte)infoItem.m_byUpgLv );
+													, infoItem.m_byUpgLv );
 			float ability2 = JData.Item.CalcItemAbility( dictinfo.m_jEffect2.m_nType
-													, (float)infoItem.m_fValue2
+													, infoItem.m_fValue2
 													, dictinfo.m_byGrade
-													, (byte)infoItem.m_byUpgLv );
+													, infoItem.m_byUpgLv );
 
 			World.single.AdjustBuff( this, dictinfo.m_jEffect1.m_nType, ability1 );
 			World.single.AdjustBuff( this, dictinfo.m_jEffect2.m_nType, ability2 );

@@ -488,7 +488,7 @@ namespace WorldSys
                     continue;
                 }
 
-                JDictUnitInfo jDictUnitInfo = DictUnity.single.InfoUnit.GetUnitInfo((short)jUnitInfo.m_sUnitID);
+                JDictUnitInfo jDictUnitInfo = DictUnity.single.InfoUnit.GetUnitInfo(jUnitInfo.m_sUnitID);
 
                 if (jDictUnitInfo == null)
                 {
@@ -512,9 +512,9 @@ namespace WorldSys
                         JUnitInfo jCollegeInfo;
                         Info.m_jCollegeUnit.GetUnitInfo(out jCollegeInfo);
 
-                        if((short)jCollegeInfo.m_sUnitID != -1)
+                        if(jCollegeInfo.m_sUnitID != -1)
                         {
-                            JDictUnitInfo jDictCollege = JData.Unit.GetUnitInfo((short)jCollegeInfo.m_sUnitID);
+                            JDictUnitInfo jDictCollege = JData.Unit.GetUnitInfo(jCollegeInfo.m_sUnitID);
 
                             if(jDictCollege != null)
                             {
@@ -533,9 +533,9 @@ namespace WorldSys
                             JUnitInfo jCollegeInfo;
                             Info.m_listExternCollegeUnit[i].GetUnitInfo(out jCollegeInfo);
 
-                            if((short)jCollegeInfo.m_sUnitID != -1)
+                            if(jCollegeInfo.m_sUnitID != -1)
                             {
-                                JDictUnitInfo jDictCollege = JData.Unit.GetUnitInfo((short)jCollegeInfo.m_sUnitID);
+                                JDictUnitInfo jDictCollege = JData.Unit.GetUnitInfo(jCollegeInfo.m_sUnitID);
 
                                 if(jDictCollege != null)
                                 {
@@ -562,7 +562,7 @@ namespace WorldSys
                     JUnitInfo jUnitInfo = new JUnitInfo();
                     jInfo.Value.GetUnitInfo(out jUnitInfo);
 
-                    JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo((short)jInfo.Value.m_sUnitID);
+                    JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo(jInfo.Value.m_sUnitID);
 
                     if (null == jDictUnitInfo)
                     {
@@ -619,9 +619,9 @@ namespace WorldSys
                             sSelDunID = Info.m_sCurSelectedBossDunID;
 
                             JBossListInfo infoBoss = Info.m_dicBossList[Info.m_nCurSelectedBossUID];
-                            sBossID = (short)infoBoss.m_sMonsterID;
+                            sBossID = infoBoss.m_sMonsterID;
 
-                            byte byBossLv = (byte)infoBoss.m_byBossLv;
+                            byte byBossLv = infoBoss.m_byBossLv;
                             JDictBossInfo infoDictBoss = JData.Boss.m_dictBossInfo[byBossLv];
 
                             rateDiffAtk = infoBoss.m_bAwakening ? infoDictBoss.m_fAwaAtkRate : infoDictBoss.m_fAtkRate;
@@ -845,14 +845,14 @@ namespace WorldSys
             {
                 long uidLeader = Info.GetLeaderUID(Info.m_byteSelectedParty);
                 JUnitInfo infoLeader; Info.UnitGetInfo(uidLeader, out infoLeader);
-                short idUnit = (short)infoLeader.m_sUnitID;
+                short idUnit = infoLeader.m_sUnitID;
                 JDictUnitInfo infoDictLeader = JData.GetUnitInfo(idUnit);
 
                 adjustLeaderSkill[0] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo(infoLeader.m_sLeaderSkillID), infoDictLeader.m_eAttribute, true);
 
-                if (Info.m_jCollegeUnit != null && (short)Info.m_jCollegeUnit.m_sUnitID != -1)
+                if (Info.m_jCollegeUnit != null && Info.m_jCollegeUnit.m_sUnitID != -1)
                 {
-                    short idFriendUnit = (short)Info.m_jCollegeUnit.m_sUnitID;
+                    short idFriendUnit = Info.m_jCollegeUnit.m_sUnitID;
                     JDictUnitInfo infoDictFriendLeader = JData.GetUnitInfo(idFriendUnit);
 
                     adjustLeaderSkill[1] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo(Info.m_jCollegeUnit.m_sLeaderSkillID), infoDictFriendLeader.m_eAttribute, true);
@@ -867,7 +867,7 @@ namespace WorldSys
                     {
                         if (pair.Value.m_bLeader)
                         {
-                            sEnemyLeaderID = (short)pair.Value.m_sUnitID;
+                            sEnemyLeaderID = pair.Value.m_sUnitID;
                             sEnemyLeaderSkillID = pair.Value.m_sLeaderSkillID;
                         }
                     }
@@ -905,7 +905,7 @@ namespace WorldSys
                         }
                         else
                         {
-                            short idExternUnit = (short)Info.m_listExternCollegeUnit[i].m_sUnitID;
+                            short idExternUnit = Info.m_listExternCollegeUnit[i].m_sUnitID;
                             JDictUnitInfo infoDictExternLeader = JData.GetUnitInfo(idExternUnit);
 
                             adjustLeaderSkill[3 + i] = new AdjustLeaderSkill(JData.GetLeaderSkillInfo(Info.m_listExternCollegeUnit[i].m_sLeaderSkillID), infoDictExternLeader.m_eAttribute, true);
@@ -949,7 +949,7 @@ namespace WorldSys
 
             string[] maps = new string[] { "DataBackR", "DataBackB", "DataBackG", "DataBackW", "DataBackD", "DataBackN" };
             MusicContainer.MusicName[] music = new MusicContainer.MusicName[] { MusicContainer.MusicName.FirstTrip, MusicContainer.MusicName.ForestBattle, MusicContainer.MusicName.SweetSmile, MusicContainer.MusicName.Advance, MusicContainer.MusicName.CasualShoes, MusicContainer.MusicName.WinterGames };
-            MusicContainer.MusicName musicToPlay = (MusicContainer.MusicName)(Info.is_pvp ? (int)MusicContainer.MusicName.PVP : (int)music[enviroment]);
+            MusicContainer.MusicName musicToPlay = Info.is_pvp ? MusicContainer.MusicName.PVP : music[enviroment];
 
             MusicContainer.single.Play(musicToPlay);
 
@@ -1892,7 +1892,7 @@ namespace WorldSys
             // End Battle
             state = (success ? StateBattle.Victory : StateBattle.Fail);
 
-            MusicContainer.single.Play((MusicContainer.MusicName)(success ? (int)MusicContainer.MusicName.Win : (int)MusicContainer.MusicName.Lose), false);
+            MusicContainer.single.Play(success ? MusicContainer.MusicName.Win : MusicContainer.MusicName.Lose, false);
 
             if (Any.options[(int)Any.OPT.VIBRATION].on)
             {
@@ -4380,7 +4380,7 @@ namespace WorldSys
             // Time Scale
             timeSlowd = Mathf.Max(timeSlowd, 0.1f);
 
-            float scale = (timeSlowd - time) / (float)timeSlowd;
+            float scale = (timeSlowd - time) / timeSlowd;
             if(scale < 0.04f)
             {
                 scale = 0.04f;

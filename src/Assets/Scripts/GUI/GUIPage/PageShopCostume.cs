@@ -104,7 +104,7 @@ public class PageShopCostume : GUIPage {
 		List<long> listOwnUnitUID = new List<long>();
 		foreach(KeyValuePair<long, JClass.JUnitInfo> kv in Info.jAccountInfo.m_dictUnit)
 		{
-			JDict.JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo((short)kv.Value.m_sUnitID);
+			JDict.JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo(kv.Value.m_sUnitID);
 			if (jDictUnitInfo == null)
 				continue;
 			if (jDictUnitInfo.m_strResInitial != Info._selectedCosInitial)

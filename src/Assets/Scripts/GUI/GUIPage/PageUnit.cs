@@ -172,7 +172,7 @@ public class PageUnit : GUIPage
 					JClass.JUnitInfo jUnitTo2 = new JClass.JUnitInfo();
 					if (Info.jAccountInfo.m_dictUnit.TryGetValue(jDeque.m_nUnitUID, out jUnitTo2))
 					{
-						JDict.JDictUnitInfo jDictUnit = JData.GetUnitInfo((short)jUnitTo2.m_sUnitID);
+						JDict.JDictUnitInfo jDictUnit = JData.GetUnitInfo(jUnitTo2.m_sUnitID);
 						if (jDictUnit != null && jDictUnit.m_eClass != JDict.EUnitClass.ePhy)
 							SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0714"));
 					}

@@ -87,7 +87,7 @@ public class PopupBuyUnit : GUIPage
 		else
 			m_uiConfirm.text = Strings.GetSTR("UI0389");
 
-		JDict.JDictUnitInfo infoUnit = JData.Unit.GetUnitInfo((short)unitInfo.m_sUnitID);
+		JDict.JDictUnitInfo infoUnit = JData.Unit.GetUnitInfo(unitInfo.m_sUnitID);
 		if(infoUnit != null)
 		{
 			m_uiGrade.SetGrade(infoUnit.m_byGrade);

@@ -31,7 +31,7 @@ public class PopupChangeRepresent : GUIPage
 		if (false == Info.UnitGetInfo(nUnitUID, out jUnitInfo))
 			return;
 
-		JDictUnitInfo jDictUnitInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)jUnitInfo.m_sUnitID);
+		JDictUnitInfo jDictUnitInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(jUnitInfo.m_sUnitID);
 		if (jDictUnitInfo == null)
 		{
 			return;

@@ -356,7 +356,7 @@ public class PageGuild : GUIPage {
 
 			listGo.Add(goItem);
 
-			if(i == (int)0)
+			if(i == 0)
 			{
 				Transform transBackground = goItem.transform.FindChild("background");
 				if(transBackground)
@@ -722,7 +722,7 @@ public class PageGuild : GUIPage {
 
 			m_listUserItem.Add(hUserListItem);
 
-			if(i == (int)0)
+			if(i == 0)
 			{
 				Transform transBackground = goItem.transform.FindChild("background");
 				if(transBackground)

@@ -54,7 +54,7 @@ public class PopupGuildSendMsg : GUIPage
       bResult = false;
       SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0682"));
     }
-    else if ((int)Info.jAccountInfo.m_nGold < JData.Settings.GetGuildUserAllMessageGold())
+    else if (Info.jAccountInfo.m_nGold < JData.Settings.GetGuildUserAllMessageGold())
     {
       bResult = false;
       SceneSys.JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2);

@@ -177,7 +177,7 @@ public class PopupItemEvolution : GUIPage
     if((int)Info.m_eEvolStoneAttr == 0)
       Info.m_eEvolStoneAttr = JDict.EUnitAttr.eBLACK;
     else
-      Info.m_eEvolStoneAttr = (JDict.EUnitAttr)((int)(Info.m_eEvolStoneAttr - 1));
+      Info.m_eEvolStoneAttr = Info.m_eEvolStoneAttr - 1;
     RefreshInfoLabel();
   }
 
@@ -186,7 +186,7 @@ public class PopupItemEvolution : GUIPage
     if(Info.m_eEvolStoneAttr == JDict.EUnitAttr.eBLACK)
       Info.m_eEvolStoneAttr = JDict.EUnitAttr.eRED;
     else
-      Info.m_eEvolStoneAttr = (JDict.EUnitAttr)((int)(Info.m_eEvolStoneAttr + 1));
+      Info.m_eEvolStoneAttr = Info.m_eEvolStoneAttr + 1;
     RefreshInfoLabel();
   }
 }

@@ -95,7 +95,7 @@ public class PopupItemInfo : GUIPageTiny
           m_uiInfo.text = JData.GetItemDesc(item);
         }
       }
-      m_uiOverlimitInfo.text = Strings.GetSTR("UI0716", item.m_byOverLimit.ToString(), JData.Unit.GetMaxUpgrade((byte)item.m_byOverLimit).ToString());
+      m_uiOverlimitInfo.text = Strings.GetSTR("UI0716", item.m_byOverLimit.ToString(), JData.Unit.GetMaxUpgrade(item.m_byOverLimit).ToString());
     }
     else
     {

@@ -92,7 +92,7 @@ public class PageItem : GUIPage {
 		{
 			List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>> listSorted = new List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>>();
 			foreach (JClass.JUnitInfo jUnit in Info.jAccountInfo.m_dictUnit.Values) {
-				JDict.JDictUnitInfo dUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)jUnit.m_sUnitID);
+				JDict.JDictUnitInfo dUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(jUnit.m_sUnitID);
 				if (dUnit == null) { Debug.LogError("Invalid Unit! DictUnitInfo is not exist! " + jUnit.m_nUnitUID); continue; }
 				if (dUnit.m_bOnlyExp || dUnit.m_bOnlyUpg) { continue; }
 				listSorted.Add(new KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>(jUnit, dUnit));

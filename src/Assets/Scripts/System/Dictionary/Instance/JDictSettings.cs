@@ -278,7 +278,7 @@ namespace JDict
         {
             JDictLevelInfo jInfo = new JDictLevelInfo();
             if (m_dicRequireLevel.TryGetValue(nLevel, out jInfo) == true)
-                return (int)jInfo.m_nRequireExp;
+                return jInfo.m_nRequireExp;
             return 0;
         }
 

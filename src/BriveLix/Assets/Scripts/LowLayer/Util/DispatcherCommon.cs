@@ -33,7 +33,7 @@ namespace EventSys
 
 			if( Application.loadedLevelName != "Battle" )
 			{
-				if( (JNetSys.JNetClient.Obj.m_nAccountUID != (int)-1) && SceneSys.JPage.obj.CheckDefPage() && Time.realtimeSinceStartup - fDynamicCheckTime > 180.0f )
+				if( (JNetSys.JNetClient.Obj.m_nAccountUID != -1) && SceneSys.JPage.obj.CheckDefPage() && Time.realtimeSinceStartup - fDynamicCheckTime > 180.0f )
 				{
 					fDynamicCheckTime = Time.realtimeSinceStartup;
 					JNetSys.JNetClient.Obj.DynamicDataUpdate_REQ();

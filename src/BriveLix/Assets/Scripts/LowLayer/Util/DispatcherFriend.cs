@@ -168,7 +168,7 @@ namespace EventSys
 		void EventSendPoint(Transform transUnit, EventKey key)
 		{
 			//최대값 검사
-			if ((short)Info.jAccountInfo.m_sFriendPoint + JData.Reward.GeteFixedValueByPostType(JDict.EPostType.eGiftSend) > JData.Statics.m_sFriendPointMax)
+			if (Info.jAccountInfo.m_sFriendPoint + JData.Reward.GeteFixedValueByPostType(JDict.EPostType.eGiftSend) > JData.Statics.m_sFriendPointMax)
 			{
 				SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("eFRET_PAY_FRIEND_POINT_MAX"));
 				return;
@@ -183,7 +183,7 @@ namespace EventSys
 
 			//최대값 검사
 			int nGainFriendPoint = pageFriend.GetGameFriendCount() * JData.Reward.GeteFixedValueByPostType(JDict.EPostType.eGiftSend);
-			if ((short)Info.jAccountInfo.m_sFriendPoint + nGainFriendPoint > JData.Statics.m_sFriendPointMax)
+			if (Info.jAccountInfo.m_sFriendPoint + nGainFriendPoint > JData.Statics.m_sFriendPointMax)
 			{
 				SceneSys.JPage.obj.MsgBoxConfirm(Strings.GetSTR("eFRET_PAY_FRIEND_POINT_MAX"));
 				return;
