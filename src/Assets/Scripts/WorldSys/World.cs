@@ -1608,7 +1608,6 @@ namespace WorldSys
 
         private void _pop_action(UnitBattle exclude)
         {
-            bool _true = true;
 
             //////////////////////////////////////////////////////////////////////////
             // Get Candidate
@@ -1709,7 +1708,7 @@ namespace WorldSys
 
             float timeWaitRef = 0.0f;
 
-            bool bHitSelf = acPointed.evt.opponent == _true;
+            bool bHitSelf = acPointed.evt.opponent;
             bool bHitMaster = false;
             if(timeToSplit > 0.0f && ownerSplit != null && ownerSplit.friendly == acPointed.unit.friendly)
             {

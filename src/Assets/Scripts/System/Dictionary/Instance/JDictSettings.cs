@@ -311,9 +311,7 @@ namespace JDict
             JDictUnitLevelInfo info;
             if (m_dicUnitRequireLevel.TryGetValue(nUnitLv, out info) == false)
                 return 0;
-            int nPrice = (int)(info.m_nComposeReqGold * nMaterialCount);
-
-            return nPrice;
+            return info.m_nComposeReqGold * nMaterialCount;
         }
 
         /// <summary>
