@@ -28,7 +28,7 @@ public static class Stat
 		SelfRegenerate			= 9,
 		LifeUp					= 10,
 		AvoidChance				= 11,
-		Rage					= 14,
+		Stun					= 14,
 	}
 
 	public enum AutoTargeting : int

@@ -519,7 +519,7 @@ namespace UnitSys
 				}
 			}
 
-			if ( buffVal[(int)Stat.Type.Rage] > 0 ){
+			if ( buffVal[(int)Stat.Type.Stun] > 0 ){
 				foreach ( StateSkill skill in stateSkill ){
 					skill.AdvanceCoolStart( Time.deltaTime );
 				}
@@ -617,7 +617,7 @@ namespace UnitSys
 			}
 			switch ( world.state ){
 				case StateBattle.Battle		:
-					if ( (float)buffVal[(int)Stat.Type.Rage] > 0 ) break;
+					if ( (float)buffVal[(int)Stat.Type.Stun] > 0 ) break;
 
 					for ( int idxSkill = 0; idxSkill < stateSkill.Length; idxSkill++ ){
 						if ( stateSkill[idxSkill].auto == false && !Info.autoSkill )  continue;
