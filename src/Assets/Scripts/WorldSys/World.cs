@@ -2298,7 +2298,7 @@ namespace WorldSys
                 int iType = info.m_nType;
                 CalcBuff(iType, unitTo);
 
-                if(iType == 8 || iType == 9)
+                if(iType == (int)Stat.Type.GroggySelfRegenerate || iType == (int)Stat.Type.SelfRegenerate)
                 {
                     unitTo.timeToShowHPUI = Time.timeSinceLevelLoad + 0.9f;
                     this.AddWorldHP( unitTo );
@@ -2310,8 +2310,8 @@ namespace WorldSys
         {
             float cumeVal = 0;
             float timeVal = 0f;
-            bool bIsLife = (typeTo == 8 || typeTo == 9);
-            bool bBanStun = (typeTo == 14);
+            bool bIsLife = (typeTo == (int)Stat.Type.GroggySelfRegenerate || typeTo == (int)Stat.Type.SelfRegenerate);
+            bool bBanStun = (typeTo == (int)Stat.Type.Stun);
 
             foreach (KeyValuePair<int, AdjustBuff> entry in dicBuff)
             {
@@ -2343,7 +2343,7 @@ namespace WorldSys
                     {
                         smallFactor = 1;
                     }
-                    else if (typeTo == 8 && entry.Value.builder)
+                    else if (typeTo == (int)Stat.Type.GroggySelfRegenerate && entry.Value.builder)
                     {
                         if (rateAtkMax == 0)
                         {
@@ -2367,7 +2367,7 @@ namespace WorldSys
             if (bBanStun)
             {
                 // NOTE: 스턴 해제
-                if ((float)unitTo.buffVal[14] <= 0f && cumeVal > 0f)
+                if ((float)unitTo.buffVal[(int)Stat.Type.Stun] <= 0f && cumeVal > 0f)
                 {
                     foreach (StateSkill ss in unitTo.stateSkill)
                     {
@@ -2383,11 +2383,11 @@ namespace WorldSys
             unitTo.buffVal[typeTo] = cumeVal;
             if (bIsLife)
             {
-                if (typeTo == 8)
+                if (typeTo == (int)Stat.Type.GroggySelfRegenerate)
                 {
                     unitTo.rcvHPG_Infinite = timeVal;
                 }
-                else if (typeTo == 9)
+                else if (typeTo == (int)Stat.Type.SelfRegenerate)
                 {
                     unitTo.rcvHPX_Infinite = timeVal;
                 }

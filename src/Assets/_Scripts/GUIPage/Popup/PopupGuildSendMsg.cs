@@ -57,7 +57,7 @@ public class PopupGuildSendMsg : GUIPage
     else if (Info.jAccountInfo.m_nGold < JData.Settings.GetGuildUserAllMessageGold())
     {
       bResult = false;
-      SceneSys.JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2);
+      SceneSys.JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold);
     }
 
     if (bResult)

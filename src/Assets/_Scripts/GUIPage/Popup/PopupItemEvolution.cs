@@ -174,7 +174,7 @@ public class PopupItemEvolution : GUIPage
 
   public void moveStoneLeft()
   {
-    if((int)Info.m_eEvolStoneAttr == 0)
+    if(Info.m_eEvolStoneAttr == JDict.EUnitAttr.eRED)
       Info.m_eEvolStoneAttr = JDict.EUnitAttr.eBLACK;
     else
       Info.m_eEvolStoneAttr = Info.m_eEvolStoneAttr - 1;
