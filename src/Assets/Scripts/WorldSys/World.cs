@@ -1608,7 +1608,6 @@ namespace WorldSys
 
         private void _pop_action(UnitBattle exclude)
         {
-
             //////////////////////////////////////////////////////////////////////////
             // Get Candidate
             Action acPointed = null;
