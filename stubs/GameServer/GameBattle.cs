@@ -536,13 +536,13 @@ namespace GameServer
         // Fields: damage (points), cookie. Answer: play count, own points.
         JError GuildRaidFinish(Ctx c)
         {
-            float fTime = c.F();
+            float fDamage = c.F();
             Guild g = w.GuildOf(c.Acc);
             if (g == null)
                 return JError.eFRET_GUILD_RAID_JOIN_NOT;
             c.Acc.RaidPlayCount++;
-            c.Acc.RaidPoint += fTime;
-            g.RaidPoint += fTime;
+            c.Acc.RaidPoint += fDamage;
+            g.RaidPoint += fDamage;
             c.Out.Put(c.Acc.RaidPlayCount).Put(c.Acc.RaidPoint);
             return JError.eFRET_OK;
         }
