@@ -402,9 +402,9 @@ namespace GameServer
             if (u == null || Locked(c, nUnitUID))
                 return JError.eFRET_UNIT_NOT_EXISTS;
             int nGrade = w.UnitGrade(u);
-            if (nGrade < 5)
+            if (nGrade < Info.byLimitReincarnationUnitGrade)
                 return JError.eFRET_UNIT_REINCARNATION_NOT_GRADE;
-            if (u.m_byUpgLv < 5)
+            if (u.m_byUpgLv < Info.byLimitReincarnationUnitUpgLv)
                 return JError.eFRET_UNIT_REINCARNATION_NOT_UPG;
             string strClass = w.Tables.Unit(u.m_sUnitID).GetValueOrDefault("Class");
             List<Row> rows = w.Tables.Units.Where(r => r.Int("Grade", 1) == nGrade && r.GetValueOrDefault("Class") == strClass).ToList();
@@ -431,7 +431,7 @@ namespace GameServer
                 return JError.eFRET_ITEM_NOT_ENOUGH;
             JItemEquipUID eq;
             c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq);
-            long nRemoveUID = eq == null ? -1 : bySlot == 0 ? eq.m_nWeaponUID : eq.m_nAccessoryUID;
+            long nRemoveUID = eq == null ? -1 : bySlot == (byte)EEquipType.eITEM_WEAPON ? eq.m_nWeaponUID : eq.m_nAccessoryUID;
             JItemInfo removed = Item(c, nRemoveUID);
             if (removed != null)
             {
@@ -444,7 +444,7 @@ namespace GameServer
                 w.Unequip(c.Acc, i);
             if (!c.A.m_dictItemEquip.TryGetValue(nUnitUID, out eq))
                 c.A.m_dictItemEquip[nUnitUID] = eq = new JItemEquipUID();
-            if (bySlot == 0) eq.m_nWeaponUID = nItemUID; else eq.m_nAccessoryUID = nItemUID;
+            if (bySlot == (byte)EEquipType.eITEM_WEAPON) eq.m_nWeaponUID = nItemUID; else eq.m_nAccessoryUID = nItemUID;
             i.m_nEquipUnitUID = nUnitUID;
             i.m_byEquipIdx = bySlot;
             c.Out.Put(nUnitUID).Put(nItemUID).Put(bySlot).Put(nRemoveUID).Put(c.A.m_nGold);
@@ -541,7 +541,7 @@ namespace GameServer
             if (u == null || Locked(c, nUnitUID))
                 return JError.eFRET_UNIT_NOT_EXISTS;
             int nGrade = w.UnitGrade(u);
-            if (nGrade < 2)
+            if (nGrade < Info.byLimitDecomposeGrade)
                 return JError.eFRET_UNIT_DECOMPOSE_GRADE;
             if (w.UnitsFull(c.Acc, 1))
                 return JError.eFRET_UNIT_COUNT_MAX;
@@ -559,7 +559,7 @@ namespace GameServer
             if (i == null)
                 return JError.eFRET_ITEM_NOT_ENOUGH;
             int nGrade = w.ItemGrade(i);
-            if (nGrade < 2)
+            if (nGrade < Info.byLimitDecomposeGrade)
                 return JError.eFRET_ITEM_DECOMPOSE_GRADE;
             if (w.ItemsFull(c.Acc, 1))
                 return JError.eFRET_ITEM_COUNT_MAX;

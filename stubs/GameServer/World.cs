@@ -563,7 +563,7 @@ namespace GameServer
 
         public JRewardEvlStone RewardStone(Account acc, short sCount)
         {
-            EUnitAttr eAttr = (EUnitAttr)Rand.Next(0, 5);
+            EUnitAttr eAttr = (EUnitAttr)Rand.Next(0, (int)EUnitAttr.eALL);
             return new JRewardEvlStone { m_eAttr = eAttr, m_sGetValue = sCount, m_sCurValue = (short)AddStone(acc, eAttr, sCount) };
         }
 
