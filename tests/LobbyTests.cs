@@ -62,7 +62,7 @@ public class LobbyTests
     [Fact]
     public void ItemPageEquipsAndUnequipsAnItem()
     {
-        System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
+        System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo(i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
         Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && !Info.jAccountInfo.m_dictItem.Values.Any(freeWeapon); n++)     // other tests sell and use up items
         {
@@ -91,7 +91,7 @@ public class LobbyTests
     [Fact]
     public void ReplacingAndUnequippingAnItemCostTheGoldTheBoxNames()
     {
-        System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo((short)i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
+        System.Func<JItemInfo, bool> freeWeapon = i => i.m_nEquipUnitUID == -1 && JData.Item.GetItemInfo(i.m_sItemID).m_eType == JDict.EEquipType.eITEM_WEAPON;
         Start.Game.Tap("shop_open::1");
         for (int n = 0; n < 30 && Info.jAccountInfo.m_dictItem.Values.Count(freeWeapon) < 2; n++)
         {
@@ -101,7 +101,7 @@ public class LobbyTests
         Start.Game.Tap("page_open:ItemList");
         JItemInfo[] items = Info.jAccountInfo.m_dictItem.Values.Where(freeWeapon).Take(2).ToArray();
         long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
-        System.Func<JItemInfo, string> box = i => Strings.GetSTR("UI0683", JData.ItemGrade[JData.Item.GetItemGrade((short)i.m_sItemID)].m_nSellGold.ToString());
+        System.Func<JItemInfo, string> box = i => Strings.GetSTR("UI0683", JData.ItemGrade[JData.Item.GetItemGrade(i.m_sItemID)].m_nSellGold.ToString());
         int nGold = 0;
         foreach (JItemInfo item in items)
         {
@@ -114,7 +114,7 @@ public class LobbyTests
             if (SceneSys.JPage.obj.GetCurPageName() == "PopupMsgBoxOK")
                 Start.Game.Tap("item_equip_confirm");
         }
-        Assert.Equal(nGold - JData.ItemGrade[JData.Item.GetItemGrade((short)items[0].m_sItemID)].m_nSellGold, Server.m_nGold);
+        Assert.Equal(nGold - JData.ItemGrade[JData.Item.GetItemGrade(items[0].m_sItemID)].m_nSellGold, Server.m_nGold);
         Assert.Contains("UpperMenu/Gold/Label: " + Server.m_nGold, Start.Game.Screen());
 
         Click(Find<ItemInvenList>().First().GetSlot(items[1].m_nItemUID));

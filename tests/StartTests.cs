@@ -27,7 +27,7 @@ public class StartTests
         Assert.Equal(jServer.m_dictDequeUnit[Info.m_byteSelectedParty].Keys.OrderBy(k => k), Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Keys.OrderBy(k => k));
         foreach (long nUnitUID in Info.jAccountInfo.m_dictDequeUnit[Info.m_byteSelectedParty].Keys)
         {
-            JDict.JDictUnitInfo row = JData.Unit.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);
+            JDict.JDictUnitInfo row = JData.Unit.GetUnitInfo(Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);
             Assert.Contains(WorldHome.single.GetComponentsInChildren<UnitSys.UnitBuilder>(), ub => ub.infoUnit.m_nUnitUID == nUnitUID && ub.infoDicUnit == row && ub.name == row.m_strRes);
         }
     }

@@ -52,7 +52,7 @@ public class UnitTests : System.IDisposable
     {
         OpenUnitList();
         long nUnitUID = Info.jAccountInfo.m_dictUnit.Keys.Min();
-        JDict.JDictUnitInfo dict = JData.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);
+        JDict.JDictUnitInfo dict = JData.GetUnitInfo(Info.jAccountInfo.m_dictUnit[nUnitUID].m_sUnitID);
         TapUnit(nUnitUID);
         string strScreen = Start.Game.Screen();
         Assert.Contains("> PopupUnitInfo", strScreen);
@@ -145,7 +145,7 @@ public class UnitTests : System.IDisposable
     public void DecomposingAUnitAndSellingUnitsByGrade()
     {
         long nUnit = DrawUnit();
-        string strName = JData.GetUnitInfo((short)Info.jAccountInfo.m_dictUnit[nUnit].m_sUnitID).m_strName;
+        string strName = JData.GetUnitInfo(Info.jAccountInfo.m_dictUnit[nUnit].m_sUnitID).m_strName;
         TapUnit(nUnit);
         Start.Game.Tap("unit_decompose");
         Start.Game.Tap("unit_decompose_confirm");
