@@ -1028,7 +1028,7 @@ namespace Start
                 Set(go, typeName, (string)pairs[i], pairs[i + 1]);
         }
 
-        // The parts of a page prefab that a job taps: the option cells of PopupOption, each a toggle
+        // The parts of a page prefab that a tap reaches: the option cells of PopupOption, each a toggle
         // whose click runs check_option with the option's index.
         static void FillPage(GameObject prefab)
         {

@@ -51,7 +51,7 @@ public class MiscTests
         }
     }
 
-    // Issue 8 and job 49: the home builds the party's units from the tables; an effect template plays on one.
+    // The home builds the party's units from the tables; an effect template plays on one.
     [Fact]
     public void HomeBuildsThePartyUnitAndAnEffectPlaysOnIt()
     {
@@ -69,7 +69,7 @@ public class MiscTests
         Assert.False(eff);
     }
 
-    // Job 54: a drag orbits the unit camera, which keeps turning after the release and slows down;
+    // A drag orbits the unit camera, which keeps turning after the release and slows down;
     // the sky box and the light turn by themselves; CameraOutput prints where the camera is.
     [Fact]
     public void DraggedCameraOrbitsAndTheSkyAndLightTurn()
@@ -112,7 +112,7 @@ public class MiscTests
         UnityEngine.Object.DestroyImmediate(sky.gameObject);
     }
 
-    // Job 50: the data scenes' containers hand out what the game asks for by name.
+    // The data scenes' containers hand out what the game asks for by name.
     [Fact]
     public void ContainersGiveSoundsIconsAndUnitsByName()
     {
@@ -127,7 +127,7 @@ public class MiscTests
         Assert.True(played.isPlaying);
     }
 
-    // Job 56: the tables are read from data/Balance text (JUtil.ReadTabTxt over DictUnity's assets) into the dictionaries.
+    // The tables are read from data/Balance text (JUtil.ReadTabTxt over DictUnity's assets) into the dictionaries.
     [Fact]
     public void TablesAreReadFromTheirTabText()
     {
@@ -143,7 +143,7 @@ public class MiscTests
         Assert.True(DictSys.DictUnity.single.CheckDataValid());
     }
 
-    // Job 34: the story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen by the server.
+    // The story talks at the start of dungeon 1 on Easy (xls.Story), tapped through, are recorded as seen by the server.
     [Fact]
     public void StoryTalksBeforeTheFirstDungeon()
     {
@@ -171,7 +171,7 @@ public class MiscTests
         Start.Game.Tap("dungeon_back_home");
     }
 
-    // Job 57: strings by key with parameters, and the ban lists of data/Strings.
+    // Strings by key with parameters, and the ban lists of data/Strings.
     [Fact]
     public void StringsAndBanWords()
     {
@@ -184,7 +184,7 @@ public class MiscTests
         Assert.Equal("you " + Strings.GetSTR("UI0693"), strChat);
     }
 
-    // Job 59: what JUtil does for the game: the saved login is encrypted, packets are, data compresses, settings parse.
+    // What JUtil does for the game: the saved login is encrypted, packets are, data compresses, settings parse.
     [Fact]
     public void SavedLoginDecryptsAndUtilitiesRoundTrip()
     {
@@ -209,7 +209,7 @@ public class MiscTests
         Assert.False(UtilSys.JUtil.Load_Keyword(ref strSetting, out strOut, "Mode<", ">"));
     }
 
-    // Job 62: a button runs its key on a click; the long-press variant runs its other key after half a second and swallows the click.
+    // A button runs its key on a click; the long-press variant runs its other key after half a second and swallows the click.
     [Fact]
     public void LongPressRunsTheOtherKeyAndSwallowsTheClick()
     {
@@ -237,7 +237,7 @@ public class MiscTests
         UnityEngine.Object.DestroyImmediate(button.gameObject);
     }
 
-    // Job 61: the coupon button of a popup closes it and opens the web view on the account's coupon page;
+    // The coupon button of a popup closes it and opens the web view on the account's coupon page;
     // the start points the coupon host at the patch server, so the page loads and the view stays open.
     [Fact]
     public void CouponWebViewOpensOnTheAccountsPage()
@@ -264,7 +264,7 @@ public class MiscTests
         UnityEngine.Object.DestroyImmediate(button.gameObject);
     }
 
-    // Job 55: the UI helpers: typed text with its "next" mark, chained scale tweens, prev/next menu, drop-down list, music notes.
+    // The UI helpers: typed text with its "next" mark, chained scale tweens, prev/next menu, drop-down list, music notes.
     [Fact]
     public void UiHelpersTypeTweenAndSelect()
     {

@@ -10,7 +10,7 @@ public class RewardTests
     GameFixture game;
     public RewardTests(GameFixture fixture) { game = fixture; }
 
-    // Jobs 29/30: receiving all posts of the mailbox shows their rewards one by one.
+    // Receiving all posts of the mailbox shows their rewards one by one.
     [Fact]
     public void ReceivingAllPostsShowsTheRewardsOneByOne()
     {
