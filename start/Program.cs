@@ -771,7 +771,7 @@ namespace Start
                 Enable(Make("World/Camera", "Camera"), "Camera", false);
                 Set(world, "WorldSys.World", "prefab_link_effect", Player.CreatePrefab("LinkEffect"));
                 Set(world, "WorldSys.World", "prefab_link_shaodw", Player.CreatePrefab("LinkShadow"));
-                Set(world, "WorldSys.World", "tex_dissolve", Array.ConvertAll(new int[(int)JDict.EUnitAttr.eALL], i => (Texture)new Texture2D(2, 2)));
+                Set(world, "WorldSys.World", "tex_dissolve", Array.ConvertAll(new int[(int)Stat.UnitAttr.Max], i => (Texture)new Texture2D(2, 2)));
                 Set(world, "WorldSys.World", "shd_dissolve", Shader.Find("Dissolve"));
                 Set(world, "WorldSys.World", "shd_alpha", Shader.Find("Alpha"));
                 Set(world, "WorldSys.World", "shd_solid", Shader.Find("Solid"));
