@@ -358,14 +358,14 @@ namespace JDict
             return jInfo.m_eType;
         }
 
-        public EReward GetERewardByGradEEquipType(byte byGrade, EEquipType EEquipType)
+        public EReward GetERewardByGradeEquipType(byte byGrade, EEquipType eEquipType)
         {
             JDictItemGradeInfo jInfo;
             if (m_dicItemGradeInfo.TryGetValue(byGrade, out jInfo) == false)
                 return EReward.eNONE;
 
             EReward eReward;
-            if (jInfo.m_dictEvolReward.TryGetValue(EEquipType, out eReward) == false)
+            if (jInfo.m_dictEvolReward.TryGetValue(eEquipType, out eReward) == false)
                 return EReward.eNONE;
 
             return eReward;
@@ -418,7 +418,7 @@ namespace JDict
             return false;
         }
 
-        public bool SetRandomReward(byte byGrade, EEquipType EEquipType, short sItemID, bool bOnlyUpg)
+        public bool SetRandomReward(byte byGrade, EEquipType eEquipType, short sItemID, bool bOnlyUpg)
         {            
             EReward eReward = EReward.eNONE;
 
@@ -426,7 +426,7 @@ namespace JDict
                 eReward = EReward.eITEM_ONLY_UPG_1;
             else
             {
-                if (EEquipType == EEquipType.eITEM_WEAPON)
+                if (eEquipType == EEquipType.eITEM_WEAPON)
                     eReward = EReward.eWEAPON_1;
                 else
                     eReward = EReward.eACCESSORY_1;
