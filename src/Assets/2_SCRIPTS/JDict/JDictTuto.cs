@@ -137,8 +137,7 @@ public class JDictTuto
 			info2                    = m_dicTutoList[sTaskID];
 
 			short	sSortIdx		= Convert.ToInt16( info["SortIdx"] );
-			byte	byTypeTemp		= Convert.ToByte( info["TutoType"] );
-			byte	byTutoType		= (byte)byTypeTemp;
+			byte	byTutoType		= Convert.ToByte( info["TutoType"] );
 
 			switch ( (ETutoType)byTutoType )
 			{
