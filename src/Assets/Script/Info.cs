@@ -99,7 +99,7 @@ public class Info
 		JClass.JUnitInfo infoUnit = new JClass.JUnitInfo();
 		if (!UnitGetInfo(nUnitUID, out infoUnit)) { return eRes; }
 		// 유닛 정보 기반 사전정보
-		JDict.JDictUnitInfo infoDUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)infoUnit.m_sUnitID);
+		JDict.JDictUnitInfo infoDUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(infoUnit.m_sUnitID);
 		if (infoDUnit == null) { return eRes; }
 		byte byMaxLv = DictSys.DictUnity.single.InfoUnit.GetMaxUnitLv(infoDUnit.m_byGrade);
 		int nUnitLv = DictSys.DictUnity.single.InfoSettings.GetUnitLv(byMaxLv, infoUnit.m_nUnitExp);
@@ -189,7 +189,7 @@ public class Info
 		JClass.JUnitInfo jUnitInfo1 = new JClass.JUnitInfo();
 		JClass.JUnitInfo jUnitInfo2 = new JClass.JUnitInfo();
 		if (!UnitGetInfo(nUnitUID1, out jUnitInfo1) || !UnitGetInfo(nUnitUID2, out jUnitInfo2)) { return false; }
-		return DictSys.DictUnity.single.InfoUnit.IsSameAttribute((short)jUnitInfo1.m_sUnitID, (short)jUnitInfo2.m_sUnitID);
+		return DictSys.DictUnity.single.InfoUnit.IsSameAttribute(jUnitInfo1.m_sUnitID, jUnitInfo2.m_sUnitID);
 	}
 
 	public static bool IsSameGrade(long nUnitUID1, long nUnitUID2)
@@ -199,7 +199,7 @@ public class Info
 		JClass.JUnitInfo jUnitInfo1 = new JClass.JUnitInfo();
 		JClass.JUnitInfo jUnitInfo2 = new JClass.JUnitInfo();
 		if(!UnitGetInfo(nUnitUID1, out jUnitInfo1) || !UnitGetInfo(nUnitUID2, out jUnitInfo2)) { return false; }
-		return DictSys.DictUnity.single.InfoUnit.IsSameGrade((short)jUnitInfo1.m_sUnitID, (short)jUnitInfo2.m_sUnitID);
+		return DictSys.DictUnity.single.InfoUnit.IsSameGrade(jUnitInfo1.m_sUnitID, jUnitInfo2.m_sUnitID);
 	}
 
 	public static bool ItemIsSameGrade(long nItemUID1, long nItemUID2)
@@ -256,9 +256,9 @@ public class Info
 	{
 		switch(eMoneyType) {
 		case JClass.EMoneyType.eGold:
-			return (int)jAccountInfo.m_nGold;
+			return jAccountInfo.m_nGold;
 		case JClass.EMoneyType.eCubic:
-			return (int)jAccountInfo.m_nCubic;
+			return jAccountInfo.m_nCubic;
 		case JClass.EMoneyType.eAdvCompass:
 			return (int)jAccountInfo.m_sAdvCompass;
 		case JClass.EMoneyType.eBossCompass:
@@ -266,7 +266,7 @@ public class Info
 		case JClass.EMoneyType.eDimCompass:
 			return (int)jAccountInfo.m_sDIMCompass;
 		case JClass.EMoneyType.eFriendPoint:
-			return (short)jAccountInfo.m_sFriendPoint;
+			return jAccountInfo.m_sFriendPoint;
 		case JClass.EMoneyType.eFamePoint:
 			return 0;
 		case JClass.EMoneyType.eRedStone:

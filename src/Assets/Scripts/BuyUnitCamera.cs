@@ -66,10 +66,10 @@ public class BuyUnitCamera : MonoBehaviour {
 		trRotEnergy.localRotation = Quaternion.AngleAxis(-50+t2*120, Vector3.forward);
 
 		for (int i = 0; i < 5; i++) {
-			if ( !( trStone[i] as Transform ).gameObject.activeInHierarchy ) {
+			if ( !trStone[i].gameObject.activeInHierarchy ) {
 				if ( i * 0.1f < delayTime ) {
 					_init_stone(i);
-					( trStone[i] as Transform ).gameObject.SetActive( true );
+					trStone[i].gameObject.SetActive( true );
 				}
 				continue;
 			}

@@ -96,7 +96,7 @@ public class BossListItem : Frame
 			if(fRemainTime >= 60.0f) {
 				int iTime = (int)fRemainTime;
 				int iMin = (int)((float)iTime / 60.0f) % 60;
-				int iSec = (int)(iTime % 60);
+				int iSec = iTime % 60;
 
 				strTimeText = iMin.ToString("00") + "' " + iSec.ToString("00") + "\"";
 			}
@@ -165,7 +165,7 @@ public class BossListItem : Frame
 		m_fRemainTime = Info.GetBossRemainTime(jInfo.m_nBossUID);
 
 		JDict.JDictMonsterInfo jData = null;
-		if(JData.MonsterList.TryGetValue((Int16)jInfo.m_sMonsterID, out jData) == false) {
+		if(JData.MonsterList.TryGetValue(jInfo.m_sMonsterID, out jData) == false) {
 			return;
 		}
 
@@ -184,7 +184,7 @@ public class BossListItem : Frame
 		if(m_uiBossFace != null) {
 			string strTexName = "iconmondefault";
 
-			JDict.JDictMonsterInfo stMon = JData.GetMonster((Int16)jInfo.m_sMonsterID);
+			JDict.JDictMonsterInfo stMon = JData.GetMonster(jInfo.m_sMonsterID);
 			if (null != stMon) 			
 				strTexName = stMon.m_strIcon;
 			
@@ -280,11 +280,11 @@ public class BossListItem : Frame
 			m_uiGauge.color = jInfo.m_bAwakening ? new Color(0.25f, 0.55f, 1.0f, 1.0f) : new Color(1.0f, 0.85f, 0.25f, 1.0f);
 
 			float fTableHpRate = jInfo.m_bAwakening
-				? JData.Boss.m_dictBossInfo[(byte)jInfo.m_byBossLv].m_fAwaHPRate
-				: JData.Boss.m_dictBossInfo[(byte)jInfo.m_byBossLv].m_fHPRate;
+				? JData.Boss.m_dictBossInfo[jInfo.m_byBossLv].m_fAwaHPRate
+				: JData.Boss.m_dictBossInfo[jInfo.m_byBossLv].m_fHPRate;
 
 			fMaxHP = jData.m_nMaxHP * fTableHpRate;
-			fHP = fMaxHP - (float)jInfo.m_fBossDamage;
+			fHP = fMaxHP - jInfo.m_fBossDamage;
 
 			if(fHP < 0) {
 				fHP = 0;

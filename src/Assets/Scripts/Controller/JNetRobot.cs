@@ -238,7 +238,7 @@ namespace JNetSys
 
             m_nAccountUID = jAccountInfo.m_nAccountUID;
             m_jAccountInfo = jAccountInfo;
-            m_sAuthCode = (short)jAccountInfo.m_sAuthCode;
+            m_sAuthCode = jAccountInfo.m_sAuthCode;
             JNetRobot.numLoginned += 1;
             Debug.Log("Robot Count : " + JNetRobot.numLoginned);
             return JError.eFRET_OK;
@@ -911,7 +911,7 @@ namespace JNetSys
                     {
                         Info.jAccountInfo.m_dictUnit.Add(listUnitInfo[i2].m_nUnitUID, listUnitInfo[i2]);
 
-                        Int16 sID = (Int16)listUnitInfo[i2].m_sUnitID;
+                        Int16 sID = listUnitInfo[i2].m_sUnitID;
 
                         if (Info.jAccountInfo.m_dictUnitBook.ContainsKey(sID) == false)
                         {
@@ -932,7 +932,7 @@ namespace JNetSys
                     {
                         Info.jAccountInfo.m_dictItem.Add(listItemInfo[i2].m_nItemUID, listItemInfo[i2]);
 
-                        JDictItemInfo jDictInfo = JData.Item.GetItemInfo((Int16)listItemInfo[i2].m_sItemID);
+                        JDictItemInfo jDictInfo = JData.Item.GetItemInfo(listItemInfo[i2].m_sItemID);
                         if (jDictInfo != null)
                         {
                             rewards += jDictInfo.m_strName + ", ";
@@ -946,7 +946,7 @@ namespace JNetSys
                     {
                         JAttrStone attrStone = new JAttrStone(listRewardEvlStone[i2].m_eAttr);
                         EMoneyType type = attrStone.moneyType;
-                        Int16 value = (Int16)listRewardEvlStone[i2].m_sCurValue;
+                        Int16 value = listRewardEvlStone[i2].m_sCurValue;
 
                         Info.SetMoney(type, value);
                         rewards += JData.GetMoneyTypeText(type) + " x " + value.ToString() + ", ";
@@ -1873,8 +1873,8 @@ namespace JNetSys
                 return;
             }
 
-            byPartyIdx = (byte)UnityEngine.Random.Range((int)0, (int)5);
-            byUnitPosition = (byte)UnityEngine.Random.Range((int)0, (int)9);
+            byPartyIdx = (byte)UnityEngine.Random.Range(0, 5);
+            byUnitPosition = (byte)UnityEngine.Random.Range(0, 9);
 
             Dictionary<long, JUnitDequeInfo> dictUnitDeque;
             if (m_jAccountInfo.m_dictDequeUnit.TryGetValue(byPartyIdx, out dictUnitDeque))
@@ -1906,7 +1906,7 @@ namespace JNetSys
             long nUnitUID = -1;
             byte byPartyIdx = 0;
 
-            byPartyIdx = (byte)UnityEngine.Random.Range((int)0, (int)5);
+            byPartyIdx = (byte)UnityEngine.Random.Range(0, 5);
             Dictionary<long, JUnitDequeInfo> dictUnitDeque;
             if (m_jAccountInfo.m_dictDequeUnit.TryGetValue(byPartyIdx, out dictUnitDeque))
             {
@@ -2104,7 +2104,7 @@ namespace JNetSys
             {//왼쪽 unit 선택
                 if (index == counter)
                 {
-                    JDictUnitInfo jDictUnitInfo1 = JData.GetUnitInfo((short)jInfo.Value.m_sUnitID);
+                    JDictUnitInfo jDictUnitInfo1 = JData.GetUnitInfo(jInfo.Value.m_sUnitID);
                     byte byMaxLv = JData.Unit.GetMaxUnitLv(jDictUnitInfo1.m_byGrade);
                     int nMaxExp = JData.Settings.GetUnitMaxExp(byMaxLv);
                     if (nMaxExp > jInfo.Value.m_nUnitExp || (byte)5 > jInfo.Value.m_byUpgLv)
@@ -2125,7 +2125,7 @@ namespace JNetSys
             {//오른쪽 unit 선택
                 if (nLeftUnitUID != jInfo.Key)
                 {
-                    JDictUnitInfo jDictUnitInfo1 = JData.GetUnitInfo((short)jInfo.Value.m_sUnitID);
+                    JDictUnitInfo jDictUnitInfo1 = JData.GetUnitInfo(jInfo.Value.m_sUnitID);
                     byte byMaxLv = JData.Unit.GetMaxUnitLv(jDictUnitInfo1.m_byGrade);
                     int nMaxExp = JData.Settings.GetUnitMaxExp(byMaxLv);
                     if (nMaxExp > jInfo.Value.m_nUnitExp || (byte)5 > jInfo.Value.m_byUpgLv ||
@@ -2183,7 +2183,7 @@ namespace JNetSys
             {//왼쪽 item 선택
                 if (index == counter)
                 {
-                    JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo((short)jInfo.Value.m_sItemID);
+                    JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo(jInfo.Value.m_sItemID);
                     if ((byte)5 > jInfo.Value.m_byUpgLv)
                     {
                         waiting = false;
@@ -2202,7 +2202,7 @@ namespace JNetSys
             {//오른쪽 item 선택
                 if (nLeftItemUID != jInfo.Key)
                 {
-                    JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo((short)jInfo.Value.m_sItemID);
+                    JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo(jInfo.Value.m_sItemID);
                     if ((byte)5 > jInfo.Value.m_byUpgLv ||
                         byItemGrade != jDictItemInfo.m_byGrade || eLeftItemType != jDictItemInfo.m_eType)
                     {
@@ -2239,7 +2239,7 @@ namespace JNetSys
                 if (index == counter)
                 {
                     nUnitUID = jInfo.Key;
-                    sLeftUnitID = (short)jInfo.Value.m_sUnitID;
+                    sLeftUnitID = jInfo.Value.m_sUnitID;
                     break;
                 }
                 counter++;
@@ -2266,7 +2266,7 @@ namespace JNetSys
                 if ((UtilSys.JShort)sLeftUnitID == jInfo.Value.m_sUnitID && nUnitUID != jInfo.Value.m_nUnitUID)
                 {
                     nConsumeUnitUID = jInfo.Key;
-                    sConsumeUnitID = (short)jInfo.Value.m_sUnitID;
+                    sConsumeUnitID = jInfo.Value.m_sUnitID;
 
                     break;
                 }
@@ -2301,7 +2301,7 @@ namespace JNetSys
                 if (index == counter)
                 {
                     nItemUID = jInfo.Key;
-                    sLeftItemID = (short)jInfo.Value.m_sItemID;
+                    sLeftItemID = jInfo.Value.m_sItemID;
                     break;
                 }
                 counter++;
@@ -2329,7 +2329,7 @@ namespace JNetSys
                 if ((UtilSys.JShort)sLeftItemID == jInfo.Value.m_sItemID && nItemUID != jInfo.Value.m_nItemUID)
                 {
                     nConsumeItemUID = jInfo.Key;
-                    sConsumeItemID = (short)jInfo.Value.m_sItemID;
+                    sConsumeItemID = jInfo.Value.m_sItemID;
                     break;
                 }
                 counter++;
@@ -2479,7 +2479,7 @@ namespace JNetSys
                 if(index == random)
                 {
                     nItemUID = jInfo.Key;
-                    JDictItemInfo jDictInfo = JData.Item.GetItemInfo((short)jInfo.Value.m_sItemID);
+                    JDictItemInfo jDictInfo = JData.Item.GetItemInfo(jInfo.Value.m_sItemID);
                     if(jDictInfo.m_eType == EEquipType.eWeapon)
                     {
                         byEquipType = 0;

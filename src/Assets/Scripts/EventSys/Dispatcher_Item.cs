@@ -127,7 +127,7 @@ namespace EventSys
                         }
 
                         JDictItemGradeInfo itemGradeInfo;
-                        if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade((short)itemInfo.m_sItemID), out itemGradeInfo))
+                        if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade(itemInfo.m_sItemID), out itemGradeInfo))
                         {
                             Debug.LogError("Cannot get DictItemGradeInfo " + itemInfo.m_sItemID);
                             return;
@@ -215,7 +215,7 @@ namespace EventSys
                 return;
             }
 
-            JDictItemInfo baseInfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+            JDictItemInfo baseInfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
 
             if (baseInfo == null)
             {
@@ -224,7 +224,7 @@ namespace EventSys
             }
             
             // 강화할때 들어가는 골드
-            int iUseGold = JData.Item.GetItemUpgradeUseGold(baseInfo.m_byGrade, (byte)itemInfo.m_byUpgLv);
+            int iUseGold = JData.Item.GetItemUpgradeUseGold(baseInfo.m_byGrade, itemInfo.m_byUpgLv);
 
             if (Info.jAccountInfo.m_nGold < iUseGold)
             {
@@ -257,7 +257,7 @@ namespace EventSys
             JItemInfo kSelectedItem = new JItemInfo();
             if (Info.ItemGetInfo(Info.ItemEvolMat1, out kSelectedItem))
             {
-                JDictItemInfo kInfo = JData.Item.GetItemInfo((short)kSelectedItem.m_sItemID);
+                JDictItemInfo kInfo = JData.Item.GetItemInfo(kSelectedItem.m_sItemID);
                 if (kInfo != null)
                 {
                     nStoneCnt = JData.Item.GetUseStoneCountByItemGrade(kInfo.m_byGrade);
@@ -317,7 +317,7 @@ namespace EventSys
                     }
 
                     JDictItemGradeInfo itemGradeInfo;
-                    if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade((short)itemInfo.m_sItemID), out itemGradeInfo))
+                    if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade(itemInfo.m_sItemID), out itemGradeInfo))
                     {
                         Debug.LogError("Cannot get DictItemGradeInfo " + itemInfo.m_sItemID);
                         return;
@@ -349,7 +349,7 @@ namespace EventSys
             if (Info.ItemGetInfo(iuid, out itemInfo))
             {
                 // 판매 아이템이 A등급 이상(4,5,6)일 경우 경고 구현
-                JDictItemInfo kItemInfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+                JDictItemInfo kItemInfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
 
                 if (kItemInfo != null)
                 {
@@ -479,7 +479,7 @@ namespace EventSys
                 return;
             }
 
-            JDictItemInfo iteminfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+            JDictItemInfo iteminfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
             if (iteminfo == null)
             {
                 return;

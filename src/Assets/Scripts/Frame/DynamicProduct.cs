@@ -71,7 +71,7 @@ public class DynamicProduct : Frame
 		JItemInfo jItem;
 		if (Info.ItemGetInfo(nItemUID, out jItem))
 		{
-			JDict.JDictItemInfo jDict = JData.Item.GetItemInfo((short)jItem.m_sItemID);
+			JDict.JDictItemInfo jDict = JData.Item.GetItemInfo(jItem.m_sItemID);
 			if (jDict != null)
 				m_uiDesc.text = jDict.m_strName;
 		}
@@ -86,7 +86,7 @@ public class DynamicProduct : Frame
 		JUnitInfo jUnit;
 		if (Info.UnitGetInfo(nUnitUID, out jUnit))
 		{
-			JDict.JDictUnitInfo jDict = JData.GetUnitInfo((short)jUnit.m_sUnitID);
+			JDict.JDictUnitInfo jDict = JData.GetUnitInfo(jUnit.m_sUnitID);
 			if (jDict != null)
 				m_uiDesc.text = jDict.m_strName;
 		}

@@ -48,7 +48,7 @@ public class FrameCosUnitSlot : Frame
 			if (!Info.UnitGetInfo(value, out jUnit))
 				return;
 
-			JDict.JDictUnitInfo jDict = JData.GetUnitInfo((short)jUnit.m_sUnitID);
+			JDict.JDictUnitInfo jDict = JData.GetUnitInfo(jUnit.m_sUnitID);
 			if (jDict == null)
 				return;
 

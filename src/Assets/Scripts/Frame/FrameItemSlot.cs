@@ -190,7 +190,7 @@ public class FrameItemSlot : Frame {
 			return false;
 		}
 
-		if( (byte)jSelect.m_byUpgLv < Info.nMininumEvolutionUpg ) {
+		if( jSelect.m_byUpgLv < Info.nMininumEvolutionUpg ) {
 			uiMessage.cmds[1] = Strings.GetSTR( "UI0066" );
 			return false;
 		}
@@ -407,8 +407,8 @@ public class FrameItemSlot : Frame {
 			return;
 		}
 
-		m_byOverLimitCnt = (byte)jInfo.m_byOverLimit;
-		JDict.JDictItemInfo dictInfo = JData.Item.GetItemInfo( (short)jInfo.m_sItemID );
+		m_byOverLimitCnt = jInfo.m_byOverLimit;
+		JDict.JDictItemInfo dictInfo = JData.Item.GetItemInfo( jInfo.m_sItemID );
 		if( dictInfo == null ) {
 			return;
 		}
@@ -420,7 +420,7 @@ public class FrameItemSlot : Frame {
 		uiIcon.mainTexture = ContainerSys.UITexContainer.single.GetTex( dictInfo.m_strIcon );
 		uiIcon.material.mainTexture = uiIcon.mainTexture;
 
-		bool bIsOverlimit = (byte)jInfo.m_byOverLimit > 0;
+		bool bIsOverlimit = jInfo.m_byOverLimit > 0;
 		uiGrade.SetGrade( dictInfo.m_byGrade, bIsOverlimit );
 	}
 
@@ -502,7 +502,7 @@ public class FrameItemSlot : Frame {
 			return false;
 		}
 		//------------------------------------
-		if( (byte)jInfo.m_byUpgLv > 0 ) {
+		if( jInfo.m_byUpgLv > 0 ) {
 			uiUpgrade.text = "+" + jInfo.m_byUpgLv;
 			uiUpgrade.gameObject.SetActive( true );
 		} else {

@@ -60,7 +60,7 @@ public class Introduce : MonoBehaviour
 		if (ub && ub.catAni != AniCat.Idle) ub.PlayAnimation(AniCat.Idle);
 
         fadein = true;
-        int Lv = DictUnity.single.InfoSettings.GetUnitLv(DictUnity.single.InfoUnit.GetMaxUnitLv(ub.infoDicUnit.m_byGrade), (int)ub.infoUnit.m_nUnitExp);
+        int Lv = DictUnity.single.InfoSettings.GetUnitLv(DictUnity.single.InfoUnit.GetMaxUnitLv(ub.infoDicUnit.m_byGrade), ub.infoUnit.m_nUnitExp);
 		starMax = ub.infoDicUnit.m_byGrade;
 		string strLV = Mathf.Min(Lv, 99).ToString("00");
 

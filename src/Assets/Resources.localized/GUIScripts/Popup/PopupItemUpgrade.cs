@@ -135,7 +135,7 @@ public class PopupItemUpgrade : GUIPage
 			JItemInfo JMatItem = new JItemInfo();
 			if (Info.ItemGetInfo(m_uiMaterialItem.itemUID, out JMatItem) == true)
 			{
-				if (JData.Item.GetItemUpgradeProb((short)JBaseItem.m_sItemID, (short)JMatItem.m_sItemID, JBaseItem.m_fUpgFailBonus, ref fNewSuccessProb) == true)
+				if (JData.Item.GetItemUpgradeProb(JBaseItem.m_sItemID, JMatItem.m_sItemID, JBaseItem.m_fUpgFailBonus, ref fNewSuccessProb) == true)
 				{
 					fNewSuccessProb = Mathf.Max(fNewSuccessProb - JBaseItem.m_fUpgFailBonus, 0.0f);
 				}
@@ -150,7 +150,7 @@ public class PopupItemUpgrade : GUIPage
 
 		int iNeedGold = 0;
 	
-		JDict.JDictItemInfo dictItemInfo = JData.Item.GetItemInfo((short)JBaseItem.m_sItemID);
+		JDict.JDictItemInfo dictItemInfo = JData.Item.GetItemInfo(JBaseItem.m_sItemID);
 
 		if (dictItemInfo != null)
 		{

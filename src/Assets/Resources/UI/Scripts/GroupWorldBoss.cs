@@ -284,7 +284,7 @@ public class GroupWorldBoss : MonoBehaviour
 		m_uiWorldBossName.text = jMonInfo.m_strName + "( " + strBoss + " )";
 		m_uiAtk.text = jMonInfo.m_fAtkPow.ToString();
 		m_uiAtkSpd.text = jMonInfo.m_fAtkSpeed.ToString();
-		m_uiAttr.spriteName = "ELM_" + (string)Stat.colFull[(int)jMonInfo.m_eMonAttribute];		
+		m_uiAttr.spriteName = "ELM_" + Stat.colFull[(int)jMonInfo.m_eMonAttribute];		
 		//내 속성과 유리한 속성을 찾아 냄
 		
 		EUnitAttr eGain = EUnitAttr.eNONE;
@@ -316,7 +316,7 @@ public class GroupWorldBoss : MonoBehaviour
 		}
 		else
 		{
-			m_uiHighAttr.spriteName = "ELM_" + (string)Stat.colFull[(int)eGain];
+			m_uiHighAttr.spriteName = "ELM_" + Stat.colFull[(int)eGain];
 		}
 				
 		for(int i=0; i<m_listSkill.Count; i++)

@@ -34,7 +34,7 @@ public class FriendListItem : Frame
 	{
 		m_jInfo = jInfo;
 
-		JDict.JDictUnitInfo jUnitInfo = JData.Unit.GetUnitInfo((short)jInfo.m_sUnitID);
+		JDict.JDictUnitInfo jUnitInfo = JData.Unit.GetUnitInfo(jInfo.m_sUnitID);
 		if (jUnitInfo != null)
 		{
 			m_uiFace.material = new Material(Shader.Find("Unlit/Transparent Colored"));

@@ -79,14 +79,14 @@ public class BattleTitle : MonoBehaviour
 
 			Vector2 ds = Vector2.one + Vector2.one * 7 * s;
 
-			uiTitle.gradientTop = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 1, 0.50f, 1 )) * t;
-			uiTitle.gradientBottom = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 0.5f, 0.20f, 1 )) * t;
-			uiTitle.effectColor = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 1, 0, 0 )) * t;
+			uiTitle.gradientTop = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 1, 0.50f, 1 ) * t;
+			uiTitle.gradientBottom = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 0.5f, 0.20f, 1 ) * t;
+			uiTitle.effectColor = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 1, 0, 0 ) * t;
 			uiTitle.effectDistance = ds;
 
-			uiDesc.gradientTop = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 0.75f, 0.25f, 1 )) * t;
-			uiDesc.gradientBottom = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 0.34f, 0.20f, 1 )) * t;
-			uiDesc.effectColor = ((Color)new Color( 1, 1, 0, 1 )) * s + ((Color)new Color( 1, 1, 0, 0 )) * t;
+			uiDesc.gradientTop = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 0.75f, 0.25f, 1 ) * t;
+			uiDesc.gradientBottom = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 0.34f, 0.20f, 1 ) * t;
+			uiDesc.effectColor = new Color( 1, 1, 0, 1 ) * s + new Color( 1, 1, 0, 0 ) * t;
 			uiDesc.effectDistance = ds;
 
 		}
