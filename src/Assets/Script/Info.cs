@@ -979,7 +979,7 @@ public class Info
 		if(initScreen) { return; }
 		initScreen = true;
 
-		Application.targetFrameRate = Any.options[4].on ? 40 : 60;
+		Application.targetFrameRate = Any.options[(int)Any.OptName.LowBattery].on ? 40 : 60;
 		QualitySettings.vSyncCount = 0;
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		Screen.orientation = ScreenOrientation.AutoRotation;

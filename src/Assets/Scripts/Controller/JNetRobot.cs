@@ -1101,11 +1101,11 @@ namespace JNetSys
 
             jEvt.Read().Get(ref byMoneyType).Get(ref nLeftMoney).Get(ref byCompassType).Get(ref nNewCompassCount);
 
-            if (byMoneyType == 1) // EMoneyType.eCUBIC
+            if (byMoneyType == (byte)EMoneyType.eCubic)
             {
                 m_jAccountInfo.m_nCubic = nLeftMoney;
             }
-            else if (byMoneyType == 7) // Friend Point
+            else if (byMoneyType == (byte)EMoneyType.eFriendPoint)
             {
                 m_jAccountInfo.m_sFriendPoint = (short)nLeftMoney;
             }
@@ -2639,7 +2639,7 @@ namespace JNetSys
             long nBossUID = -1;
             foreach (KeyValuePair<long, JBossListInfo> jInfo in m_dictBossListInfo)
             {
-                if (jInfo.Value.m_byState == (byte)0)
+                if (jInfo.Value.m_byState == (byte)EBossState.eBOSS_PLAY)
                 {
                     nBossUID = jInfo.Key;
                 }
@@ -3355,7 +3355,7 @@ namespace JNetSys
             {
                 if(m_nAccountUID == info.m_nAccountUID)
                 {
-                    if (info.m_byUserGrade == 0) { }
+                    if (info.m_byUserGrade == (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER) { }
                     else
                     {
                         waiting = false;
@@ -3395,7 +3395,7 @@ namespace JNetSys
             bool bIsMaster = false;
             foreach(JGuildUserListInfo info in m_jMyGuildInfo.m_listGuildUserList)
             {
-                if(m_nAccountUID == info.m_nAccountUID && info.m_byUserGrade == 0)
+                if(m_nAccountUID == info.m_nAccountUID && info.m_byUserGrade == (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER)
                 {
                     bIsMaster = true;
                     break;
@@ -3462,7 +3462,7 @@ namespace JNetSys
 
             foreach(JGuildUserListInfo info in m_jMyGuildInfo.m_listGuildUserList)
             {
-                if(m_nAccountUID == info.m_nAccountUID && info.m_byUserGrade == 0)
+                if(m_nAccountUID == info.m_nAccountUID && info.m_byUserGrade == (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER)
                 {
                     waiting = false;
                     return;
@@ -3484,7 +3484,7 @@ namespace JNetSys
             {
                 if(m_nAccountUID == info.m_nAccountUID)
                 {
-                    if (info.m_byUserGrade == 0) { }
+                    if (info.m_byUserGrade == (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER) { }
                     else
                     {
                         waiting = false;
@@ -3509,7 +3509,7 @@ namespace JNetSys
             {
                 if (m_nAccountUID == info.m_nAccountUID)
                 {
-                    if (info.m_byUserGrade == 0) { }
+                    if (info.m_byUserGrade == (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER) { }
                     else
                     {
                         waiting = false;

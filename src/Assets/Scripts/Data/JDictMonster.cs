@@ -130,7 +130,7 @@ namespace JDict
             byAttribute = (Byte)jMonsterInfo.m_eMonAttribute;
 
             if (byAttribute < 0 ||
-                byAttribute >= 5) {
+                byAttribute >= (Byte)EUnitAttr.eMaxValue) {
                 return false;
             }
 

@@ -282,7 +282,7 @@ namespace EventSys
 		{
 			if (Info.jAccountInfo.m_nGold < JData.Settings.GetBossRenewGold()) {
 				SceneSys.JPage.obj.DestroyPopup("PopupMsgBoxOK");
-                SceneSys.JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2);
+                SceneSys.JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold);
 				return;
 			}
 

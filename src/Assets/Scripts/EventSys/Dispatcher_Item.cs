@@ -171,7 +171,7 @@ namespace EventSys
             // 골드 비교
             if (Info.GetMoney(EMoneyType.eGold) < (int)key.values[2])
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
                 return;
             }
@@ -183,7 +183,7 @@ namespace EventSys
         {
             if (Info.GetMoney(EMoneyType.eGold) < (int)key.values[0])
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
                 return;
             }
@@ -228,7 +228,7 @@ namespace EventSys
 
             if (Info.jAccountInfo.m_nGold < iUseGold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 return;
             }
 
@@ -353,7 +353,7 @@ namespace EventSys
 
                 if (kItemInfo != null)
                 {
-                    if (kItemInfo.m_byGrade > 3 || !Any.options[9].on)
+                    if (kItemInfo.m_byGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
                     {
                         string msg = (kItemInfo.m_byGrade > 3 ? Strings.GetSTR("UI0174") + "\n" : string.Empty) + Strings.GetSTR("UI0175") + "\n( " + Strings.GetSTR("UI0642") + " " +  JData.Item.GetItemSellGold(kItemInfo.m_sItemID).ToString( "#,###,##0" ) + " " + Strings.GetSTR("UI0076") + " )";
 
@@ -393,7 +393,7 @@ namespace EventSys
         {
             m_bySellGrade = (byte)key.values[0];
 
-            if (m_bySellGrade > 3 || !Any.options[9].on)
+            if (m_bySellGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
             {
                 string strGrade = Strings.GetSTR("UI0792");
                 string strMsg = string.Empty;

@@ -239,7 +239,7 @@ public class GuildUserListItem : Frame
 				//인원 강퇴 버튼은 끄고..
 				m_uiBtnMsgKick.gameObject.SetActive(false);
 
-				if( jInfo.m_byUserGrade != 0 )
+				if( jInfo.m_byUserGrade != (byte)JDataDefine.GuildUserListDefine.EGrade.eMASTER )
 				{
 					m_uiBtnMsgChangeGrade.gameObject.SetActive(true);
 				}

@@ -145,7 +145,7 @@ namespace ContainerSys
 
 		public Shader ShaderReplace(Shader shader)
 		{
-			if( Any.options[6].on == false)
+			if( Any.options[(int)Any.OptName.HighQuality].on == false)
 			{
 				for (int i = 0; i < shaderHigh.Length; ++i)
 				{
