@@ -104,7 +104,7 @@ namespace JDict
                 JDictGuildBuffBuyInfo jInfo = new JDictGuildBuffBuyInfo();
                 jInfo.m_byGuildBuffBuyID = Convert.ToByte(rec["BuyID"]);
                 jInfo.m_nUsePoint = Convert.ToInt32(rec["UsePoint"]);
-                jInfo.m_strBuffID = Convert.ToString(rec["BuffID"]);
+                jInfo.m_strBuffID = rec["BuffID"];
                 m_dictGuildBuffBuyInfo.Add(jInfo.m_byGuildBuffBuyID, jInfo);
                 iCount++;
             }

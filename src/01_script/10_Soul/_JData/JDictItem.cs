@@ -235,7 +235,7 @@ namespace JDict
             if (m_dictRandomReward.TryGetValue(eReward, out listItemID) == false)
                 return -1;
 
-            int iIndex = System.Convert.ToInt32(Ran.Next(0, listItemID.Count));
+            int iIndex = Ran.Next(0, listItemID.Count);
             return listItemID[iIndex];
         }
 

@@ -69,7 +69,7 @@ namespace JDict
                 jInfo.m_strName = Strings.GetSTR(rec["Name"]);
                 jInfo.m_nCubic = Convert.ToInt32(rec["Cubic"]);
                 jInfo.m_nPrice = Convert.ToInt32(rec["Price"]);
-                string strProductID = Convert.ToString(rec["ProductID"]);
+                string strProductID = rec["ProductID"];
                 iCount++;
 
                 m_dictLogCash.Add(strProductID, jInfo);
@@ -85,7 +85,7 @@ namespace JDict
                 jInfo.m_nItemCount = Convert.ToInt32(rec["ItemCount"]);
                 jInfo.m_nCubic = Convert.ToInt32(rec["Cubic"]);
                 jInfo.m_nGold = Convert.ToInt32(rec["Gold"]);
-                string strProductID = Convert.ToString(rec["ProductID"]);
+                string strProductID = rec["ProductID"];
                 iCount++;
 
                 m_dictLogGameItem.Add(strProductID, jInfo);

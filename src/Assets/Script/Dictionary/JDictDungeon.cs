@@ -707,7 +707,7 @@ namespace JDict
             if (m_dictBossDunInfo.TryGetValue(eAttri, out listBossID) == false)
                 return -1;
 
-            Int32 temp = System.Convert.ToInt32(Ran.Next(0, listBossID.Count));
+            Int32 temp = Ran.Next(0, listBossID.Count);
 
             return listBossID[temp];
         }

@@ -131,7 +131,7 @@ namespace JDict
             JDictBossRewardInfo infoBossReward = new JDictBossRewardInfo();
             if (bAwakening)
             {
-                nRand = Convert.ToInt32(Ran.Next(0, infoNode.m_dictAwakeningMonID.Count));
+                nRand = Ran.Next(0, infoNode.m_dictAwakeningMonID.Count);
                 BossAttr = (EUnitAttr)nRand;
                 if (!infoNode.m_dictAwakeningMonID.TryGetValue(BossAttr, out infoBossReward))
                 {
@@ -141,7 +141,7 @@ namespace JDict
             }
             else
             {
-                nRand = Convert.ToInt32(Ran.Next(0, infoNode.m_dictMonsterID.Count));
+                nRand = Ran.Next(0, infoNode.m_dictMonsterID.Count);
                 BossAttr = (EUnitAttr)nRand;
                 if (!infoNode.m_dictMonsterID.TryGetValue(BossAttr, out infoBossReward))
                 {

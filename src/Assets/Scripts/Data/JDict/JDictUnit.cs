@@ -265,8 +265,8 @@ namespace JDict
 
 			int nCount = -1;
 			if (bMon) {
-				int nCount1 = Convert.ToInt32(Ran.Next(0, listUnitID.Count));
-				int nCount2 = Convert.ToInt32(Ran.Next(0, listUnitID.Count));
+				int nCount1 = Ran.Next(0, listUnitID.Count);
+				int nCount2 = Ran.Next(0, listUnitID.Count);
 				if (m_listMonUnit.Contains(listUnitID[nCount1])) {
 					nCount = nCount1;
 				}
@@ -275,7 +275,7 @@ namespace JDict
 				}
 			}
 			else {
-				nCount = Convert.ToInt32(Ran.Next(0, listUnitID.Count));
+				nCount = Ran.Next(0, listUnitID.Count);
 			}
 
             return listUnitID[nCount];
