@@ -127,7 +127,7 @@ namespace EventSys
                         }
 
                         JDictItemGradeInfo itemGradeInfo;
-                        if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade((short)itemInfo.m_sItemID), out itemGradeInfo))
+                        if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade(itemInfo.m_sItemID), out itemGradeInfo))
                         {
                             Debug.LogError("Cannot get DictItemGradeInfo " + itemInfo.m_sItemID);
                             return;
@@ -171,7 +171,7 @@ namespace EventSys
             // 골드 비교
             if (Info.GetMoney(EMoneyType.eGold) < (int)key.values[2])
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
                 return;
             }
@@ -183,7 +183,7 @@ namespace EventSys
         {
             if (Info.GetMoney(EMoneyType.eGold) < (int)key.values[0])
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 JPage.obj.PageItem_State(FrameItemSlot.EState.eNormal);
                 return;
             }
@@ -215,7 +215,7 @@ namespace EventSys
                 return;
             }
 
-            JDictItemInfo baseInfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+            JDictItemInfo baseInfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
 
             if (baseInfo == null)
             {
@@ -224,11 +224,11 @@ namespace EventSys
             }
             
             // 강화할때 들어가는 골드
-            int iUseGold = JData.Item.GetItemUpgradeUseGold(baseInfo.m_byGrade, (byte)itemInfo.m_byUpgLv);
+            int iUseGold = JData.Item.GetItemUpgradeUseGold(baseInfo.m_byGrade, itemInfo.m_byUpgLv);
 
             if (Info.jAccountInfo.m_nGold < iUseGold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 골드가 부족합니다. 상점으로 이동하시겠습니까?
                 return;
             }
 
@@ -257,7 +257,7 @@ namespace EventSys
             JItemInfo kSelectedItem = new JItemInfo();
             if (Info.ItemGetInfo(Info.ItemEvolMat1, out kSelectedItem))
             {
-                JDictItemInfo kInfo = JData.Item.GetItemInfo((short)kSelectedItem.m_sItemID);
+                JDictItemInfo kInfo = JData.Item.GetItemInfo(kSelectedItem.m_sItemID);
                 if (kInfo != null)
                 {
                     nStoneCnt = JData.Item.GetUseStoneCountByItemGrade(kInfo.m_byGrade);
@@ -317,7 +317,7 @@ namespace EventSys
                     }
 
                     JDictItemGradeInfo itemGradeInfo;
-                    if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade((short)itemInfo.m_sItemID), out itemGradeInfo))
+                    if (!JData.ItemGrade.TryGetValue(JData.Item.GetItemGrade(itemInfo.m_sItemID), out itemGradeInfo))
                     {
                         Debug.LogError("Cannot get DictItemGradeInfo " + itemInfo.m_sItemID);
                         return;
@@ -349,11 +349,11 @@ namespace EventSys
             if (Info.ItemGetInfo(iuid, out itemInfo))
             {
                 // 판매 아이템이 A등급 이상(4,5,6)일 경우 경고 구현
-                JDictItemInfo kItemInfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+                JDictItemInfo kItemInfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
 
                 if (kItemInfo != null)
                 {
-                    if (kItemInfo.m_byGrade > 3 || !Any.options[9].on)
+                    if (kItemInfo.m_byGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
                     {
                         string msg = (kItemInfo.m_byGrade > 3 ? Strings.GetSTR("UI0174") + "\n" : string.Empty) + Strings.GetSTR("UI0175") + "\n( " + Strings.GetSTR("UI0642") + " " +  JData.Item.GetItemSellGold(kItemInfo.m_sItemID).ToString( "#,###,##0" ) + " " + Strings.GetSTR("UI0076") + " )";
 
@@ -393,7 +393,7 @@ namespace EventSys
         {
             m_bySellGrade = (byte)key.values[0];
 
-            if (m_bySellGrade > 3 || !Any.options[9].on)
+            if (m_bySellGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
             {
                 string strGrade = Strings.GetSTR("UI0792");
                 string strMsg = string.Empty;
@@ -479,7 +479,7 @@ namespace EventSys
                 return;
             }
 
-            JDictItemInfo iteminfo = JData.Item.GetItemInfo((short)itemInfo.m_sItemID);
+            JDictItemInfo iteminfo = JData.Item.GetItemInfo(itemInfo.m_sItemID);
             if (iteminfo == null)
             {
                 return;
