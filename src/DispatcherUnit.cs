@@ -205,7 +205,7 @@ namespace EventSys
             int gold = JData.Settings.GetUnitGainExpUseGold(JData.UnitGetLevel(Info._selectedUnitUID), Info.m_listMatUnitUID.Count);
             if (Info.jAccountInfo.m_nGold < gold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 2 = 골드 구매
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 2 = 골드 구매
                 return;
             }
 
@@ -284,7 +284,7 @@ namespace EventSys
             int gold = JData.Unit.GetUnitUpgradeUseGold(dictInfo.m_byGrade, (byte)_baseUnitInfo.m_byUpgLv);
             if (Info.jAccountInfo.m_nGold < gold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 2 = 골드 구매
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 2 = 골드 구매
                 return;
             }
 
@@ -427,7 +427,7 @@ namespace EventSys
                 JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
                 if (dictInfo != null)
                 {
-                    if (dictInfo.m_byGrade > 3 || !Any.options[9].on)
+                    if (dictInfo.m_byGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
                     {
                         string strMsg = (dictInfo.m_byGrade > 3 ? string.Concat(Strings.GetSTR("UI0173"), "\n") : string.Empty)
                                         + Strings.GetSTR("UI0175")
@@ -466,7 +466,7 @@ namespace EventSys
         {
             // 유닛 판매
             m_bySellGrade = (byte)key.values[0];
-            if (m_bySellGrade > 3 || !Any.options[9].on)
+            if (m_bySellGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
             {
                 string strTarget = Strings.GetSTR("UI0792");
                 string Texts = string.Empty;

@@ -64,7 +64,7 @@ public class PageAchieve : GUIPage
             m_scrollPanel = uiPanel.GetChild<UIPanel>("UIDraggablePanel");
         }
 
-        m_uiToggle = new UIToggle[2];
+        m_uiToggle = new UIToggle[(int)EListType.eMax];
         m_uiToggle[0] = uiObj.GetChild<UIToggle>("ModeDaily");
         m_uiToggle[1] = uiObj.GetChild<UIToggle>("ModeNormal");
 

@@ -63,7 +63,7 @@ public class PostListItem : Frame
 		string strFunc = "item";
 		string[] cmds = new string[2];
 		cmds[0] = jPost.m_nPostUID.ToString();
-		if (jPost.m_byRewardType == 6 || jPost.m_byRewardType == 5 || (jPost.m_byRewardType >= 19 && jPost.m_byRewardType <= 38)) {
+		if (jPost.m_byRewardType == (byte)EMoneyType.eItemCoupon || jPost.m_byRewardType == (byte)EMoneyType.eUnitCoupon || (jPost.m_byRewardType >= (byte)EMoneyType.eUnitCounpon_1 && jPost.m_byRewardType <= (byte)EMoneyType.eItemCounpon_4_6)) {
 			strFunc = "coupon";
 		}
 		cmds[1] = strFunc;

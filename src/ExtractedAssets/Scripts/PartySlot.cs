@@ -94,7 +94,7 @@ public class FramePartySlot : Frame
             case EState.eChangeParty:
                 if (m_bIsLineup && nSelectedUnitUID != m_nUnitUID)
                 {
-                    if (Info.UnitLineupCnt() < 5 || m_nUnitUID != -1 || m_bIsLineup)
+                    if (Info.UnitLineupCnt() < Info.nMaxPartyUnitCnt || m_nUnitUID != -1 || m_bIsLineup)
                     {
                         uiMessage.cmds[0] = "swap";     // 보관소 유닛을 라인업에 추가 or 라인업 유닛 위치 변경
                     }

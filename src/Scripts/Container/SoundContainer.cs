@@ -80,7 +80,7 @@ namespace ContainerSys
 
 		public void Play(string name, float volume)
 		{
-			if (!Any.options[1].on)
+			if (!Any.options[(int)Any.OptName.Sound].on)
 				return;
 			AudioClip clip;
 			if (!dicAudio.TryGetValue(name.ToLower(), out clip))

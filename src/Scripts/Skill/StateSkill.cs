@@ -82,7 +82,7 @@ namespace UnitSys
 			charged = 1;
 			CalcCharge();
 			Push();
-			World.single.AddAction(owner, (AniCat)2 + idx, 1);
+			World.single.AddAction(owner, AniCat.AtkNor + idx, 1);
 		}
 
 		public void CalcCharge()

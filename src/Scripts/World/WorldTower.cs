@@ -162,7 +162,7 @@ public class WorldTower : MonoBehaviour
 				check = true;
 		}
 
-		if( check && Any.options[1].on )
+		if( check && Any.options[(int)Any.OptName.Sound].on )
 		{
 			asDoor.Stop();
 			asDoor.Play();

@@ -144,22 +144,22 @@ public class FrameUnitStat : Frame {
 		uiAtk.text = "[ffcc77]"+abilityAtk + (ability > 0 ? "[00ff00]+"+ability : string.Empty);
 
 		float atkSpeed = (float)info.m_fAtkSpeed;
-		float speedEquip = atkSpeed * equipVal[7];
+		float speedEquip = atkSpeed * equipVal[(int)Stat.Type.UpSkillCharge];
 		uiSpd.text = "[ffcc77]"+Strings.GetSTR("UI0271",atkSpeed.ToString("0.#")
 								 + (speedEquip >= 0.1f ? "[00ff00]+"+speedEquip.ToString("0.#")+"[-]" : string.Empty));
 
 		int hpAbility = JData.Unit.GetUnitHP((short)infoUnit.m_sUnitID,(byte)infoUnit.m_byUpgLv,lv);
-		int hpEquip = (int)(equipVal[10]);
+		int hpEquip = (int)(equipVal[(int)Stat.Type.LifeUp]);
 		uiHP.text = "[ffcc77]" + hpAbility + (hpEquip > 0 ? "[00ff00]+"+hpEquip : string.Empty);
 
 		int prob = (int)((float)info.m_fCriRate*100f);
-		float probEquip = equipVal[5] * 100f;
+		float probEquip = equipVal[(int)Stat.Type.CriticalHitChance] * 100f;
 		uiCProb.text = "[ffcc77]" + prob + (probEquip>=1f ? "[00ff00]+"+probEquip.ToString("0.00") : string.Empty) + "%";
 
 		int pw = (int)((float)info.m_fCriPower*100f);
-		int pwEquip = (int)(equipVal[6] * 100f);
+		int pwEquip = (int)(equipVal[(int)Stat.Type.CriticalHitPower] * 100f);
 		uiCPw.text = "[ffcc77]" + pw + (pwEquip>=1 ? "[00ff00]+"+pwEquip : string.Empty) + "%";
-		float avoid = equipVal[11] * 100f;
+		float avoid = equipVal[(int)Stat.Type.AvoidChance] * 100f;
 		uiAvoid.text = avoid > 0f ?
 								"[00ff00]"+avoid.ToString("0.00")+"%"
 								: "[ffcc77]0%";

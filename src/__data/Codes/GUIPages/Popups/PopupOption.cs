@@ -29,10 +29,10 @@ public class PopupOption : GUIPage
 	{
 		Info.puOption = this;
 
-		m_transGroup = new Transform[3];
+		m_transGroup = new Transform[(int)Info.EOptionTabType.eMax];
 		m_transGroup[(int)Info.EOptionTabType.eOption] = transform.FindChild("GrpOption");
 		m_transGroup[(int)Info.EOptionTabType.eNotice] = transform.FindChild("GrpNotice");
-		if (m_transGroup[1])
+		if (m_transGroup[(int)Info.EOptionTabType.eNotice])
 		{
 			m_objContent = m_transGroup[(int)Info.EOptionTabType.eNotice].FindChild("DraggablePanel").gameObject;
 			m_objContentTitle = m_transGroup[(int)Info.EOptionTabType.eNotice].FindChild("ContentTitle").gameObject;
@@ -174,7 +174,7 @@ public class PopupOption : GUIPage
 
 			GameObject kCell = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameNotice"));
 			kCell.name = "Notice." + idx.ToString();
-			kCell.transform.parent = m_transGroup[1];
+			kCell.transform.parent = m_transGroup[(int)Info.EOptionTabType.eNotice];
 			kCell.transform.localPosition = new Vector3(0f, fStartY, 0f);
 			fStartY -= 80;
 
@@ -206,7 +206,7 @@ public class PopupOption : GUIPage
 
 			GameObject kCell = GUIMgr.single.Create(ContainerSys.GUIContainer.single.GetGUI("FrameBanner"));
 			kCell.name = "Banner." + idx.ToString();
-			kCell.transform.parent = m_transGroup[1];
+			kCell.transform.parent = m_transGroup[(int)Info.EOptionTabType.eNotice];
 			kCell.transform.localPosition = new Vector3(0f, fStartY, 0f);
 			fStartY += 220;
 

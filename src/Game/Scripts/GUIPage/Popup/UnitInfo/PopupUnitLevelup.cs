@@ -52,7 +52,7 @@ public class PopupUnitLevelup : GUIPage
 
         m_uiEmpty = m_uiMaterialBg.transform.GetChild<UILabel>("empty");
 
-        m_materialList = new FramePartySlot[5];
+        m_materialList = new FramePartySlot[Info.nMaxLevelupMaterial];
         for (int i = 0; i < m_materialList.Length; i++)
         {
             m_materialList[i] = GUIMgr.single.Create(GUIContainer.single.GetGUI("FrameLineupSlot")).GetComponent<FramePartySlot>();
@@ -208,7 +208,7 @@ public class PopupUnitLevelup : GUIPage
         RefreshGainExp();
 
         // 경험치 연출!
-        Transform[] matList = new Transform[5];
+        Transform[] matList = new Transform[Info.nMaxLevelupMaterial];
         for (int i = 0; i < Info.m_listMatUnitUID.Count; i++)
         {
             matList[i] = m_materialList[i].transform;

@@ -46,7 +46,7 @@ public class PageGuildRaid : GUIPage
         if (child == null)
             return;
 
-        m_uiToggle = new UIToggle[3];
+        m_uiToggle = new UIToggle[(int)ERaidListType.eMax];
         m_uiToggle[(int)ERaidListType.eUser] = Any.GetChild<UIToggle>(child, "ModeUserRank");
         m_uiToggle[(int)ERaidListType.eCurGuildRank] = Any.GetChild<UIToggle>(child, "ModeGuildRank");
         m_uiToggle[(int)ERaidListType.ePrevGuildRank] = Any.GetChild<UIToggle>(child, "ModePrevGuildRank");
