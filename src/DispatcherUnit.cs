@@ -273,7 +273,7 @@ namespace EventSys
                 return;
             }
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0153"));//업글 불가능하다고 팝업
@@ -281,7 +281,7 @@ namespace EventSys
             }
 
             //골드 부족하면 Gold 구매 팝업
-            int gold = JData.Unit.GetUnitUpgradeUseGold(dictInfo.m_byGrade, (byte)_baseUnitInfo.m_byUpgLv);
+            int gold = JData.Unit.GetUnitUpgradeUseGold(dictInfo.m_byGrade, _baseUnitInfo.m_byUpgLv);
             if (Info.jAccountInfo.m_nGold < gold)
             {
                 JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 2 = 골드 구매
@@ -334,7 +334,7 @@ namespace EventSys
                 return;
             }
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
             {
                 Debug.LogError("Cannot Found Unit! " + _baseUnitInfo.m_sUnitID);
@@ -424,7 +424,7 @@ namespace EventSys
             JClass.JUnitInfo _baseUnitInfo = new JClass.JUnitInfo();
             if (Info.UnitGetInfo(test, out _baseUnitInfo))
             {
-                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
                 if (dictInfo != null)
                 {
                     if (dictInfo.m_byGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
@@ -546,13 +546,13 @@ namespace EventSys
             JPage.obj.ClosePopup();
             long nUnitUID = long.Parse(key.cmds[0]);
             int cubic = int.Parse(key.cmds[1]);
-            int plusCubic = cubic - (int)Info.jAccountInfo.m_nCubic;
+            int plusCubic = cubic - Info.jAccountInfo.m_nCubic;
             Info.SetMoney(JClass.EMoneyType.eCubic, cubic);
 
             JClass.JUnitInfo tUnitInfo;
             if (Info.jAccountInfo.m_dictUnit.TryGetValue(nUnitUID, out tUnitInfo))
             {
-                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)tUnitInfo.m_sUnitID);
+                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(tUnitInfo.m_sUnitID);
                 if (dictInfo != null)
                 {
                     PopupMaxLevel popup = (PopupMaxLevel)JPage.obj.OpenPopup("PopupMaxLevel");
@@ -648,7 +648,7 @@ namespace EventSys
             if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
                 return;
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
                 return;
 
@@ -704,7 +704,7 @@ namespace EventSys
             if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
                 return;
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
                 return;
 

@@ -800,7 +800,7 @@ namespace SceneSys
             {
                 int[] lbStrings = new int[line];
                 for (int i = 0; i < line; i++)      //분할비율 계산~
-                    lbStrings[i] = (int)(text.Length * i / line);   //비율대로 긁어서 나눠주기
+                    lbStrings[i] = text.Length * i / line;   //비율대로 긁어서 나눠주기
 
                 string str = string.Empty;
                 for (int i = 0; i < line; i++)

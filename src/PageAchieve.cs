@@ -133,13 +133,13 @@ public class PageAchieve : GUIPage
                 }
                 else
                 {
-                    info.m_byStep = (byte) jInfo.m_byStep;
-                    info.m_nCurValue = (int) jInfo.m_nCurValue;
+                    info.m_byStep = jInfo.m_byStep;
+                    info.m_nCurValue = jInfo.m_nCurValue;
                 }
             
-                info.m_byCurRunStep = (byte)jInfo.m_byStep;
-                info.m_nCurRunStepValue = (int)jInfo.m_nCurValue;
-                info.m_byRewardStep = (byte) jInfo.m_byRewardStep;
+                info.m_byCurRunStep = jInfo.m_byStep;
+                info.m_nCurRunStepValue = jInfo.m_nCurValue;
+                info.m_byRewardStep = jInfo.m_byRewardStep;
             }
 
             if( info.m_jDictInfo.m_byType == (byte)0 )

@@ -27,14 +27,14 @@ public class PostListItem : Frame
 
 	public void SetData(JPostList jPost, PopupPostList popupPost)
 	{
-		product.SetMaterial((EMoneyType)jPost.m_byRewardType, (int)jPost.m_nValue);
+		product.SetMaterial((EMoneyType)jPost.m_byRewardType, jPost.m_nValue);
 
 		string strPost = string.Empty;
 		if (jPost.m_byRewardType == (byte)EMoneyType.ePostReward) {
 			strPost = "[22ff44]" + jPost.m_strPostType + "[-]";
 		}
 		else {
-			string strNameVal = popupPost.MakePostNameVal(jPost.m_byRewardType, (int)jPost.m_nValue);
+			string strNameVal = popupPost.MakePostNameVal(jPost.m_byRewardType, jPost.m_nValue);
 			if (jPost.m_strPostType.Length > 0) {
 				strPost = jPost.m_strPostType + "\n" + Strings.GetSTR("UI0353", strNameVal);
 			}

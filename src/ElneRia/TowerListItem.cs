@@ -42,7 +42,7 @@ public class TowerListItem : Frame
 			m_uiFloorWord.text = Strings.GetSTR("UI0722");
 		}
 
-		if (infoTower.m_sFloor == (short)Info.m_sCurTowerFloor)
+		if (infoTower.m_sFloor == Info.m_sCurTowerFloor)
 		{
 			UISprite sprite = base.GetComponent<UISprite>();
 			sprite.spriteName = "Button_normal";
@@ -59,7 +59,7 @@ public class TowerListItem : Frame
 		if (infoMonster != null)
 			strBossFace = infoMonster.m_strIcon;
 
-		if (infoTower.m_sFloor <= (short)Info.m_sCurTowerFloor)
+		if (infoTower.m_sFloor <= Info.m_sCurTowerFloor)
 		{
 			m_uiBossFace.color = new Color(1f, 1f, 1f, 1f);
 		}
@@ -81,7 +81,7 @@ public class TowerListItem : Frame
 		}
 
 		//condition or cleared
-		if (infoTower.m_sFloor < (short)Info.m_sCurTowerFloor)
+		if (infoTower.m_sFloor < Info.m_sCurTowerFloor)
 		{
 			Transform t_transStaticCondition = transform.FindChild("staticCondition");
 			if (t_transStaticCondition != null)

@@ -88,7 +88,7 @@ public class ItemInvenList : Frame
         if (m_uiItemInven == null)
             return;
 
-        m_nSlotCount = (int)JData.MAX_ITEM_INVEN;
+        m_nSlotCount = JData.MAX_ITEM_INVEN;
 
         string strTitle = Strings.GetSTR("UI0038");
         if (m_bShowCnt == true) {
@@ -105,8 +105,8 @@ public class ItemInvenList : Frame
             = new List<KeyValuePair<JClass.JItemInfo, JDict.JDictItemInfo>>();
         var itemEnum = Info.jAccountInfo.m_dictItem.GetEnumerator();
         while (itemEnum.MoveNext()) {
-            JClass.JItemInfo jItemInfo = (JClass.JItemInfo)itemEnum.Current.Value;
-            JDict.JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo((short)jItemInfo.m_sItemID);
+            JClass.JItemInfo jItemInfo = itemEnum.Current.Value;
+            JDict.JDictItemInfo jDictItemInfo = JData.Item.GetItemInfo(jItemInfo.m_sItemID);
             if (jDictItemInfo == null) {
                 Debug.LogError("Invalid Item! DictItemInfo is not exist! " + jItemInfo.m_sItemID);
                 continue;

@@ -11,7 +11,7 @@ namespace EffectSys
 
 		public override bool CreateChild(Effect owner)
 		{
-			var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[1] as GameObject);
+			var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[1]);
 
 			var child = (obj as GameObject).GetComponent<EffChild>();
 			child.Init(owner, this);

@@ -42,7 +42,7 @@ namespace EffectSys
         
         public override bool CreateChild(Effect owner)
         {
-            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[6] as GameObject);
+            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[6]);
 
             var child = (obj as GameObject).GetComponent<EffChild>();
 

@@ -23,7 +23,7 @@ namespace EffectSys
 
 		public override bool CreateChild(Effect owner)
 		{
-			var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[5] as GameObject);
+			var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[5]);
 
 			var child = (obj as GameObject).GetComponent<EffChild>();
 			child.Init(owner, this);

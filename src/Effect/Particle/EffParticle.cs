@@ -96,7 +96,7 @@ namespace EffectSys
 
         public override bool CreateChild(Effect owner)
         {
-            GameObject obj = (GameObject) MonoBehaviour.Instantiate(EffManager.single.prefab[2] as GameObject);
+            GameObject obj = (GameObject) MonoBehaviour.Instantiate(EffManager.single.prefab[2]);
 
             var child = obj.GetComponent<ChildParticle>();
             child.Init(owner, this);

@@ -38,7 +38,7 @@ namespace EffectSys
 
         public override bool CreateChild(Effect owner)
         {
-            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[7] as GameObject);
+            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[7]);
 
             var child = (obj as GameObject).GetComponent<EffChild>();
             child.Init(owner, this);

@@ -38,7 +38,7 @@ namespace EffectSys
 
         public override bool CreateChild(Effect owner)
         {
-            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[3] as GameObject);
+            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[3]);
 
             var child = (obj as GameObject).GetComponent<ChildSlash>();
             child.Init(owner, this);

@@ -23,7 +23,7 @@ namespace EffectSys
 
         public override bool CreateChild(Effect owner)
         {
-            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[4] as GameObject);
+            var obj = MonoBehaviour.Instantiate(EffManager.single.prefab[4]);
 
             var child = (obj as GameObject).GetComponent<ChildTrailer>();
             child.Init(owner, this);

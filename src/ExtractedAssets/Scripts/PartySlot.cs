@@ -285,14 +285,14 @@ public class FramePartySlot : Frame
         }
 
         // 강화 확인
-        if ((byte)jUnitInfo.m_byUpgLv < Info.nMininumEvolutionUpg)
+        if (jUnitInfo.m_byUpgLv < Info.nMininumEvolutionUpg)
         {
             uiMessage.cmds[1] = Strings.GetSTR("UI0066");
             return false;
         }
         
         // 만렙 유무 확인
-        byte byMaxUnitLv = JData.Unit.GetMaxUnitLv(JData.Unit.GetUnitGrade((short)jUnitInfo.m_sUnitID));
+        byte byMaxUnitLv = JData.Unit.GetMaxUnitLv(JData.Unit.GetUnitGrade(jUnitInfo.m_sUnitID));
         byte byCurUnitLv = (byte)JData.UnitGetLevel(m_nUnitUID);
         if (byCurUnitLv < byMaxUnitLv)
         {

@@ -252,7 +252,7 @@ public class WorldVisitHome : MonoBehaviour
 			if (i == null)
 				continue;
 
-			var infoUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)i.m_sUnitID);
+			var infoUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(i.m_sUnitID);
 			if (infoUnit != null)
 			{
 				Transform tr = trRecover.FindChild("Slot" + slot.ToString());

@@ -190,7 +190,7 @@ namespace JDict
             foreach (Dictionary<string, string> dicTemp in aFileList[5])
             {
                 EMoneyType eType = (EMoneyType)Convert.ToByte(dicTemp["MoneyType"]);
-                Int16 sType = (Int16)Convert.ToInt16(dicTemp["RandomBoxID"]);
+                Int16 sType = Convert.ToInt16(dicTemp["RandomBoxID"]);
 
                 nTemp++;
 

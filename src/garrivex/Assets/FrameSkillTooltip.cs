@@ -76,7 +76,7 @@ public class FrameSkillTooltip : Frame {
 
 		} else if(infoItem != null) {
 
-			JDictItemInfo item = JData.Item.GetItemInfo((short)(infoItem.m_sItemID));
+			JDictItemInfo item = JData.Item.GetItemInfo(infoItem.m_sItemID);
 			if(item != null) {
 				lb.text = "[ffffff]\""+item.m_strName+"\"\n[4499ff]" + JData.GetItemDesc(infoItem);
 			} else {

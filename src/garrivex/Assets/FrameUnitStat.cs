@@ -62,7 +62,7 @@ public class FrameUnitStat : Frame {
 	public void Refresh(JClass.JUnitInfo infoUnit)
 	{
 		if(infoUnit == null) return;
-		JDictUnitInfo info = JData.GetUnitInfo((short)(infoUnit.m_sUnitID));
+		JDictUnitInfo info = JData.GetUnitInfo(infoUnit.m_sUnitID);
 
 		if(info == null) return;
 
@@ -95,12 +95,12 @@ public class FrameUnitStat : Frame {
 		float exp = 0f;
 		int expGap = expEnd - expBegin;
 		if(expGap > 0) {
-			exp = (float)((int)(infoUnit.m_nUnitExp)-expBegin) / expGap;
+			exp = (float)(infoUnit.m_nUnitExp-expBegin) / expGap;
 		}
 		uiFrmExp.fillAmount = exp;
 		uiExp.text = "[ffcc77]"+((int)(exp*100f)).ToString()+"%";
 
-		byte maxUpg = JData.Unit.GetMaxUpgrade((byte)(infoUnit.m_byOverLimit));
+		byte maxUpg = JData.Unit.GetMaxUpgrade(infoUnit.m_byOverLimit);
 
 		uiUpg.text =  "[ffcc77]" + Strings.GetSTR("UI0271",infoUnit.m_byUpgLv.ToString()+"/"+maxUpg.ToString());
 		uiOver.text = "[ffcc77]" + Strings.GetSTR("UI0271",infoUnit.m_byOverLimit.ToString()+"/"+gradeInfo.m_byOverLimitCount.ToString());
@@ -118,7 +118,7 @@ public class FrameUnitStat : Frame {
 			JClass.JItemInfo item;
 			if(!Info.ItemGetInfo(eq, out item)) continue;
 
-			JDictItemInfo dictItem = JData.Item.GetItemInfo((short)(item.m_sItemID));
+			JDictItemInfo dictItem = JData.Item.GetItemInfo(item.m_sItemID);
 			if(dictItem == null) continue;
 
 			int[] aType = new int[2]
@@ -129,8 +129,8 @@ public class FrameUnitStat : Frame {
 
 			float[] aValue = new float[2]
 			{
-				JData.Item.CalcItemAbility(dictItem.m_jEffect1.m_nType,(float)item.m_fValue1,dictItem.m_byGrade,(byte)item.m_byUpgLv),
-				JData.Item.CalcItemAbility(dictItem.m_jEffect2.m_nType,(float)item.m_fValue2,dictItem.m_byGrade,(byte)item.m_byUpgLv)
+				JData.Item.CalcItemAbility(dictItem.m_jEffect1.m_nType,item.m_fValue1,dictItem.m_byGrade,item.m_byUpgLv),
+				JData.Item.CalcItemAbility(dictItem.m_jEffect2.m_nType,item.m_fValue2,dictItem.m_byGrade,item.m_byUpgLv)
 			};
 
 			for(int idx = 0; idx < 2; ++idx) {
@@ -139,7 +139,7 @@ public class FrameUnitStat : Frame {
 
 		}
 
-		int abilityAtk = JData.Unit.GetUnitAtkPow((short)infoUnit.m_sUnitID,(byte)infoUnit.m_byUpgLv,lv);
+		int abilityAtk = JData.Unit.GetUnitAtkPow(infoUnit.m_sUnitID,infoUnit.m_byUpgLv,lv);
 		int ability = (int)((abilityAtk + equipVal[0]) * (1 + equipVal[1])) - abilityAtk;
 		uiAtk.text = "[ffcc77]"+abilityAtk + (ability > 0 ? "[00ff00]+"+ability : string.Empty);
 
@@ -148,7 +148,7 @@ public class FrameUnitStat : Frame {
 		uiSpd.text = "[ffcc77]"+Strings.GetSTR("UI0271",atkSpeed.ToString("0.#")
 								 + (speedEquip >= 0.1f ? "[00ff00]+"+speedEquip.ToString("0.#")+"[-]" : string.Empty));
 
-		int hpAbility = JData.Unit.GetUnitHP((short)infoUnit.m_sUnitID,(byte)infoUnit.m_byUpgLv,lv);
+		int hpAbility = JData.Unit.GetUnitHP(infoUnit.m_sUnitID,infoUnit.m_byUpgLv,lv);
 		int hpEquip = (int)(equipVal[(int)Stat.Type.LifeUp]);
 		uiHP.text = "[ffcc77]" + hpAbility + (hpEquip > 0 ? "[00ff00]+"+hpEquip : string.Empty);
 

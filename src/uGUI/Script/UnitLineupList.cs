@@ -151,9 +151,9 @@ public class UnitInvenList : Frame {
         List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>> list = new List<KeyValuePair<JClass.JUnitInfo, JDict.JDictUnitInfo>>();
         var it = Info.jAccountInfo.m_dictUnit.GetEnumerator();
         while (it.MoveNext()) {
-            JClass.JUnitInfo jUnitInfo = (JClass.JUnitInfo)it.Current.Value;
+            JClass.JUnitInfo jUnitInfo = it.Current.Value;
 
-            JDict.JDictUnitInfo jDictUnitInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo((short)jUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo jDictUnitInfo = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(jUnitInfo.m_sUnitID);
             if (jDictUnitInfo == null) {
                 Debug.LogError("Invalid Unit! DictUnitInfo is not exist! " + jUnitInfo.m_nUnitUID);
                 continue;
@@ -345,7 +345,7 @@ public class UnitInvenList : Frame {
                 }
 
                 // 경험치만 먹는 플레이어블들은 제외.
-                JDict.JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo ((short)jUnitInfo.m_sUnitID);
+                JDict.JDictUnitInfo jDictUnitInfo = JData.Unit.GetUnitInfo (jUnitInfo.m_sUnitID);
                 if (jDictUnitInfo != null) {
                     if (m_eFilter == EFilterType.eUpgrade && jDictUnitInfo.m_bOnlyExp == true) {
                         return true;

@@ -126,7 +126,7 @@ public class JData
 		{
 			if (Info.m_dicBossList != null && Info.m_dicBossList.Count > 0)
 			{
-				return (short)(Info.m_dicBossList[Info.m_nCurSelectedBossUID].m_sMonsterID);	// 보스던전
+				return Info.m_dicBossList[Info.m_nCurSelectedBossUID].m_sMonsterID;	// 보스던전
 			}
 		}
 		else if (Info.m_eCurDunType == EDunType.eDunTower)
@@ -169,7 +169,7 @@ public class JData
 			return "Unknown Item";
 		}
 
-		JDictItemInfo jDictItem = Item.GetItemInfo((short)jItemInfo.m_sItemID);
+		JDictItemInfo jDictItem = Item.GetItemInfo(jItemInfo.m_sItemID);
 		if (jDictItem == null)
 		{
 			return "Unknown Item ID(" + jItemInfo.m_sItemID + ")";

@@ -85,7 +85,7 @@ public class PopupShopItemBuy : GUIPageTiny
             ContainerSys.SoundContainer.single.Play("equip");
             m_uiGrade.SetGrade(jDictInfo.m_byGrade);
             string strUpgLv = string.Empty;
-            if ((byte)jInfo.m_byUpgLv > 0)
+            if (jInfo.m_byUpgLv > 0)
             {
                 strUpgLv = "+" + jInfo.m_byUpgLv + " ";
             }

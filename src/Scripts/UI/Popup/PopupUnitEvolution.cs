@@ -160,7 +160,7 @@ public class PopupUnitEvolution : GUIPage
             return;
         }
 
-        JDictUnitInfo jDict = JData.GetUnitInfo((short)jInfo.m_sUnitID);
+        JDictUnitInfo jDict = JData.GetUnitInfo(jInfo.m_sUnitID);
 
         if (null == jDict)
         {

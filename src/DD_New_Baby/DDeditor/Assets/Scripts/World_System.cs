@@ -122,22 +122,22 @@ public class PopupUnitUpgrade : GUIPage
         {
             int iUseGold = 0;
 
-            JDict.JDictUnitInfo unitInfo = JData.GetUnitInfo((short)unit.m_sUnitID);
+            JDict.JDictUnitInfo unitInfo = JData.GetUnitInfo(unit.m_sUnitID);
             if (unitInfo != null)
             {
-                iUseGold = JData.Unit.GetUnitUpgradeUseGold(unitInfo.m_byGrade, (byte)unit.m_byUpgLv);
+                iUseGold = JData.Unit.GetUnitUpgradeUseGold(unitInfo.m_byGrade, unit.m_byUpgLv);
                 if (createEff)
                 {
                     m_uiStaticInfo.gameObject.SetActive(false);
                     m_uiIncreaseInfo.gameObject.SetActive(true);
 
-                    byte level = (byte)JData.UnitGetLevel(unitInfo.m_byGrade, (int)unit.m_nUnitExp);
+                    byte level = (byte)JData.UnitGetLevel(unitInfo.m_byGrade, unit.m_nUnitExp);
 
-                    int AtkNow = JData.Unit.GetUnitAtkPow(unitInfo.m_sUnitID, (byte)unit.m_byUpgLv, level);
+                    int AtkNow = JData.Unit.GetUnitAtkPow(unitInfo.m_sUnitID, unit.m_byUpgLv, level);
                     int AtkNext = JData.Unit.GetUnitAtkPow(unitInfo.m_sUnitID, (byte)(unit.m_byUpgLv + 1), level);
                     m_uiAtkVal.text = "[ffcc77]" + AtkNow.ToString() + " ▶ [00ff00]" + AtkNext.ToString();
 
-                    int HpNow = JData.Unit.GetUnitHP(unitInfo.m_sUnitID, (byte)unit.m_byUpgLv, level);
+                    int HpNow = JData.Unit.GetUnitHP(unitInfo.m_sUnitID, unit.m_byUpgLv, level);
                     int HpNext = JData.Unit.GetUnitHP(unitInfo.m_sUnitID, (byte)(unit.m_byUpgLv + 1), level);
                     m_uiHpVal.text = "[ffcc77]" + HpNow.ToString() + " ▶ [00ff00]" + HpNext.ToString();
                 }
@@ -162,7 +162,7 @@ public class PopupUnitUpgrade : GUIPage
             JClass.JUnitInfo material = new JClass.JUnitInfo();
             if (Info.UnitGetInfo(Info.m_nMatUnitUID, out material))
             {
-                JData.Unit.GetUnitUpgradeProb((short)unit.m_sUnitID, (short)material.m_sUnitID, unit.m_fUpgFailBonus, ref fSuccessRate);
+                JData.Unit.GetUnitUpgradeProb(unit.m_sUnitID, material.m_sUnitID, unit.m_fUpgFailBonus, ref fSuccessRate);
                 fSuccessRate = Mathf.Max(fSuccessRate - unit.m_fUpgFailBonus, 0.0f);
             }
 
@@ -570,7 +570,7 @@ public class PopupWeeklyResult : GUIPage
                     return false;
                 }
 
-                short unitID = (short)unit.m_sUnitID;
+                short unitID = unit.m_sUnitID;
                 if (!Info.jAccountInfo.m_dictUnitBook.ContainsKey(unitID))
                     Info.jAccountInfo.m_dictUnitBook.Add(unitID, false);
             }
@@ -656,7 +656,7 @@ public class PopupWeeklyResult : GUIPage
 
             if (jEvlStone != null)
             {
-                Info.SetStone(jEvlStone.m_eAttr, (short)jEvlStone.m_sCurValue);
+                Info.SetStone(jEvlStone.m_eAttr, jEvlStone.m_sCurValue);
             }
 
             GameObject _guiPrefab = GUIContainer.single.GetGUI("FrameEvlSlot");

@@ -220,7 +220,7 @@ public class PopupPVEResult : GUIPage
 	public void SetInfo(int nCurGoldTo, int nCurExpTo, List<JUnitInfo> listUnitInfoTo, List<JItemInfo> listItemInfoTo, short sDungeonID, byte byDunLv)
 	{
 		nCurGold = nCurGoldTo;
-		nGainGold = nCurGold - (int)Info.jAccountInfo.m_nGold;
+		nGainGold = nCurGold - Info.jAccountInfo.m_nGold;
 		nGainExp = nCurExpTo - Info.jAccountInfo.m_nExp;
 		m_nPrevExp = Info.jAccountInfo.m_nExp;
 		Info.jAccountInfo.m_nExp = nCurExpTo;
@@ -434,7 +434,7 @@ public class PopupPVEResult : GUIPage
 			{
 				Info.jAccountInfo.m_dictUnit.Add(unitInfo.m_nUnitUID, unitInfo);
 
-                short sUnitID = (short)unitInfo.m_sUnitID;
+                short sUnitID = unitInfo.m_sUnitID;
                 if (!Info.jAccountInfo.m_dictUnitBook.ContainsKey(sUnitID))
                 {
                     Info.jAccountInfo.m_dictUnitBook.Add(sUnitID, false);

@@ -103,7 +103,7 @@ public class PopupUnitInfo : GUIPage
                 uiGrade.SetSize(60, 60);
                 uiGrade.SetGrade(unitData.m_byGrade);
 
-                uiName.text = unitData.m_strName + ((byte)unitInfo.m_byUpgLv > 0 ? " +" + unitInfo.m_byUpgLv : string.Empty);
+                uiName.text = unitData.m_strName + (unitInfo.m_byUpgLv > 0 ? " +" + unitInfo.m_byUpgLv : string.Empty);
 
                 var leaderData = JData.GetLeaderSkillInfo(unitInfo.m_sLeaderSkillID);
 

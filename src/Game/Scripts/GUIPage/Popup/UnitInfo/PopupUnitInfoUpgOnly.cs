@@ -68,7 +68,7 @@ public class PopupUnitInfoUpgOnly : GUIPage
 
                 string strUpgLv = string.Empty;
 
-                if ((byte)unitInfo.m_byUpgLv > 0)
+                if (unitInfo.m_byUpgLv > 0)
                 {
                     strUpgLv = "+" + unitInfo.m_byUpgLv + " ";
                 }

@@ -243,20 +243,20 @@ public class PopupUnitLevelup : GUIPage
         int nPrevLv     = JData.UnitGetLevel(unitInfo.m_nUnitUID);
         int nReqExpCur  = (nPrevLv > 1) ? JData.Settings.m_dicUnitRequireLevel[nPrevLv - 1].m_nRequireExp : 0;
         int nReqExpNext = JData.Settings.m_dicUnitRequireLevel[nPrevLv].m_nRequireExp - nReqExpCur;
-        int nExpCur     = (int)unitInfo.m_nUnitExp - nReqExpCur;
+        int nExpCur     = unitInfo.m_nUnitExp - nReqExpCur;
 
         // 게이지
         m_uiExpCur.fillAmount = (float)nExpCur / (float)nReqExpNext;
         m_uiExpGain.fillAmount = Mathf.Min((nExpCur + GainExp) / (float)nReqExpNext, 1);
         
         // 숫자
-        int nToalExp = (int)unitInfo.m_nUnitExp + GainExp;
-        int nLvResult = JData.UnitGetLevel((short)unitInfo.m_sUnitID, nToalExp);
+        int nToalExp = unitInfo.m_nUnitExp + GainExp;
+        int nLvResult = JData.UnitGetLevel(unitInfo.m_sUnitID, nToalExp);
         int nReqExpResultCur = (nLvResult > 1) ? JData.Settings.m_dicUnitRequireLevel[nLvResult - 1].m_nRequireExp : 0;
         int nExpResult = nToalExp - nReqExpResultCur;
         int nReqExpResultNext = JData.Settings.m_dicUnitRequireLevel[nLvResult].m_nRequireExp - nReqExpResultCur;
 
-        int nLvMax = JData.Unit.GetMaxUnitLv((byte)target.m_byGrade);
+        int nLvMax = JData.Unit.GetMaxUnitLv(target.m_byGrade);
 
         m_uiExpNowLabel.text = nExpCur.ToString() + " / " + (nReqExpNext > 0 ? nReqExpNext.ToString() : "MAX");
         m_uiExpGainLabel.text = GainExp.ToString();

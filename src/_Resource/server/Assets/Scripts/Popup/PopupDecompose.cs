@@ -135,7 +135,7 @@ public class PopupDecompose : GUIPage
 				JClass.JUnitInfo jUnit;
 				if (Info.jAccountInfo.m_dictUnit.TryGetValue(lUID, out jUnit) == true)
 				{
-					JDict.JDictUnitInfo target = JData.GetUnitInfo((short)jUnit.m_sUnitID);
+					JDict.JDictUnitInfo target = JData.GetUnitInfo(jUnit.m_sUnitID);
 					if (target != null)
 					{
 						strDesc = Strings.GetSTR("UI0821", target.m_strName);
@@ -167,7 +167,7 @@ public class PopupDecompose : GUIPage
 				JClass.JItemInfo jItem;
 				if (Info.jAccountInfo.m_dictItem.TryGetValue(lItemUID, out jItem) == true)
 				{
-					JDict.JDictItemInfo target = JData.Item.GetItemInfo((short)jItem.m_sItemID);
+					JDict.JDictItemInfo target = JData.Item.GetItemInfo(jItem.m_sItemID);
 					if (target != null)
 					{
 						strDesc = Strings.GetSTR("UI0822", target.m_strName);

@@ -452,7 +452,7 @@ namespace EventSys
             JDict.JDictBuffEffectInfo effectInfo = JData.GetEffectInfo( buffID );
             if( null != effectInfo )
             {
-                value = (float)( effectInfo.listEffectiveness[0].m_fValue * 100f );
+                value = effectInfo.listEffectiveness[0].m_fValue * 100f;
             }
             string buffName = Strings.GetSTR( JData.Guild.GetGuildBuffName( buffID ) );
             string effectiveness = Strings.GetSTR( "UI0769", value.ToString() );
@@ -485,7 +485,7 @@ namespace EventSys
             JDict.JDictBuffEffectInfo effectInfo = JData.GetEffectInfo( buffID );
             if( null != effectInfo )
             {
-                value = (float)( effectInfo.listEffectiveness[0].m_fValue * 100f );
+                value = effectInfo.listEffectiveness[0].m_fValue * 100f;
             }
             string buffName = Strings.GetSTR( JData.Guild.GetGuildBuffName( buffID ) );
             string effectiveness = Strings.GetSTR( "UI0769", value.ToString() );
