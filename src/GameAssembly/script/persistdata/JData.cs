@@ -517,18 +517,12 @@ public class JData
 
 	public static string GetMoneyTypeSpriteName(JClass.EMoneyType eType)
 	{
-		string name = string.Empty;
-		name = GetMoneyTypeInfo(eType, 0);
-
-		return name;
+		return GetMoneyTypeInfo(eType, 0);
 	}
 
 	public static string GetMoneyTypeText(JClass.EMoneyType eType)
 	{
-		string name = string.Empty;
-		name = Strings.GetSTR(GetMoneyTypeInfo(eType, 1));
-
-		return name;
+		return Strings.GetSTR(GetMoneyTypeInfo(eType, 1));
 	}
 
 	public static string GetPVPGradeTextureName(short sPoint)

@@ -572,7 +572,6 @@ public class JXMesh : MonoBehaviour
 	//=====
 	void collect_vertex()
 	{
-		bool bFlip = Input.GetKey(KeyCode.LeftShift);
 		Vector3 grndNormal = baseToEdit.transform.rotation * Vector3.forward;
 		Vector3 grndOrigin = baseToEdit.transform.position;
 

@@ -169,11 +169,9 @@ public class PopupUnitUpgrade : GUIPage
             fFailBonus = unit.m_fUpgFailBonus;
         }
 
-        string strInfo = "[ffff00]" + Strings.GetSTR("UI0059") + " " +
+        return "[ffff00]" + Strings.GetSTR("UI0059") + " " +
                         (fSuccessRate * 100.0f).ToString("##0.#") + "%[-] [00ff00]+ " +
                          Strings.GetSTR("UI0060") + " " + (fFailBonus * 100.0f).ToString("##0.#") + "%[-]";
-
-        return strInfo;
     }
 
     public void ChangeState(FramePartySlot.EState eNewState)

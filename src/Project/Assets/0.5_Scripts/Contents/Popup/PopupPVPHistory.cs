@@ -37,8 +37,7 @@ public class PopupPVPHistory : GUIPage
     {
         m_uiWinCount.text = sLastWinCount.ToString();
         m_uiLoseCount.text = sLastLoseCount.ToString();
-        string temText = (sLastChangePoint >= 0 ? "+" : string.Empty) + sLastChangePoint.ToString();
-        m_uiPoint.text = temText;
+        m_uiPoint.text = (sLastChangePoint >= 0 ? "+" : string.Empty) + sLastChangePoint.ToString();
 
         m_uiGrade.mainTexture = UITexContainer.single.GetTex(JData.GetPVPGradeTextureName(Info.byArenaGrade));
     }

@@ -342,8 +342,7 @@ public class PageGuildRaid : GUIPage
         // 보스 플레이 카운트
         m_byPlayCnt = byPlayCnt;
         byte byMaxCnt = JData.Settings.m_jDictStaticInfo.m_byMaxJoinCount;
-        string szStr = byPlayCnt.ToString() + " / " + byMaxCnt.ToString();
-        m_uiMyPlayCnt.text = szStr;
+        m_uiMyPlayCnt.text = byPlayCnt.ToString() + " / " + byMaxCnt.ToString();
 
         int nMinute = JData.Statics.m_sGuildRaidNextGeneratetime;
         int nHour = nMinute / 60;

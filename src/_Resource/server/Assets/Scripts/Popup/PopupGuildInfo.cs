@@ -74,10 +74,9 @@ public class PopupGuildInfo : GUIPage
 		}
 
 		// 현재 길드원 수
-		string strGuildCurrentNum = jInfo.m_listGuildUserList.Count.ToString()
+		m_uiCurGuildNum.text = jInfo.m_listGuildUserList.Count.ToString()
 									+ " / " + JData.Settings.GetGuildUserListMaxCount().ToString()
 									+ " ";
-		m_uiCurGuildNum.text = strGuildCurrentNum;
 
 		// 길드 소개글
 		m_uiIntroduce.text = jInfo.m_strGuildIntro;

@@ -114,8 +114,7 @@ public class GuildRaidRankItem : Frame
 				//-- 플레이횟수
 				byte PlayCnt = m_jRaidUserRankInfo.m_byPlayCount;
 				byte nMaxPlayCnt = JData.Settings.m_jDictStaticInfo.m_byMaxJoinCount;
-				string GetString = PlayCnt.ToString() + " / " + nMaxPlayCnt.ToString();
-				m_uiPlayCnt.text = GetString;
+				m_uiPlayCnt.text = PlayCnt.ToString() + " / " + nMaxPlayCnt.ToString();
 				//---
 
 				//-- 버튼 id
