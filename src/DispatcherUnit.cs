@@ -211,15 +211,15 @@ namespace EventSys
 
             bool bEquipped = false;
             bool bRepresent = false;
-            foreach (long m_nUnitUID in Info.m_listMatUnitUID)
+            foreach (long nMatUnitUID in Info.m_listMatUnitUID)
             {
-                if(m_nUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
+                if(nMatUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
                 {
                     bRepresent = true;
                     break;
                 }
 
-                if (Info.jAccountInfo.m_dictItemEquip.ContainsKey(m_nUnitUID))
+                if (Info.jAccountInfo.m_dictItemEquip.ContainsKey(nMatUnitUID))
                 {
                     bEquipped = true;
                 }
@@ -408,21 +408,21 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0171"));//파티에 배치된 유닛은 삭제할 수 없습니다.
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0752"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo = new JClass.JUnitInfo();
-            if (Info.UnitGetInfo(test, out _baseUnitInfo))
+            if (Info.UnitGetInfo(nSelectedUnitUID, out _baseUnitInfo))
             {
                 JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
                 if (dictInfo != null)
@@ -631,21 +631,21 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0810"));
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0811"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo;
-            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
+            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(nSelectedUnitUID, out _baseUnitInfo))
                 return;
 
             JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
@@ -687,21 +687,21 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0823"));
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0824"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo;
-            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
+            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(nSelectedUnitUID, out _baseUnitInfo))
                 return;
 
             JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);

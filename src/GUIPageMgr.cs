@@ -789,12 +789,12 @@ namespace SceneSys
             float len = lbChatSmall.width;       //텍스트 나누기용.
 
             //500픽셀 마다를 1줄로 해서 나눔~
-            float gay = len;
+            float remainWidth = len;
             int line = 1;
-            while (gay > 500)
+            while (remainWidth > 500)
             {
                 line++;
-                gay -= 500;
+                remainWidth -= 500;
             }
             if (line > 1)            //여러줄이면 텍스트를 나눠준다
             {

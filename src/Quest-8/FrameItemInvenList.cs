@@ -62,9 +62,9 @@ public class ItemInvenList : Frame
         mListItemSlot = new List<FrameItemSlot>();
         m_listItemInven = new List<GameObject>();     
 
-        Transform tForce = transform.FindChild("UIDragScrollView");
-        if (tForce != null) {
-            m_uiItemInven = Any.GetChild<UIScrollView>(tForce, "UIScrollView");
+        Transform tDragView = transform.FindChild("UIDragScrollView");
+        if (tDragView != null) {
+            m_uiItemInven = Any.GetChild<UIScrollView>(tDragView, "UIScrollView");
             m_uiItemInven.numMaintainActivate = 16;
         }
 

@@ -225,9 +225,9 @@ public class WorldVisitHome : MonoBehaviour
 				idxParty = 0;
 		}
 
-		UnitBuilder[] arUnift = GetComponentsInChildren<UnitBuilder>();
-		for( int i = 0; i < arUnift.Length; ++i )
-			Destroy(arUnift[i].gameObject);
+		UnitBuilder[] arUnit = GetComponentsInChildren<UnitBuilder>();
+		for( int i = 0; i < arUnit.Length; ++i )
+			Destroy(arUnit[i].gameObject);
 
 		SortedDictionary<byte, JClass.JUnitDequeInfo> dictSort =
 			new SortedDictionary<byte, JClass.JUnitDequeInfo>();
@@ -242,17 +242,17 @@ public class WorldVisitHome : MonoBehaviour
 		transUnit.Clear();
 		foreach (KeyValuePair<byte, JClass.JUnitDequeInfo> pair in dictSort)
 		{
-			JUnitInfo i = null;
+			JUnitInfo jUnit = null;
 			for (int j = 0; j < Info.m_listVisitUnitInfo.Count; ++j)
 			{
 				if (Info.m_listVisitUnitInfo[j].m_nUnitUID == pair.Value.m_nUnitUID)
-					i = Info.m_listVisitUnitInfo[j];
+					jUnit = Info.m_listVisitUnitInfo[j];
 			}
 
-			if (i == null)
+			if (jUnit == null)
 				continue;
 
-			var infoUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(i.m_sUnitID);
+			var infoUnit = DictSys.DictUnity.single.InfoUnit.GetUnitInfo(jUnit.m_sUnitID);
 			if (infoUnit != null)
 			{
 				Transform tr = trRecover.FindChild("Slot" + slot.ToString());
@@ -260,13 +260,13 @@ public class WorldVisitHome : MonoBehaviour
 				tr.localPosition = new Vector3(Mathf.Sin(angle) * 1.3f, 0.58f, Mathf.Cos(angle) * 1.3f);
 				tr.localRotation = Quaternion.AngleAxis(angle * Mathf.Rad2Deg + 180f, Vector3.up);
 
-				Info.AddWorldUnit(tr, i, infoUnit, prefab_link_shaodw);
+				Info.AddWorldUnit(tr, jUnit, infoUnit, prefab_link_shaodw);
 				transUnit.Add(tr);
 
 				slot++;
 			}
 			else
-				Debug.LogError("Invalid Unit ID " + i.m_sUnitID);
+				Debug.LogError("Invalid Unit ID " + jUnit.m_sUnitID);
 		}
 
 		GUIPage curPage = JPage.obj.GetCurPage();

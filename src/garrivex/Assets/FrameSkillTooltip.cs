@@ -21,7 +21,7 @@ public class FrameSkillTooltip : Frame {
 	UIPanel uiPanel;
 	UIWidget uiFrame;
 
-	UIWidget[] uiGreed = new UIWidget[9];
+	UIWidget[] uiGrid = new UIWidget[9];
 
 	private float m_timer = -1f;
 	public float timer { get {
@@ -44,7 +44,7 @@ public class FrameSkillTooltip : Frame {
 
 		for(int idx = 0; idx < 3; ++idx) {
 			for(int jdx = 0; jdx < 3; ++jdx) {
-				uiGreed[idx*3 + jdx] = Any.GetChild<UIWidget>(transRange,"G"+idx+"x"+jdx);
+				uiGrid[idx*3 + jdx] = Any.GetChild<UIWidget>(transRange,"G"+idx+"x"+jdx);
 			}
 		}
 
@@ -65,11 +65,11 @@ public class FrameSkillTooltip : Frame {
 				transRange.gameObject.SetActive(true);
 				for(int idx = 0; idx < 9; ++idx) {
 					if(cell[idx] == 0) {
-						uiGreed[idx].color = new Color(0.75f,0.25f,0.25f,0.5f);
+						uiGrid[idx].color = new Color(0.75f,0.25f,0.25f,0.5f);
 					} else {
-						uiGreed[idx].color = cell[idx]==1 ? Color.yellow : Color.green;
-						uiGreed[idx].GetComponent<TweenAlpha>().enabled = true;
-						uiGreed[idx].GetComponent<TweenAlpha>().delay = 0f;
+						uiGrid[idx].color = cell[idx]==1 ? Color.yellow : Color.green;
+						uiGrid[idx].GetComponent<TweenAlpha>().enabled = true;
+						uiGrid[idx].GetComponent<TweenAlpha>().delay = 0f;
 					}
 				}
 			}

@@ -397,8 +397,8 @@ public class PopupPVEResult : GUIPage
 			{
 				if (lapsed > 0.3f)
 				{
-					bool bDone = ShowNextReward();
-					if (bDone)
+					bool bNext = ShowNextReward();
+					if (bNext)
 					{
 						ContainerSys.SoundContainer.single.Play("equip");
 						timeToShow += 0.4f;

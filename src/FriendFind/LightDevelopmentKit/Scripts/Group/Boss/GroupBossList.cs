@@ -180,7 +180,7 @@ public class GroupBossList : MonoBehaviour
 		ClearBossList();
         m_listBossInfo = listInfo;
 
-        float widthItem = 0.0f;
+        float heightItem = 0.0f;
 
         List<GameObject> listBossListItems = new List<GameObject>();
 
@@ -207,20 +207,20 @@ public class GroupBossList : MonoBehaviour
             {
                 UISprite sprBossListItem = objItem.GetComponent<UISprite>();
                 if (sprBossListItem)
-                    widthItem = sprBossListItem.localSize.y + 6.0f;
+                    heightItem = sprBossListItem.localSize.y + 6.0f;
             }
         }
 
         float offsetX = -20.0f;
         float offsetY = m_scrollPanel_Boss.baseClipRegion.y
-                        + (m_scrollPanel_Boss.baseClipRegion.w - widthItem) * 0.5f;
+                        + (m_scrollPanel_Boss.baseClipRegion.w - heightItem) * 0.5f;
         for (int i = 0; i < listBossListItems.Count; i++)
         {
             Transform transItem = listBossListItems[i].transform;
 
             Vector3 pos = Vector3.zero;
             pos.x += offsetX;
-            pos.y -= (-offsetY + i * widthItem);
+            pos.y -= (-offsetY + i * heightItem);
             transItem.localPosition = pos;
         }
     }

@@ -321,19 +321,19 @@ public class PopupPVEStart : GUIPage
         }
         else
         {
-            bool bFind = true;
+            bool bSelect = true;
             int nFindIndex = -1;
             for (int i = 0; i < Info.m_listSelExternUserUID.Count; i++)
             {
                 if (Info.m_listSelExternUserUID[i] == nAccUID)
                 {
-                    bFind = false;
+                    bSelect = false;
                     nFindIndex = i;
                     break;
                 }
             }
 
-            if (bFind)
+            if (bSelect)
             {
                 byte maxUser = 0;
                 string strMsg = string.Empty;
@@ -361,7 +361,7 @@ public class PopupPVEStart : GUIPage
                 Info.m_listSelExternUserUID.RemoveAt(nFindIndex);
             }
 
-            ToggleExternUserSlot(nAccUID, bFind);
+            ToggleExternUserSlot(nAccUID, bSelect);
         }
     }
 

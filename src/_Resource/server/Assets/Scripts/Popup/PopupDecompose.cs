@@ -124,7 +124,7 @@ public class PopupDecompose : GUIPage
 		string strGuide = string.Empty;
 		string strBtnLabel = string.Empty;
 		string strEvent = string.Empty;
-		string strItemName = string.Empty;
+		string strIconName = string.Empty;
 
 		// label
 		if (bOpenUnit == true)
@@ -153,7 +153,7 @@ public class PopupDecompose : GUIPage
 			strGuide = Strings.GetSTR("UI0817");
 			strBtnLabel = Strings.GetSTR("UI0816");
 			strEvent = "unit_decompose_confirm";
-			strItemName = "IconUnitDecompose";
+			strIconName = "IconUnitDecompose";
 
 			for (int i = 0; i < m_frmResultUnitSlot.Length; ++i)
 				m_frmResultUnitSlot[i].gameObject.SetActive(false);
@@ -185,7 +185,7 @@ public class PopupDecompose : GUIPage
 			strGuide = Strings.GetSTR("UI0818");
 			strBtnLabel = Strings.GetSTR("UI0815");
 			strEvent = "item_decompose_confirm";
-			strItemName = "IconItemDecompose";
+			strIconName = "IconItemDecompose";
 
 			for (int i = 0; i < m_frmResultItemSlot.Length; ++i)
 				m_frmResultItemSlot[i].gameObject.SetActive(false);
@@ -199,8 +199,8 @@ public class PopupDecompose : GUIPage
 
 		// texture
 		m_uiBtnIcon.material = new Material(Shader.Find("Unlit/Transparent Colored"));
-		m_uiBtnIcon.material.mainTexture = ContainerSys.UITexContainer.single.GetTex(strItemName);
-		m_uiBtnIcon.mainTexture = ContainerSys.UITexContainer.single.GetTex(strItemName);
+		m_uiBtnIcon.material.mainTexture = ContainerSys.UITexContainer.single.GetTex(strIconName);
+		m_uiBtnIcon.mainTexture = ContainerSys.UITexContainer.single.GetTex(strIconName);
 
 		// button
 		m_uiBtnMsg.SetEventKey(strEvent);
