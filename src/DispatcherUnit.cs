@@ -205,21 +205,21 @@ namespace EventSys
             int gold = JData.Settings.GetUnitGainExpUseGold(JData.UnitGetLevel(Info._selectedUnitUID), Info.m_listMatUnitUID.Count);
             if (Info.jAccountInfo.m_nGold < gold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 2 = 골드 구매
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 2 = 골드 구매
                 return;
             }
 
             bool bEquipped = false;
             bool bRepresent = false;
-            foreach (long m_nUnitUID in Info.m_listMatUnitUID)
+            foreach (long nMatUnitUID in Info.m_listMatUnitUID)
             {
-                if(m_nUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
+                if(nMatUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
                 {
                     bRepresent = true;
                     break;
                 }
 
-                if (Info.jAccountInfo.m_dictItemEquip.ContainsKey(m_nUnitUID))
+                if (Info.jAccountInfo.m_dictItemEquip.ContainsKey(nMatUnitUID))
                 {
                     bEquipped = true;
                 }
@@ -273,7 +273,7 @@ namespace EventSys
                 return;
             }
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0153"));//업글 불가능하다고 팝업
@@ -281,10 +281,10 @@ namespace EventSys
             }
 
             //골드 부족하면 Gold 구매 팝업
-            int gold = JData.Unit.GetUnitUpgradeUseGold(dictInfo.m_byGrade, (byte)_baseUnitInfo.m_byUpgLv);
+            int gold = JData.Unit.GetUnitUpgradeUseGold(dictInfo.m_byGrade, _baseUnitInfo.m_byUpgLv);
             if (Info.jAccountInfo.m_nGold < gold)
             {
-                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), 2); // 2 = 골드 구매
+                JPage.obj.MsgBoxYesorNoShop(Strings.GetSTR("UI0195"), ShopGacha.EShopGachaSellType.Gold); // 2 = 골드 구매
                 return;
             }
 
@@ -334,7 +334,7 @@ namespace EventSys
                 return;
             }
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
             {
                 Debug.LogError("Cannot Found Unit! " + _baseUnitInfo.m_sUnitID);
@@ -408,26 +408,26 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0171"));//파티에 배치된 유닛은 삭제할 수 없습니다.
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0752"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo = new JClass.JUnitInfo();
-            if (Info.UnitGetInfo(test, out _baseUnitInfo))
+            if (Info.UnitGetInfo(nSelectedUnitUID, out _baseUnitInfo))
             {
-                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
                 if (dictInfo != null)
                 {
-                    if (dictInfo.m_byGrade > 3 || !Any.options[9].on)
+                    if (dictInfo.m_byGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
                     {
                         string strMsg = (dictInfo.m_byGrade > 3 ? string.Concat(Strings.GetSTR("UI0173"), "\n") : string.Empty)
                                         + Strings.GetSTR("UI0175")
@@ -466,7 +466,7 @@ namespace EventSys
         {
             // 유닛 판매
             m_bySellGrade = (byte)key.values[0];
-            if (m_bySellGrade > 3 || !Any.options[9].on)
+            if (m_bySellGrade > 3 || !Any.options[(int)Any.OptName.QuickSell].on)
             {
                 string strTarget = Strings.GetSTR("UI0792");
                 string Texts = string.Empty;
@@ -546,13 +546,13 @@ namespace EventSys
             JPage.obj.ClosePopup();
             long nUnitUID = long.Parse(key.cmds[0]);
             int cubic = int.Parse(key.cmds[1]);
-            int plusCubic = cubic - (int)Info.jAccountInfo.m_nCubic;
+            int plusCubic = cubic - Info.jAccountInfo.m_nCubic;
             Info.SetMoney(JClass.EMoneyType.eCubic, cubic);
 
             JClass.JUnitInfo tUnitInfo;
             if (Info.jAccountInfo.m_dictUnit.TryGetValue(nUnitUID, out tUnitInfo))
             {
-                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)tUnitInfo.m_sUnitID);
+                JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(tUnitInfo.m_sUnitID);
                 if (dictInfo != null)
                 {
                     PopupMaxLevel popup = (PopupMaxLevel)JPage.obj.OpenPopup("PopupMaxLevel");
@@ -631,24 +631,24 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0810"));
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0811"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo;
-            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
+            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(nSelectedUnitUID, out _baseUnitInfo))
                 return;
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
                 return;
 
@@ -687,24 +687,24 @@ namespace EventSys
                 return;
             }
 
-            long test = Info._selectedUnitUID;
-            if (Info.IsLineupUnit(test))
+            long nSelectedUnitUID = Info._selectedUnitUID;
+            if (Info.IsLineupUnit(nSelectedUnitUID))
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0823"));
                 return;
             }
 
-            if (test == Info.jAccountInfo.m_nRepresentUnitUID)
+            if (nSelectedUnitUID == Info.jAccountInfo.m_nRepresentUnitUID)
             {
                 JPage.obj.MsgBoxConfirm(Strings.GetSTR("UI0824"));
                 return;
             }
 
             JClass.JUnitInfo _baseUnitInfo;
-            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(test, out _baseUnitInfo))
+            if (!Info.jAccountInfo.m_dictUnit.TryGetValue(nSelectedUnitUID, out _baseUnitInfo))
                 return;
 
-            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo((short)_baseUnitInfo.m_sUnitID);
+            JDict.JDictUnitInfo dictInfo = JData.GetUnitInfo(_baseUnitInfo.m_sUnitID);
             if (dictInfo == null)
                 return;
 

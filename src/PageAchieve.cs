@@ -64,7 +64,7 @@ public class PageAchieve : GUIPage
             m_scrollPanel = uiPanel.GetChild<UIPanel>("UIDraggablePanel");
         }
 
-        m_uiToggle = new UIToggle[2];
+        m_uiToggle = new UIToggle[(int)EListType.eMax];
         m_uiToggle[0] = uiObj.GetChild<UIToggle>("ModeDaily");
         m_uiToggle[1] = uiObj.GetChild<UIToggle>("ModeNormal");
 
@@ -133,13 +133,13 @@ public class PageAchieve : GUIPage
                 }
                 else
                 {
-                    info.m_byStep = (byte) jInfo.m_byStep;
-                    info.m_nCurValue = (int) jInfo.m_nCurValue;
+                    info.m_byStep = jInfo.m_byStep;
+                    info.m_nCurValue = jInfo.m_nCurValue;
                 }
             
-                info.m_byCurRunStep = (byte)jInfo.m_byStep;
-                info.m_nCurRunStepValue = (int)jInfo.m_nCurValue;
-                info.m_byRewardStep = (byte) jInfo.m_byRewardStep;
+                info.m_byCurRunStep = jInfo.m_byStep;
+                info.m_nCurRunStepValue = jInfo.m_nCurValue;
+                info.m_byRewardStep = jInfo.m_byRewardStep;
             }
 
             if( info.m_jDictInfo.m_byType == (byte)0 )

@@ -27,14 +27,14 @@ public class PostListItem : Frame
 
 	public void SetData(JPostList jPost, PopupPostList popupPost)
 	{
-		product.SetMaterial((EMoneyType)jPost.m_byRewardType, (int)jPost.m_nValue);
+		product.SetMaterial((EMoneyType)jPost.m_byRewardType, jPost.m_nValue);
 
 		string strPost = string.Empty;
 		if (jPost.m_byRewardType == (byte)EMoneyType.ePostReward) {
 			strPost = "[22ff44]" + jPost.m_strPostType + "[-]";
 		}
 		else {
-			string strNameVal = popupPost.MakePostNameVal(jPost.m_byRewardType, (int)jPost.m_nValue);
+			string strNameVal = popupPost.MakePostNameVal(jPost.m_byRewardType, jPost.m_nValue);
 			if (jPost.m_strPostType.Length > 0) {
 				strPost = jPost.m_strPostType + "\n" + Strings.GetSTR("UI0353", strNameVal);
 			}
@@ -63,7 +63,7 @@ public class PostListItem : Frame
 		string strFunc = "item";
 		string[] cmds = new string[2];
 		cmds[0] = jPost.m_nPostUID.ToString();
-		if (jPost.m_byRewardType == 6 || jPost.m_byRewardType == 5 || (jPost.m_byRewardType >= 19 && jPost.m_byRewardType <= 38)) {
+		if (jPost.m_byRewardType == (byte)EMoneyType.eItemCoupon || jPost.m_byRewardType == (byte)EMoneyType.eUnitCoupon || (jPost.m_byRewardType >= (byte)EMoneyType.eUnitCounpon_1 && jPost.m_byRewardType <= (byte)EMoneyType.eItemCounpon_4_6)) {
 			strFunc = "coupon";
 		}
 		cmds[1] = strFunc;

@@ -94,7 +94,7 @@ public class FramePartySlot : Frame
             case EState.eChangeParty:
                 if (m_bIsLineup && nSelectedUnitUID != m_nUnitUID)
                 {
-                    if (Info.UnitLineupCnt() < 5 || m_nUnitUID != -1 || m_bIsLineup)
+                    if (Info.UnitLineupCnt() < Info.nMaxPartyUnitCnt || m_nUnitUID != -1 || m_bIsLineup)
                     {
                         uiMessage.cmds[0] = "swap";     // 보관소 유닛을 라인업에 추가 or 라인업 유닛 위치 변경
                     }
@@ -285,14 +285,14 @@ public class FramePartySlot : Frame
         }
 
         // 강화 확인
-        if ((byte)jUnitInfo.m_byUpgLv < Info.nMininumEvolutionUpg)
+        if (jUnitInfo.m_byUpgLv < Info.nMininumEvolutionUpg)
         {
             uiMessage.cmds[1] = Strings.GetSTR("UI0066");
             return false;
         }
         
         // 만렙 유무 확인
-        byte byMaxUnitLv = JData.Unit.GetMaxUnitLv(JData.Unit.GetUnitGrade((short)jUnitInfo.m_sUnitID));
+        byte byMaxUnitLv = JData.Unit.GetMaxUnitLv(JData.Unit.GetUnitGrade(jUnitInfo.m_sUnitID));
         byte byCurUnitLv = (byte)JData.UnitGetLevel(m_nUnitUID);
         if (byCurUnitLv < byMaxUnitLv)
         {

@@ -126,7 +126,7 @@ public class JData
 		{
 			if (Info.m_dicBossList != null && Info.m_dicBossList.Count > 0)
 			{
-				return (short)(Info.m_dicBossList[Info.m_nCurSelectedBossUID].m_sMonsterID);	// 보스던전
+				return Info.m_dicBossList[Info.m_nCurSelectedBossUID].m_sMonsterID;	// 보스던전
 			}
 		}
 		else if (Info.m_eCurDunType == EDunType.eDunTower)
@@ -169,7 +169,7 @@ public class JData
 			return "Unknown Item";
 		}
 
-		JDictItemInfo jDictItem = Item.GetItemInfo((short)jItemInfo.m_sItemID);
+		JDictItemInfo jDictItem = Item.GetItemInfo(jItemInfo.m_sItemID);
 		if (jDictItem == null)
 		{
 			return "Unknown Item ID(" + jItemInfo.m_sItemID + ")";
@@ -517,18 +517,12 @@ public class JData
 
 	public static string GetMoneyTypeSpriteName(JClass.EMoneyType eType)
 	{
-		string name = string.Empty;
-		name = GetMoneyTypeInfo(eType, 0);
-
-		return name;
+		return GetMoneyTypeInfo(eType, 0);
 	}
 
 	public static string GetMoneyTypeText(JClass.EMoneyType eType)
 	{
-		string name = string.Empty;
-		name = Strings.GetSTR(GetMoneyTypeInfo(eType, 1));
-
-		return name;
+		return Strings.GetSTR(GetMoneyTypeInfo(eType, 1));
 	}
 
 	public static string GetPVPGradeTextureName(short sPoint)

@@ -46,7 +46,7 @@ public class PageGuildRaid : GUIPage
         if (child == null)
             return;
 
-        m_uiToggle = new UIToggle[3];
+        m_uiToggle = new UIToggle[(int)ERaidListType.eMax];
         m_uiToggle[(int)ERaidListType.eUser] = Any.GetChild<UIToggle>(child, "ModeUserRank");
         m_uiToggle[(int)ERaidListType.eCurGuildRank] = Any.GetChild<UIToggle>(child, "ModeGuildRank");
         m_uiToggle[(int)ERaidListType.ePrevGuildRank] = Any.GetChild<UIToggle>(child, "ModePrevGuildRank");
@@ -342,8 +342,7 @@ public class PageGuildRaid : GUIPage
         // 보스 플레이 카운트
         m_byPlayCnt = byPlayCnt;
         byte byMaxCnt = JData.Settings.m_jDictStaticInfo.m_byMaxJoinCount;
-        string szStr = byPlayCnt.ToString() + " / " + byMaxCnt.ToString();
-        m_uiMyPlayCnt.text = szStr;
+        m_uiMyPlayCnt.text = byPlayCnt.ToString() + " / " + byMaxCnt.ToString();
 
         int nMinute = JData.Statics.m_sGuildRaidNextGeneratetime;
         int nHour = nMinute / 60;
