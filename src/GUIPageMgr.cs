@@ -491,7 +491,7 @@ namespace SceneSys
         {
             if (isTopPriorty)
             {
-                PopupReserve(GetPageID("PopupMsgBoxOK"), "PopupMsgBoxOK", strDesc, 0f, key, null, null);
+                MsgBoxYesorNo(strDesc, key, null, null);
                 return;
             }
             GUIPage m_getPage = OpenPopup("PopupMsgBoxOK");
