@@ -552,6 +552,9 @@ namespace JDict
 				if (eUnitAttr == EUnitAttr.eWHITE)		eReward = EReward.eWHITE_UNIT_1;
 				if (eUnitAttr == EUnitAttr.eBLACK)		eReward = EReward.eBLACK_UNIT_1;
 			}
+			// a unit without a colour has no reward key
+			if (eReward == EReward.eNONE)
+				return true;
 			eReward += (byGrade-1);
 
 			if (bOnlyUpg) {
