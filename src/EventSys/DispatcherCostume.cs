@@ -50,7 +50,7 @@ namespace EventSys
 			else
 			{
 				long _preUID = Info._selectedCosUnitUID;
-				Info._selectedCosUnitUID = (long)(key.values[1]);
+				Info._selectedCosUnitUID = long.Parse(key.cmds[1]);
 
 				WorldCostume.single.ReLoad();
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections.Generic;
 
 // A slot of the costume shop: a look (resInitial) in the list of looks (m_bSelectMode), or an owned unit (unitUID) to dress.
-// A tap runs costume_unit_clicked { initial } { unit ID, unit UID }.
+// A tap runs costume_unit_clicked { initial, unit UID } { unit ID }.
 public class FrameCosUnitSlot : Frame
 {
 	public bool m_bSelectMode = false;
@@ -69,7 +69,7 @@ public class FrameCosUnitSlot : Frame
 		m_uiFace.material.mainTexture = m_uiFace.mainTexture;
 		m_uiName.text = jDict.m_strName;
 
-		uiMessage.SetEventKey("costume_unit_clicked", new string[] { m_strInitial }, new float[] { jDict.m_sUnitID, m_nUnitUID });
+		uiMessage.SetEventKey("costume_unit_clicked", new string[] { m_strInitial, m_nUnitUID.ToString() }, new float[] { jDict.m_sUnitID });
 		RefreshSlot();
 	}
 
