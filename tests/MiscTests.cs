@@ -67,6 +67,12 @@ public class MiscTests
         Assert.InRange(flash.localScale.x, 1.6f, 2.9f);
         Player.Run(10);
         Assert.False(eff);
+
+        // A delayed effect's particles start emitting when the effect starts, not in one burst.
+        eff = EffectSys.EffManager.single.AddUnitEff("hit_sword", unit.transform);
+        eff.SetDelay(1f);
+        Player.Run(32);
+        Assert.InRange(eff.FindPart("spark").GetComponent<EffectSys.ChildParticle>().emitted, 1, 7);
     }
 
     // A drag orbits the unit camera, which keeps turning after the release and slows down;

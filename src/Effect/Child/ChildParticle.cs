@@ -7,20 +7,18 @@ namespace EffectSys
 	{
 		public EffParticle particle;
 		public int emitted = 0;
-		private float timeStart;
 
 		public void Init(Effect owner, EffParticle obj)
 		{
 			base.Init(owner, obj);
 			particle = obj;
-			timeStart = Time.time;
 		}
 
 		void Update()
 		{
 			if (particle == null)
 				return;
-			float t = Time.time - timeStart - particle.time;
+			float t = timeEffect - particle.time;
 			if (t < 0f)
 				return;
 			int should = particle.duration > 0f ? Mathf.Min(particle.amount, Mathf.CeilToInt(particle.amount * t / particle.duration)) : particle.amount;

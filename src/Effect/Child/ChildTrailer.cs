@@ -21,8 +21,8 @@ namespace EffectSys
 			if (trail == null)
 				return;
 			listPos.Add(transform.position);
-			listTime.Add(Time.time);
-			while (listTime.Count > 0 && listTime[0] < Time.time - trail.trace_sec)
+			listTime.Add(timeEffect);
+			while (listTime.Count > 0 && listTime[0] < timeEffect - trail.trace_sec)
 			{
 				listPos.RemoveAt(0);
 				listTime.RemoveAt(0);

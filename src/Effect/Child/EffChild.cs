@@ -13,6 +13,7 @@ namespace EffectSys
 		public Vector2 uv = Vector2.zero;
 		public Vector2 texScale = Vector2.one;
 		public Vector2 texOffset = Vector2.zero;
+		protected float timeEffect = 0f;
 
 		public void Init(Effect owner, EffObj obj)
 		{
@@ -34,6 +35,7 @@ namespace EffectSys
 		// time since the effect started
 		public void UpdateTime(float t)
 		{
+			timeEffect = t;
 			bool show = t >= info.time && (info.life <= 0f || t < info.time + info.life);
 			if (show != gameObject.activeSelf)
 				gameObject.SetActive(show);
