@@ -136,7 +136,7 @@ namespace EventSys
                         float[] values = new float[3]{key.values[0], key.values[1], itemGradeInfo.m_nSellGold};
                         JPage.obj.MsgBoxYesorNo(Strings.GetSTR("UI0683", itemGradeInfo.m_nSellGold.ToString()), "item_equip_confirm", key.cmds, values); // 정말 장착 하시겠습니까?
                     }else{
-                        JNetClient.Obj.ItemEquipInsert_REQ((long)key.values[1], Info._selectedItemUID, (byte)key.values[0]);
+                        JNetClient.Obj.ItemEquipInsert_REQ(long.Parse(key.cmds[1]), Info._selectedItemUID, (byte)key.values[0]);
                     }
                     break;
                 case "cancel":
@@ -176,7 +176,7 @@ namespace EventSys
                 return;
             }
 
-            JNetClient.Obj.ItemEquipInsert_REQ((long)key.values[1], Info._selectedItemUID, (byte)key.values[0]);
+            JNetClient.Obj.ItemEquipInsert_REQ(long.Parse(key.cmds[1]), Info._selectedItemUID, (byte)key.values[0]);
         }
         
         void EventItemDelEquipConfirm(Transform transUnit, EventKey key)

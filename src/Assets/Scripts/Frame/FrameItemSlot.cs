@@ -96,6 +96,7 @@ public class FrameItemSlot : Frame {
 					if( m_bIsEquipSlot && nSelectedItemUID != m_nItemUID ) {
 						if( m_nItemUID == -1 || Info.ItemIsSameEquipType( nSelectedItemUID, m_nItemUID ) ) {
 							uiMessage.cmds[0] = "equip";
+							uiMessage.cmds[1] = m_nEquipUnitUID.ToString();
 						} else {
 							uiMessage.cmds[0] = "cancel";
 						}
